@@ -1,0 +1,9 @@
+namespace JalviNo.CalteNo.Domain.Stm.Implement
+{
+    /// <summary>
+    /// Adds no members of its own beyond what IDCSetting requires.
+    /// </summary>
+    public class DCSetting:Contract.IDCSetting
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using EVMETOR.Common;
+using EVMETOR.ISHOP4.BLL;
+using EVMETOR.ISHOP4.MODEL;
+using JalviNo.CalteNo.WebApi.Models;
+using JalviNo.CalteNo.Domain.Model;
+using JalviNo.CalteNo.Infrastructure.ResponseMode;
+using JalviNo.CalteNo.Entity;
+using JalviNo.CalteNo.Common;
+
+namespace JalviNo.CalteNo.Web.PhoneWeb2.Area.Pur
+{
+    /// <summary>
+    /// Code-behind for this purchase sheet page. It declares no controls and runs no server logic.
+    /// </summary>
+    public class MPOSheet : System.Web.UI.Page
+    {
+        /// <summary>
+        /// Empty handler. No data is prepared by the server for this page.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Web.Http;
+using System.Web.Http.Controllers;
+using Newtonsoft.Json.Linq;
+using JalviNo.CalteNo.Application.Core;
+using JalviNo.CalteNo.Application.Rpt;
+using JalviNo.eShop.BLL;
+using JalviNo.eShop.Model;
+using JalviNo.CalteNo.Application;
+
+namespace JalviNo.CalteNo.WebApi.Rpt
+{
+    /// <summary>
+    /// 按供应商分析
+    /// </summary>
+    public class RptSaleSummarySupplierAnalyzeController : BaseReportController<RptSaleSummarySupplierAnalyzeDTO>
+    {
+        /// <summary>
+        /// Binds this controller to its own app service; the base class keeps it as ReportAS.
+        /// </summary>
+        public RptSaleSummarySupplierAnalyzeController()
+            : base(new RptSaleSummarySupplierAnalyzeAppService())
+        {
+        }
+
+        /// <summary>
+        /// Typed view of ReportAS. The cast holds only while the constructor passes this service
+        /// type.
+        /// </summary>
+        public RptSaleSummarySupplierAnalyzeAppService RSAS { get { return (RptSaleSummarySupplierAnalyzeAppService)ReportAS; } }
+
+
+
+
+        /// <summary>
+        /// Builds the summary row for the supplier report from the posted query.
+        /// </summary>
+        protected override ReportSumDTO<RptSaleSummarySupplierAnalyzeDTO> GetReportSum([FromBody] JObject data)
+        {
+            // A body without gridFlag makes the indexer return null and this call throw, so the
+            // key is required.
+            string gridFlag = data["gridFlag"].ToObject<string>();
+
+            ReportSumDTO<RptSaleSummarySupplierAnalyzeDTO> sumDto = new ReportSumDTO<RptSaleSummarySupplierAnalyzeDTO>();
+            Dictionary<string, JToken> dicParams = CreateDic(data);
+            // Operator, branch and area scope come from the logged-in session, not from the
+            // request body.
+            sumDto = RSAS.CreateReportSum(dicParams, CurrentOperId, CurrentBranchNo, CurrentBranchTradeType, IsAreaLogin, CurrentAreaNo);
+
+            return sumDto;
+        }
+
+    }
+
+
+}

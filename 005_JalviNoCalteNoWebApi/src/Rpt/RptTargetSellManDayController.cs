@@ -1,0 +1,31 @@
+using System.Web.Http.Controllers;
+using System.Web.Http;
+using System.Web.Http.Cors;
+using Newtonsoft.Json.Linq;
+using JalviNo.CalteNo.Application.Core;
+using JalviNo.CalteNo.Entity;
+using JalviNo.CalteNo.Application.Md;
+using JalviNo.CalteNo.Application.Rpt;
+using JalviNo.eShop.BLL;
+using JalviNo.eShop.Model;
+
+
+namespace JalviNo.CalteNo.WebApi.Rpt
+{
+    /// <summary>
+    /// 营业员日目标
+    /// </summary>
+    public class RptTargetSellManDayController : BaseReportController<RptTargetSellManDayDTO>
+    {
+        /// <summary>
+        /// All report behaviour comes from the base controller; this class only picks the app
+        /// service.
+        /// </summary>
+        public RptTargetSellManDayController()
+            : base(new RptTargetSellManDayAppService())
+        {
+        }
+
+    }
+
+}
