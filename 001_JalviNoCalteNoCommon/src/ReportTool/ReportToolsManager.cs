@@ -577,6 +577,7 @@ namespace JalviNo.CalteNo.Common.ReportTool
                         return;
                     }
                     configInfo.FileCreatedTime = DateTime.Now.Ticks;
+                    configInfo.FileServerPath = path;
                     // Status 0 marks the task as built but not yet saved. SaveToExcel sets Finish
                     // once the file is written.
                     configInfo.Status = 0;
@@ -1077,8 +1078,7 @@ namespace JalviNo.CalteNo.Common.ReportTool
             Action calculateFunc = () =>
             {
                 sum_DataRow = Activator.CreateInstance<T>();
-                // Starts at schema row 1, so the column at schema row 0 never receives a total.
-                for (int ct = 1; ct < dt.Rows.Count; ct++)
+                for (int ct = 0; ct < dt.Rows.Count; ct++)
                 {
                     string colName = SIConverter.TryStr(dt.Rows[ct][0]).ToLower();
                     if (sumData.ContainsKey(colName))

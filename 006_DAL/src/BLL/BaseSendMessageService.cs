@@ -13,7 +13,7 @@ using WxMessageSend.Model;
 namespace BLL
 {
     //短信发送
-    public class BaseSendMessageService : IBaseSendMessageService
+    public partial class BaseSendMessageService : IBaseSendMessageService
     {
 
         public DataOfSqlServer bllDataOfSqlServer; //数据类

@@ -4,7 +4,7 @@ namespace Model
     /// This holds the database name and product names for each edition. The fields are static but
     /// neither readonly nor const, so any code can reassign them at run time.
     /// </summary>
-    public class ProductInfo
+    public partial class ProductInfo
     {
         /// <summary>
         /// eShop母婴DB Name

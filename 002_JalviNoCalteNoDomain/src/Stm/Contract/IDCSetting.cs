@@ -1,0 +1,6 @@
+namespace JalviNo.CalteNo.Domain.Stm.Contract
+{
+    public interface IDCSetting
+    {
+    }
+}
