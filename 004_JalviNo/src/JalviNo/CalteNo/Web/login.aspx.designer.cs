@@ -7,5 +7,13 @@ namespace JalviNo.CalteNo.Web
         protected global::System.Web.UI.HtmlControls.HtmlImage PageLogo;
 
         protected global::System.Web.UI.HtmlControls.HtmlImage EvmetorLogo;
+
+        protected global::System.Web.UI.WebControls.TextBox txtOperId;
+
+        protected global::System.Web.UI.WebControls.TextBox txtPassword;
+
+        protected global::System.Web.UI.WebControls.Button btnLogin;
+
+        protected global::System.Web.UI.WebControls.Label lblMsg;
     }
 }

@@ -26,5 +26,55 @@ namespace EVMETOR.ISHOP4.DAL
             }
             return dt;
         }
+
+        /// <summary>
+        /// 执行带参数的查询，返回结果表
+        /// </summary>
+        public static DataTable GetData(string sql, params SqlParameter[] parameters)
+        {
+            var dt = new DataTable();
+            using (var adapter = new SqlDataAdapter(sql, ConnectionString))
+            {
+                adapter.SelectCommand.Parameters.AddRange(parameters);
+                adapter.Fill(dt);
+            }
+            return dt;
+        }
+
+        /// <summary>
+        /// 执行带参数的语句，返回影响行数
+        /// </summary>
+        public static int ExecuteNonQuery(string sql, params SqlParameter[] parameters)
+        {
+            using (var conn = new SqlConnection(ConnectionString))
+            using (var cmd = new SqlCommand(sql, conn))
+            {
+                cmd.Parameters.AddRange(parameters);
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// 执行带参数的查询，返回第一行第一列（没有行时为null）
+        /// </summary>
+        public static object ExecuteScalar(string sql, params SqlParameter[] parameters)
+        {
+            using (var conn = new SqlConnection(ConnectionString))
+            using (var cmd = new SqlCommand(sql, conn))
+            {
+                cmd.Parameters.AddRange(parameters);
+                conn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>
+        /// 建立参数（null按DBNull）
+        /// </summary>
+        public static SqlParameter Param(string name, object value)
+        {
+            return new SqlParameter(name, value ?? System.DBNull.Value);
+        }
     }
 }

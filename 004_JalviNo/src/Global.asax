@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="JalviNo.CalteNo.Web.Global" %>

@@ -1,0 +1,57 @@
+namespace JalviNo.CalteNo.Application.Core
+{
+    /// <summary>
+    /// 分店（选择框）
+    /// </summary>
+    public class BranchDTO
+    {
+        /// <summary>分店编号</summary>
+        public string id { get; set; }
+        /// <summary>分店名称</summary>
+        public string name { get; set; }
+    }
+
+    /// <summary>
+    /// 操作员（选择框）
+    /// </summary>
+    public class OperDTO
+    {
+        /// <summary>操作员编号</summary>
+        public string id { get; set; }
+        /// <summary>操作员名称</summary>
+        public string name { get; set; }
+    }
+
+    /// <summary>
+    /// 商品类别（选择框、类别树）
+    /// </summary>
+    public class ItemClassDTO
+    {
+        /// <summary>类别编号</summary>
+        public string id { get; set; }
+        /// <summary>类别名称</summary>
+        public string name { get; set; }
+    }
+
+    /// <summary>
+    /// 品牌（选择框）
+    /// </summary>
+    public class ItemBrandDTO
+    {
+        /// <summary>品牌编号</summary>
+        public string id { get; set; }
+        /// <summary>品牌名称</summary>
+        public string name { get; set; }
+    }
+
+    /// <summary>
+    /// 付款方式（选择框）
+    /// </summary>
+    public class PayWayDTO
+    {
+        /// <summary>付款方式编号</summary>
+        public string id { get; set; }
+        /// <summary>付款方式名称</summary>
+        public string name { get; set; }
+    }
+}

@@ -1,0 +1,123 @@
+-- Tables of the Web API's reports (005), with the columns the reports read.
+
+-- t_sys_operator (oper_id, oper_name) comes from 30_site.sql.
+
+-- Login branch scope and supplier visibility read by the report engine.
+ALTER TABLE t_bd_branch_info ADD trade_type varchar(10) NULL, branch_header varchar(20) NULL, area_no varchar(20) NULL, is_sup_visible char(1) NULL
+GO
+ALTER TABLE t_rm_saleman ADD sale_name nvarchar(50) NULL
+GO
+CREATE TABLE t_bd_item_cls (
+    item_clsno varchar(20) NOT NULL PRIMARY KEY,
+    item_clsname nvarchar(100) NULL,
+    cls_parent varchar(20) NULL
+)
+GO
+CREATE TABLE t_bd_item_brand (
+    item_brand varchar(20) NOT NULL PRIMARY KEY,
+    item_brandname nvarchar(100) NULL
+)
+GO
+CREATE TABLE t_bd_supcust_info (
+    supcust_no varchar(20) NOT NULL PRIMARY KEY,
+    sup_name nvarchar(100) NULL
+)
+GO
+CREATE TABLE t_bd_item_info (
+    item_no varchar(30) NOT NULL PRIMARY KEY,
+    item_name nvarchar(100) NULL,
+    item_clsno varchar(20) NULL,
+    item_brand varchar(20) NULL,
+    main_supcust varchar(20) NULL,
+    sale_price decimal(18, 4) NULL
+)
+GO
+-- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.
+ALTER TABLE t_rm_saleflow ADD
+    branch_no varchar(20) NULL,
+    item_no varchar(30) NULL,
+    sale_qnty decimal(18, 4) NULL,
+    sale_money decimal(18, 4) NULL,
+    sell_way char(1) NULL,
+    oper_id varchar(20) NULL,
+    sale_man varchar(20) NULL,
+    card_id varchar(30) NULL,
+    oper_date datetime NULL
+GO
+-- Daily sales targets of cashiers and of salesmen.
+CREATE TABLE t_rm_oper_target (
+    branch_no varchar(20) NOT NULL,
+    oper_id varchar(20) NOT NULL,
+    target_date datetime NOT NULL,
+    target_amt decimal(18, 4) NULL
+)
+GO
+CREATE TABLE t_rm_saleman_target (
+    branch_no varchar(20) NOT NULL,
+    sale_id varchar(20) NOT NULL,
+    target_date datetime NOT NULL,
+    target_amt decimal(18, 4) NULL
+)
+GO
+-- Branch stock: quantity on hand and cost price of each item in each branch.
+CREATE TABLE t_im_branch_stock (
+    branch_no varchar(20) NOT NULL,
+    item_no varchar(30) NOT NULL,
+    stock_qty decimal(18, 4) NULL,
+    cost_price decimal(18, 4) NULL
+)
+GO
+-- Sheets: trans_no DO delivery out, PO purchase order, SS store requisition; approve_flag 1 approved, order_status 2 finished.
+CREATE TABLE t_pm_sheet_master (
+    sheet_no varchar(30) NOT NULL PRIMARY KEY,
+    trans_no varchar(10) NULL,
+    branch_no varchar(20) NULL,
+    approve_flag char(1) NULL,
+    order_status char(1) NULL,
+    oper_date datetime NULL
+)
+GO
+CREATE TABLE t_pm_sheet_detail (
+    sheet_no varchar(30) NOT NULL,
+    item_no varchar(30) NOT NULL,
+    order_qnty decimal(18, 4) NULL,
+    real_qnty decimal(18, 4) NULL,
+    item_price decimal(18, 4) NULL
+)
+GO
+-- Supplier account: trans_type JH purchase, TH return, FK payment, YF prepayment, YK prepayment used; pay_date is when a purchase falls due.
+CREATE TABLE t_pm_supcust_account (
+    flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    branch_no varchar(20) NULL,
+    supcust_no varchar(20) NULL,
+    sheet_no varchar(30) NULL,
+    trans_type varchar(10) NULL,
+    sheet_amt decimal(18, 4) NULL,
+    oper_date datetime NULL,
+    pay_date datetime NULL
+)
+GO
+-- Payments of sales (t_rm_payflow of 20_sender.sql): the branch and the way of payment.
+ALTER TABLE t_rm_payflow ADD
+    branch_no varchar(20) NULL,
+    pay_way varchar(10) NULL,
+    oper_id varchar(20) NULL
+GO
+CREATE TABLE t_bd_payment_info (
+    pay_way varchar(10) NOT NULL PRIMARY KEY,
+    pay_name nvarchar(50) NULL
+)
+GO
+-- Stock movements: db_no + in, - out.
+CREATE TABLE t_im_flow (
+    flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    branch_no varchar(20) NULL,
+    item_no varchar(30) NULL,
+    sheet_no varchar(30) NULL,
+    trans_no varchar(10) NULL,
+    db_no char(1) NULL,
+    qnty decimal(18, 4) NULL,
+    amount decimal(18, 4) NULL,
+    oper_date datetime NULL
+)
+GO

@@ -1,0 +1,45 @@
+using System;
+using System.Web;
+using JalviNo.CalteNo.PublicComponent;
+using Xunit;
+
+namespace JalviNo.Tests.Site
+{
+    [Collection("Site")]
+    public class RightModuleTests : IDisposable
+    {
+        public void Dispose()
+        {
+            SiteHarness.KeepConfig();
+        }
+
+        private static BasePage PreLoad(string pageName)
+        {
+            SiteHarness.Request(pageName);
+            var page = SiteHarness.Attach(new BasePage());
+            SiteHarness.Call(new RightModule(), "newPage_PreLoad", page, EventArgs.Empty);
+            return page;
+        }
+
+        [Fact]
+        public void WithoutALoginThePageSendsTheBrowserToLogin()
+        {
+            SiteHarness.LogOut();
+
+            BasePage page = PreLoad("ProCode_Adm_About.aspx");
+
+            Assert.True(page.ClientScript.IsStartupScriptRegistered(page.GetType(), "tologin"));
+            Assert.True(SiteHarness.ScriptContains(page, "window.top.location.href='/Login.aspx'"));
+        }
+
+        [Fact]
+        public void TheLoginPageItselfIsLetThrough()
+        {
+            SiteHarness.LogOut();
+
+            BasePage page = PreLoad("Login.aspx");
+
+            Assert.False(page.ClientScript.IsStartupScriptRegistered(page.GetType(), "tologin"));
+        }
+    }
+}
