@@ -35,7 +35,22 @@ namespace JalviNo.CalteNo.Common
         /// <summary>
         /// 与锁失去连接
         /// </summary>
-        OffLine = 5
+        OffLine = 5,
+
+        /// <summary>
+        /// 成功（同 Success）
+        /// </summary>
+        Ok = Success,
+
+        /// <summary>
+        /// 操作失败（同Failed，POS服务的写法）
+        /// </summary>
+        Fail = Failed,
+
+        /// <summary>
+        /// 操作异常（同Exception，POS服务的写法）
+        /// </summary>
+        Error = Exception
     }
 
     /// <summary>
@@ -56,7 +71,12 @@ namespace JalviNo.CalteNo.Common
         /// <summary>
         /// 无锁访问
         /// </summary>
-        None = 3
+        None = 3,
+
+        /// <summary>
+        /// 在线（网络）锁
+        /// </summary>
+        Online = 4
     }
 
     /// <summary>
@@ -77,6 +97,16 @@ namespace JalviNo.CalteNo.Common
         /// <summary>
         /// 时间到停用
         /// </summary>
-        Stopped = 3
+        Stopped = 3,
+
+        /// <summary>
+        /// 登录成功可用（同Registered，POS服务的写法）
+        /// </summary>
+        Success = Registered,
+
+        /// <summary>
+        /// 初始化未注册（同Trial，POS服务的写法）
+        /// </summary>
+        Inited = Trial
     }
 }

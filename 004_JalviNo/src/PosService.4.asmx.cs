@@ -629,18 +629,19 @@ public partial class PosService : System.Web.Services.WebService
                 #region "退出"
                 else if ("LOGOUT".Equals(operType))
                 {
-                    LockOperResult<LockLoginResultData> data = null;
-                    int result = LogoutSoftV2(sysGuid, operUser, branchNo, 1, tradeV, dynamicKey, "", ref data, ref returnStr, "");
+                    // Named logoutData: "data" already holds the decrypted request in this method (CS0136).
+                    LockOperResult<LockLoginResultData> logoutData = null;
+                    int result = LogoutSoftV2(sysGuid, operUser, branchNo, 1, tradeV, dynamicKey, "", ref logoutData, ref returnStr, "");
 
                     if (result == 0)
                     {
-                        if (data.Code == LockOperResultCode.Success)
+                        if (logoutData.Code == LockOperResultCode.Success)
                         {
                             returnStr = "Y";
                         }
                         else
                         {
-                            returnStr = string.Format("N\t{0}", data.Message);
+                            returnStr = string.Format("N\t{0}", logoutData.Message);
                         }
                     }
                     else

@@ -18,8 +18,6 @@ using EVMETOR.ISHOP4.BLL;
 using EVMETOR.ISHOP4.Model;
 using EVMETOR.ISHOP4.WEBSERVICE;
 using EVMETOR.ISHOP4.WEBSERVICE.Model.Stock;
-using ApiStockController = JalviNo.CalteNo.WebApi.StockController;
-using RefundState = JalviNo.CalteNo.Domain.RefundState;
 using JalviNo.CalteNo.Common.Commrok;
 using JalviNo.eShop.FrameWorkLib;
 using JalviNo.eShop.FrameWorkLib.File;
@@ -62,8 +60,7 @@ using JalviNo.CalteNo.Common.WeixinJson;
 
 
 
-namespace Web.WebServices
-{
+// The stray namespace wrapper Web.WebServices is removed, so this piece joins the one PosService class.
     /// <summary>
     ///     Summary description for PosService
     /// </summary>
@@ -528,7 +525,7 @@ namespace Web.WebServices
 
                 var Resultbol = new LockOperResult<bool>();
                 var LoginResult = new LockOperResult<LockLoginResultData>();
-                int rtn = ValueAddedFunV2(key, licenceno, branch_no, 0, "", "", out LoginResult, ref P_RESERVED);
+                int rtn = ValueAddedFunV2(key, licenceno, branch_no, 0, "", "", ref LoginResult, ref P_RESERVED);
                 if (rtn != 0)
                 {
                     if (!string.IsNullOrEmpty(P_RESERVED))
@@ -970,7 +967,7 @@ namespace Web.WebServices
             {
                 LockOperResult<LockGrantResultData> objLock = new LockOperResult<LockGrantResultData>();
                 string p_reserved = string.Empty;
-                GrantInfoSoftV2("", operId, branchNo, 0, tradeV, "", out objLock, out p_reserved);
+                GrantInfoSoftV2("", operId, branchNo, 0, tradeV, "", ref objLock, ref p_reserved);
                 retStr = JsonConvert.SerializeObject(objLock);
                 return retStr;
             }
@@ -1252,4 +1249,3 @@ namespace Web.WebServices
         #endregion
 
     }
-}

@@ -11,5 +11,13 @@ namespace EVMETOR.Common
         {
             return value == null || value == DBNull.Value ? string.Empty : value.ToString();
         }
+
+        /// <summary>
+        /// DES解密（密钥取设置DesKey，同PubClass.DESDecrypt）
+        /// </summary>
+        public static string DESDecrypt(string text)
+        {
+            return JalviNo.CalteNo.Common.PubClass.DESDecrypt(text);
+        }
     }
 }

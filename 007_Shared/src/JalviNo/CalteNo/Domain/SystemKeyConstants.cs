@@ -18,7 +18,7 @@ namespace JalviNo.CalteNo.Domain
         /// <summary>单据批次默认为最初的有效批次号</summary>
         public const string SheetFirstValibaleBatch = "SheetFirstValibaleBatch";
         /// <summary>增值功能24</summary>
-        public const string Vfunc24 = "Vfunc24";
+        public static readonly SystemKey Vfunc24 = new SystemKey("24");
         /// <summary>预售数量列</summary>
         public const string col_presell_qty = "col_presell_qty";
         /// <summary>立即付款</summary>

@@ -11,7 +11,7 @@ namespace JalviNo.CalteNo.Common
     /// 请求经LicenseRequest序列化、AES加密后POST到许可服务（LicenseHelperV2Common.DB_HOST:15150），
     /// 应答先按分店、操作员、机器码验签，再解密。返回0表示调用完成（结果看result.Code），其它为失败（原因在msg）。
     /// </summary>
-    public static class LockOper
+    public static partial class LockOper
     {
         /// <summary>产品号</summary>
         public const int ProductId = 59;
