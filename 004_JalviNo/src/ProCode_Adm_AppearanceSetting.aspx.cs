@@ -22,10 +22,12 @@ public class ProCode_Adm_AppearanceSetting : BasePage
     protected HtmlInputHidden colorHide;
     protected RadioButton rdoSheetNotPrintColorY;
     protected RadioButton rdoSheetNotPrintColorN;
-    protected HtmlInputGenericControl txtSheetNotPrintColor;
+    // Mono's System.Web has no HtmlInputGenericControl (a .NET 4.5 type), so a page declaring it cannot load there;
+    // HtmlInputText carries the same Value of the colour inputs.
+    protected HtmlInputText txtSheetNotPrintColor;
     protected RadioButton rdoSheetRowSelectedStyleY;
     protected RadioButton rdoSheetRowSelectedStyleN;
-    protected HtmlInputGenericControl txtSheetRowSelectedStyle;
+    protected HtmlInputText txtSheetRowSelectedStyle;
     protected Button btnSave;
     protected Button Button2;
 

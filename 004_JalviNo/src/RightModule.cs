@@ -292,7 +292,9 @@ public class RightModule : IHttpModule
                 {
                     System.Reflection.PropertyInfo piEvents = typeof(System.Web.UI.WebControls.Button).GetProperty("Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                     System.ComponentModel.EventHandlerList eventHandlerList = (System.ComponentModel.EventHandlerList)piEvents.GetValue(btn, null);
-                    System.Reflection.FieldInfo fieldInfo = typeof(System.Web.UI.WebControls.Button).GetField("EventClick", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+                    // Mono's Button keys its Click event by the static field ClickEvent (.NET: EventClick).
+                    System.Reflection.FieldInfo fieldInfo = typeof(System.Web.UI.WebControls.Button).GetField("EventClick", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                        ?? typeof(System.Web.UI.WebControls.Button).GetField("ClickEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
                     Delegate eventDelegate = eventHandlerList[fieldInfo.GetValue(null)];
                     if (eventDelegate != null)
                     {

@@ -170,12 +170,16 @@ namespace JalviNo.Tests.Site
             }
             else
             {
-                sb.Append(value);
-                foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                // Mono keeps the scripts as a linked list of entries (each with its Next entry).
+                for (object entry = value; entry != null; entry = entry.GetType().GetField("Next", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(entry))
                 {
-                    if (f.FieldType == typeof(string))
+                    sb.Append(entry);
+                    foreach (FieldInfo f in entry.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
                     {
-                        sb.Append(f.GetValue(value));
+                        if (f.FieldType == typeof(string))
+                        {
+                            sb.Append(f.GetValue(entry));
+                        }
                     }
                 }
             }

@@ -9,10 +9,20 @@ using JalviNo.CalteNo.PublicComponent;
 namespace JalviNo.CalteNo.Common
 {
     /// <summary>
-    /// 公共方法：系统参数（t_sys_system）读写、操作日志、DES加解密
+    /// 公共方法：系统参数（t_sys_system）读写、操作日志、DES加解密。
+    /// 成员都是静态的；页面另经BasePage.PubClass（本类的实例）调用，见PubClassInstance。
     /// </summary>
-    public static class PubClass
+    public class PubClass
     {
+        /// <summary>
+        /// 页面经BasePage.PubClass取到的实例
+        /// </summary>
+        internal static readonly PubClass Instance = new PubClass();
+
+        private PubClass()
+        {
+        }
+
         #region 系统参数
         /// <summary>
         /// 取系统参数值（去掉首尾空格），不存在时返回空串

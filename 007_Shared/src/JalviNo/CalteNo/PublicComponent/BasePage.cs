@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web.UI;
 using EVMETOR.ISHOP4.DAL;
+using JalviNo.CalteNo.Common;
 
 namespace JalviNo.CalteNo.PublicComponent
 {
@@ -16,6 +17,14 @@ namespace JalviNo.CalteNo.PublicComponent
         public static GVar GVar
         {
             get { return GlobalContext.Gvar.Current; }
+        }
+
+        /// <summary>
+        /// 公共方法（页面写作this.PubClass.SetSystemValue，或直接PubClass.GetSystemValue）
+        /// </summary>
+        protected PubClass PubClass
+        {
+            get { return PubClass.Instance; }
         }
 
         /// <summary>

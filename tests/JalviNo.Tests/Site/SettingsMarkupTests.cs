@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Web.UI;
+using Xunit;
+
+namespace JalviNo.Tests.Site
+{
+    /// <summary>
+    /// Each joined settings page's markup names its class and holds every control its code uses, under the same id
+    /// (what the host's parser needs to build the page).
+    /// </summary>
+    [Collection("Site")]
+    public class SettingsMarkupTests
+    {
+        [Theory]
+        [InlineData("ProCode_Adm_AppearanceSetting.aspx", typeof(ProCode_Adm_AppearanceSetting))]
+        [InlineData("PrintSetting.aspx", typeof(ProCode_Adm_PrintSetting))]
+        [InlineData("ProCode_Adm_AutoPosSetting.aspx", typeof(ProCode_Adm_AutoPosSetting))]
+        [InlineData("SheetSetting.aspx", typeof(ProCode_Adm_SheetSetting))]
+        [InlineData("StoredSetting.aspx", typeof(ProCode_Vip_StoredSetting))]
+        [InlineData("ProCode_Pur_PurchaseSetting.aspx", typeof(ProCode_Pur_PurchaseSetting))]
+        [InlineData("WholesaleSetting.aspx", typeof(ProCode_Wsm_WholesaleSetting))]
+        [InlineData("ProCode_Stm_WareHouseSetting.aspx", typeof(ProCode_Stm_WareHouseSetting))]
+        [InlineData("YZSystemSettingNew.aspx", typeof(ProCode_Weixin_YZSystemSettingNew))]
+        [InlineData("PrivacySetting.aspx", typeof(JalviNo.CalteNo.Web.ProCode.Adm.PrivacySetting))]
+        [InlineData("ProCode/Adm/ProCode_Adm_About.aspx", typeof(ProCode_Adm_About))]
+        public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
+        {
+            string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));
+            Assert.Contains("Inherits=\"" + page.FullName + "\"", markup);
+            var ids = Regex.Matches(markup, @"<[^>]*\brunat=""server""[^>]*>", RegexOptions.IgnoreCase).Cast<Match>()
+                .Select(m => Regex.Match(m.Value, @"\bid=""([^""]+)""", RegexOptions.IgnoreCase).Groups[1].Value).ToList();
+            var controls = page.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                .Where(f => typeof(Control).IsAssignableFrom(f.FieldType)).Select(f => f.Name).ToList();
+            Assert.NotEmpty(controls);
+            Assert.Empty(controls.Except(ids));
+        }
+    }
+}
