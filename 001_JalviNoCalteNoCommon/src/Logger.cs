@@ -15,6 +15,11 @@ namespace JalviNo.CalteNo.Common
             Write("DEBUG", message);
         }
 
+        public static void Info(string message)
+        {
+            Write("INFO", message);
+        }
+
         public static void Error(string message)
         {
             Write("ERROR", message);

@@ -36,6 +36,7 @@ namespace JalviNo.CalteNo.Common
         PRODUCT = 1 << 24,
         System = 1 << 25,
         Track = 1 << 26,
-        Other = 1 << 27
+        Other = 1 << 27,
+        POS_SELL = 1 << 28
     }
 }

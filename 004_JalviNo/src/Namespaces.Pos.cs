@@ -1,3 +1,6 @@
+// PosService.5.asmx.cs writes MyTrace.TraceLevel.X for the trace categories of JalviNo.CalteNo.Common.TraceLevel.
+global using MyTrace = JalviNo.CalteNo.Common;
+
 // Namespaces that the POS service pieces import and that hold nothing they use yet. An empty namespace is not
 // emitted into an assembly, so they are declared here, in the compilation that imports them.
 namespace EVMETOR.ISHOP4.BLL.RMTransfer.RMTDTO { }
@@ -40,3 +43,19 @@ namespace JalviNo.eShop.FrameWorkLib { }
 namespace JalviNo.eShop.FrameWorkLib.File { }
 namespace Log4NetTools { }
 namespace TZLife.Application.YunEWM { }
+namespace JalviNo.CalteNo.Application.Carpark { }
+namespace JalviNo.CalteNo.Application.Common.Account.VipTypes { }
+namespace JalviNo.CalteNo.Application.Merch.Products { }
+namespace JalviNo.CalteNo.Application.Pos { }
+namespace JalviNo.CalteNo.Application.Store { }
+namespace JalviNo.CalteNo.Entity.Bd { }
+namespace JalviNo.CalteNo.Entity.Rm { }
+namespace JalviNo.CalteNo.Entity.Sys { }
+namespace JalviNo.eShop.FrameWorkLib.Autofac { }
+namespace JalviNo.eShop.FrameWorkLib.AutofacEx { }
+namespace JalviNo.eShop.FrameWorkLib.QuartzNet { }
+namespace JalviNo.CalteNo.Infrastructure.Extensions { }
+namespace JalviNo.CalteNo.Infrastructure.Consts { }
+namespace JalviNo.CalteNo.Infrastructure.Common { }
+namespace EvmetorPayCore { }
+namespace Autofac { }

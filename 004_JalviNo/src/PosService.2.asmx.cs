@@ -1,4 +1,6 @@
 using AjaxPro;
+using DBHelper = EVMETOR.ISHOP4.DAL.DBHelper;
+using t_rm_vip_info = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info;
 using Autofac;
 using Newtonsoft.Json;
 using JalviNo.CalteNo.Application.Carpark;

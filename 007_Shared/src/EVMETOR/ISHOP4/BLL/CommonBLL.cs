@@ -18,6 +18,23 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
+        /// 取新单号：单据类型+门店+yyMMdd+4位序号（序号按类型、门店、日期记在t_sys_sheet_no中）
+        /// </summary>
+        public static string GetSheetNo(string transNo, string branchNo)
+        {
+            string day = System.DateTime.Now.ToString("yyMMdd");
+            var ps = new[] { DBHelper.Param("@trans", transNo), DBHelper.Param("@branch", branchNo ?? string.Empty), DBHelper.Param("@day", day) };
+            if (DBHelper.ExecuteNonQuery("UPDATE t_sys_sheet_no SET max_no = max_no + 1 WHERE trans_no = @trans AND branch_no = @branch AND sheet_day = @day", ps) == 0)
+            {
+                DBHelper.ExecuteNonQuery("INSERT INTO t_sys_sheet_no (trans_no, branch_no, sheet_day, max_no) VALUES (@trans, @branch, @day, 1)",
+                    DBHelper.Param("@trans", transNo), DBHelper.Param("@branch", branchNo ?? string.Empty), DBHelper.Param("@day", day));
+            }
+            object no = DBHelper.ExecuteScalar("SELECT max_no FROM t_sys_sheet_no WHERE trans_no = @trans AND branch_no = @branch AND sheet_day = @day",
+                DBHelper.Param("@trans", transNo), DBHelper.Param("@branch", branchNo ?? string.Empty), DBHelper.Param("@day", day));
+            return transNo + branchNo + day + System.Convert.ToInt32(no).ToString("0000");
+        }
+
+        /// <summary>
         /// 写系统参数
         /// </summary>
         public static bool SetSystemValue(string varId, string value)

@@ -56,6 +56,14 @@ namespace EVMETOR.ISHOP4.DAL
         }
 
         /// <summary>
+        /// 执行带参数的语句，返回影响行数（同ExecuteNonQuery）
+        /// </summary>
+        public static int ExecuteSql(string sql, params SqlParameter[] parameters)
+        {
+            return ExecuteNonQuery(sql, parameters);
+        }
+
+        /// <summary>
         /// 执行带参数的查询，返回第一行第一列（没有行时为null）
         /// </summary>
         public static object ExecuteScalar(string sql, params SqlParameter[] parameters)

@@ -18,6 +18,7 @@ namespace JalviNo.CalteNo.Common
         public const int iRequestGrantInfoV2 = 23;
         public const int iRequestCheckFunValueV2 = 24;
         public const int iRequestCheckFaceRecognitionV2 = 25;
+        public const int iRequestCheckKZMemberV2 = 26;
     }
 
     /// <summary>

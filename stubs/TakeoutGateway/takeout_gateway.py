@@ -1,0 +1,66 @@
+#!/usr/bin/env python3
+"""Stand-in for the takeout, scan-and-go and delivery platforms that the POS service posts orders and order
+commands to (site Web.config TakeOutUrl/TakeOutTestUrl, ScanCodeStatus/ScanCodeStatusTest, DadaOrderSendUrl).
+It forwards nothing: it records every request it accepts so a run can be read, and acknowledges it in the
+form each caller reads.
+
+  POST /takeout/...   -> {"ErrorCode":"sucess","ErrorMessage":""}  (the POS code's own spelling of success)
+  POST /scancode/...  -> {"success":true}
+  POST /delivery/...  -> {"success":true}
+      each request is appended to the log (JSON: time, path, body); a body that is not JSON gets HTTP 400.
+  GET  <any path>     -> JSON list of the recorded requests, oldest first.
+
+Settings (environment): TAKEOUTGATEWAY_PORT (8093), TAKEOUTGATEWAY_LOG (sent.log beside this file).
+"""
+import json
+import os
+import threading
+from datetime import datetime
+from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import urlparse
+
+HERE = os.path.dirname(os.path.abspath(__file__))
+PORT = int(os.environ.get("TAKEOUTGATEWAY_PORT", "8093"))
+LOG = os.environ.get("TAKEOUTGATEWAY_LOG", os.path.join(HERE, "sent.log"))
+LOCK = threading.Lock()
+
+
+class Handler(BaseHTTPRequestHandler):
+    def reply(self, status, body):
+        data = json.dumps(body, ensure_ascii=False).encode("utf-8")
+        self.send_response(status)
+        self.send_header("Content-Type", "application/json; charset=utf-8")
+        self.send_header("Content-Length", str(len(data)))
+        self.end_headers()
+        self.wfile.write(data)
+
+    def do_POST(self):
+        length = int(self.headers.get("Content-Length") or 0)
+        raw = self.rfile.read(length) if length > 0 else b""
+        path = urlparse(self.path).path
+        try:
+            body = json.loads(raw.decode("utf-8-sig"))
+        except ValueError as ex:
+            self.reply(400, {"success": False, "ErrorCode": "badrequest", "ErrorMessage": str(ex)})
+            return
+        with LOCK, open(LOG, "a", encoding="utf-8") as f:
+            f.write(json.dumps({"time": datetime.now().strftime("%Y-%m-%d %H:%M:%S"), "path": path, "body": body},
+                               ensure_ascii=False) + "\n")
+        if path.startswith("/takeout/"):
+            self.reply(200, {"ErrorCode": "sucess", "ErrorMessage": ""})
+        else:
+            self.reply(200, {"success": True})
+
+    def do_GET(self):
+        with LOCK:
+            lines = open(LOG, encoding="utf-8").read().splitlines() if os.path.exists(LOG) else []
+        self.reply(200, [json.loads(line) for line in lines if line.strip()])
+
+    def log_message(self, fmt, *args):
+        print("%s %s" % (self.log_date_time_string(), fmt % args), flush=True)
+
+
+if __name__ == "__main__":
+    server = ThreadingHTTPServer(("127.0.0.1", PORT), Handler)
+    print("Takeout/delivery platform stand-in on 127.0.0.1:%d, recording to %s" % (PORT, LOG), flush=True)
+    server.serve_forever()
