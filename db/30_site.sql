@@ -61,3 +61,26 @@ CREATE TABLE t_sys_operator_log (
 GO
 INSERT INTO t_sys_operator (oper_id, oper_name, oper_pw, branch_no, oper_status, price_right) VALUES ('1001', N'系统管理员', '1001', '0000', '1', '1111')
 GO
+-- Settings pages (issue 5): the back office's online connections that OperatorStop lists and ends (one row a logged-in
+-- session: its GUID, branch, operator, computer/IP and login time).
+CREATE TABLE t_sys_connection (
+    guid varchar(50) NOT NULL PRIMARY KEY,
+    branch_no varchar(20) NULL,
+    oper_id varchar(20) NULL,
+    ip_addr varchar(100) NULL,
+    login_time datetime NULL
+)
+GO
+-- The columns a menu's grid shows (ColumnsSettingNew): per menu, grid type and operator, in order.
+CREATE TABLE t_sys_columns (
+    menu_id varchar(20) NOT NULL,
+    col_type int NOT NULL,
+    oper_id varchar(20) NOT NULL,
+    field_name varchar(50) NOT NULL,
+    field_caption nvarchar(100) NULL,
+    field_width int NULL,
+    field_order int NULL,
+    visible_flag char(1) NULL,
+    PRIMARY KEY (menu_id, col_type, oper_id, field_name)
+)
+GO

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Xunit;
@@ -196,6 +197,152 @@ namespace JalviNo.Tests.Site
             public override string GetUriPath() => _page;
             public override string GetPathInfo() => "";
             public override string MapPath(string path) => System.IO.Path.Combine(SiteHarness.SiteRoot, path.TrimStart('/'));
+        }
+
+        private static ProCode_Adm_SystemSetting OpenSystemSetting()
+        {
+            return Open<ProCode_Adm_SystemSetting>("SystemSetting.aspx", p => { Items(p, "ddlWeekType", "1", "2"); Items(p, "ddlDisMode", "1", "2", "3"); });
+        }
+
+        [Fact]
+        public void SystemSavesBatchAndServiceFeeKeepsTheBrandSchemeWhileBrandsHaveSubBrandsAndShowsThemAgain()
+        {
+            SetSys("brand_one_level_6bit", "0");
+            SetSys("FeatureYearSeason", "0");
+            bool feeItem = Query("SELECT item_no FROM t_bd_item_info WHERE item_no = 'ESHOPFWF'").Rows.Count > 0;
+            Exec("INSERT INTO t_bd_item_brand (item_brand, item_brandname) VALUES ('Q9', 'T5'), ('Q901', 'T5 sub')");
+            try
+            {
+                var page = OpenSystemSetting();
+                C<TextBox>(page, "txtSheetDate").Text = "45";
+                foreach (string r in new[] { "SheetFirstValibaleBatch", "ServiceFee", "BrandNo" })
+                {
+                    C<RadioButton>(page, "rdo" + r + "Y").Checked = true;
+                    C<RadioButton>(page, "rdo" + r + "N").Checked = false;
+                }
+                Click(page);
+
+                Assert.True(SiteHarness.ScriptContains(page, "现有品牌存在多级情况"));
+                Assert.True(SiteHarness.ScriptContains(page, "保存成功"));
+                Assert.Equal(new[] { "0", "45", "1", "1" }, new[] { Sys("brand_one_level_6bit"), Sys("Query_Day"), Sys("SheetFirstValibaleBatch"), Sys("service_fee_func") });
+                Assert.Equal("服务费", Query("SELECT item_name FROM t_bd_item_info WHERE item_no = 'ESHOPFWF'").Rows[0][0]);
+                Assert.Contains("系统设置|单据批次默认为最初的有效批次号|启用", Log());
+                Assert.DoesNotContain(Log(), l => l.StartsWith("系统设置|品牌一级六位"));
+
+                page = OpenSystemSetting();
+                Assert.True(C<RadioButton>(page, "rdoSheetFirstValibaleBatchY").Checked);
+                Assert.True(C<RadioButton>(page, "rdoServiceFeeY").Checked);
+                Assert.True(C<RadioButton>(page, "rdoBrandNoN").Checked);
+                Assert.Equal("45", C<TextBox>(page, "txtSheetDate").Text);
+            }
+            finally
+            {
+                Exec("DELETE FROM t_bd_item_brand WHERE item_brand IN ('Q9', 'Q901')");
+                if (!feeItem)
+                {
+                    Exec("DELETE FROM t_bd_item_info WHERE item_no = 'ESHOPFWF'");
+                }
+            }
+        }
+
+        [Fact]
+        public void SystemRefusesToTurnYearSeasonOnForTheFirstTimeWhileItemsCarryAttribute8()
+        {
+            Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'FeatureYearSeason'");
+            Exec("INSERT INTO t_bd_item_info (item_no, item_name, pro_code8) VALUES ('T5YS1', 'T5', '2026')");
+            try
+            {
+                var page = OpenSystemSetting();
+                C<RadioButton>(page, "rdoFeatureYearSeasonY").Checked = true;
+                C<RadioButton>(page, "rdoFeatureYearSeasonN").Checked = false;
+                Click(page);
+                Assert.True(SiteHarness.ScriptContains(page, "当前版本不支持启用年份季节功能"));
+                Assert.Null(Sys("FeatureYearSeason"));
+                Assert.Empty(Log());
+            }
+            finally
+            {
+                Exec("DELETE FROM t_bd_item_info WHERE item_no = 'T5YS1'");
+            }
+        }
+
+        [Fact]
+        public void SeamlessQueryTestsTheDatabaseStoresItsLoginEncryptedAndShowsItAgain()
+        {
+            var page = Open<JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet>("SeamlessQuerySet.aspx");
+            C<DropDownList>(page, "ddlDisMode").SelectedIndex = 1;
+            C<TextBox>(page, "txtIPAdress").Text = "127.0.0.1";
+            C<TextBox>(page, "txtPort").Text = "1433";
+            C<TextBox>(page, "txtUseName").Text = "sa";
+            C<TextBox>(page, "txtPassword").Text = "sa";
+            C<TextBox>(page, "txtServerName").Text = "jalvino";
+            Click(page);
+
+            Assert.Equal(C<DropDownList>(page, "ddlDisMode").Items[1].Value, Sys("sys_prodid"));
+            Assert.Equal("jalvino", Sys("prodid_svname"));
+            Assert.NotEqual("127.0.0.1", Sys("prodid_ip"));
+            Assert.Equal(new[] { "127.0.0.1", "1433", "sa", "sa" },
+                new[] { "prodid_ip", "prodid_port", "prodid_name", "prodid_pwd" }.Select(k => JalviNo.CalteNo.Common.PubClass.DESDecrypt(Sys(k))));
+
+            page = Open<JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet>("SeamlessQuerySet.aspx");
+            Assert.Equal(1, C<DropDownList>(page, "ddlDisMode").SelectedIndex);
+            Assert.Equal(Sys("prodid_ip"), C<TextBox>(page, "txtEncIP").Text);
+            Assert.Equal(TextBoxMode.Password, C<TextBox>(page, "txtIPAdress").TextMode);
+            Assert.Equal("jalvino", C<TextBox>(page, "txtServerName").Text);
+        }
+
+        [Fact]
+        public void SeamlessQueryRefusesAnIncompleteLoginAndAnUnreachableServer()
+        {
+            SetSys("prodid_svname", "old");
+            var page = Open<JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet>("SeamlessQuerySet.aspx");
+            C<TextBox>(page, "txtServerName").Text = "";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "数据库连接信息不全"));
+
+            page = Open<JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet>("SeamlessQuerySet.aspx");
+            foreach (var pair in new[] { ("txtIPAdress", "127.0.0.1"), ("txtPort", "1"), ("txtUseName", "sa"), ("txtPassword", "sa"), ("txtServerName", "jalvino") })
+            {
+                C<TextBox>(page, pair.Item1).Text = pair.Item2;
+            }
+            Click(page);
+            Assert.False(SiteHarness.ScriptContains(page, "保存成功"));
+            Assert.Equal("old", Sys("prodid_svname"));
+        }
+
+        [Fact]
+        public void OperatorStopListsOnlineConnectionsRefusesTheOwnSessionAndKicksAnother()
+        {
+            Exec("DELETE FROM t_sys_connection WHERE guid LIKE 'T5%'");
+            foreach (var c in new[] { ("T5G1", "T5A", "PC-A1"), ("T5G2", "T5B", "PC-B"), ("T5SELF", OperId, "PC-A2") })
+            {
+                Exec("INSERT INTO t_sys_connection (guid, branch_no, oper_id, ip_addr, login_time) VALUES (@g, '0001', @o, @ip, @t)",
+                    P("@g", c.Item1), P("@o", c.Item2), P("@ip", c.Item3), P("@t", System.DateTime.Now));
+            }
+            try
+            {
+                var page = Open<ProCode_Adm_OperatorStop>("OperatorStop.aspx");
+                JalviNo.CalteNo.PublicComponent.GlobalContext.Gvar.Current.OperGuid = "T5SELF";
+                var grid = C<EVMETOR.WebControlNew.GridViewEx>(page, "gvRpt");
+                C<TextBox>(page, "txtComputer").Text = "PC-A";
+                Click(page, "btnQuery_Click");
+                Assert.Equal(2, grid.RowCount);
+                Assert.Equal(new[] { "T5A", OperId }, grid.DtSource.Rows.Cast<System.Data.DataRow>().Select(r => r["oper_id"].ToString()).OrderBy(o => o));
+
+                C<TextBox>(page, "hidFlowId").Text = "T5SELF\t0001\t" + OperId;
+                Click(page, "btnDelect_Click");
+                Assert.True(SiteHarness.ScriptContains(page, "不能踢出当前账号"));
+
+                C<TextBox>(page, "hidFlowId").Text = "T5G1\t0001\tT5A";
+                Click(page, "btnDelect_Click");
+                Assert.True(SiteHarness.ScriptContains(page, "踢出成功"));
+                Assert.Equal(new[] { "T5SELF" }, grid.DtSource.Rows.Cast<System.Data.DataRow>().Select(r => r["guid"].ToString()));
+                Assert.Equal(new[] { "后台踢账号|操作员分店：0000,操作员oper_id:" + OperId + ",被踢账号分店：0001,被踢账号oper_id：T5A|踢出账号" }, Log());
+            }
+            finally
+            {
+                Exec("DELETE FROM t_sys_connection WHERE guid LIKE 'T5%'");
+            }
         }
     }
 }

@@ -151,5 +151,119 @@ namespace JalviNo.Tests.Site
             Assert.Equal("app1", C<TextBox>(page, "txtAppID").Text);
             Assert.Equal("tok", C<TextBox>(page, "txtToken").Text);
         }
+
+        [Fact]
+        public void DeliverySavesApprovalAreaBranchOptionsAndSheetDaysAndShowsThemAgain()
+        {
+            var page = Open<ProCode_DCM_DeliverySetting>("DeliverySetting.aspx");
+            C<RadioButton>(page, "rdoExchangeBrachY").Checked = true;
+            C<RadioButton>(page, "rdoExchangeBrachN").Checked = false;
+            C<RadioButton>(page, "rdoDeliveryOnlyAreaBranchY").Checked = true;
+            C<RadioButton>(page, "rdoDeliveryOnlyAreaBranchN").Checked = false;
+            C<CheckBox>(page, "cbxDY").Checked = false;
+            C<CheckBox>(page, "cbxDO").Checked = true;
+            C<CheckBox>(page, "cbxAP").Checked = false;
+            C<CheckBox>(page, "cbxExcept").Checked = true;
+            C<TextBox>(page, "txtDYSheetDate").Text = "07";
+            Click(page);
+
+            Assert.True(SiteHarness.ScriptContains(page, "保存成功"));
+            Assert.Equal(new[] { "1", "1/0/1/0/1", "7" }, new[] { Sys("trans_appr_hq"), Sys("only_show_areabranch"), Sys("dy_sheet_validday") });
+            Assert.Contains("配送设置|调拨时只显示当前区域门店：启用1/0/1/0/1|启用1/0/1/0/1", Log());
+            Assert.Contains("配送设置|要货单有效天数(天)：7|7", Log());
+
+            page = Open<ProCode_DCM_DeliverySetting>("DeliverySetting.aspx");
+            Assert.True(C<RadioButton>(page, "rdoExchangeBrachY").Checked);
+            Assert.True(C<RadioButton>(page, "rdoDeliveryOnlyAreaBranchY").Checked);
+            Assert.True(C<CheckBox>(page, "cbxDO").Checked && C<CheckBox>(page, "cbxExcept").Checked);
+            Assert.False(C<CheckBox>(page, "cbxDY").Checked);
+            Assert.Equal("7", C<TextBox>(page, "txtDYSheetDate").Text);
+        }
+
+        [Fact]
+        public void SaleSavesPriceOptionsAndTheFormattedRoundingLimitAndShowsThemAgain()
+        {
+            string[] moneyTypes = { "0", "1.0", "0.1", "0.5", "0.05", "0.9" };
+            var page = Open<ProCode_Rtm_SaleSetting>("SaleSetting.aspx", p => Items(p, "ddlMoneyType", moneyTypes));
+            C<RadioButton>(page, "rdoSpePriceSingleY").Checked = true;
+            C<RadioButton>(page, "rdoSpePriceSingleN").Checked = false;
+            C<DropDownList>(page, "ddlMoneyType").SelectedValue = "0.5";
+            C<TextBox>(page, "txtPosChgAmt").Text = "2.5";
+            C<CheckBox>(page, "chkCardNo").Checked = true;
+            Click(page);
+
+            Assert.Equal(new[] { "1", "0.5", "2.50" }, new[] { Sys("pos_speprice_single"), Sys("pos_dct_max"), Sys("pos_chg_amt") });
+            Assert.Contains("销售设置|抹零不允许超过：2.50|2.50", Log());
+
+            page = Open<ProCode_Rtm_SaleSetting>("SaleSetting.aspx", p => Items(p, "ddlMoneyType", moneyTypes));
+            Assert.True(C<RadioButton>(page, "rdoSpePriceSingleY").Checked);
+            Assert.Equal("0.5", C<DropDownList>(page, "ddlMoneyType").SelectedValue);
+            Assert.Equal("2.50", C<TextBox>(page, "txtPosChgAmt").Text);
+        }
+
+        [Fact]
+        public void SaleRefusesAnEmptyMemberSearchRange()
+        {
+            SetSys("pos_chg_amt", "1.00");
+            var page = Open<ProCode_Rtm_SaleSetting>("SaleSetting.aspx", p => Items(p, "ddlMoneyType", "0"));
+            foreach (string id in new[] { "chkCardID", "chkCardNo", "chkMobile", "chkTel", "chkVipName", "chkVipZJM" })
+            {
+                C<CheckBox>(page, id).Checked = false;
+            }
+            C<TextBox>(page, "txtPosChgAmt").Text = "9";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "至少需选择其中一项"));
+            Assert.Equal("1.00", Sys("pos_chg_amt"));
+            Assert.Empty(Log());
+        }
+
+        private static ProCode_Bas_ItemSetting OpenItemSetting()
+        {
+            return Open<ProCode_Bas_ItemSetting>("ProCode_Bas_ItemSetting.aspx", p =>
+            {
+                Items(p, "ddlItemNoPreType", "0", "1");
+                Items(p, "ddlPris", "0", "1", "2", "3");
+                Items(p, "ddlItemType", "1", "2", "3", "4", "5", "6");
+                Items(p, "ddlVipPriceNum", "0", "1", "2", "3", "4", "5");
+                Items(p, "ddlWsPriceNum", "0", "1", "2", "3", "4", "5", "6", "7", "8");
+            });
+        }
+
+        [Fact]
+        public void ItemSavesACustomAttributeAndTheJoinDieOutOptionAndShowsThemAgain()
+        {
+            var page = OpenItemSetting();
+            C<RadioButton>(page, "rdoItemTypeZDY1Y").Checked = true;
+            C<RadioButton>(page, "rdoItemTypeZDY1N").Checked = false;
+            C<TextBox>(page, "txtTypeName1").Text = " 颜色 ";
+            C<RadioButton>(page, "rdoItemDieOutWithJoinGroupY").Checked = true;
+            C<RadioButton>(page, "rdoItemDieOutWithJoinGroupN").Checked = false;
+            Click(page);
+
+            Assert.True(SiteHarness.ScriptContains(page, "保存成功"));
+            Assert.Equal(new[] { "1/颜色", "1" }, new[] { Sys("item_pro_code1"), Sys("join_h_item_dieout") });
+            Assert.Contains("商品设置|设置 -- 属性1,值为： 颜色 |启用", Log());
+
+            page = OpenItemSetting();
+            Assert.True(C<RadioButton>(page, "rdoItemTypeZDY1Y").Checked);
+            Assert.Equal("颜色", C<TextBox>(page, "txtTypeName1").Text);
+            Assert.True(C<RadioButton>(page, "rdoItemDieOutWithJoinGroupY").Checked);
+        }
+
+        [Fact]
+        public void ItemRefusesAnAttributeNameUsedTwice()
+        {
+            SetSys("item_pro_code2", "0");
+            var page = OpenItemSetting();
+            foreach (string n in new[] { "1", "2" })
+            {
+                C<RadioButton>(page, "rdoItemTypeZDY" + n + "Y").Checked = true;
+                C<RadioButton>(page, "rdoItemTypeZDY" + n + "N").Checked = false;
+                C<TextBox>(page, "txtTypeName" + n).Text = "尺码";
+            }
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "自定义属性名称【尺码】已重用"));
+            Assert.Equal("0", Sys("item_pro_code2"));
+        }
     }
 }

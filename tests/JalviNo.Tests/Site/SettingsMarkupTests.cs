@@ -27,6 +27,12 @@ namespace JalviNo.Tests.Site
         [InlineData("YZSystemSettingNew.aspx", typeof(ProCode_Weixin_YZSystemSettingNew))]
         [InlineData("PrivacySetting.aspx", typeof(JalviNo.CalteNo.Web.ProCode.Adm.PrivacySetting))]
         [InlineData("ProCode/Adm/ProCode_Adm_About.aspx", typeof(ProCode_Adm_About))]
+        [InlineData("DeliverySetting.aspx", typeof(ProCode_DCM_DeliverySetting))]
+        [InlineData("SaleSetting.aspx", typeof(ProCode_Rtm_SaleSetting))]
+        [InlineData("ProCode_Bas_ItemSetting.aspx", typeof(ProCode_Bas_ItemSetting))]
+        [InlineData("SystemSetting.aspx", typeof(ProCode_Adm_SystemSetting))]
+        [InlineData("SeamlessQuerySet.aspx", typeof(JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet))]
+        [InlineData("OperatorStop.aspx", typeof(ProCode_Adm_OperatorStop))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));

@@ -23,16 +23,21 @@ namespace JalviNo.Tests.Site
 
         static SettingsPage()
         {
-            // RightModule reads the site's NoRightPage setting; the test process's configuration (Mono's client
-            // configuration, whose app settings are rebuilt on each read) gets it from the site's Web.config.
-            if (System.Configuration.ConfigurationManager.AppSettings["NoRightPage"] == null)
+            // RightModule reads the site's NoRightPage setting and PubClass's DES helper its DesKey; the test process's
+            // configuration (Mono's client configuration, whose app settings are rebuilt on each read) gets them from the
+            // site's Web.config.
+            foreach (string key in new[] { "NoRightPage", "DesKey" })
             {
+                if (System.Configuration.ConfigurationManager.AppSettings[key] != null)
+                {
+                    continue;
+                }
                 var web = new System.Xml.XmlDocument();
                 web.Load(System.IO.Path.Combine(SiteHarness.SiteRoot, "Web.config"));
                 object system = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 var config = (System.Configuration.Configuration)system.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system);
-                ((System.Configuration.AppSettingsSection)config.GetSection("appSettings")).Settings.Add("NoRightPage",
-                    web.SelectSingleNode("/configuration/appSettings/add[@key='NoRightPage']/@value").Value);
+                ((System.Configuration.AppSettingsSection)config.GetSection("appSettings")).Settings.Add(key,
+                    web.SelectSingleNode("/configuration/appSettings/add[@key='" + key + "']/@value").Value);
             }
         }
 

@@ -16,5 +16,10 @@ namespace JalviNo.CalteNo.Domain.Admin.Contract
         /// 取系统参数值，参数不存在时返回默认值
         /// </summary>
         string GetSystemValByVarId(string varId, string defaultValue, bool refresh);
+
+        /// <summary>
+        /// 单据批次默认为最初的有效批次号（系统参数SheetFirstValibaleBatch为1）
+        /// </summary>
+        bool SheetFirstValibaleBatch();
     }
 }

@@ -36,10 +36,23 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
             return item;
         }
 
+        /// <summary>
+        /// 清除已读取的系统参数（设置页直接写表后调用，之后的读取从数据库重新取值）
+        /// </summary>
+        public static void ClearCache()
+        {
+            _items.Clear();
+        }
+
         public string GetSystemValByVarId(string varId, string defaultValue, bool refresh)
         {
             var item = GetSysteItemByVarId(varId, refresh);
             return item == null || item.sys_var_value == null ? defaultValue : item.sys_var_value;
+        }
+
+        public bool SheetFirstValibaleBatch()
+        {
+            return GetSystemValByVarId(SystemKeyConstants.SheetFirstValibaleBatch, "0", true).Trim() == "1";
         }
     }
 }

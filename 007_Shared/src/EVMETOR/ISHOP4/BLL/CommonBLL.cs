@@ -59,5 +59,19 @@ namespace EVMETOR.ISHOP4.BLL
             return DBHelper.GetData("SELECT grant_id AS GRANT_ID, buttons AS BUTTONS FROM t_sys_menu_buttons WHERE menu_id = @menu_id",
                 DBHelper.Param("@menu_id", menuId));
         }
+
+        /// <summary>
+        /// 服务费对应的特殊商品编号（不可删除）
+        /// </summary>
+        public const string ServiceFeeItemNo = "ESHOPFWF";
+
+        /// <summary>
+        /// 启用服务费管理时初始化服务费商品：没有时增加
+        /// </summary>
+        public static void initServiceFeeItem()
+        {
+            DBHelper.ExecuteNonQuery("INSERT INTO t_bd_item_info (item_no, item_name) SELECT @item_no, @item_name WHERE NOT EXISTS (SELECT 1 FROM t_bd_item_info WHERE item_no = @item_no)",
+                DBHelper.Param("@item_no", ServiceFeeItemNo), DBHelper.Param("@item_name", "服务费"));
+        }
     }
 }

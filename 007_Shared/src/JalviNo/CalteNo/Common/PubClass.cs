@@ -65,11 +65,58 @@ namespace JalviNo.CalteNo.Common
         }
 
         /// <summary>
+        /// 系统参数写表之后调用：清除系统参数服务已读取的值，使之后的读取取到新值
+        /// </summary>
+        public static void UpdateSql()
+        {
+            JalviNo.CalteNo.Domain.Admin.Implement.SysSettingService.ClearCache();
+        }
+
+        /// <summary>
+        /// 写花色尺码功能的系统参数：写表并清除系统参数服务已读取的值，功能开关即时生效
+        /// </summary>
+        public static bool SetSCSystemValue(string varId, string value)
+        {
+            bool ok = SetSystemValue(varId, value);
+            UpdateSql();
+            return ok;
+        }
+
+        /// <summary>
+        /// 写年份季节功能的系统参数：写表并清除系统参数服务已读取的值，功能开关即时生效
+        /// </summary>
+        public static bool SetYearSeasonSystemValue(string varId, string value)
+        {
+            bool ok = SetSystemValue(varId, value);
+            UpdateSql();
+            return ok;
+        }
+
+        /// <summary>
+        /// 是否已有商品填了自定义属性8或9（年份季节功能占用这两个属性）
+        /// </summary>
+        public static bool ExistsItemProCode8Or9()
+        {
+            return Convert.ToInt32(DBHelper.ExecuteScalar(
+                "SELECT COUNT(*) FROM t_bd_item_info WHERE ISNULL(pro_code8, '') <> '' OR ISNULL(pro_code9, '') <> ''")) > 0;
+        }
+
+        /// <summary>
         /// 删除系统参数
         /// </summary>
         public static bool DeleteSystemValue(string varId)
         {
             return DBHelper.ExecuteNonQuery("DELETE FROM t_sys_system WHERE sys_var_id = @id", DBHelper.Param("@id", varId)) > 0;
+        }
+        #endregion
+
+        #region 格式
+        /// <summary>
+        /// 按登录上下文的金额格式（系统参数MoneyMask）格式化金额，非数字按0
+        /// </summary>
+        public static string FormatAmount(object value)
+        {
+            return SIConverter.TryDec(value).ToString(PublicComponent.GlobalContext.Gvar.Current.AmountFormat);
         }
         #endregion
 
@@ -141,6 +188,11 @@ namespace JalviNo.CalteNo.Common
         /// </summary>
         public static string DESDecrypt(string text, string key)
         {
+            // 空文本（未保存过的值）解密为空串
+            if (string.IsNullOrEmpty(text))
+            {
+                return string.Empty;
+            }
             using (var des = CreateDes(key))
             using (var ms = new MemoryStream())
             {
