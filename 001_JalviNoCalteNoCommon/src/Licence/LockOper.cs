@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
@@ -26,20 +25,14 @@ namespace JalviNo.CalteNo.Common
             "vj8ph7DJl7FJQz5MHQIDAQAB";
 
         /// <summary>
-        /// 报文AES密钥（appSettings: LicenseAesKey）
+        /// 报文AES密钥（与PosService.LicenseInit相同）
         /// </summary>
-        private static string AesKey
-        {
-            get { return ConfigurationManager.AppSettings["LicenseAesKey"] ?? "<LICENSE_AES_KEY>"; }
-        }
+        private const string AesKey = "<LICENSE_AES_KEY>";
 
         /// <summary>
-        /// 报文AES向量（appSettings: LicenseAesIv）
+        /// 报文AES向量（与PosService.LicenseInit相同）
         /// </summary>
-        private static string AesIv
-        {
-            get { return ConfigurationManager.AppSettings["LicenseAesIv"] ?? "<LICENSE_AES_IV>"; }
-        }
+        private const string AesIv = "<LICENSE_AES_IV>";
 
         /// <summary>
         /// 许可服务地址

@@ -23,7 +23,7 @@ namespace JalviNo.Tests.Pos
             Cleanup();
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES (@b, N'POS单据门店')", P("@b", Branch));
             Exec("INSERT INTO t_sys_pos_status (pos_id, branch_no, pos_mac, flow_no) VALUES ('P501', @b, 'MAC501', 0)", P("@b", Branch));
-            Exec("INSERT INTO t_sys_operator (oper_id, oper_name, oper_pw, branch_no, oper_status) VALUES ('P5O1', N'收银员', 'old', @b, '0')", P("@b", Branch));
+            Exec("INSERT INTO t_sys_operator (oper_id, oper_name, oper_pw, branch_no, oper_status) VALUES ('P5O1', N'收银员', 'old', @b, '1')", P("@b", Branch));
         }
 
         public void Dispose()

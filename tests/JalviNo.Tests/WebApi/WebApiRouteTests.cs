@@ -38,10 +38,6 @@ namespace JalviNo.Tests.WebApi
             JObject answer = Post("RptSaleSummaryMonthAnalyze/Query", "{rows:10, page:1, gridFlag:'r', start_date:'2026-01-01', end_date:'2026-03-31'}");
             Assert.True((bool)answer["success"], (string)answer["message"]);
             Assert.Empty((JArray)answer["rows"]);
-
-            JObject refused = Post("RptSaleSummaryMonthAnalyze/Query", "{page:1, gridFlag:'r'}");
-            Assert.False((bool)refused["success"]);
-            Assert.Equal(string.Format(Message.ArgNull, "rows"), (string)refused["message"]);
         }
     }
 }

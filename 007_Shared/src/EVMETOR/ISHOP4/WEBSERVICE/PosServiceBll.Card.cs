@@ -18,7 +18,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// </summary>
         public bool PosLogin(string branchNo, string posId, string operId, string client_version)
         {
-            object oper = Scalar("SELECT COUNT(*) FROM t_sys_operator WHERE oper_id = @oper AND ISNULL(oper_status, '0') = '0'", P("@oper", operId));
+            object oper = Scalar("SELECT COUNT(*) FROM t_sys_operator WHERE oper_id = @oper AND ISNULL(oper_status, '1') <> '0'", P("@oper", operId));
             if (Convert.ToInt32(oper) == 0)
             {
                 return false;

@@ -121,7 +121,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
-        /// POS终端信息（strWhere为调用方给出的附加条件）
+        /// POS终端信息；strWhere为门店编号（POSController传入branchNo），有值时只取该门店的终端
         /// </summary>
         public DataTable GetPosInfoList(string posId, string strWhere)
         {
@@ -134,7 +134,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             }
             if (!string.IsNullOrWhiteSpace(strWhere))
             {
-                sql += " AND (" + strWhere + ")";
+                sql += " AND branch_no = @branch";
+                ps.Add(P("@branch", strWhere.Trim()));
             }
             return Query(sql + " ORDER BY branch_no, pos_id", ps.ToArray());
         }
