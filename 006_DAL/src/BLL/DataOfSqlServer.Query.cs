@@ -121,27 +121,7 @@ namespace BLL
         /// <param name="accNum">积分下限</param>
         public DataTable GetRemainderIntegral(int accNum)
         {
-            string bp = getBreakpo("t_rm_vip_info", "1");
-
-            StringBuilder sb = new StringBuilder();
-            sb.Append(" select ms.flow_id, v.card_id, v.card_no, v.vip_name, v.mobile, ");
-            sb.Append(" ISNULL(v.acc_num,0)-ISNULL(v.dec_num,0) as RemainderIntegral ");
-            sb.Append(" from mess_t_vip_message ms inner join t_rm_vip_info v on ms.card_id=v.card_id ");
-            sb.Append(" where ms.oper_type='R' and ms.send_flag='0' and v.card_status='0' ");
-            sb.Append(" and ISNULL(v.acc_num,0)-ISNULL(v.dec_num,0) >= @accNum ");
-            if (!string.IsNullOrEmpty(bp))
-            {
-                sb.Append(" and ms.flow_id>@point ");
-            }
-            sb.Append(" order by ms.flow_id ");
-
-            SqlParameter[] parms = new SqlParameter[] {
-                new SqlParameter("@accNum",accNum),
-                new SqlParameter("@point",bp)
-            };
-            ModSqlExecute mse = new ModSqlExecute();
-            mse.Add(new SqlTranParm { strSql = sb.ToString(), Parm = parms });
-            return mse.SelectData();
+            return GetQueuedVipByAcc("R", "1", "ISNULL(v.acc_num,0)-ISNULL(v.dec_num,0)", "RemainderIntegral", accNum);
         }
 
         /// <summary>
@@ -150,13 +130,22 @@ namespace BLL
         /// <param name="accNum">积分下限</param>
         public DataTable GetObjpoAllList5(int accNum)
         {
-            string bp = getBreakpo("t_rm_vip_info", "2");
+            return GetQueuedVipByAcc("9", "2", "ISNULL(v.acc_num,0)", "acc_num", accNum);
+        }
+
+        /// <summary>
+        /// 某类积分通知的待发消息中，积分（accExpr）不低于 accNum 的会员；断点记在 t_rm_vip_info 的 breakType 类型下
+        /// </summary>
+        private DataTable GetQueuedVipByAcc(string operType, string breakType, string accExpr, string accAlias, int accNum)
+        {
+            string bp = getBreakpo("t_rm_vip_info", breakType);
 
             StringBuilder sb = new StringBuilder();
-            sb.Append(" select ms.flow_id, v.card_id, v.card_no, v.vip_name, v.mobile, ISNULL(v.acc_num,0) as acc_num ");
+            sb.Append(" select ms.flow_id, v.card_id, v.card_no, v.vip_name, v.mobile, ");
+            sb.Append(" " + accExpr + " as " + accAlias + " ");
             sb.Append(" from mess_t_vip_message ms inner join t_rm_vip_info v on ms.card_id=v.card_id ");
-            sb.Append(" where ms.oper_type='9' and ms.send_flag='0' and v.card_status='0' ");
-            sb.Append(" and ISNULL(v.acc_num,0) >= @accNum ");
+            sb.Append(" where ms.oper_type=@operType and ms.send_flag='0' and v.card_status='0' ");
+            sb.Append(" and " + accExpr + " >= @accNum ");
             if (!string.IsNullOrEmpty(bp))
             {
                 sb.Append(" and ms.flow_id>@point ");
@@ -164,6 +153,7 @@ namespace BLL
             sb.Append(" order by ms.flow_id ");
 
             SqlParameter[] parms = new SqlParameter[] {
+                new SqlParameter("@operType",operType),
                 new SqlParameter("@accNum",accNum),
                 new SqlParameter("@point",bp)
             };

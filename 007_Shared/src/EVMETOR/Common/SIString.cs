@@ -1,15 +1,15 @@
-using System;
+using JalviNo.CalteNo.Common;
 
 namespace EVMETOR.Common
 {
     /// <summary>
-    /// 字符串转换（转换失败时返回默认值）
+    /// 字符串转换（转换失败时返回默认值；转换本身由 SIConverter 完成）
     /// </summary>
     public static class SIString
     {
         public static string TryStr(object value)
         {
-            return value == null || value == DBNull.Value ? string.Empty : value.ToString();
+            return SIConverter.TryStr(value);
         }
 
         /// <summary>
@@ -17,8 +17,7 @@ namespace EVMETOR.Common
         /// </summary>
         public static int TryInt(this string value, int defaultValue = 0)
         {
-            int result;
-            return int.TryParse((value ?? string.Empty).Trim(), out result) ? result : defaultValue;
+            return SIConverter.TryInt(value, defaultValue);
         }
 
         /// <summary>
@@ -26,7 +25,7 @@ namespace EVMETOR.Common
         /// </summary>
         public static int TryInt(object value, int defaultValue = 0)
         {
-            return TryInt(TryStr(value), defaultValue);
+            return SIConverter.TryInt(value, defaultValue);
         }
 
         /// <summary>
@@ -34,8 +33,7 @@ namespace EVMETOR.Common
         /// </summary>
         public static decimal TryDec(string value, decimal defaultValue = 0)
         {
-            decimal result;
-            return decimal.TryParse((value ?? string.Empty).Trim(), out result) ? result : defaultValue;
+            return SIConverter.TryDec(value, defaultValue);
         }
 
         /// <summary>
@@ -43,7 +41,7 @@ namespace EVMETOR.Common
         /// </summary>
         public static string DESDecrypt(string text)
         {
-            return JalviNo.CalteNo.Common.PubClass.DESDecrypt(text);
+            return PubClass.DESDecrypt(text);
         }
     }
 }
