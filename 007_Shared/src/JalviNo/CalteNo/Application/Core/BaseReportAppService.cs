@@ -186,6 +186,54 @@ namespace JalviNo.CalteNo.Application.Core
             return property == null ? null : property.Name;
         }
 
+        /// <summary>
+        /// 按条件（日期 start_date/end_date 含当天、分店 branch_no、登录范围、汇总时间）组出条件，以 WHERE 开头
+        /// </summary>
+        /// <param name="alias">数据的别名（含 oper_date、branch_no 列）</param>
+        protected static string DateBranchWhere(string alias, Dictionary<string, JToken> dicParams, string branchNo, string tradeType, bool isAreaLogin,
+            string areaNo, DateTime? reportTime, List<SqlParameter> parameters)
+        {
+            string where = " WHERE 1 = 1";
+            DateTime? startDate = ParamDate(dicParams, "start_date");
+            if (startDate.HasValue)
+            {
+                where += " AND " + alias + ".oper_date >= @start_date";
+                parameters.Add(new SqlParameter("@start_date", startDate.Value.Date));
+            }
+            DateTime? endDate = ParamDate(dicParams, "end_date");
+            if (endDate.HasValue)
+            {
+                where += " AND " + alias + ".oper_date < @end_date";
+                parameters.Add(new SqlParameter("@end_date", endDate.Value.Date.AddDays(1)));
+            }
+            string filterBranch = ParamStr(dicParams, "branch_no");
+            if (!string.IsNullOrEmpty(filterBranch) && filterBranch != "ALL")
+            {
+                where += " AND " + alias + ".branch_no = @branch_no";
+                parameters.Add(new SqlParameter("@branch_no", filterBranch));
+            }
+            if (reportTime.HasValue)
+            {
+                where += " AND " + alias + ".oper_date <= @report_time";
+                parameters.Add(new SqlParameter("@report_time", reportTime.Value));
+            }
+            return where + BranchScopeSql(alias + ".branch_no", branchNo, tradeType, isAreaLogin, areaNo, parameters);
+        }
+
+        /// <summary>
+        /// 等于条件（条件有值时）
+        /// </summary>
+        protected static string EqualWhere(string column, string key, Dictionary<string, JToken> dicParams, List<SqlParameter> parameters)
+        {
+            string value = ParamStr(dicParams, key);
+            if (string.IsNullOrEmpty(value))
+            {
+                return string.Empty;
+            }
+            parameters.Add(new SqlParameter("@" + key, value));
+            return " AND " + column + " = @" + key;
+        }
+
         private static bool IsNumeric(Type type)
         {
             Type t = Nullable.GetUnderlyingType(type) ?? type;

@@ -1,0 +1,25 @@
+namespace JalviNo.CalteNo.Application.Wsm
+{
+    /// <summary>
+    /// 过期订货会查询 的报表行
+    /// </summary>
+    public class RptExpiredOrderQueryDTO : WsmOrderRow
+    {
+        /// <summary>单号</summary>
+        public string sheet_no { get; set; }
+        /// <summary>单据日期（yyyy-MM-dd）</summary>
+        public string oper_date { get; set; }
+        /// <summary>有效期（yyyy-MM-dd）</summary>
+        public string valid_date { get; set; }
+        /// <summary>客户编号</summary>
+        public string supcust_no { get; set; }
+        /// <summary>客户名称</summary>
+        public string sup_name { get; set; }
+        /// <summary>商品编号</summary>
+        public string item_no { get; set; }
+        /// <summary>商品名称</summary>
+        public string item_name { get; set; }
+        /// <summary>汇总键（各维度编号以|相连）</summary>
+        public string group_key { get; set; }
+    }
+}
