@@ -20,7 +20,8 @@ CREATE TABLE t_bd_item_brand (
 GO
 CREATE TABLE t_bd_supcust_info (
     supcust_no varchar(20) NOT NULL PRIMARY KEY,
-    sup_name nvarchar(100) NULL
+    sup_name nvarchar(100) NULL,
+    supcust_clsno varchar(20) NULL
 )
 GO
 CREATE TABLE t_bd_item_info (
@@ -29,7 +30,8 @@ CREATE TABLE t_bd_item_info (
     item_clsno varchar(20) NULL,
     item_brand varchar(20) NULL,
     main_supcust varchar(20) NULL,
-    sale_price decimal(18, 4) NULL
+    sale_price decimal(18, 4) NULL,
+    commission_rate decimal(18, 4) NULL
 )
 GO
 -- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.
@@ -67,14 +69,19 @@ CREATE TABLE t_im_branch_stock (
     cost_price decimal(18, 4) NULL
 )
 GO
--- Sheets: trans_no DO delivery out, PO purchase order, SS store requisition; approve_flag 1 approved, order_status 2 finished.
+-- Sheets: trans_no DO delivery out, PO purchase order, SS store requisition (in wholesale: the order-meeting order), SO wholesale
+-- sale, RI wholesale return; approve_flag 1 approved, order_status 2 finished, stop_flag 1 stopped.
 CREATE TABLE t_pm_sheet_master (
     sheet_no varchar(30) NOT NULL PRIMARY KEY,
     trans_no varchar(10) NULL,
     branch_no varchar(20) NULL,
     approve_flag char(1) NULL,
     order_status char(1) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    sale_man varchar(20) NULL,
+    delivery_status char(1) NULL,
+    valid_date datetime NULL,
+    stop_flag char(1) NULL
 )
 GO
 CREATE TABLE t_pm_sheet_detail (
@@ -82,7 +89,8 @@ CREATE TABLE t_pm_sheet_detail (
     item_no varchar(30) NOT NULL,
     order_qnty decimal(18, 4) NULL,
     real_qnty decimal(18, 4) NULL,
-    item_price decimal(18, 4) NULL
+    item_price decimal(18, 4) NULL,
+    cost_price decimal(18, 4) NULL
 )
 GO
 -- Supplier account: trans_type JH purchase, TH return, FK payment, YF prepayment, YK prepayment used; pay_date is when a purchase falls due.
