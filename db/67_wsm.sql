@@ -1,7 +1,7 @@
 -- Tables of the wholesale reports (005 Wsm). The sheets (SO, RI, SS) are t_pm_sheet_master / t_pm_sheet_detail of
 -- 40_reports.sql, customers t_bd_supcust_info (supcust_flag C), salesmen t_rm_saleman, commission rates t_bd_item_info.
 
--- Branch areas (t_bd_branch_info.branch_clsno).
+-- Branch areas (t_bd_branch_info.branch_clsno); codes are graded, a child starts with its parent's code.
 CREATE TABLE t_bd_branch_area (
     branch_clsno varchar(20) NOT NULL PRIMARY KEY,
     branch_clsname nvarchar(100) NULL

@@ -23,10 +23,13 @@ namespace JalviNo.CalteNo.Application.Wsm
         /// <summary>维度的编号列（单维度报表的默认排序）</summary>
         public string Key { get; private set; }
 
+        /// <summary>SELECT 中的列（含别名）</summary>
         public string Select { get; private set; }
 
+        /// <summary>GROUP BY 的表达式</summary>
         public string GroupBy { get; private set; }
 
+        /// <summary>需要的关联表（以 LEFT JOIN 开头，没有时为空串）</summary>
         public string Join { get; private set; }
 
         /// <summary>分店</summary>
