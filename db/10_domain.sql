@@ -61,6 +61,7 @@ CREATE TABLE t_rm_vip_info (
     saleman_id varchar(20) NULL,
     referrer_id varchar(30) NULL,
     oper_date datetime NULL,
+    modify_date datetime NULL,
     vip_date datetime NULL
 )
 GO

@@ -65,6 +65,7 @@ CREATE TABLE t_rm_vip_info_spec_mombaby (
     baby_sex char(1) NULL,
     baby_birthday datetime NULL,
     due_date datetime NULL,
+    modify_date datetime NULL,
     memo nvarchar(200) NULL
 )
 GO
@@ -94,6 +95,7 @@ CREATE TABLE t_pm_promotion_plan (
     item_no varchar(30) NULL,
     branch_no varchar(20) NULL,
     begin_date datetime NULL,
+    modify_date datetime NULL,
     end_date datetime NULL
 )
 GO
@@ -162,6 +164,7 @@ CREATE TABLE t_rm_vip_spec_set (
     save_amt decimal(18, 2) NULL,
     give_amt decimal(18, 2) NULL,
     begin_date datetime NULL,
+    modify_date datetime NULL,
     end_date datetime NULL
 )
 GO

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace JalviNo.CalteNo.Common
 {
@@ -18,6 +20,23 @@ namespace JalviNo.CalteNo.Common
                 return string.Empty;
             }
             return Convert.ToBase64String(File.ReadAllBytes(path));
+        }
+
+        /// <summary>
+        /// 文件内容的MD5值（32位小写十六进制）
+        /// </summary>
+        public static string GetFileMD5(string path)
+        {
+            using (var md5 = MD5.Create())
+            using (FileStream fs = File.OpenRead(path))
+            {
+                var sb = new StringBuilder();
+                foreach (byte b in md5.ComputeHash(fs))
+                {
+                    sb.Append(b.ToString("x2"));
+                }
+                return sb.ToString();
+            }
         }
     }
 }

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="EVMETOR.ISHOP4.WEBSERVICE.DownloadService, JalviNo.Web" %>
