@@ -81,6 +81,43 @@ namespace JalviNo.Tests.PosDownload
         }
 
         [Fact]
+        public void CheckValuesAndChangeCountsFollowTheItems()
+        {
+            Exec("UPDATE t_bd_item_info SET modify_date = @d WHERE item_no LIKE 'D13%'", P("@d", new DateTime(2099, 1, 2)));
+            Exec("INSERT INTO t_bd_item_info (item_no, item_name) VALUES ('D13I3', 'D13I3')");
+            DownloadService service = DownloadHarness.NewService();
+
+            Assert.Equal(2, service.GetAddDownDataNum(Branch, Pos, new System.Collections.ArrayList { "t_bd_item_info,20990101000000000" }));
+            Assert.True(service.UpdateItemFlag());
+            Assert.NotEqual(DBNull.Value, Query("SELECT modify_date FROM t_bd_item_info WHERE item_no = 'D13I3'").Rows[0][0]);
+
+            t_sys_chk_value check = service.GetCheckValue(Branch);
+            Assert.Equal(Convert.ToInt32(Query("SELECT COUNT(*) FROM t_bd_item_info").Rows[0][0]), check.item_num);
+            Assert.Equal(service.GetMaxTS("t_bd_item_info"), check.item_ts);
+            Assert.False(service.IsCmData(Branch, Pos, "t_bd_item_info", long.Parse(check.item_ts)));
+        }
+
+        [Fact]
+        public void PicturesChangedAfterTheTimeStampArePackedAndListed()
+        {
+            string photo = Path.Combine(DownloadHarness.Root, "Photo");
+            Directory.CreateDirectory(photo);
+            File.WriteAllText(Path.Combine(photo, "D13old.jpg"), "old");
+            File.SetLastWriteTime(Path.Combine(photo, "D13old.jpg"), new DateTime(2020, 1, 1));
+            File.WriteAllText(Path.Combine(photo, "D13new.jpg"), "new");
+            DownloadService service = DownloadHarness.NewService();
+
+            string answer = service.GetDataPic(Branch, Pos, 20250101000000000);
+
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(Path.Combine(DownloadHarness.ZipFold, answer.Substring(32))))
+            {
+                Assert.Equal(new[] { "D13new.jpg" }, zip.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Select(e => e.Name).Where(n => n.StartsWith("D13")).ToArray());
+            }
+            Assert.Contains("~/Photo/D13old.jpg", service.GetFileListByPic().Split(','));
+            Directory.Delete(photo, true);
+        }
+
+        [Fact]
         public void PricePackageHoldsOnlyTheBranchRowsChangedAfterTheGivenTime()
         {
             Exec("INSERT INTO t_bd_branch_price (branch_no, item_no, sale_price, modify_date) VALUES (@b, 'D13I1', 4, @old), (@b, 'D13I2', 4.5, @new), ('D13C', 'D13I1', 3, @new)",

@@ -225,13 +225,12 @@ namespace EVMETOR.ISHOP4.BLL
         /// </summary>
         public t_sys_chk_value GetCheckValue(string branchNo)
         {
-            var b = new Func<SqlParameter>(() => DBHelper.Param("@branch", branchNo));
             return new t_sys_chk_value
             {
                 branch_no = branchNo,
                 item_num = Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_bd_item_info")),
                 barcode_num = Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_bd_item_barcode")),
-                price_num = Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_bd_branch_price WHERE branch_no = @branch", b())),
+                price_num = Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_bd_branch_price WHERE branch_no = @branch", DBHelper.Param("@branch", branchNo))),
                 vip_num = Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_rm_vip_info")),
                 item_ts = GetMaxTS("t_bd_item_info")
             };
