@@ -31,6 +31,8 @@ CREATE TABLE t_rm_vip_info (
     card_no varchar(30) NULL,
     card_type varchar(20) NULL,
     card_status char(1) NULL,
+    com_flag char(1) NULL,
+    com_branch varchar(20) NULL,
     branch_no varchar(20) NULL,
     vip_name nvarchar(50) NULL,
     vip_tel varchar(30) NULL,

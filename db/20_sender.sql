@@ -71,12 +71,14 @@ CREATE TABLE t_rm_payflow (
 GO
 CREATE TABLE t_rm_saleflow (
     flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    ret_flow_no varchar(30) NULL,
     flow_no varchar(30) NULL
 )
 GO
 -- Stored-value card list: oper_type 1 recharge, 5 payment
 CREATE TABLE t_rm_vip_savelist (
     flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    voucher_no varchar(30) NULL,
     card_id varchar(30) NULL,
     flow_no varchar(30) NULL,
     oper_type char(1) NULL,
@@ -114,6 +116,9 @@ GO
 -- Deposits (sell_way A) and pick-ups (B)
 CREATE TABLE t_rm_tend_luggage_info (
     com_no int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    cust_name nvarchar(50) NULL,
+    cust_tel varchar(30) NULL,
+    reason_no varchar(20) NULL,
     flow_id int NULL,
     flow_no varchar(30) NULL,
     card_id varchar(30) NULL,

@@ -7,11 +7,19 @@ namespace JalviNo.CalteNo.Common
     {
         public bool Success { get; set; }
 
+        public bool IsSuccess { get { return Success; } }
+
         public string Message { get; set; }
 
         public static ExecuteResult Excute(bool success, string message = "")
         {
             return new ExecuteResult { Success = success, Message = message };
+        }
+
+        /// <summary>带上数据的同一结果</summary>
+        public ExecuteResult<T> SetData<T>(T data)
+        {
+            return new ExecuteResult<T> { Success = Success, Message = Message, Data = data };
         }
     }
 }

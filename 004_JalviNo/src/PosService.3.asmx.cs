@@ -4,6 +4,7 @@ using System.Web;
 using System.Web.Services;
 using System.Data;
 using JalviNo.CalteNo.Infrastructure.Logging;
+using JalviNo.CalteNo.Common;
 using EVMETOR.ISHOP4.WEBSERVICE;
 using JalviNo.CalteNo.Domain;
 using EVMETOR.ISHOP4.BLL;

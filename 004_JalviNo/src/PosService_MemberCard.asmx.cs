@@ -11,9 +11,6 @@ using Infrastructure = JalviNo.CalteNo.Infrastructure;
 /// <summary>
 /// PosService 的摘要说明
 /// </summary>
-[WebService(Namespace = "http://pos-service.example/")]
-[WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
-[System.ComponentModel.ToolboxItem(false)]
 public partial class PosService : System.Web.Services.WebService
 {
     /// <summary>
@@ -21,7 +18,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="cardid"></param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public decimal GetResidualAmtByVip(string cardid)
     {
@@ -46,7 +43,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="branchNo">门店</param>
     /// <param name="itemNo">商品编码</param>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public string GetItemStockQtyWithGeneral(string branchNo, string itemNo)
     {
@@ -60,7 +57,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="branchNo">门店</param>
     /// <param name="itemNo">商品编码</param>
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public string GetItemStockQtyWithGeneralComb(string branchNo, string itemNo)
     {
         return string.Empty;
@@ -71,7 +68,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="branchNo">门店</param>
     /// <param name="itemNo">商品编码</param>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public string GetItemStockQtyWithGeneralTurnGoodPart(string branchNo, string itemNo)
     {
@@ -83,7 +80,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="branchNo">门店编码</param>
     /// <param name="itemNo">商品编码</param>
     /// <returns>大于0 可以售卖  小于0 库存不足</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public decimal GetItemStockQty(string branchNo, string itemNo)
     {
@@ -102,7 +99,7 @@ public partial class PosService : System.Web.Services.WebService
         }
     }
 
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public decimal GetItemBarcodeStockQty(string branchNo, string itemNo, string barcode)
     {
@@ -121,14 +118,14 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="itemNo">品号</param>
     /// <param name="barcode">条码</param>
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public string GetItemBarcodeRealStockQtyWithTurnGoodPart(string branchNo, string itemNo, string barcode)
     {
         return string.Empty;
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public string GetItemBarcodeRealStockQty(string branchNo, string itemNo, string barcode)
     {
         return string.Empty;
@@ -159,7 +156,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="branchNo">门店编码</param>
     /// <param name="itemNo">商品编码</param>
     /// <returns>日销售数量</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public decimal GetItemDaysum(string branchNo, string itemNo)
     {
@@ -183,7 +180,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="cardNo">会员卡卡号</param>
     /// <returns>-1：会员卡不存在；0：会员还可用；1：会员过期；2：会员停止使用；3：会员卡所在的门店不允许使用；4、会员暂停使用</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public int CheckVipExistByCardNo(string cardNo, bool isSav)
     {
@@ -207,7 +204,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="strInput"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public int CheckVipExistByOther(string strInput, bool isSav)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -230,7 +227,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="strInput"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public string GetVipIDByOther(string strInput, bool isSav)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -249,7 +246,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public DataTable GetVipListByCardNo(string cardNo)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -274,7 +271,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="strInput"></param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetVipListByOther(string strInput, bool isSav)
     {
@@ -297,7 +294,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public DataTable GetVipTypeInfo(string strNo)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -329,7 +326,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="operId">操作员编码</param>
     /// <param name="flowNo">会员卡流水号</param>
     /// <returns>true：成功；false：失败</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public bool UpdateVipInfo(string cardId, string cardNo, string cardType, decimal remainAcc, decimal decNum, string branchNo, string operId, string memo, string flowNo)
     {
@@ -353,7 +350,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="flowNo"></param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     [WebMethod]
     public decimal GetBillSaleAmt(string branchNo, string flowNo)
     {
@@ -377,7 +374,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="bMaxOrMin">true:获取最大值，false:获取最小值</param>
     /// <returns>最大值或者最小值</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     [WebMethod]
     public string GetHistoryFlowNo(bool bMaxOrMin, string branchNo, string posId, string flowNo)
     {
@@ -401,7 +398,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="bMaxOrMin">true:获取最大值，false:获取最小值</param>
     /// <returns>最大值或者最小值</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     [WebMethod]
     public string GetHistoryFlowNoOrMobile(bool bMaxOrMin, string branchNo, string posId, string flowNo, string mobile)
     {
@@ -421,7 +418,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public decimal SavCardPlusAmt(string branchNo, bool isManageByArea, string cardId,
         string cardNo, string password, decimal payAmt, bool bPayNeedPass, string flowNO, string cashierNo,
@@ -444,7 +441,7 @@ public partial class PosService : System.Web.Services.WebService
         }
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public decimal SavCardPlusAmt2(string branchNo, bool isManageByArea, string cardId,
         string cardNo, string password, decimal payAmt, bool bPayNeedPass, string flowNO, string cashierNo,
@@ -466,7 +463,7 @@ public partial class PosService : System.Web.Services.WebService
         }
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public string LastFlowNoWithVipPLUSSale(string cardId)
     {
@@ -477,7 +474,7 @@ public partial class PosService : System.Web.Services.WebService
                 });
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public decimal SavCardAddAmt(string branchNo, bool isManageByArea, string cardId,
         string cardNo, decimal addAmt, string flowNO, string cashierN0, int oriPayNum, bool bIsStudy, string payCardNum, DataTable dtTendVipInfo, ref string mess)
@@ -498,7 +495,7 @@ public partial class PosService : System.Web.Services.WebService
             pb = null;
         }
     }
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public decimal SavCardAddAmt2(string branchNo, bool isManageByArea, string cardId,
       string cardNo, decimal addAmt, string flowNO, string cashierN0, int oriPayNum, bool bIsStudy, string payCardNum, DataSet ds, ref string mess)
@@ -523,7 +520,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="payAmt">已经付款的金额(如：1000.00)</param>
     /// <returns>返回true:表示该流水已付款，false:表示该流水目前未付款</returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public bool CheckSavPay(string flowNO, string payList, decimal payAmt)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -542,7 +539,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     public decimal SavCardRerutnAddAmt(string branchNo, bool isManageByArea, string cardId, string cardNo,
         decimal addAmt, string flowNO, string cashierN0, bool bIsStudy, string payCardNum, DataTable dtTendVipInfo, ref string mess)
     {
@@ -561,7 +558,7 @@ public partial class PosService : System.Web.Services.WebService
             pb = null;
         }
     }
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PLUSSale)]
+    [TraceAttribute(TraceLevel = TraceLevel.PLUSSale)]
     [WebMethod]
     public decimal SavCardRerutnAddAmt2(string branchNo, bool isManageByArea, string cardId, string cardNo,
         decimal addAmt, string flowNO, string cashierN0, bool bIsStudy, string payCardNum, DataSet ds, ref string mess)
@@ -589,7 +586,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="isStore"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public decimal GetVipCurConsumeAcc(DataSet dataset, bool isStore)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -620,7 +617,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="vip_no"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public decimal GetLastVipPrice(string item_no, string vip_no)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -644,7 +641,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="sheetNO"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public bool IsTendSheetNO(string sheetNO)
     {
         PosServiceBll pb = new PosServiceBll();
@@ -668,7 +665,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="sheetNO"></param>
     /// <param name="cardID"></param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public bool IsTendVipSheetNO(string sheetNO, string cardID)
     {
@@ -689,7 +686,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public bool ReturnTend(string branchNo, string flowNo, string cashierNo, string saleMan, string cardId, string cardNo, DataTable dtTendVipInfo)
     {
 
@@ -713,7 +710,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="card_id">会员卡号</param>
     /// <returns>大礼包明细</returns>
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetSaleTendItem(string card_id)
     {
@@ -739,7 +736,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="rdm_no">券号</param>
     /// <returns>对应流水号</returns>
-    [TraceAttribute(TraceLevel = JalviNo.CalteNo.Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     [WebMethod]
     public string GetFlowNo(string rdm_no, bool bf)
     {
@@ -764,7 +761,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="voucherNo">凭证号</param>
     /// <returns>流水号</returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public string GetFlowNoByVoucherNo(string voucherNo)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -789,7 +786,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="dt"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public bool SaveFJYBill(DataTable dt)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -810,7 +807,7 @@ public partial class PosService : System.Web.Services.WebService
     #region 行李托运
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public DataTable SavePosLuggage(DataSet ds, bool isJC, string returnflow, string reasonNo)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -833,7 +830,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="flow_no"></param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     [WebMethod]
     public DataTable GetPosLuggageJTHByFlowNo(string flow_no)
     {
@@ -859,7 +856,7 @@ public partial class PosService : System.Web.Services.WebService
     #region 客订
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public bool SavePosCusOrder(DataSet ds)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -878,7 +875,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public bool SavePosCusAmt(DataSet ds)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -897,7 +894,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public DataTable GetPosCusOrder(string flow_no, string branchNo)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -916,7 +913,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public bool ReturnPosCusOrder(string newFlowNo, string oldFlowNo, string branchNo, string operId, string counterNo, string saleMan, decimal orderAmt, string checkdata)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -935,7 +932,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.PAY)]
+    [TraceAttribute(TraceLevel = TraceLevel.PAY)]
     public bool ReturnPosCusOrderWithPayWay(string newFlowNo, string oldFlowNo, string branchNo, string operId, string counterNo, string saleMan, decimal orderAmt, ref string payWay, string payCard, string checkdata)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -955,7 +952,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public bool UpdateCusOrder(string newFlowNo, string oldFlowNo, DateTime outDate)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -984,7 +981,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="itemSn">序列号</param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public bool IsExistItemSn(string itemNo, string itemSn)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -1000,7 +997,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="returnSrcFlowNo"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.ITEM)]
+    [TraceAttribute(TraceLevel = TraceLevel.ITEM)]
     public bool IsExistItemSnForReturn(string itemNo, string itemSn, string returnSrcFlowNo)//返回商品编号和序列号是否存在
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -1012,7 +1009,7 @@ public partial class PosService : System.Web.Services.WebService
 
     #region 大礼包
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetTendVipInfo(string cardId)
     {
@@ -1027,7 +1024,7 @@ public partial class PosService : System.Web.Services.WebService
     /// </summary>
     /// <param name="cardId">会员ID</param>
     /// <returns></returns>
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetTendVipInfoOfSearch(string cardId, string condition)
     {
@@ -1037,7 +1034,7 @@ public partial class PosService : System.Web.Services.WebService
         return dt;
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetAllTendVipInfo(string cardId)
     {
@@ -1047,7 +1044,7 @@ public partial class PosService : System.Web.Services.WebService
         return dt;
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetAllTendItemInfo(string flowNo)
     {
@@ -1061,7 +1058,7 @@ public partial class PosService : System.Web.Services.WebService
     #endregion 大礼包
 
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetListVipHealthInfo(string cardId)
     {
@@ -1081,7 +1078,7 @@ public partial class PosService : System.Web.Services.WebService
     }
 
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public DataTable GetListVipCard(string cardNo, bool isManageByArea, int vipFlag, string vipAccDctType, string branchNo, bool IsLike, string likeRange, bool isAll = false)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();
@@ -1099,7 +1096,7 @@ public partial class PosService : System.Web.Services.WebService
         }
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetListVipCardAlone(string cardNo, bool isManageByArea, int vipFlag, string vipAccDctType, string branchNo, bool IsLike, string likeRange, bool isAll = false)
     {
@@ -1119,7 +1116,7 @@ public partial class PosService : System.Web.Services.WebService
 
     }
 
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     [WebMethod]
     public DataTable GetSingleVipCard(string cardId, bool isManageByArea, int vipFlag, string vipAccDctType, string branchNo)
     {
@@ -1145,7 +1142,7 @@ public partial class PosService : System.Web.Services.WebService
     /// <param name="vipType"></param>
     /// <returns></returns>
     [WebMethod]
-    [TraceAttribute(TraceLevel = Infrastructure.TraceLevel.VIP)]
+    [TraceAttribute(TraceLevel = TraceLevel.VIP)]
     public DataTable GetVipTypeClsDiscount(string vipType)
     {
         EVMETOR.ISHOP4.WEBSERVICE.PosServiceBll pb = new PosServiceBll();

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using EVMETOR.ISHOP4.WEBSERVICE.Model;
+
+namespace EVMETOR.ISHOP4.WEBSERVICE
+{
+    /// <summary>
+    /// POS的计次套卡业务：已购套卡、可升级套卡、套卡项目、升级、转让方案、套卡协议单的修改、审核与删除
+    /// </summary>
+    public partial class PosServiceBll
+    {
+        private const string PackageSheetColumns = "s.sheet_no, s.package_no, p.package_name, s.card_id, s.tel_no, s.cust_no, s.cust_name, s.branch_no, s.sheet_amt, s.approve_flag, s.oper_id, s.memo, s.oper_date";
+        private const string PackageSheetFrom = " FROM t_rm_vip_stored_package s LEFT JOIN t_rm_vip_packageinfo p ON p.package_no = s.package_no ";
+
+        /// <summary>会员已购（已审核）的套卡协议单</summary>
+        public DataTable GetJiCiPackageBought(string branchNo, string cardId)
+        {
+            return Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE s.card_id = @card AND s.approve_flag = '1' AND (@branch = '' OR s.branch_no = @branch) ORDER BY s.oper_date DESC",
+                P("@card", cardId), P("@branch", branchNo ?? ""));
+        }
+
+        /// <summary>
+        /// 套卡协议单sheetNo可升级到的套卡：门店可用、已审核、金额不低于原单金额与minMoney（表Packages），附原单（表Sheet）
+        /// </summary>
+        public DataSet GetJiCiPackageUpgradable(string branchNo, string sheetNo, decimal minMoney)
+        {
+            var ds = new DataSet();
+            DataTable sheet = Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE s.sheet_no = @sheet", P("@sheet", sheetNo));
+            sheet.TableName = "Sheet";
+            decimal floor = sheet.Rows.Count == 0 ? minMoney : System.Math.Max(minMoney, Dec(sheet.Rows[0]["sheet_amt"]));
+            DataTable packages = Query("SELECT package_no, package_name, package_amt FROM t_rm_vip_packageinfo WHERE approve_flag = '1' " +
+                "AND (ISNULL(branch_no, '') = '' OR ',' + branch_no + ',' LIKE '%,' + @branch + ',%') AND package_amt >= @floor AND package_no <> @old ORDER BY package_amt",
+                P("@branch", branchNo ?? ""), P("@floor", floor), P("@old", sheet.Rows.Count == 0 ? "" : Str(sheet.Rows[0]["package_no"])));
+            packages.TableName = "Packages";
+            ds.Tables.Add(sheet);
+            ds.Tables.Add(packages);
+            return ds;
+        }
+
+        /// <summary>套卡的项目（服务与次数），附项目在仓库stockNo的库存</summary>
+        public DataTable GetJiCiPackageItems(string package_no, string stockNo)
+        {
+            return Query("SELECT d.package_no, d.server_no, f.server_name, d.store_count, d.item_amount, ISNULL(k.stock_qty, 0) AS stock_qty FROM t_rm_vip_package_detail d " +
+                "LEFT JOIN t_rm_vip_storedinfo f ON f.server_no = d.server_no LEFT JOIN t_im_branch_stock k ON k.item_no = d.server_no AND k.branch_no = @stock " +
+                "WHERE d.package_no = @package ORDER BY d.server_no", P("@package", package_no), P("@stock", stockNo ?? ""));
+        }
+
+        /// <summary>套卡升级：原单改为新套卡、金额加补差价，记补差价的收款流水（dtPayFlow的pay_way、pay_amount，或payWay与payAmt）</summary>
+        public bool JiCiPackageUpgrade(JiCiPackageUpgradeRequest request)
+        {
+            return AllOrNone((conn, trans) =>
+            {
+                if (Exec(conn, trans, "UPDATE t_rm_vip_stored_package SET package_no = @package, sheet_amt = sheet_amt + @amt WHERE sheet_no = @sheet AND approve_flag = '1'",
+                    P("@package", request.newPackageNo), P("@amt", request.payAmt), P("@sheet", request.sheetNo)) == 0) return false;
+                var pays = new List<KeyValuePair<string, decimal>>();
+                if (request.dtPayFlow != null)
+                {
+                    foreach (DataRow r in request.dtPayFlow.Rows) pays.Add(new KeyValuePair<string, decimal>(Str(r["pay_way"]), Dec(r["pay_amount"])));
+                }
+                else pays.Add(new KeyValuePair<string, decimal>(request.payWay ?? "", request.payAmt));
+                foreach (var pay in pays)
+                {
+                    Exec(conn, trans, "INSERT INTO t_rm_payflow (flow_no, sell_way, pay_way, pay_amount, branch_no, oper_id, memo, oper_date) VALUES (@flow, 'J', @way, @amt, @branch, @oper, @sheet, GETDATE())",
+                        P("@flow", request.flowNo ?? ""), P("@way", pay.Key), P("@amt", pay.Value), P("@branch", request.branchNo ?? ""), P("@oper", request.operId ?? ""), P("@sheet", request.sheetNo));
+                }
+                return true;
+            });
+        }
+
+        /// <summary>门店可用的套卡转让方案（表Plans）</summary>
+        public DataSet GetJiCiPackageTFPlanList(string branchNo)
+        {
+            DataTable dt = Query("SELECT plan_no, plan_name, branch_no FROM t_rm_vip_package_tfplan WHERE ISNULL(branch_no, '') = '' OR branch_no = @branch ORDER BY plan_no", P("@branch", branchNo ?? ""));
+            dt.TableName = "Plans";
+            var ds = new DataSet();
+            ds.Tables.Add(dt);
+            return ds;
+        }
+
+        /// <summary>这些套卡（ids逗号分隔）在转让方案planNo中的转让金额item_amount（表Details）</summary>
+        public DataSet GetJiCiPackageDetailBy(string planNo, string ids, string stockNo)
+        {
+            var ps = new List<SqlParameter> { P("@plan", planNo) };
+            string list = InList(ids, "p", ps);
+            DataTable dt = list.Length == 0 ? new DataTable() : Query("SELECT d.plan_no, d.package_no, p.package_name, d.item_amount FROM t_rm_vip_package_tfplan_detail d " +
+                "LEFT JOIN t_rm_vip_packageinfo p ON p.package_no = d.package_no WHERE d.plan_no = @plan AND d.package_no IN (" + list + ") ORDER BY d.package_no", ps.ToArray());
+            dt.TableName = "Details";
+            var ds = new DataSet();
+            ds.Tables.Add(dt);
+            return ds;
+        }
+
+        /// <summary>套卡协议单的套卡所在的各转让方案及其中的转让金额（表Details）</summary>
+        public DataSet GetJiCiPackageDetailBySheetNo(string sheetNo, string stockNo)
+        {
+            DataTable dt = Query("SELECT d.plan_no, t.plan_name, d.package_no, d.item_amount, COUNT(*) OVER (PARTITION BY d.package_no) AS plan_count FROM t_rm_vip_stored_package s " +
+                "JOIN t_rm_vip_package_tfplan_detail d ON d.package_no = s.package_no LEFT JOIN t_rm_vip_package_tfplan t ON t.plan_no = d.plan_no WHERE s.sheet_no = @sheet ORDER BY d.plan_no",
+                P("@sheet", sheetNo));
+            dt.TableName = "Details";
+            var ds = new DataSet();
+            ds.Tables.Add(dt);
+            return ds;
+        }
+
+        /// <summary>删除未审核的套卡协议单，返回删除的行数</summary>
+        public int DelJiCiPackageSheet(string sheetNo)
+        {
+            return Exec("DELETE FROM t_rm_vip_stored_package WHERE sheet_no = @sheet AND ISNULL(approve_flag, '0') = '0'", P("@sheet", sheetNo));
+        }
+
+        /// <summary>审核套卡协议单：为套卡的每个项目生成会员的计次服务，记收款流水；返回1成功，0单据不存在或已审核</summary>
+        public int ApproveJiCiPackageSheet(ApproveJiCiPackageSheetRequest request)
+        {
+            return AllOrNone((conn, trans) =>
+            {
+                if (Exec(conn, trans, "UPDATE t_rm_vip_stored_package SET approve_flag = '1', approve_man = @oper, approve_date = GETDATE() WHERE sheet_no = @sheet AND ISNULL(approve_flag, '0') = '0'",
+                    P("@oper", request.operId), P("@sheet", request.sheetNo)) == 0) return false;
+                Exec(conn, trans, "INSERT INTO t_rm_vip_stored (sheet_no, card_id, server_no, branch_no, remain_count, remain_amt, oper_date, com_flag, flow_no) " +
+                    "SELECT s.sheet_no, s.card_id, d.server_no, s.branch_no, d.store_count, d.item_amount, GETDATE(), '1', @flow FROM t_rm_vip_stored_package s " +
+                    "JOIN t_rm_vip_package_detail d ON d.package_no = s.package_no WHERE s.sheet_no = @sheet", P("@flow", request.flowNo ?? ""), P("@sheet", request.sheetNo));
+                Exec(conn, trans, "INSERT INTO t_rm_payflow (flow_no, card_id, sell_way, pay_way, pay_amount, branch_no, oper_id, memo, oper_date) " +
+                    "SELECT @flow, card_id, 'J', @way, sheet_amt, branch_no, @oper, @card, GETDATE() FROM t_rm_vip_stored_package WHERE sheet_no = @sheet",
+                    P("@flow", request.flowNo ?? ""), P("@way", request.payWay ?? ""), P("@oper", request.operId), P("@card", request.payCard ?? ""), P("@sheet", request.sheetNo));
+                return true;
+            }) ? 1 : 0;
+        }
+
+        /// <summary>修改未审核的套卡协议单，返回修改的行数</summary>
+        public int UpdateJiCiPackageSheet(t_rm_vip_stored_package mod)
+        {
+            return Exec("UPDATE t_rm_vip_stored_package SET package_no = @package, card_id = @card, tel_no = @tel, cust_no = @custno, cust_name = @name, branch_no = @branch, " +
+                "sheet_amt = @amt, oper_id = @oper, memo = @memo WHERE sheet_no = @sheet AND ISNULL(approve_flag, '0') = '0'",
+                P("@package", mod.package_no), P("@card", mod.card_id), P("@tel", mod.tel_no ?? ""), P("@custno", mod.cust_no ?? ""), P("@name", mod.cust_name ?? ""),
+                P("@branch", mod.branch_no), P("@amt", mod.sheet_amt), P("@oper", mod.oper_id), P("@memo", mod.memo ?? ""), P("@sheet", mod.sheet_no));
+        }
+    }
+}
