@@ -58,9 +58,9 @@ CREATE TABLE t_rm_account_record (
     oper_date datetime NULL
 )
 GO
--- Mother-and-baby members' extra data.
+-- Mother-and-baby members' extra data: a row per baby.
 CREATE TABLE t_rm_vip_info_spec_mombaby (
-    card_id varchar(30) NOT NULL PRIMARY KEY,
+    card_id varchar(30) NOT NULL,
     baby_name nvarchar(50) NULL,
     baby_sex char(1) NULL,
     baby_birthday datetime NULL,

@@ -248,7 +248,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 foreach (DataRow r in ds.Tables[0].Rows)
                 {
                     Exec(conn, trans, "INSERT INTO t_rm_cus_order (flow_no, branch_no, card_id, cust_name, cust_tel, item_no, order_qty, order_amt, paid_amt, out_date, order_status, oper_id, sale_man, oper_date) " +
-                        "VALUES (@flow, @branch, @card, @name, @tel, @item, @qty, @amt, 0, @out, '0', @oper, @sale, GETDATE())",
+                        "VALUES (@flow, @branch, @card, @name, @tel, @item, @qty, @amt, 0, CAST(@out AS datetime), '0', @oper, @sale, GETDATE())",
                         P("@flow", Str(Col(r, "flow_no"))), P("@branch", Str(Col(r, "branch_no"))), P("@card", Str(Col(r, "card_id"))), P("@name", Str(Col(r, "cust_name"))),
                         P("@tel", Str(Col(r, "cust_tel"))), P("@item", Str(Col(r, "item_no"))), P("@qty", Dec(Col(r, "order_qty"))), P("@amt", Dec(Col(r, "order_amt"))),
                         P("@out", Col(r, "out_date") ?? DBNull.Value), P("@oper", Str(Col(r, "oper_id"))), P("@sale", Str(Col(r, "sale_man"))));

@@ -268,7 +268,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                     Exec(conn, trans, "DELETE FROM t_rm_vip_info_spec_mombaby WHERE card_id = @card", P("@card", cardId));
                     foreach (t_rm_vip_info_spec_mombaby s in spec ?? new List<t_rm_vip_info_spec_mombaby>())
                     {
-                        Exec(conn, trans, "INSERT INTO t_rm_vip_info_spec_mombaby (card_id, baby_name, baby_sex, baby_birthday, due_date, memo) VALUES (@card, @name, @sex, @birthday, @due, @memo)",
+                        Exec(conn, trans, "INSERT INTO t_rm_vip_info_spec_mombaby (card_id, baby_name, baby_sex, baby_birthday, due_date, memo) VALUES (@card, @name, @sex, CAST(@birthday AS datetime), CAST(@due AS datetime), @memo)",
                             P("@card", cardId), P("@name", s.BabyName), P("@sex", s.BabySex), P("@birthday", s.BabyBirthday), P("@due", s.DueDate), P("@memo", s.Memo));
                     }
                 });

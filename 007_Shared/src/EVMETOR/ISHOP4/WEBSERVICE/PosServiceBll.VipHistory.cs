@@ -98,7 +98,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         {
             string sheetNo = string.IsNullOrEmpty(model.sheet_no) ? "JS" + DateTime.Now.ToString("yyyyMMddHHmmssfff") : model.sheet_no;
             Exec("INSERT INTO t_rm_vip_stored (sheet_no, card_id, server_no, branch_no, remain_count, remain_amt, valid_date, oper_date, com_flag, flow_no) " +
-                "VALUES (@sheet, @card, @server, @branch, @cnt, @amt, @valid, GETDATE(), '1', @flow)",
+                "VALUES (@sheet, @card, @server, @branch, @cnt, @amt, CAST(@valid AS datetime), GETDATE(), '1', @flow)",
                 P("@sheet", sheetNo), P("@card", model.card_id), P("@server", model.server_no), P("@branch", model.branch_no), P("@cnt", model.remain_count),
                 P("@amt", model.remain_amt), P("@valid", model.valid_date), P("@flow", model.flow_no ?? ""));
             return sheetNo;
