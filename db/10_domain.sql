@@ -100,19 +100,32 @@ GO
 CREATE TABLE t_rm_vip_packageinfo (
     package_no varchar(30) NOT NULL PRIMARY KEY,
     approve_flag char(1) NULL,
-    branch_no varchar(500) NULL
+    branch_no varchar(500) NULL,
+    package_name nvarchar(100) NULL,
+    package_type varchar(10) NULL,
+    package_amt decimal(18, 2) NULL,
+    valid_days int NULL
 )
 GO
 CREATE TABLE t_rm_vip_packageplan_master (
     package_planno varchar(30) NOT NULL PRIMARY KEY,
     approve_flag char(1) NULL,
-    branch_no varchar(500) NULL
+    branch_no varchar(500) NULL,
+    plan_name nvarchar(100) NULL
 )
 GO
 CREATE TABLE t_rm_vip_storedinfo (
     server_no varchar(30) NOT NULL PRIMARY KEY,
     server_name nvarchar(100) NULL,
-    limit_sendbranch char(1) NULL
+    limit_sendbranch char(1) NULL,
+    jici_type varchar(10) NULL,
+    branch_no varchar(20) NULL,
+    store_count decimal(18, 2) NULL,
+    store_amt decimal(18, 2) NULL,
+    valid_days int NULL,
+    limit_use_times int NULL,
+    memo nvarchar(200) NULL,
+    oper_date datetime NULL
 )
 GO
 CREATE TABLE t_rm_vip_storedinfo_branch (

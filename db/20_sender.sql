@@ -95,7 +95,18 @@ CREATE TABLE t_rm_vip_stored (
     valid_date datetime NULL,
     oper_date datetime NULL,
     branch_no varchar(20) NULL,
-    com_flag char(1) NULL
+    com_flag char(1) NULL,
+    sheet_amt decimal(18, 2) NULL,
+    store_count decimal(18, 2) NULL,
+    approve_flag char(1) NULL,
+    oper_id varchar(20) NULL,
+    approve_man varchar(20) NULL,
+    approve_date datetime NULL,
+    pay_way varchar(10) NULL,
+    pay_card varchar(50) NULL,
+    package_sheet varchar(30) NULL,
+    memo nvarchar(200) NULL,
+    first_flag char(1) NULL
 )
 GO
 -- Count-card consumption
@@ -108,7 +119,15 @@ CREATE TABLE t_rm_vip_stored_saleflow (
     oper_date datetime NULL,
     branch_no varchar(20) NULL,
     server_no varchar(30) NULL,
-    consume_count decimal(18, 2) NULL
+    consume_count decimal(18, 2) NULL,
+    flow_no varchar(30) NULL,
+    card_id varchar(30) NULL,
+    sell_way char(1) NULL,
+    consume_amt decimal(18, 2) NULL,
+    oper_id varchar(20) NULL,
+    jishi_no varchar(20) NULL,
+    memo nvarchar(200) NULL,
+    ref_flow_id varchar(30) NULL
 )
 GO
 -- Deposits (sell_way A) and pick-ups (B)

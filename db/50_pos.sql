@@ -381,7 +381,10 @@ CREATE TABLE t_im_sheet_master (
     approve_date datetime NULL,
     memo nvarchar(200) NULL,
     sheet_amt decimal(18, 2) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    supcust_no varchar(20) NULL,
+    reason_no varchar(20) NULL,
+    pay_date datetime NULL
 )
 GO
 CREATE TABLE t_im_sheet_detail (
@@ -397,7 +400,11 @@ CREATE TABLE t_im_check_master (
     branch_no varchar(20) NULL,
     oper_id varchar(20) NULL,
     approve_flag char(1) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    check_no varchar(30) NULL,
+    oper_range varchar(20) NULL,
+    check_cls varchar(20) NULL,
+    memo nvarchar(200) NULL
 )
 GO
 -- Suppliers' purchase prices.

@@ -13,6 +13,7 @@ using JalviNo.CalteNo.Application.Rpt;
 using JalviNo.CalteNo.Application.WeiXin;
 using JalviNo.CalteNo.Domain;
 using EVMETOR.ISHOP4.BLL;
+using t_rm_vip_info = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info;
 
 /// <summary>
 /// Summary description for Service
