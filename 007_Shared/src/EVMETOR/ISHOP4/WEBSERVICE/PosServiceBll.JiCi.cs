@@ -21,6 +21,12 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
 
         private const string JiCiPlanColumns = "server_no, server_name, jici_type, branch_no, store_count, store_amt, valid_days, limit_use_times, limit_sendbranch, memo";
 
+        /// <summary>可为空的日期参数（空值也按datetime传）</summary>
+        private static SqlParameter PDate(string name, DateTime? value)
+        {
+            return new SqlParameter(name, SqlDbType.DateTime) { Value = (object)value ?? DBNull.Value };
+        }
+
         #region 计次办卡计划（疗程）
 
         /// <summary>计次办卡计划新增，返回新增的条数（已存在时为0）</summary>
@@ -143,7 +149,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 "@flag, @oper, @approver, @approve_date, @valid, @flow, @pay, @paycard, @package, @memo, GETDATE())",
                 P("@sheet", sheetNo), P("@card", s.card_id), P("@server", plan.server_no), P("@branch", s.branch_no),
                 P("@amt", amt), P("@count", count), P("@remain", approved ? count : 0m), P("@remain_amt", approved ? amt : 0m), P("@flag", approveFlag), P("@oper", s.oper_id),
-                P("@approver", approved ? s.oper_id : null), P("@approve_date", approved ? (object)DateTime.Now : null), P("@valid", valid), P("@flow", s.flow_no), P("@pay", s.pay_way),
+                P("@approver", approved ? s.oper_id : null), PDate("@approve_date", approved ? DateTime.Now : (DateTime?)null), PDate("@valid", valid), P("@flow", s.flow_no), P("@pay", s.pay_way),
                 P("@paycard", s.pay_card), P("@package", s.package_sheet), P("@memo", s.memo));
         }
 
@@ -165,7 +171,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return Exec("UPDATE t_rm_vip_stored SET card_id = @card, server_no = @server, sheet_amt = @amt, store_count = @count, " +
                 "valid_date = @valid, memo = @memo WHERE sheet_no = @sheet AND approve_flag = '0'",
                 P("@card", mod.card_id), P("@server", mod.server_no), P("@amt", mod.sheet_amt),
-                P("@count", mod.store_count), P("@valid", mod.valid_date), P("@memo", mod.memo), P("@sheet", mod.sheet_no));
+                P("@count", mod.store_count), PDate("@valid", mod.valid_date), P("@memo", mod.memo), P("@sheet", mod.sheet_no));
         }
 
         /// <summary>修改未审核的计次办卡单及其项目明细</summary>
@@ -238,7 +244,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>已审核计次办卡单批量修改有效期与客户（sheetNo为逗号分隔的单号）</summary>
         public int UpJiCiApprovedSheet(string sheetNo, string validate, string custNo, string custTel, string serNo)
         {
-            var ps = new List<SqlParameter> { P("@valid", string.IsNullOrEmpty(validate) ? (object)null : Convert.ToDateTime(validate)), P("@cust", custNo ?? string.Empty),
+            var ps = new List<SqlParameter> { PDate("@valid", string.IsNullOrEmpty(validate) ? (DateTime?)null : Convert.ToDateTime(validate)), P("@cust", custNo ?? string.Empty),
                 P("@server", serNo ?? string.Empty) };
             string names = InList(sheetNo, "s", ps);
             if (names.Length == 0) return 0;

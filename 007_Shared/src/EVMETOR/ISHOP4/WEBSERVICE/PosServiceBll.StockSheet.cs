@@ -30,7 +30,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 Exec(conn, trans, "INSERT INTO t_im_sheet_master (sheet_no, trans_no, branch_no, d_branch_no, supcust_no, consigner, oper_id, reason_no, pay_date, approve_flag, memo, sheet_amt, oper_date) " +
                     "VALUES (@sheet, @trans, @branch, @dbranch, @sup, @consigner, @oper, @reason, @pay, '0', @memo, @amt, GETDATE())",
                     P("@sheet", sheetNo), P("@trans", transNo), P("@branch", branchNo), P("@dbranch", dBranchNo), P("@sup", supcustNo), P("@consigner", consigner), P("@oper", operId),
-                    P("@reason", reasonNo), P("@pay", payDate), P("@memo", memo), P("@amt", total));
+                    P("@reason", reasonNo), PDate("@pay", payDate), P("@memo", memo), P("@amt", total));
             });
             return sheetNo;
         }
