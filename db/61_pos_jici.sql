@@ -1,4 +1,4 @@
--- Issue 11: count cards (JiCi) and packages, technicians and appointments, e-invoices, face binding,
+-- Issue 11: count cards (JiCi) and packages, technicians and appointments, e-invoices,
 -- online prizes and lottery, online points mall, special stored value, stock-sheet check details.
 -- Items of a count-card sheet and of a count-card plan.
 CREATE TABLE t_rm_vip_stored_item (
@@ -114,12 +114,6 @@ CREATE TABLE t_im_check_detail (
     item_no varchar(30) NOT NULL,
     check_qty decimal(18, 4) NULL,
     stock_qty decimal(18, 4) NULL
-)
-GO
-CREATE TABLE t_rm_vip_face (
-    face_id varchar(64) NOT NULL PRIMARY KEY,
-    card_id varchar(30) NULL,
-    oper_date datetime NULL
 )
 GO
 -- Online scratch-card prizes (status 0 open, 1 collected) and lottery draws (loss_flag 1 collected).

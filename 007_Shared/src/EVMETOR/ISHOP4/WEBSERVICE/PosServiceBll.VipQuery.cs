@@ -105,20 +105,19 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
 
         #region 人脸、销量、付款方式
 
-        /// <summary>人脸绑定会员卡（已绑定时改绑），返回卡号</summary>
+        /// <summary>人脸匹配卡号：人脸已绑定会员卡时返回那张卡，否则把人脸（微信刷脸号）绑定到cardId并返回它</summary>
         public string FaceCardId_ex(string faceId, string cardId)
         {
-            if (Exec("UPDATE t_rm_vip_face SET card_id = @card, oper_date = GETDATE() WHERE face_id = @face", P("@card", cardId), P("@face", faceId)) == 0)
-            {
-                Exec("INSERT INTO t_rm_vip_face (face_id, card_id, oper_date) VALUES (@face, @card, GETDATE())", P("@face", faceId), P("@card", cardId));
-            }
-            return cardId;
+            string bound = FaceCardId(faceId);
+            if (bound.Length > 0) return bound;
+            return BindFaceId(cardId, faceId, string.Empty, true, true) ? cardId : string.Empty;
         }
 
-        /// <summary>人脸匹配的会员卡号（未绑定时为空串）</summary>
+        /// <summary>人脸（微信或支付宝刷脸号）绑定的会员卡号，未绑定时为空串</summary>
         public string FaceCardId(string faceId)
         {
-            return Str(Scalar("SELECT card_id FROM t_rm_vip_face WHERE face_id = @face", P("@face", faceId)));
+            string cardId = GetCardIdByJsfID(faceId, true);
+            return cardId.Length > 0 ? cardId : GetCardIdByJsfID(faceId, false);
         }
 
         /// <summary>商品在门店的日均销量：日期范围内的销量除以有销售的天数</summary>
