@@ -41,6 +41,8 @@ namespace JalviNo.Tests.PosJiCi
             Exec("DELETE FROM t_rm_certbags_flow WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_payflow WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_online_prize WHERE flow_no LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_lottery_flow WHERE card_id LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_vip_spec_sav WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_im_sheet_detail WHERE sheet_no LIKE 'DIJ11%'");
             Exec("DELETE FROM t_im_sheet_master WHERE sheet_no LIKE 'DIJ11%'");
             Exec("DELETE FROM t_im_branch_stock WHERE branch_no LIKE 'J11%'");
@@ -136,6 +138,38 @@ namespace JalviNo.Tests.PosJiCi
             Assert.Contains("已领取", message);
             string today = DateTime.Today.ToString("yyyy-MM-dd");
             Assert.Equal("1", JsonConvert.DeserializeObject<List<RptOnlinePrizeDTO>>(service.GetOnlinePrize(today, today, "13911000012", "")).Find(p => p.flow_no == "J11W1").status);
+        }
+
+        [Fact]
+        public void ALotteryDrawIsMarkedCollected()
+        {
+            var service = new PosService();
+            Exec("INSERT INTO t_rm_lottery_flow (flow_no, card_id, branch_no, prize_name, loss_flag, oper_date) VALUES ('J11L1', 'J11V1', @b, N'二等奖', '0', GETDATE())", P("@b", Branch));
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+
+            Assert.True(service.UpdateLotteryLoss(new List<string> { "J11L1" }));
+            Assert.False(service.UpdateLotteryLoss(new List<string> { "J11NONE" }));
+            Assert.Equal("1", service.GetLotteryHis(today, today, "J11V1", Branch).Rows[0]["loss_flag"].ToString());
+        }
+
+        [Fact]
+        public void SpecialStoredValueListsSplitPaidUnpaidAndReversedSheets()
+        {
+            var service = new PosService();
+            Exec("INSERT INTO t_rm_vip_spec_sav (flow_no, card_id, branch_no, sav_amt, pay_flag, com_flag) VALUES ('J11SS1', 'J11V1', @b, 100, '1', '0'), " +
+                 "('J11SS2', 'J11V1', @b, 200, '0', '0'), ('J11SS3', 'J11V1', @b, 300, '1', 'R')", P("@b", Branch));
+            Exec("INSERT INTO t_rm_payflow (flow_no, card_id, sell_way, pay_way, pay_amount, sale_amount) VALUES ('J11SS1', 'J11V1', 'S', 'RMB', 100, 100), ('J11SS1', 'J11V1', 'S', 'RMB', -100, -100)");
+
+            Assert.Equal(2, service.GetSpecSavList("J11V1", true, Branch).Rows.Count);
+            Assert.Single(service.GetSpecSavList("J11V1", false, "").Rows);
+            DataTable reversible = service.GetReversibleSavList("J11V1");
+            Assert.Equal("J11SS1", reversible.Rows[0]["flow_no"].ToString().Trim());
+            Assert.Single(reversible.Rows);
+            decimal flowId = Convert.ToDecimal(reversible.Rows[0]["flow_id"]);
+            Assert.Equal("J11SS1", service.GetSpecSav(flowId).Rows[0]["flow_no"].ToString().Trim());
+            Assert.Single(service.GetSpecSavByFlowNo(flowId + ",x").Rows);
+            Assert.Equal(100m, Convert.ToDecimal(service.GetSpecSavPayFlow("J11SS1").Rows[0]["pay_amount"]));
+            Assert.Equal(-100m, Convert.ToDecimal(service.GetReturnSpecSavPayFlow("J11SS1").Rows[0]["pay_amount"]));
         }
 
         [Fact]

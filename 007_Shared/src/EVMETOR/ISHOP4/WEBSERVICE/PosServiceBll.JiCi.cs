@@ -57,7 +57,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return GetJiCiPlanList(string.Empty, branchNo);
         }
 
-        private const string PlanInBranch = "(ISNULL(i.limit_sendbranch, '0') = '0' OR EXISTS (SELECT 1 FROM t_rm_vip_storedinfo_branch b WHERE b.server_no = i.server_no AND b.branch_no = @branch))";
+        private const string PlanInBranch = "(ISNULL(i.limit_sendbranch, '0') = '0' OR EXISTS (SELECT 1 FROM t_rm_vip_storedinfo_branch b WHERE b.server_no = i.server_no AND b.branch_no = @branch AND b.flag = '0'))";
 
         /// <summary>计次办卡计划详情（不存在时Data为null）</summary>
         public ExecuteResult<t_rm_vip_storedinfo> GetJiCiPlanInfoByServerNo(string serverNo)
