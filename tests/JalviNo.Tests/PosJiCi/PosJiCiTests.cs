@@ -96,7 +96,7 @@ namespace JalviNo.Tests.PosJiCi
         }
 
         [Fact]
-        public void AnUnapprovedSheetIsNotConsumedAndOnlyItCanBeDeleted()
+        public void AnUnapprovedSheetIsNotConsumedUntilBatchApprovedAndOnlyItCanBeDeleted()
         {
             var service = new PosService();
             Assert.Equal(1, service.AddJiCiPlan(new t_rm_vip_storedinfo { server_no = "J11S3", store_count = 2, store_amt = 100m }));
@@ -106,7 +106,12 @@ namespace JalviNo.Tests.PosJiCi
 
             Assert.False(Consume(service, sheetNo, 1, out string msg));
             Assert.Contains("未审核", msg);
-            Assert.Equal(1, service.DelJiCiSheet(sheetNo));
+            Assert.Equal(0, service.UpJiCiApprovedSheet(sheetNo, "", Card, "", "J11S4"));
+            Assert.Equal(1, service.UpJiCiApprovedSheet(sheetNo + ",JCJ11NONE", "", "", "13911000011", "J11S3"));
+            Assert.True(Consume(service, sheetNo, 1, out msg), msg);
+
+            string other = service.AddJiCiSheet(new t_rm_vip_stored { card_id = Card, server_no = "J11S3", branch_no = Branch });
+            Assert.Equal(1, service.DelJiCiSheet(other));
 
             string approved = SoldAndApproved(service, "J11S4", 2, 0);
             Assert.Equal(0, service.DelJiCiSheet(approved));

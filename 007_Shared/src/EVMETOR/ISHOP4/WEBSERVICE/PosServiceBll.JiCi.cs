@@ -122,18 +122,24 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return AddJiCiSheet(sheet, null, string.Empty, null).Data;
         }
 
-        /// <summary>计次办卡单新增（含项目明细）：未给单号时按JC+门店+日期编号；次数、金额未给时取计划的</summary>
-        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string payWay, DataTable dtPayFlow)
+        /// <summary>
+        /// 计次办卡单新增（含项目明细）：未给单号时按JC+门店+日期编号；次数、金额未给时取计划的；memo不为空时为单据备注；
+        /// trans不为空时在调用方的事务中写入
+        /// </summary>
+        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string memo, SqlTransaction trans)
         {
             t_rm_vip_storedinfo plan = GetJiCiPlanInfoByServerNo(sheet.server_no).Data;
             if (plan == null) return new ExecuteResult<string> { Success = false, Message = "疗程[" + sheet.server_no + "]不存在！" };
+            if (!string.IsNullOrEmpty(memo)) sheet.memo = memo;
             string sheetNo = sheet.sheet_no;
-            InTransaction((conn, trans) =>
+            Action<SqlConnection, SqlTransaction> work = (c, t) =>
             {
-                if (string.IsNullOrEmpty(sheetNo)) sheetNo = NextSheetNo(conn, trans, "t_rm_vip_stored", "JC", sheet.branch_no);
-                InsertJiCiSheet(conn, trans, sheetNo, sheet, plan, "0");
-                WriteJiCiItems(conn, trans, sheetNo, dtItems);
-            });
+                if (string.IsNullOrEmpty(sheetNo)) sheetNo = NextSheetNo(c, t, "t_rm_vip_stored", "JC", sheet.branch_no);
+                InsertJiCiSheet(c, t, sheetNo, sheet, plan, "0");
+                WriteJiCiItems(c, t, sheetNo, dtItems);
+            };
+            if (trans != null) work(trans.Connection, trans);
+            else InTransaction(work);
             sheet.sheet_no = sheetNo;
             return new ExecuteResult<string> { Success = true, Data = sheetNo };
         }
@@ -241,16 +247,19 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return rows;
         }
 
-        /// <summary>已审核计次办卡单批量修改有效期与客户（sheetNo为逗号分隔的单号）</summary>
+        /// <summary>
+        /// 计次办卡单批量审核：sheetNo为逗号分隔的单号，只审其中未审核且属于此会员（custNo内码或custTel手机，为空不限）、此疗程（serNo，为空不限）的单；
+        /// validate不为空时为新的有效期。返回审核的单据数
+        /// </summary>
         public int UpJiCiApprovedSheet(string sheetNo, string validate, string custNo, string custTel, string serNo)
         {
             var ps = new List<SqlParameter> { PDate("@valid", string.IsNullOrEmpty(validate) ? (DateTime?)null : Convert.ToDateTime(validate)), P("@cust", custNo ?? string.Empty),
-                P("@server", serNo ?? string.Empty) };
+                P("@tel", custTel ?? string.Empty), P("@server", serNo ?? string.Empty) };
             string names = InList(sheetNo, "s", ps);
             if (names.Length == 0) return 0;
-            return Exec("UPDATE t_rm_vip_stored SET valid_date = ISNULL(@valid, valid_date), card_id = CASE WHEN @cust = '' THEN card_id ELSE @cust END, " +
-                "server_no = CASE WHEN @server = '' THEN server_no ELSE @server END " +
-                "WHERE approve_flag = '1' AND sheet_no IN (" + names + ")", ps.ToArray());
+            return Exec("UPDATE t_rm_vip_stored SET approve_flag = '1', remain_count = store_count, remain_amt = sheet_amt, approve_date = GETDATE(), valid_date = ISNULL(@valid, valid_date) " +
+                "WHERE approve_flag = '0' AND sheet_no IN (" + names + ") AND (@cust = '' OR card_id = @cust) AND (@server = '' OR server_no = @server) " +
+                "AND (@tel = '' OR card_id IN (SELECT card_id FROM t_rm_vip_info WHERE mobile = @tel))", ps.ToArray());
         }
 
         /// <summary>计次办卡单（主表）</summary>
