@@ -94,13 +94,7 @@ CREATE TABLE t_rm_vip_plus_price (
     modify_date datetime NULL
 )
 GO
-CREATE TABLE t_rm_vip_setup (
-    setup_id varchar(50) NOT NULL PRIMARY KEY,
-    setup_name nvarchar(100) NULL,
-    setup_value nvarchar(500) NULL,
-    modify_date datetime NULL
-)
-GO
+-- t_rm_vip_setup: created in db/60_pos_member.sql
 CREATE TABLE t_rm_vip_savepay_set (
     pay_way varchar(10) NOT NULL,
     branch_no varchar(20) NULL,
@@ -158,15 +152,7 @@ CREATE TABLE t_sys_mailmsg_branch (
 )
 GO
 -- Uploaded with the sales: lottery prizes, prizes not yet cashed (cash_flag 1 cashed), online payments not booked.
-CREATE TABLE t_rm_lottery_flow (
-    flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
-    branch_no varchar(20) NULL,
-    flow_no varchar(30) NULL,
-    lottery_no varchar(50) NULL,
-    prize_amt decimal(18, 2) NULL,
-    oper_date datetime NULL
-)
-GO
+-- t_rm_lottery_flow: created in db/61_pos_jici.sql
 CREATE TABLE t_rm_lottery_loss (
     flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
     branch_no varchar(20) NULL,
