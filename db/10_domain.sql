@@ -10,6 +10,7 @@ GO
 CREATE TABLE t_bd_branch_info (
     branch_no varchar(20) NOT NULL PRIMARY KEY,
     branch_name nvarchar(100) NULL,
+    close_flag char(1) NULL,
     branch_clsno varchar(20) NULL,
     isviponly char(1) NULL
 )
@@ -29,6 +30,7 @@ GO
 CREATE TABLE t_rm_vip_info (
     card_id varchar(30) NOT NULL PRIMARY KEY,
     card_no varchar(30) NULL,
+    save_amt decimal(18, 2) NULL,
     card_type varchar(20) NULL,
     card_status char(1) NULL,
     branch_no varchar(20) NULL,

@@ -4,6 +4,7 @@
 CREATE TABLE t_sys_operator (
     oper_id varchar(20) NOT NULL PRIMARY KEY,
     oper_name nvarchar(50) NULL,
+    sale_flag bit NULL,
     oper_pw varchar(50) NULL,
     branch_no varchar(20) NULL,
     oper_status char(1) NULL,

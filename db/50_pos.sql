@@ -256,6 +256,12 @@ GO
 CREATE TABLE t_rm_gift_cert (
     cert_no varchar(30) NOT NULL PRIMARY KEY,
     card_id varchar(30) NULL,
+    cert_code varchar(30) NULL,
+    gift_type char(1) NULL,
+    send_flow_no varchar(30) NULL,
+    flow_no varchar(30) NULL,
+    use_date datetime NULL,
+    oper_date datetime NULL,
     cert_amt decimal(18, 2) NULL,
     begin_date datetime NULL,
     end_date datetime NULL,
@@ -496,6 +502,7 @@ GO
 CREATE TABLE t_rm_sorder_detail (
     order_no varchar(50) NOT NULL,
     item_no varchar(30) NULL,
+    ret_qty decimal(18, 4) NULL,
     qty decimal(18, 4) NULL,
     price decimal(18, 4) NULL
 )

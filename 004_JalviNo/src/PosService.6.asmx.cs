@@ -17,7 +17,6 @@ using System.Data.OleDb;
 using EVMETOR.Common;
 using System.Linq.Expressions;
 using System.Security.Cryptography;
-using EVMETOR.ISHOP4.MODEL.Statistics;
 using JalviNo.CalteNo.Entity;
 using JalviNo.eShop.FrameWorkLib;
 

@@ -7,7 +7,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 会员服务（排队叫号开台）
     /// </summary>
-    public class RMVipInfoBll
+    public partial class RMVipInfoBll
     {
         /// <summary>
         /// 服务名称：items为逗号分隔的服务号，按原顺序返回逗号分隔的服务名称；有服务号不存在时errMsg列出它们
