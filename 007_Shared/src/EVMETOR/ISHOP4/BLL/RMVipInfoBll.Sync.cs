@@ -35,8 +35,13 @@ namespace EVMETOR.ISHOP4.BLL
                 "sav_start_date, sav_end_date, oper_id, oper_date) VALUES (@id, @no, @type, @pass, @status, @branch, @res, @use, @vs, @ve, @ss, @se, @oper, @date)",
                 DBHelper.Param("@id", m.card_id), DBHelper.Param("@no", m.card_no), DBHelper.Param("@type", m.card_type), DBHelper.Param("@pass", m.pass),
                 DBHelper.Param("@status", m.card_status), DBHelper.Param("@branch", m.branch_no), DBHelper.Param("@res", m.residual_amt), DBHelper.Param("@use", m.use_num),
-                DBHelper.Param("@vs", m.vip_start_date), DBHelper.Param("@ve", m.vip_end_date), DBHelper.Param("@ss", m.sav_start_date), DBHelper.Param("@se", m.sav_end_date),
+                DateParam("@vs", m.vip_start_date), DateParam("@ve", m.vip_end_date), DateParam("@ss", m.sav_start_date), DateParam("@se", m.sav_end_date),
                 DBHelper.Param("@oper", m.oper_id), DBHelper.Param("@date", m.oper_date));
+        }
+
+        private static SqlParameter DateParam(string name, DateTime? value)
+        {
+            return new SqlParameter(name, SqlDbType.DateTime) { Value = value.HasValue ? (object)value.Value : DBNull.Value };
         }
 
         /// <summary>

@@ -23,10 +23,10 @@ namespace EVMETOR.ISHOP4.MODEL
         public decimal acc_num { get; set; }
         public decimal dec_num { get; set; }
         public decimal use_num { get; set; }
-        public DateTime vip_start_date { get; set; }
-        public DateTime vip_end_date { get; set; }
-        public DateTime sav_start_date { get; set; }
-        public DateTime sav_end_date { get; set; }
+        public DateTime? vip_start_date { get; set; }
+        public DateTime? vip_end_date { get; set; }
+        public DateTime? sav_start_date { get; set; }
+        public DateTime? sav_end_date { get; set; }
         public string oper_id { get; set; }
         public DateTime oper_date { get; set; }
     }

@@ -50,23 +50,27 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return Query("SELECT cert_no FROM t_rm_gift_cert WHERE cert_no IN (" + names + ")", ps.ToArray());
         }
 
-        /// <summary>保存发出的券：strSave为t_rm_gift_certificate列表的JSON（另可带branch_no），返回保存的张数</summary>
+        /// <summary>保存发出的券：strSave为t_rm_gift_certificate列表的JSON，返回保存的张数</summary>
         public int SaveGiftCertNo(string strSave)
         {
-            var certs = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(strSave);
+            var certs = JsonConvert.DeserializeObject<List<t_rm_gift_certificate>>(strSave);
             int count = 0;
             InTransaction((conn, trans) =>
             {
                 foreach (var c in certs)
                 {
-                    Func<string, object> v = k => c.ContainsKey(k) && c[k] != null ? c[k] : (object)DBNull.Value;
-                    count += Exec(conn, trans, "INSERT INTO t_rm_gift_cert (cert_no, cert_code, card_id, gift_type, cert_amt, cert_status, begin_date, end_date, branch_no, oper_date) " +
-                        "VALUES (@no, @code, @card, @type, @amt, '0', @begin, @end, @branch, GETDATE())",
-                        P("@no", v("cert_no")), P("@code", v("cert_code")), P("@card", v("card_id")), P("@type", v("gift_type")), P("@amt", v("cert_amt")),
-                        P("@begin", v("begin_date")), P("@end", v("end_date")), P("@branch", v("branch_no")));
+                    count += Exec(conn, trans, "INSERT INTO t_rm_gift_cert (cert_no, cert_code, card_id, gift_type, cert_amt, cert_status, begin_date, end_date, oper_date) " +
+                        "VALUES (@no, @code, @card, @type, @amt, '0', @begin, @end, GETDATE())",
+                        P("@no", c.cert_no), P("@code", c.cert_code), P("@card", c.card_id), P("@type", c.gift_type), P("@amt", c.cert_amt),
+                        DateParam("@begin", c.begin_date), DateParam("@end", c.end_date));
                 }
             });
             return count;
+        }
+
+        private static SqlParameter DateParam(string name, DateTime? value)
+        {
+            return new SqlParameter(name, SqlDbType.DateTime) { Value = value.HasValue ? (object)value.Value : DBNull.Value };
         }
 
         /// <summary>删除未用的券（逗号分隔的券号），返回删除的张数</summary>
