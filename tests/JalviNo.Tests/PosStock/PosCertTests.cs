@@ -73,6 +73,7 @@ namespace JalviNo.Tests.PosStock
 
             service.UpdateGiftCertFlowNo("S12C01", "S12F9");
             Assert.Equal(1, service.GetMemberUsedCertNums("S12V9", "S12T1"));
+            Assert.Equal("[{\"cert_code\":\"S12T1\",\"used_num\":1,\"remain_num\":1}]", service.GetGiftCertStatisticsByCertnoWithCardId("S12V9", new[] { "S12T1" }));
             Assert.Equal("S12C01", service.GetUseGiftCertInfoBySaleFlowNo("S12F9").Rows[0]["cert_no"].ToString().Trim());
             Assert.Null(service.GiftCertL("S12C02", Branch, "S12V9", "L", ref msg));
             Assert.Equal("已超当日使用次数。", msg);

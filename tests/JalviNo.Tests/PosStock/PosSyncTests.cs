@@ -54,8 +54,20 @@ namespace JalviNo.Tests.PosStock
             service.UpdateVipGiftGoodsStatus(gifts.Rows[0]["flow_id"].ToString(), "S12O2", Branch);
 
             Assert.Empty(service.GetVipGiftGoodsInfo("S12V2", Branch).Rows);
+            Assert.Equal(4, service.GetVipGiftInfo("S12V2", "1", 1, true, Branch).Tables.Count);
             DataTable row = Query("SELECT gift_status, get_oper, get_branch FROM t_rm_vip_gift_goods WHERE item_no = 'S12G1'");
             Assert.Equal("1|S12O2|S12B2", string.Join("|", row.Rows[0].ItemArray).Replace(" ", ""));
+        }
+
+        [Fact]
+        public void MembersAreFoundByTypePointsAndSpending()
+        {
+            Exec(@"INSERT INTO t_rm_vip_info (card_id, card_no, card_type, acc_num, consum_count) VALUES ('S12V2', 'S12V2', 'S12T', 100, 500);
+                   INSERT INTO t_rm_vip_info (card_id, card_no, card_type, acc_num, consum_count) VALUES ('S12V3', 'S12V3', 'S12T', 10, 900)");
+            var service = new PosService();
+
+            Assert.Single(service.GetVipMultiAccAmtInfo("S12T", "50", "100", false).Rows);
+            Assert.Equal(2, service.GetVipMultiAccAmtInfo("S12T", "50", "100", true).Rows.Count);
         }
 
         [Fact]
