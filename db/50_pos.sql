@@ -515,6 +515,7 @@ GO
 CREATE TABLE t_rm_sorder_detail (
     order_no varchar(50) NOT NULL,
     item_no varchar(30) NULL,
+    ret_qty decimal(18, 4) NULL,
     qty decimal(18, 4) NULL,
     price decimal(18, 4) NULL
 )
