@@ -24,6 +24,30 @@ namespace JalviNo.CalteNo.Application.Core
             Message = message;
             return this;
         }
+
+        /// <summary>
+        /// 系统出错（异常）时的失败结果
+        /// </summary>
+        public Result<T> SetSysError(string message)
+        {
+            return SetError(message);
+        }
+
+        /// <summary>
+        /// 业务层的ExecuteResult即同一结果
+        /// </summary>
+        public static implicit operator Result<T>(JalviNo.CalteNo.Common.ExecuteResult<T> result)
+        {
+            return result == null ? null : new Result<T> { Success = result.Success, Message = result.Message, Data = result.Data };
+        }
+
+        /// <summary>
+        /// 不带数据的ExecuteResult：成功与否和信息
+        /// </summary>
+        public static implicit operator Result<T>(JalviNo.CalteNo.Common.ExecuteResult result)
+        {
+            return result == null ? null : new Result<T> { Success = result.Success, Message = result.Message };
+        }
     }
 
     /// <summary>
