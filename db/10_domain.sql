@@ -89,12 +89,14 @@ CREATE TABLE t_rm_vip_acclist (
 GO
 CREATE TABLE t_rm_saleman (
     sale_id varchar(20) NOT NULL PRIMARY KEY,
-    sale_status char(1) NULL
+    sale_status char(1) NULL,
+    sale_type char(1) NULL
 )
 GO
 CREATE TABLE t_rm_vip_plusmaster (
     sheet_no varchar(30) NOT NULL PRIMARY KEY,
-    approve_flag char(1) NULL
+    approve_flag char(1) NULL,
+    plan_name nvarchar(100) NULL
 )
 GO
 CREATE TABLE t_rm_vip_packageinfo (
@@ -112,7 +114,10 @@ GO
 CREATE TABLE t_rm_vip_storedinfo (
     server_no varchar(30) NOT NULL PRIMARY KEY,
     server_name nvarchar(100) NULL,
-    limit_sendbranch char(1) NULL
+    limit_sendbranch char(1) NULL,
+    type_no varchar(20) NULL,
+    save_amt decimal(18, 2) NULL,
+    give_amt decimal(18, 2) NULL
 )
 GO
 CREATE TABLE t_rm_vip_storedinfo_branch (

@@ -20,7 +20,11 @@ CREATE TABLE t_bd_item_brand (
 GO
 CREATE TABLE t_bd_supcust_info (
     supcust_no varchar(20) NOT NULL PRIMARY KEY,
-    sup_name nvarchar(100) NULL
+    sup_name nvarchar(100) NULL,
+    supcust_clsno varchar(20) NULL,
+    linkman nvarchar(50) NULL,
+    tel varchar(50) NULL,
+    display_flag char(1) NULL
 )
 GO
 CREATE TABLE t_bd_item_info (
@@ -29,7 +33,12 @@ CREATE TABLE t_bd_item_info (
     item_clsno varchar(20) NULL,
     item_brand varchar(20) NULL,
     main_supcust varchar(20) NULL,
-    sale_price decimal(18, 4) NULL
+    sale_price decimal(18, 4) NULL,
+    unit_no nvarchar(20) NULL,
+    item_size nvarchar(50) NULL,
+    measure_flag char(1) NULL,
+    sale_flag char(1) NULL,
+    combine_sta char(1) NULL
 )
 GO
 -- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.
@@ -56,7 +65,8 @@ CREATE TABLE t_rm_saleman_target (
     branch_no varchar(20) NOT NULL,
     sale_id varchar(20) NOT NULL,
     target_date datetime NOT NULL,
-    target_amt decimal(18, 4) NULL
+    target_amt decimal(18, 4) NULL,
+    target_id varchar(30) NULL
 )
 GO
 -- Branch stock: quantity on hand and cost price of each item in each branch.
@@ -105,7 +115,13 @@ ALTER TABLE t_rm_payflow ADD
 GO
 CREATE TABLE t_bd_payment_info (
     pay_way varchar(10) NOT NULL PRIMARY KEY,
-    pay_name nvarchar(50) NULL
+    pay_name nvarchar(50) NULL,
+    pay_memo nvarchar(100) NULL,
+    rate decimal(18, 4) NULL,
+    jf_flag char(1) NULL,
+    pay_flag varchar(10) NULL,
+    jk_flag char(1) NULL,
+    pos_flag char(1) NULL
 )
 GO
 -- Stock movements: db_no + in, - out.

@@ -1,5 +1,6 @@
 using System.Linq;
 using JalviNo.CalteNo.Application.Core;
+using JalviNo.CalteNo.Common;
 using Newtonsoft.Json.Linq;
 
 namespace JalviNo.CalteNo.WebApi

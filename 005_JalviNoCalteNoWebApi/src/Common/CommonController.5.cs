@@ -14,9 +14,14 @@ namespace JalviNo.CalteNo.WebApi.Common
     /// raise HTTP errors. Scope comes from the current branch, area and login kind held by
     /// BaseController.
     /// </summary>
-    public class CommonController : BaseController
+    public partial class CommonController : BaseController
     {
         protected CommonAppService ComAS { get; }
+
+        public CommonController() : base(new CommonAppService())
+        {
+            ComAS = (CommonAppService)BaseAS;
+        }
 
         /// <summary>
         /// 按条件查技师信息列表（非分页）

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using JalviNo.CalteNo.Common.ReportTool;
+using JalviNo.CalteNo.Common;
 using JalviNo.CalteNo.WebApi;
 using JalviNo.CalteNo.WebApi.Rpt;
 using NPOI.HSSF.UserModel;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using JalviNo.CalteNo.Common;
 using JalviNo.CalteNo.WebApi;
 using JalviNo.CalteNo.WebApi.Rpt;
 using Newtonsoft.Json.Linq;

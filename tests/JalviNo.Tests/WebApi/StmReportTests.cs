@@ -1,4 +1,5 @@
 using System.Linq;
+using JalviNo.CalteNo.Common;
 using JalviNo.CalteNo.WebApi;
 using JalviNo.CalteNo.WebApi.Stm;
 using Newtonsoft.Json.Linq;

@@ -5,5 +5,9 @@ namespace JalviNo.CalteNo.Domain.Admin.Contract
     /// </summary>
     public interface IOperGrantService
     {
+        /// <summary>
+        /// 操作员有权限的分店：区域操作员为本区域内授权给他的分店，其他为登录分店；type 为分店经营类型（-1 不限）
+        /// </summary>
+        GrantBranch GetGrantBranch1(string operId, string branchNo, bool isArea, string areaNo, string type);
     }
 }

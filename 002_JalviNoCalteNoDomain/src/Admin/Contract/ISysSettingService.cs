@@ -20,6 +20,11 @@ namespace JalviNo.CalteNo.Domain.Admin.Contract
         /// <summary>
         /// 单据批次默认为最初的有效批次号（系统参数SheetFirstValibaleBatch为1）
         /// </summary>
+        /// <summary>
+        /// 写系统参数（没有该参数时新增）；refresh 为 true 时同时清除它的缓存
+        /// </summary>
+        void SetSystemValByVarId(string varId, string value, bool refresh);
+
         bool SheetFirstValibaleBatch();
     }
 }

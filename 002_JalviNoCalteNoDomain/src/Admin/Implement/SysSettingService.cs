@@ -1,7 +1,8 @@
-using System.Collections.Concurrent;
 using System.Linq;
+using EVMETOR.ISHOP4.DAL;
 using JalviNo.CalteNo.Domain.Admin.Contract;
 using JalviNo.CalteNo.Entity;
+using JalviNo.CalteNo.Infrastructure.Cache;
 using JalviNo.CalteNo.Infrastructure.Repositories;
 
 namespace JalviNo.CalteNo.Domain.Admin.Implement
@@ -12,14 +13,16 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
     public class SysSettingService : ISysSettingService
     {
         /// <summary>
-        /// 已读取的系统参数，Key:sys_var_id
+        /// 已读取的系统参数放在进程缓存里，键为 "Model_" + sys_var_id
         /// </summary>
-        private static readonly ConcurrentDictionary<string, t_sys_system> _items = new ConcurrentDictionary<string, t_sys_system>();
+        private const string CacheKeyPrefix = "Model_";
+
+        private static readonly ICache _items = new Cache();
 
         public t_sys_system GetSysteItemByVarId(string varId, bool refresh)
         {
-            t_sys_system item;
-            if (!refresh && _items.TryGetValue(varId, out item))
+            t_sys_system item = refresh ? null : _items.Get(CacheKeyPrefix + varId) as t_sys_system;
+            if (item != null)
             {
                 return item;
             }
@@ -29,10 +32,10 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
             }
             if (item == null)
             {
-                _items.TryRemove(varId, out item);
+                _items.Remove(CacheKeyPrefix + varId);
                 return null;
             }
-            _items[varId] = item;
+            _items.Insert(CacheKeyPrefix + varId, item);
             return item;
         }
 
@@ -41,7 +44,21 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
         /// </summary>
         public static void ClearCache()
         {
-            _items.Clear();
+            _items.ClearCache(CacheKeyPrefix);
+        }
+
+        public void SetSystemValByVarId(string varId, string value, bool refresh)
+        {
+            var parameters = new[] { DBHelper.Param("@sys_var_id", varId), DBHelper.Param("@sys_var_value", value) };
+            if (DBHelper.ExecuteNonQuery("UPDATE t_sys_system SET sys_var_value = @sys_var_value WHERE sys_var_id = @sys_var_id", parameters) == 0)
+            {
+                DBHelper.ExecuteNonQuery("INSERT INTO t_sys_system (sys_var_id, sys_var_value) VALUES (@sys_var_id, @sys_var_value)",
+                    DBHelper.Param("@sys_var_id", varId), DBHelper.Param("@sys_var_value", value));
+            }
+            if (refresh)
+            {
+                _items.Remove(CacheKeyPrefix + varId);
+            }
         }
 
         public string GetSystemValByVarId(string varId, string defaultValue, bool refresh)

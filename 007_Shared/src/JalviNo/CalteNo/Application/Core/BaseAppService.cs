@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using EVMETOR.ISHOP4.DAL;
 using JalviNo.CalteNo.Common;
 using Newtonsoft.Json.Linq;
@@ -75,6 +76,65 @@ namespace JalviNo.CalteNo.Application.Core
         {
             DateTime value;
             return DateTime.TryParse(ParamStr(dicParams, key), out value) ? value : (DateTime?)null;
+        }
+
+        /// <summary>
+        /// 执行查询，每行按列名（不区分大小写）填入T的同名属性
+        /// </summary>
+        protected static List<T> QueryRows<T>(string sql, List<SqlParameter> parameters) where T : new()
+        {
+            return GetData(sql, parameters).Rows.Cast<DataRow>().Select(ToDto<T>).ToList();
+        }
+
+        /// <summary>
+        /// 分页查询：total 为全部行数；page、rows 为空时返回全部行
+        /// </summary>
+        /// <param name="sql">不带排序的查询</param>
+        /// <param name="orderBy">排序（查询结果的列）</param>
+        protected static List<T> QueryPage<T>(string sql, string orderBy, List<SqlParameter> parameters, int? page, int? rows, out int total) where T : new()
+        {
+            total = SIConverter.TryInt(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM (" + sql + ") c", parameters.Select(Clone).ToArray()));
+            if (page == null || rows == null)
+            {
+                return QueryRows<T>("SELECT * FROM (" + sql + ") c ORDER BY " + orderBy, parameters);
+            }
+            var paged = parameters.Select(Clone).ToList();
+            paged.Add(new SqlParameter("@page_first", (page.Value - 1) * rows.Value + 1));
+            paged.Add(new SqlParameter("@page_last", page.Value * rows.Value));
+            return QueryRows<T>("SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY " + orderBy + ") AS page_row_no, c.* FROM (" + sql + ") c) p"
+                + " WHERE page_row_no BETWEEN @page_first AND @page_last ORDER BY page_row_no", paged);
+        }
+
+        private static SqlParameter Clone(SqlParameter p)
+        {
+            return new SqlParameter(p.ParameterName, p.Value ?? DBNull.Value);
+        }
+
+        /// <summary>
+        /// 结果行转成T（按列名填同名属性，字符串去掉首尾空格）
+        /// </summary>
+        protected static T ToDto<T>(DataRow dataRow) where T : new()
+        {
+            var dto = new T();
+            foreach (var pi in typeof(T).GetProperties())
+            {
+                if (!pi.CanWrite || !dataRow.Table.Columns.Contains(pi.Name) || dataRow[pi.Name] == DBNull.Value)
+                {
+                    continue;
+                }
+                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                object value = dataRow[pi.Name];
+                pi.SetValue(dto, t == typeof(string) ? value.ToString().Trim() : Convert.ChangeType(value, t));
+            }
+            return dto;
+        }
+
+        /// <summary>
+        /// 模糊查询的参数值（%query%）
+        /// </summary>
+        protected static SqlParameter Like(string query)
+        {
+            return new SqlParameter("@query", "%" + (query ?? string.Empty).Trim() + "%");
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using JalviNo.CalteNo.Common;
 using Newtonsoft.Json.Linq;
+using JalviNo.CalteNo.Application.Common;
 
 namespace JalviNo.CalteNo.Application.Core
 {
@@ -197,18 +198,7 @@ namespace JalviNo.CalteNo.Application.Core
         /// </summary>
         protected static T ToRow(DataRow dataRow)
         {
-            var row = new T();
-            foreach (var pi in RowProperties)
-            {
-                if (!pi.CanWrite || !dataRow.Table.Columns.Contains(pi.Name) || dataRow[pi.Name] == DBNull.Value)
-                {
-                    continue;
-                }
-                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
-                object value = dataRow[pi.Name];
-                pi.SetValue(row, t == typeof(string) ? value.ToString().Trim() : Convert.ChangeType(value, t));
-            }
-            return row;
+            return ToDto<T>(dataRow);
         }
 
         #endregion

@@ -12,17 +12,6 @@ namespace JalviNo.CalteNo.Application.Core
     }
 
     /// <summary>
-    /// 操作员（选择框）
-    /// </summary>
-    public class OperDTO
-    {
-        /// <summary>操作员编号</summary>
-        public string id { get; set; }
-        /// <summary>操作员名称</summary>
-        public string name { get; set; }
-    }
-
-    /// <summary>
     /// 商品类别（选择框、类别树）
     /// </summary>
     public class ItemClassDTO
@@ -41,17 +30,6 @@ namespace JalviNo.CalteNo.Application.Core
         /// <summary>品牌编号</summary>
         public string id { get; set; }
         /// <summary>品牌名称</summary>
-        public string name { get; set; }
-    }
-
-    /// <summary>
-    /// 付款方式（选择框）
-    /// </summary>
-    public class PayWayDTO
-    {
-        /// <summary>付款方式编号</summary>
-        public string id { get; set; }
-        /// <summary>付款方式名称</summary>
         public string name { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using JalviNo.CalteNo.Application.Common;
 using JalviNo.CalteNo.Application.Core;
 using JalviNo.CalteNo.Common;
 using JalviNo.CalteNo.Domain.Admin.Implement;

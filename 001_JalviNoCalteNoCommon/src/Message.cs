@@ -1,4 +1,4 @@
-namespace JalviNo.CalteNo.WebApi
+namespace JalviNo.CalteNo.Common
 {
     /// <summary>
     /// 接口返回的提示信息
