@@ -25,7 +25,8 @@ namespace JalviNo.Tests.WebApi.Common
             DataRowValue("SELECT sys_var_value FROM t_sys_system WHERE sys_var_id = 'supitem_ctrl'", out _supitemCtrl);
             Exec(@"INSERT INTO t_bd_item_info (item_no, item_name, main_supcust, measure_flag) VALUES ('C16I1', N'称重苹果', 'C16S1', '1');
                    INSERT INTO t_bd_item_info (item_no, item_name, main_supcust, measure_flag) VALUES ('C16I2', N'瓶装水', 'C16S2', '0');
-                   INSERT INTO t_sys_mess_template (template_id, title, content) VALUES ('C16T1', N'到货', N'您订的货到了')");
+                   INSERT INTO t_sys_mess_template (template_id, title, content) VALUES ('C16T1', N'到货', N'您订的货到了');
+                   INSERT INTO t_bd_branch_info (branch_no, branch_name, shop_id) VALUES ('C16W1', N'网店甲', 'C16SHOP')");
             ApiLogin.As("C16OP", "0000", "0");
         }
 
@@ -38,7 +39,7 @@ namespace JalviNo.Tests.WebApi.Common
         public void Dispose()
         {
             Exec(@"DELETE FROM t_bd_item_info WHERE item_no LIKE 'C16%'; DELETE FROM t_sys_system WHERE sys_var_id LIKE 'C16%';
-                   DELETE FROM t_sys_mess_template WHERE template_id LIKE 'C16%'");
+                   DELETE FROM t_sys_mess_template WHERE template_id LIKE 'C16%'; DELETE FROM t_bd_branch_info WHERE branch_no = 'C16W1'");
             if (_supitemCtrl == null)
             {
                 Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'supitem_ctrl'");
@@ -103,6 +104,21 @@ namespace JalviNo.Tests.WebApi.Common
             Assert.False((bool)noPhone["success"]);
             Assert.Equal("手机号码不能为空", (string)noPhone["message"]);
             Assert.Contains(templates["rows"], t => (string)t["id"] == "C16T1" && (string)t["content"] == "您订的货到了");
+        }
+
+        [Fact]
+        public void TheShopsAreRegisteredWithTheRegistryOfTheSettings()
+        {
+            SiteHarness.KeepConfig();
+
+            JObject result = CommonApi.Post("WapRegisterService", "{}");
+
+            Assert.True((bool)result["success"]);
+            using (var client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                var last = JArray.Parse(client.DownloadString("http://127.0.0.1:8096/")).Last();
+                Assert.Contains(last["shops"], s => (string)s["shop_id"] == "C16SHOP" && (string)s["shop_name"] == "网店甲");
+            }
         }
     }
 }
