@@ -52,7 +52,7 @@ namespace JalviNo.Tests.WebApi.Common
 
         private static string[] Items(string transNo)
         {
-            JObject result = CommonApi.Post("MQueryItems", "{searchVal:'C16', topNum:'10', supNo:'C16S1', transNo:'" + transNo + "'}");
+            JObject result = ApiRoutes.Post("Common/MQueryItems", "{searchVal:'C16', topNum:'10', supNo:'C16S1', transNo:'" + transNo + "'}");
             Assert.True((bool)result["success"], (string)result["message"]);
             return result["data"].Select(r => (string)r["item_no"]).ToArray();
         }
@@ -60,10 +60,10 @@ namespace JalviNo.Tests.WebApi.Common
         [Fact]
         public void MobileItemsFollowTheSheetType()
         {
-            CommonApi.Post("SetSystemSetting", "{sys_var_id:'supitem_ctrl', sys_var_value:'0'}");
+            ApiRoutes.Post("Common/SetSystemSetting", "{sys_var_id:'supitem_ctrl', sys_var_value:'0'}");
             Assert.Equal(new[] { "C16I1", "C16I2" }, Items("PO"));
 
-            CommonApi.Post("SetSystemSetting", "{sys_var_id:'supitem_ctrl', sys_var_value:'1'}");
+            ApiRoutes.Post("Common/SetSystemSetting", "{sys_var_id:'supitem_ctrl', sys_var_value:'1'}");
             Assert.Equal(new[] { "C16I1" }, Items("PO"));
             Assert.Equal(new[] { "C16I1" }, Items("Scale"));
         }
@@ -71,11 +71,11 @@ namespace JalviNo.Tests.WebApi.Common
         [Fact]
         public void ASettingWrittenIsReadBackByPostByGetAndInItsOriginalForm()
         {
-            JObject written = CommonApi.Post("SetSystemSetting", "{sys_var_id:'C16_flag', sys_var_value:'1'}");
-            JObject posted = CommonApi.Post("GetSystemSetting", "{sys_var_id:['C16_flag', 'C16_none']}");
-            JToken got = CommonApi.Send(HttpMethod.Get, "GetSystemSetting?sys_var_id=C16_flag&defaultVal=0");
-            CommonApi.Post("SetSystemSetting", "{sys_var_id:'C16_flag', sys_var_value:'2'}");
-            JObject original = CommonApi.Post("GetOriginalSystemSetting", "{sys_var_id:['C16_flag', 'C16_none']}");
+            JObject written = ApiRoutes.Post("Common/SetSystemSetting", "{sys_var_id:'C16_flag', sys_var_value:'1'}");
+            JObject posted = ApiRoutes.Post("Common/GetSystemSetting", "{sys_var_id:['C16_flag', 'C16_none']}");
+            JToken got = ApiRoutes.Send(HttpMethod.Get, "Common/GetSystemSetting?sys_var_id=C16_flag&defaultVal=0");
+            ApiRoutes.Post("Common/SetSystemSetting", "{sys_var_id:'C16_flag', sys_var_value:'2'}");
+            JObject original = ApiRoutes.Post("Common/GetOriginalSystemSetting", "{sys_var_id:['C16_flag', 'C16_none']}");
 
             Assert.True((bool)written["result"]);
             Assert.True((bool)posted["C16_flag"]);
@@ -91,9 +91,9 @@ namespace JalviNo.Tests.WebApi.Common
             SiteHarness.KeepConfig();
             string mobile = "1" + System.DateTime.Now.Ticks.ToString().Substring(8, 10);
 
-            JObject sent = CommonApi.Post("SendMessageByJxt", "{NoteTitle:'到货', NotePhone:'" + mobile + "', NoteContent:'C16 您订的货到了'}");
-            JObject noPhone = CommonApi.Post("SendMessageByJxt", "{NoteTitle:'到货', NoteContent:'C16'}");
-            JObject templates = CommonApi.Post("QueryMessTemplates", "{}");
+            JObject sent = ApiRoutes.Post("Common/SendMessageByJxt", "{NoteTitle:'到货', NotePhone:'" + mobile + "', NoteContent:'C16 您订的货到了'}");
+            JObject noPhone = ApiRoutes.Post("Common/SendMessageByJxt", "{NoteTitle:'到货', NoteContent:'C16'}");
+            JObject templates = ApiRoutes.Post("Common/QueryMessTemplates", "{}");
 
             Assert.True((bool)sent["success"], (string)sent["message"]);
             using (var client = new WebClient { Encoding = Encoding.UTF8 })
@@ -111,7 +111,7 @@ namespace JalviNo.Tests.WebApi.Common
         {
             SiteHarness.KeepConfig();
 
-            JObject result = CommonApi.Post("WapRegisterService", "{}");
+            JObject result = ApiRoutes.Post("Common/WapRegisterService", "{}");
 
             Assert.True((bool)result["success"]);
             using (var client = new WebClient { Encoding = Encoding.UTF8 })

@@ -37,7 +37,7 @@ namespace JalviNo.Tests.WebApi.Common
         {
             ApiLogin.As("C16OP", "C16B1", "3", isAreaOper: true, areaNo: "C16A");
 
-            JObject result = CommonApi.Post("QueryCheckNos", "{rows:10, page:1, query:'C16'}");
+            JObject result = ApiRoutes.Post("Common/QueryCheckNos", "{rows:10, page:1, query:'C16'}");
 
             Assert.True((bool)result["success"], (string)result["message"]);
             Assert.Equal(new[] { "C16PD1" }, result["rows"].Select(r => (string)r["id"]).ToArray());
@@ -49,8 +49,8 @@ namespace JalviNo.Tests.WebApi.Common
         {
             ApiLogin.As("C16OP", "C16B1", "3");
 
-            JObject own = CommonApi.Post("QueryCustomers", "{rows:10, page:1, query:'C16', branch:''}");
-            JObject other = CommonApi.Post("QueryCustomers", "{rows:10, page:1, query:'C16', branch:'C16B3'}");
+            JObject own = ApiRoutes.Post("Common/QueryCustomers", "{rows:10, page:1, query:'C16', branch:''}");
+            JObject other = ApiRoutes.Post("Common/QueryCustomers", "{rows:10, page:1, query:'C16', branch:'C16B3'}");
 
             Assert.Equal(new[] { "C16C1" }, own["rows"].Select(r => (string)r["id"]).ToArray());
             Assert.Empty((JArray)other["rows"]);
@@ -61,8 +61,8 @@ namespace JalviNo.Tests.WebApi.Common
         {
             JalviNo.CalteNo.PublicComponent.GlobalContext.Gvar.Value = null;
 
-            JObject none = CommonApi.Post("QueryCustomers", "{rows:10, page:1, query:'C16', branch:'C16B1'}");
-            JObject missing = CommonApi.Post("QueryCheckNos", "{page:1}");
+            JObject none = ApiRoutes.Post("Common/QueryCustomers", "{rows:10, page:1, query:'C16', branch:'C16B1'}");
+            JObject missing = ApiRoutes.Post("Common/QueryCheckNos", "{page:1}");
 
             Assert.True((bool)none["success"], (string)none["message"]);
             Assert.Empty((JArray)none["rows"]);

@@ -6,12 +6,13 @@ using JalviNo.CalteNo.WebApi;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-namespace JalviNo.Tests.WebApi.Common
+namespace JalviNo.Tests.WebApi
 {
     /// <summary>
-    /// api/Common/{action} as the site registers the routes (WebApiConfig.Register), served in memory.
+    /// The routes as the site registers them (WebApiConfig.Register), served in memory: api/{controller}/{action} reaches the
+    /// controllers of the Web API assembly and answers JSON.
     /// </summary>
-    public static class CommonApi
+    public static class ApiRoutes
     {
         public static JToken Send(HttpMethod method, string pathAndQuery, string body = null)
         {
@@ -21,20 +22,21 @@ namespace JalviNo.Tests.WebApi.Common
             using (var server = new HttpServer(config))
             using (var client = new HttpClient(server))
             {
-                var request = new HttpRequestMessage(method, "http://localhost/api/Common/" + pathAndQuery);
+                var request = new HttpRequestMessage(method, "http://localhost/api/" + pathAndQuery);
                 if (body != null)
                 {
                     request.Content = new StringContent(body, Encoding.UTF8, "application/json");
                 }
                 HttpResponseMessage response = client.SendAsync(request).Result;
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                Assert.Equal("application/json", response.Content.Headers.ContentType.MediaType);
                 return JToken.Parse(response.Content.ReadAsStringAsync().Result);
             }
         }
 
-        public static JObject Post(string action, string body)
+        public static JObject Post(string path, string body)
         {
-            return (JObject)Send(HttpMethod.Post, action, body);
+            return (JObject)Send(HttpMethod.Post, path, body);
         }
     }
 }
