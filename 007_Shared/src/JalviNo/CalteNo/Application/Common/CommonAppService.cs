@@ -198,17 +198,14 @@ namespace JalviNo.CalteNo.Application.Common
         }
 
         /// <summary>
-        /// 操作员在菜单上的单据权限（t_sys_oper_grant），resultData 为权限的JSON
+        /// 操作员在菜单上的单据权限（t_sys_oper_grant），resultData 为权限的JSON（没有授权时为空对象）
         /// </summary>
         public UserRolesDTO GetSystemSheetRole(string operId, string menuId)
         {
             var ps = new List<SqlParameter> { new SqlParameter("@oper_id", operId ?? string.Empty), new SqlParameter("@menu_id", menuId ?? string.Empty) };
             DataTable dt = GetData("SELECT grant0, grant1, grant2, grant3, grant4, grant5, grant6, grant12 FROM t_sys_oper_grant WHERE oper_id = @oper_id AND menu_id = @menu_id", ps);
-            if (dt.Rows.Count == 0)
-            {
-                return null;
-            }
-            var grants = dt.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => SIConverter.TryStr(dt.Rows[0][c]).Trim());
+            var grants = dt.Rows.Count == 0 ? new Dictionary<string, string>()
+                : dt.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => SIConverter.TryStr(dt.Rows[0][c]).Trim());
             return new UserRolesDTO { success = true, resultData = JsonConvert.SerializeObject(grants) };
         }
 
