@@ -94,12 +94,14 @@ CREATE TABLE t_rm_vip_acclist (
 GO
 CREATE TABLE t_rm_saleman (
     sale_id varchar(20) NOT NULL PRIMARY KEY,
-    sale_status char(1) NULL
+    sale_status char(1) NULL,
+    sale_type char(1) NULL
 )
 GO
 CREATE TABLE t_rm_vip_plusmaster (
     sheet_no varchar(30) NOT NULL PRIMARY KEY,
-    approve_flag char(1) NULL
+    approve_flag char(1) NULL,
+    plan_name nvarchar(100) NULL
 )
 GO
 CREATE TABLE t_rm_vip_packageinfo (
@@ -130,7 +132,10 @@ CREATE TABLE t_rm_vip_storedinfo (
     valid_days int NULL,
     limit_use_times int NULL,
     memo nvarchar(200) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    type_no varchar(20) NULL,
+    save_amt decimal(18, 2) NULL,
+    give_amt decimal(18, 2) NULL
 )
 GO
 CREATE TABLE t_rm_vip_storedinfo_branch (
