@@ -8,14 +8,14 @@ using Newtonsoft.Json.Linq;
 namespace JalviNo.CalteNo.Common
 {
     /// <summary>
-    /// 短信发送：POST 短信网关（设置SmsGatewayUrl），JSON {"userId","userPwd","linkID","mobile","content"}，网关回 {"code","message"}，code为0表示已受理
+    /// 短信发送：POST 短信网关（设置messageSend），JSON {"userId","userPwd","linkID","mobile","content"}，网关回 {"code","message"}，code为0表示已受理
     /// </summary>
     public class SmsHelper
     {
         /// <summary>向手机号发送验证码；成功时为空，否则为失败原因</summary>
         public string SendMessage(string linkId, string userId, string userPwd, string mobile, string code)
         {
-            string url = ConfigurationManager.AppSettings["SmsGatewayUrl"];
+            string url = ConfigurationManager.AppSettings["messageSend"];
             if (string.IsNullOrEmpty(url))
             {
                 return "没有设置短信网关地址！";
