@@ -13,6 +13,8 @@ namespace EVMETOR.ISHOP4.MODEL
         public string SortExpression { get; set; }
         /// <summary>排序方向：ASC/DESC</summary>
         public string SortDirection { get; set; }
+        /// <summary>取全部数据（不分页，打印、导出时）</summary>
+        public bool GeAllData { get; set; }
         /// <summary>总行数</summary>
         public int RowCount { get; set; }
         /// <summary>本页数据</summary>

@@ -9,7 +9,7 @@ namespace JalviNo.CalteNo.PublicComponent
     /// <summary>
     /// 后台页面基类：登录上下文、提示与脚本注册、操作员权限
     /// </summary>
-    public class BasePage : Page
+    public partial class BasePage : Page
     {
         /// <summary>
         /// 当前登录上下文（会话中没有时为一个未登录的空上下文）

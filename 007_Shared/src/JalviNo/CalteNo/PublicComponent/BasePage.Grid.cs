@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using EVMETOR.ISHOP4.MODEL;
+using EVMETOR.WebControl;
+using JalviNo.CalteNo.Common;
+
+namespace JalviNo.CalteNo.PublicComponent
+{
+    /// <summary>
+    /// 后台页面基类：数据权限条件、列设置窗口、商品属性列、全选列
+    /// </summary>
+    public partial class BasePage
+    {
+        /// <summary>
+        /// 加入当前操作员的数据权限条件：DataGrantType（数据权限类型）、ItemClsDataGrant（类别权限）、ItemBrandDataGrant（品牌权限）
+        /// </summary>
+        public void GetDataGrantConditions(ref Dictionary<string, string> conditions)
+        {
+            conditions["DataGrantType"] = GVar.DataGrantType;
+            conditions["ItemClsDataGrant"] = GVar.ItemClsDataGrant;
+            conditions["ItemBrandDataGrant"] = GVar.ItemBrandDataGrant;
+        }
+
+        /// <summary>
+        /// 打开表格的列设置窗口（CommonPage/ColumnsSetting.aspx），关闭后点refreshButtonId按钮刷新表格
+        /// </summary>
+        public void OpenColumnsSettingWindow(string menuId, int colType, string operId, GridViewEx grid, Page page, string refreshButtonId, string pageName = null)
+        {
+            ColumnsSetting.CheckSettings(menuId, colType, operId, grid);
+            string url = "../../CommonPage/ColumnsSetting.aspx?menuId=" + HttpUtility.UrlEncode(menuId) + "&colType=" + colType
+                + "&operId=" + HttpUtility.UrlEncode(operId) + "&page=" + HttpUtility.UrlEncode(pageName ?? string.Empty);
+            RegisterJs("var ret=window.showModalDialog ? window.showModalDialog('" + url + "','','dialogWidth:600px;dialogHeight:500px') : window.open('" + url + "');"
+                + "try{document.getElementById('" + refreshButtonId + "').click();}catch(e){}", page);
+        }
+
+        /// <summary>
+        /// 启用的商品属性列（系统参数item_pro_code1~9，值为“1|名称”时启用），绑定t_bd_item_info的pro_code1~9
+        /// </summary>
+        public List<BoundFieldEx> GetItemProColumn()
+        {
+            var list = new List<BoundFieldEx>();
+            for (int i = 1; i <= 9; i++)
+            {
+                string set = PubClass.GetSystemValue("item_pro_code" + i).Trim();
+                if (set.StartsWith("1") && set.Length > 2)
+                {
+                    list.Add(new BoundFieldEx { DataField = "pro_code" + i, ColName = "pro_code" + i, HeaderText = set.Substring(2), SortExpression = "pro_code" + i });
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// 查询结果加上选择列（全部未选），供表格的复选框列绑定
+        /// </summary>
+        public void SetPagingModelCheckAll(PagingBase pageModel, string checkColumn)
+        {
+            DataTable dt = pageModel.ResultDt;
+            if (dt != null && !dt.Columns.Contains(checkColumn))
+            {
+                dt.Columns.Add(checkColumn, typeof(bool)).DefaultValue = false;
+                foreach (DataRow row in dt.Rows)
+                {
+                    row[checkColumn] = false;
+                }
+            }
+        }
+    }
+}
