@@ -29,7 +29,14 @@ CREATE TABLE t_bd_item_info (
     item_clsno varchar(20) NULL,
     item_brand varchar(20) NULL,
     main_supcust varchar(20) NULL,
-    sale_price decimal(18, 4) NULL
+    sale_price decimal(18, 4) NULL,
+    pro_code1 varchar(30) NULL,
+    pro_code2 varchar(30) NULL,
+    pro_code3 varchar(30) NULL,
+    pro_code4 varchar(30) NULL,
+    pro_code5 varchar(30) NULL,
+    pro_code6 varchar(30) NULL,
+    pro_code7 varchar(30) NULL
 )
 GO
 -- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.

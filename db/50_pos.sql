@@ -256,6 +256,8 @@ GO
 CREATE TABLE t_rm_gift_cert (
     cert_no varchar(30) NOT NULL PRIMARY KEY,
     card_id varchar(30) NULL,
+    cert_code varchar(30) NULL,
+    gift_type char(1) NULL,
     cert_amt decimal(18, 2) NULL,
     begin_date datetime NULL,
     end_date datetime NULL,

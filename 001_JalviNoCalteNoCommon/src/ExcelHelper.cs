@@ -6,7 +6,7 @@ namespace JalviNo.CalteNo.Common
     /// <summary>
     /// Excel操作帮助类
     /// </summary>
-    public static class ExcelHelper
+    public static partial class ExcelHelper
     {
         /// <summary>
         /// 合并单元格

@@ -12,7 +12,7 @@ namespace JalviNo.CalteNo.Common
     /// 公共方法：系统参数（t_sys_system）读写、操作日志、DES加解密。
     /// 成员都是静态的；页面另经BasePage.PubClass（本类的实例）调用，见PubClassInstance。
     /// </summary>
-    public class PubClass
+    public partial class PubClass
     {
         /// <summary>
         /// 页面经BasePage.PubClass取到的实例

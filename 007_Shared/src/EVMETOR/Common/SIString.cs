@@ -5,7 +5,7 @@ namespace EVMETOR.Common
     /// <summary>
     /// 字符串转换（转换失败时返回默认值；转换本身由 SIConverter 完成）
     /// </summary>
-    public static class SIString
+    public static partial class SIString
     {
         public static string TryStr(object value)
         {

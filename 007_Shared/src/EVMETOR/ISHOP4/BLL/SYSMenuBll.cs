@@ -6,7 +6,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 系统菜单
     /// </summary>
-    public class SYSMenuBll
+    public partial class SYSMenuBll
     {
         /// <summary>
         /// 菜单是否存在（t_sys_menu）
