@@ -11,7 +11,12 @@ CREATE TABLE t_bd_branch_info (
     branch_no varchar(20) NOT NULL PRIMARY KEY,
     branch_name nvarchar(100) NULL,
     branch_clsno varchar(20) NULL,
-    isviponly char(1) NULL
+    isviponly char(1) NULL,
+    address nvarchar(200) NULL,
+    branch_tel varchar(50) NULL,
+    memo nvarchar(200) NULL,
+    net_flag char(1) NULL,
+    branch_zno varchar(60) NULL
 )
 GO
 CREATE TABLE t_rm_vip_type (

@@ -15,3 +15,28 @@ CREATE TABLE t_bd_base_code (
     PRIMARY KEY (type_no, code_id)
 )
 GO
+-- Branch areas (t_bd_branch_info.branch_clsno); codes two characters a level, branch_cls_parent the area above.
+CREATE TABLE t_bd_branch_area (
+    branch_clsno varchar(20) NOT NULL PRIMARY KEY,
+    branch_clsname nvarchar(100) NULL,
+    branch_cls_parent varchar(20) NULL
+)
+GO
+-- Branch prices, removed with their branch.
+CREATE TABLE t_pc_branch_price (
+    branch_no varchar(20) NOT NULL
+)
+GO
+-- Operator roles (t_sys_operator.role_id).
+CREATE TABLE t_sys_role (
+    role_id varchar(20) NOT NULL PRIMARY KEY,
+    role_name nvarchar(50) NULL
+)
+GO
+-- Operators allowed to use a computer (by its MAC address).
+CREATE TABLE t_sys_mac_grant (
+    mac_address varchar(50) NOT NULL,
+    oper_id varchar(20) NOT NULL,
+    PRIMARY KEY (mac_address, oper_id)
+)
+GO

@@ -355,7 +355,7 @@ public partial class ProCode_Adm_Operator : BasePage
                 return;
             }
         }
-        EVMETOR.WebControl.CommReport pintQryData = new CommReport();
+        CommReport pintQryData = new CommReport();
         string strId = Request.QueryString["MenuId"].ToString();
         Microsoft.Reporting.WebForms.ReportParameter rpt2 = new Microsoft.Reporting.WebForms.ReportParameter("inoper_id", GVar.OperName);
         Microsoft.Reporting.WebForms.ReportParameter rpt3 = new Microsoft.Reporting.WebForms.ReportParameter("print_title", CommonBLL.GetMenuName(strId).Trim());

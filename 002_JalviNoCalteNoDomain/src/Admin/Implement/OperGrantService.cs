@@ -5,7 +5,7 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
     /// <summary>
     /// 操作员权限服务
     /// </summary>
-    public class OperGrantService : IOperGrantService
+    public partial class OperGrantService : IOperGrantService
     {
     }
 }

@@ -8,7 +8,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 查询报表
     /// </summary>
-    public class RptQueryBll
+    public partial class RptQueryBll
     {
         /// <summary>
         /// 在线操作员（t_sys_connection）：按操作员（空为全部）和电脑/IP（LIKE模式）过滤，分页填入pageModel并返回它。

@@ -38,5 +38,23 @@ namespace EVMETOR.ISHOP4.BLL
                 DBHelper.Param("@field_name", fieldName), DBHelper.Param("@field_caption", caption ?? string.Empty), DBHelper.Param("@field_order", order),
                 DBHelper.Param("@visible_flag", visible ? "1" : "0"));
         }
+
+        /// <summary>
+        /// 把源操作员的列设置复制给各操作员（替换其原有设置）
+        /// </summary>
+        public void CopyColumnsSet(string sourceOper, string[] operIds)
+        {
+            foreach (string operId in operIds)
+            {
+                if (string.IsNullOrEmpty(operId) || operId == sourceOper)
+                {
+                    continue;
+                }
+                DBHelper.ExecuteNonQuery("DELETE FROM t_sys_columns WHERE oper_id = @oper_id", DBHelper.Param("@oper_id", operId));
+                DBHelper.ExecuteNonQuery("INSERT INTO t_sys_columns (menu_id, col_type, oper_id, field_name, field_caption, field_width, field_order, visible_flag) " +
+                    "SELECT menu_id, col_type, @oper_id, field_name, field_caption, field_width, field_order, visible_flag FROM t_sys_columns WHERE oper_id = @source",
+                    DBHelper.Param("@oper_id", operId), DBHelper.Param("@source", sourceOper));
+            }
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 操作日志
     /// </summary>
-    public class SYSOperatorLogBll
+    public partial class SYSOperatorLogBll
     {
         /// <summary>
         /// 记一条操作日志，返回影响行数

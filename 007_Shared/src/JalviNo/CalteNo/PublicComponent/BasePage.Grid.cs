@@ -26,7 +26,7 @@ namespace JalviNo.CalteNo.PublicComponent
         /// <summary>
         /// 打开表格的列设置窗口（CommonPage/ColumnsSetting.aspx），关闭后点refreshButtonId按钮刷新表格
         /// </summary>
-        public void OpenColumnsSettingWindow(string menuId, int colType, string operId, GridViewEx grid, Page page, string refreshButtonId, string pageName = null)
+        public static void OpenColumnsSettingWindow(string menuId, int colType, string operId, GridViewEx grid, Page page, string refreshButtonId, string pageName = null)
         {
             ColumnsSetting.CheckSettings(menuId, colType, operId, grid);
             string url = "../../CommonPage/ColumnsSetting.aspx?menuId=" + HttpUtility.UrlEncode(menuId) + "&colType=" + colType
