@@ -15,12 +15,29 @@ CREATE TABLE t_bd_base_code (
     PRIMARY KEY (type_no, code_id)
 )
 GO
--- Branch areas (t_bd_branch_info.branch_clsno); codes two characters a level, branch_cls_parent the area above.
+-- Branch areas (t_bd_branch_info.branch_clsno); codes two characters a level, branch_cls_parent the area above. The
+-- wholesale reports' file may create the table first; the parent column is added either way.
+IF OBJECT_ID('t_bd_branch_area') IS NULL
 CREATE TABLE t_bd_branch_area (
     branch_clsno varchar(20) NOT NULL PRIMARY KEY,
-    branch_clsname nvarchar(100) NULL,
-    branch_cls_parent varchar(20) NULL
+    branch_clsname nvarchar(100) NULL
 )
+GO
+ALTER TABLE t_bd_branch_area ADD branch_cls_parent varchar(20) NULL
+GO
+-- Supplier and customer areas (t_bd_supcust_info.supcust_clsno), supcust_flag S supplier, C customer; as above.
+IF OBJECT_ID('t_bd_supcust_cls') IS NULL
+CREATE TABLE t_bd_supcust_cls (
+    supcust_clsno varchar(20) NOT NULL,
+    supcust_flag char(1) NOT NULL,
+    supcust_clsname nvarchar(100) NULL,
+    PRIMARY KEY (supcust_clsno, supcust_flag)
+)
+GO
+ALTER TABLE t_bd_supcust_cls ADD
+    supcust_cls_parent varchar(20) NULL,
+    supcust_display_flag char(1) NULL,
+    supcust_comp_rate decimal(18, 4) NULL
 GO
 -- Branch prices, removed with their branch.
 CREATE TABLE t_pc_branch_price (

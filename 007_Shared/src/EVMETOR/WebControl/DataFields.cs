@@ -66,7 +66,24 @@ namespace EVMETOR.WebControl
                 case GlobalFormatType.Kou:
                 case GlobalFormatType.PercentFormatDouble:
                     return g.RateFormat;
+                case GlobalFormatType.Dec1:
+                case GlobalFormatType.Number1:
+                    return "0.0";
+                case GlobalFormatType.Dec2:
+                case GlobalFormatType.Decimal2:
+                case GlobalFormatType.Number2:
+                    return "0.00";
+                case GlobalFormatType.Dec3:
+                case GlobalFormatType.Decimal3:
+                case GlobalFormatType.Number3:
+                    return "0.000";
+                case GlobalFormatType.Dec4:
+                case GlobalFormatType.Decimal4:
+                    return "0.0000";
+                case GlobalFormatType.Decimal6:
+                    return "0.000000";
                 case GlobalFormatType.Int:
+                case GlobalFormatType.Int1:
                 case GlobalFormatType.IntCash:
                 case GlobalFormatType.Point:
                 case GlobalFormatType.IntegralSingle:

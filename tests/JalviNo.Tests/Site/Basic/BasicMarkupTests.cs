@@ -25,6 +25,9 @@ namespace JalviNo.Tests.Site.Basic
         [InlineData("SelectUsersForMac.aspx", typeof(ProCode_Adm_SelectUsersForMac))]
         [InlineData("ChangeFiles.aspx", typeof(ProCode_Adm_ChangeFiles))]
         [InlineData("Signature.aspx", typeof(ProCode_Adm_Signature))]
+        [InlineData("AddPurEfficientInquiry.aspx", typeof(ProCode_Pur_Supplier))]
+        [InlineData("ProCode_Wsm_Customer.aspx", typeof(ProCode_Wsm_Customer))]
+        [InlineData("ProCode_Pur_SupcustArea.aspx", typeof(ProCode_Pur_SupcustArea))]
         public void MarkupNamesTheClassItsControlsAndHandlers(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));

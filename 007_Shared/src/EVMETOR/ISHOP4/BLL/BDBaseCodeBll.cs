@@ -20,6 +20,14 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
+        /// 某类别的全部代码
+        /// </summary>
+        public DataTable Select(string typeNo)
+        {
+            return DBHelper.GetData("SELECT type_no, code_id, code_name, memo FROM t_bd_base_code WHERE type_no = @type_no ORDER BY code_id", DBHelper.Param("@type_no", typeNo));
+        }
+
+        /// <summary>
         /// 某类别的代码（参数type_no类别、code_name关键字：编码或名称包含），分页
         /// </summary>
         public PagingBase GetAllCode(Dictionary<string, object> pPrams, PagingBase pageModel)

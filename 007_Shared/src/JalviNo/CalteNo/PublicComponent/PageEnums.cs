@@ -8,12 +8,13 @@ namespace JalviNo.CalteNo.PublicComponent
         None = 0,
         /// <summary>不格式化的文本列</summary>
         DataTextFormat,
-        SettingFormat,
+        SettingFormat, SettingFormat2,
         Amount, Money, Cash, GlobalAmt, GlobalMoney, GlobalSales, MoneyFormat, MoneyFormatDouble,
         Number, Num, NumFormat, NumFormatAddZero, Qty, Quantity, Dec, Decimal,
+        Dec1, Dec2, Dec3, Dec4, Decimal2, Decimal3, Decimal4, Decimal6, Number1, Number2, Number3,
         Price, GlobalPrice,
         Rate, GlobalRate, Discount, Kou, PercentFormatDouble,
-        Int, IntCash, Point, IntegralSingle, IntegralCumulative, MemberShipFormat,
+        Int, Int1, IntCash, Point, IntegralSingle, IntegralCumulative, MemberShipFormat,
         RoundD, RoundUD, Roundup,
         Date, YMD, DateTime, Datetime, DateTimeFormat, DateTimeNoSecond, Time
     }
