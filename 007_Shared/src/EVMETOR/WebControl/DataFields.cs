@@ -272,4 +272,15 @@ namespace EVMETOR.WebControl
 
         public string ColumnName { get; private set; }
     }
+
+    /// <summary>
+    /// 表格列的类型转换（如 gv.Columns[i].As&lt;BoundFieldEx&gt;()）
+    /// </summary>
+    public static class DataFieldExtensions
+    {
+        public static T As<T>(this DataControlField field) where T : DataControlField
+        {
+            return field as T;
+        }
+    }
 }

@@ -26,6 +26,8 @@ namespace JalviNo.Tests.Site.Basic
             Exec("DELETE FROM t_bd_item_info WHERE item_no LIKE 'B18%'");
             Exec("DELETE FROM t_bd_base_code WHERE type_no = 'S9'");
             Exec("DELETE FROM t_bd_base_code_type WHERE type_no = 'S9'");
+            Exec("DELETE FROM t_rm_payflow WHERE flow_no = 'B18F1'");
+            Exec("DELETE FROM t_bd_payment_info WHERE pay_way = 'B18'");
         }
 
         [Fact]
@@ -65,6 +67,33 @@ namespace JalviNo.Tests.Site.Basic
             SiteHarness.Call(page, "btnDelete_Click", page, EventArgs.Empty);
             Assert.True(SiteHarness.ScriptContains(page, "删除成功"));
             Assert.Empty(Query("SELECT * FROM t_bd_base_code WHERE type_no = 'S9'").Rows.Cast<DataRow>());
+        }
+
+        [Fact]
+        public void APaymentCodeIsAddedListedAndKeptWhilePaymentsUseIt()
+        {
+            var page = Open<ProCode_Bas_AccountingCode>("AccountingCode.aspx");
+            Assert.Equal("0", C<TreeView>(page, "TVItemType").SelectedValue);
+            C<TextBox>(page, "hidClsNo").Text = "";
+            C<TextBox>(page, "txtPayWay").Text = "B18";
+            C<TextBox>(page, "txtPayName").Text = "B18付款";
+            C<TextBox>(page, "txt_rate").Text = "0.5";
+            C<CheckBox>(page, "cbxJf_flag").Checked = true;
+            C<CheckBox>(page, "cbxAcc_Flag").Checked = true;
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "增加成功"));
+            Assert.Equal(new[] { "B18|B18付款|是|启用" }, C<EVMETOR.WebControl.GridViewEx>(page, "gvItemFabric").DtSource.Rows.Cast<DataRow>()
+                .Where(r => r["pay_way"].ToString() == "B18").Select(r => r["pay_way"] + "|" + r["pay_name"] + "|" + r["jf_flag_name"] + "|" + r["acc_flag"]));
+
+            Exec("INSERT INTO t_rm_payflow (flow_no, pay_way, sale_amount) VALUES ('B18F1', 'B18', 10)");
+            C<TextBox>(page, "hidClsNo").Text = "B18";
+            SiteHarness.Call(page, "btnDelete_Click", page, EventArgs.Empty);
+            Assert.True(SiteHarness.ScriptContains(page, "删除失败"));
+            Exec("DELETE FROM t_rm_payflow WHERE flow_no = 'B18F1'");
+            C<TextBox>(page, "hidClsNo").Text = "B18";
+            SiteHarness.Call(page, "btnDelete_Click", page, EventArgs.Empty);
+            Assert.True(SiteHarness.ScriptContains(page, "删除成功"));
+            Assert.Empty(Query("SELECT * FROM t_bd_payment_info WHERE pay_way = 'B18'").Rows.Cast<DataRow>());
         }
     }
 }

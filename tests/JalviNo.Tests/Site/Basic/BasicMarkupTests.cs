@@ -17,6 +17,7 @@ namespace JalviNo.Tests.Site.Basic
     {
         [Theory]
         [InlineData("BasicCode.aspx", typeof(ProCode_Bas_BasicCode))]
+        [InlineData("AccountingCode.aspx", typeof(ProCode_Bas_AccountingCode))]
         [InlineData("BranchArea.aspx", typeof(ProCode_Bas_BranchArea))]
         [InlineData("BranchWarehouse.aspx", typeof(ProCode_Bas_BranchWarehouse))]
         [InlineData("BranchZno.aspx", typeof(ProCode_Adm_BranchZfb))]
