@@ -40,7 +40,14 @@ CREATE TABLE t_bd_item_info (
     item_size nvarchar(50) NULL,
     measure_flag char(1) NULL,
     sale_flag char(1) NULL,
-    combine_sta char(1) NULL
+    combine_sta char(1) NULL,
+    pro_code1 varchar(30) NULL,
+    pro_code2 varchar(30) NULL,
+    pro_code3 varchar(30) NULL,
+    pro_code4 varchar(30) NULL,
+    pro_code5 varchar(30) NULL,
+    pro_code6 varchar(30) NULL,
+    pro_code7 varchar(30) NULL
 )
 GO
 -- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.
@@ -129,7 +136,9 @@ CREATE TABLE t_bd_payment_info (
     jf_flag char(1) NULL,
     pay_flag varchar(10) NULL,
     jk_flag char(1) NULL,
-    pos_flag char(1) NULL
+    pos_flag char(1) NULL,
+    acc_flag char(1) NULL,
+    open_drawer_flag char(1) NULL
 )
 GO
 -- Stock movements: db_no + in, - out.

@@ -9,7 +9,7 @@ namespace JalviNo.CalteNo.Domain.Admin.Implement
     /// <summary>
     /// 操作员权限服务
     /// </summary>
-    public class OperGrantService : IOperGrantService
+    public partial class OperGrantService : IOperGrantService
     {
         /// <summary>
         /// 操作员有权限的分店：区域操作员为本区域内授权给他的分店（t_sys_oper_branch），其他为登录分店；type 为分店经营类型（-1 不限）
