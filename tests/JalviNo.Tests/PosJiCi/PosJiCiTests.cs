@@ -37,6 +37,7 @@ namespace JalviNo.Tests.PosJiCi
             Exec("DELETE FROM t_rm_vip_stored_saleflow WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_stored_package WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_storedinfo WHERE server_no LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_vip_jici_plan WHERE plan_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_packageinfo WHERE package_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_package_detail WHERE package_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_payflow WHERE card_id LIKE 'J11%'");
@@ -115,6 +116,19 @@ namespace JalviNo.Tests.PosJiCi
 
             string approved = SoldAndApproved(service, "J11S4", 2, 0);
             Assert.Equal(0, service.DelJiCiSheet(approved));
+        }
+
+        [Fact]
+        public void ThePlansOfAServiceShowTheCountsLeftOnTheCard()
+        {
+            var service = new PosService();
+            SoldAndApproved(service, "J11S9", 3, 0);
+            Exec("INSERT INTO t_rm_vip_jici_plan (plan_no, server_no, service_id, plan_name, plan_count, plan_price, branch_no) VALUES ('J11JP1', 'J11S9', '', N'三次', 3, 300, ''), " +
+                 "('J11JP2', 'J11S9', '', N'别店', 3, 300, 'J11Z')");
+
+            Assert.Single(service.GetJiCiPlanList3("J11S9", "", Branch).Rows);
+            DataTable withCard = service.GetJiCiPlanList4(Card, "J11S9", "", Branch);
+            Assert.Equal(3m, Convert.ToDecimal(withCard.Rows[0]["remain_count"]));
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace JalviNo.Tests.PosJiCi
         private static void Cleanup()
         {
             Exec("DELETE FROM t_rm_vip_appointment WHERE card_id LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_technician WHERE technician_no LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_technician_worktime WHERE technician_no LIKE 'J11%'");
             Exec("DELETE FROM t_rpt_tax_ticket_master WHERE flow_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_saleflow WHERE flow_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_certbags_info WHERE certb_id LIKE 'J11%'");
@@ -78,6 +80,19 @@ namespace JalviNo.Tests.PosJiCi
             Assert.True(service.DeleteAppointments(new List<string> { added.v_guid }, out message));
             Assert.False(service.DeleteAppointments(new List<string> { added.v_guid }, out message));
             Assert.Null(service.GetAppointment(added.v_guid));
+        }
+
+        [Fact]
+        public void TechniciansAndTheirBookableTimesAreListed()
+        {
+            var service = new PosService();
+            Exec("INSERT INTO t_rm_technician (technician_no, technician_name, branch_no) VALUES ('J11T1', N'王理疗', @b), ('J11T2', N'李理疗', 'J11X')", P("@b", Branch));
+            DateTime day = DateTime.Today.AddDays(2);
+            Exec("INSERT INTO t_rm_technician_worktime (technician_no, branch_no, work_date, work_time) VALUES ('J11T1', @b, @d, '09:45'), ('J11T1', @b, @d, '09:00')", P("@b", Branch), P("@d", day));
+
+            Assert.Equal(new[] { "J11T1" }, service.GetTechnicianInfos("", "理疗", Branch).ConvertAll(t => t.technician_no));
+            DataTable times = service.GetTeachnicianAppointments("J11T1", Branch, day);
+            Assert.Equal(new object[] { "09:00-09:45", "09:45-10:30" }, new[] { times.Rows[0]["time"], times.Rows[1]["time"] });
         }
 
         [Fact]
