@@ -47,7 +47,7 @@ namespace JalviNo.Tests.PosJiCi
 
         private static string SoldAndApproved(PosService service, string serverNo, int count, int limitPerDay)
         {
-            Assert.Equal(1, service.AddJiCiPlan(new t_rm_vip_storedinfo { server_no = serverNo, server_name = "护理" + serverNo, store_count = count, store_amt = 300m, limit_use_times = limitPerDay }));
+            Assert.Equal(1, service.AddJiCiPlan(new t_rm_vip_storedinfo { server_no = serverNo, server_name = "护理" + serverNo, store_count = count, store_amt = 100m, limit_use_times = limitPerDay }));
             string sheetNo = service.AddJiCiSheet(new t_rm_vip_stored { card_id = Card, server_no = serverNo, branch_no = Branch, oper_id = "1001" });
             Assert.StartsWith("JC" + Branch, sheetNo);
             Assert.Equal(1, service.ApproveJiCiSheetWithPay(sheetNo, "1001", "J11F-" + serverNo, "", "", "", "RMB"));
@@ -69,18 +69,21 @@ namespace JalviNo.Tests.PosJiCi
             t_rm_vip_stored sheet = service.GetJiCiSheetInfo(sheetNo);
             Assert.Equal("1", sheet.approve_flag);
             Assert.Equal(3m, sheet.remain_count);
-            Assert.Equal(300m, Convert.ToDecimal(Query("SELECT SUM(pay_amount) FROM t_rm_payflow WHERE card_id = @c AND sell_way = 'J'", P("@c", Card)).Rows[0][0]));
+            Assert.Equal(100m, Convert.ToDecimal(Query("SELECT SUM(pay_amount) FROM t_rm_payflow WHERE card_id = @c AND sell_way = 'J'", P("@c", Card)).Rows[0][0]));
             Assert.Equal(0, service.ApproveJiCiSheet(sheetNo, "1001", "J11F2", "", "", ""));
 
-            Assert.True(Consume(service, sheetNo, 2, out string msg), msg);
-            Assert.True(Consume(service, sheetNo, 1, out msg), msg);
-            Assert.False(Consume(service, sheetNo, 1, out msg));
+            for (int use = 0; use < 3; use++)
+            {
+                Assert.True(Consume(service, sheetNo, 1, out string ok), ok);
+            }
+            Assert.False(Consume(service, sheetNo, 1, out string msg));
             Assert.Contains("剩余次数", msg);
 
             sheet = service.GetJiCiSheetInfo(sheetNo);
+            // 100 over 3 uses: 33.33 each, and the last use takes what is left.
             Assert.Equal(0m, sheet.remain_count);
             Assert.Equal(0m, sheet.remain_amt);
-            Assert.Equal(2, service.GetJiCiConsumeList(Card, "J11S1", Branch).Rows.Count);
+            Assert.Equal(3, service.GetJiCiConsumeList(Card, "J11S1", Branch).Rows.Count);
             Assert.Contains("\"Success\":false", service.ValidateJiCiConsumeLimitUseTimes(sheetNo, "J11S1", 1));
         }
 
@@ -145,7 +148,7 @@ namespace JalviNo.Tests.PosJiCi
             t_rm_vip_stored sheet = service.GetJiCiSheetInfo(sheetNo);
             Assert.Equal("3", sheet.approve_flag);
             Assert.Equal(0m, sheet.remain_count);
-            Assert.Equal(-200m, Convert.ToDecimal(Query("SELECT pay_amount FROM t_rm_payflow WHERE flow_no = 'J11R1'").Rows[0][0]));
+            Assert.Equal(-66.67m, Convert.ToDecimal(Query("SELECT pay_amount FROM t_rm_payflow WHERE flow_no = 'J11R1'").Rows[0][0]));
         }
 
         [Fact]

@@ -397,7 +397,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return "Y";
         }
 
-        /// <summary>计次消费：验证后扣次数与金额、记消费流水，库房（stockNo）不为空时按办卡单项目扣库存</summary>
+        /// <summary>计次消费：验证后扣次数与金额（未给金额时按单次金额折算，用完最后的次数时扣完剩余金额）、记消费流水，库房（stockNo）不为空时按办卡单项目扣库存</summary>
         public bool JiCiConsume(t_rm_vip_stored_saleflow sflow, string stockNo, t_rm_vip_stored stored, ref string msg)
         {
             string sheetNo = string.IsNullOrEmpty(sflow.sheet_no) ? stored.sheet_no : sflow.sheet_no;
@@ -407,7 +407,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 msg = check.Message;
                 return false;
             }
-            decimal amt = sflow.consume_amt > 0 ? sflow.consume_amt : GetJiciTcAmount(sheetNo, (int)sflow.consume_count);
+            t_rm_vip_stored sheet = GetJiCiSheetInfo(sheetNo);
+            decimal amt = sflow.consume_amt > 0 ? sflow.consume_amt
+                : sflow.consume_count >= sheet.remain_count ? sheet.remain_amt : GetJiciTcAmount(sheetNo, (int)sflow.consume_count);
             bool ok = false;
             InTransaction((conn, trans) =>
             {
