@@ -100,6 +100,19 @@ namespace JalviNo.Tests.PosJiCi
         }
 
         [Fact]
+        public void AnExpiredSheetIsNeitherOfferedNorConsumed()
+        {
+            var service = new PosService();
+            string sheetNo = SoldAndApproved(service, "J11SA", 2, 0);
+            Assert.Single(service.GetJiciSheetList2JiCiConsume(Card, false, Branch).Rows);
+            Exec("UPDATE t_rm_vip_stored SET valid_date = @d WHERE sheet_no = @s", P("@d", DateTime.Today.AddDays(-1)), P("@s", sheetNo));
+
+            Assert.Empty(service.GetJiciSheetList2JiCiConsume(Card, false, Branch).Rows);
+            Assert.False(Consume(service, sheetNo, 1, out string msg));
+            Assert.Contains("已过期", msg);
+        }
+
+        [Fact]
         public void AnUnapprovedSheetIsNotConsumedUntilBatchApprovedAndOnlyItCanBeDeleted()
         {
             var service = new PosService();

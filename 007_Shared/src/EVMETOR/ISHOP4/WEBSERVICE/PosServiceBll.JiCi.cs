@@ -126,7 +126,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// 计次办卡单新增（含项目明细）：未给单号时按JC+门店+日期编号；次数、金额未给时取计划的；memo不为空时为单据备注；
         /// trans不为空时在调用方的事务中写入
         /// </summary>
-        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string memo, SqlTransaction trans)
+        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string memo, IDbTransaction trans)
         {
             t_rm_vip_storedinfo plan = GetJiCiPlanInfoByServerNo(sheet.server_no).Data;
             if (plan == null) return new ExecuteResult<string> { Success = false, Message = "疗程[" + sheet.server_no + "]不存在！" };
@@ -138,7 +138,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 InsertJiCiSheet(c, t, sheetNo, sheet, plan, "0");
                 WriteJiCiItems(c, t, sheetNo, dtItems);
             };
-            if (trans != null) work(trans.Connection, trans);
+            if (trans != null) work((SqlConnection)trans.Connection, (SqlTransaction)trans);
             else InTransaction(work);
             sheet.sheet_no = sheetNo;
             return new ExecuteResult<string> { Success = true, Data = sheetNo };
@@ -295,20 +295,25 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 P("@start", startDate.Date), P("@end", endDate.Date), P("@branch", branchNo ?? string.Empty));
         }
 
-        /// <summary>计次消费可选的办卡单：qTxt为单号、卡号、手机或客户号；jcNo不为"0"时只取此疗程；onlyValid时只取未过期的</summary>
-        public DataTable GetJiciSheetList2JiCiConsume(string qTxt, bool includeZeroCount, string branchNo, string jcNo, bool onlyValid)
+        /// <summary>计次消费可选的办卡单：qTxt为单号、卡号或手机；type不为"0"时只取此计次类型；includeExpired为false时不取已过期的</summary>
+        public DataTable GetJiciSheetList2JiCiConsume(string qTxt, bool includeZeroCount, string branchNo, string type, bool includeExpired)
         {
-            return Query("SELECT " + JiCiSheetColumns + JiCiSheetFrom + "WHERE s.approve_flag = '1' AND (s.sheet_no = @q OR s.card_id = @q OR v.mobile = @q OR v.card_no = @q) " +
-                "AND (@zero = 1 OR ISNULL(s.remain_count, 0) > 0) AND (@jc = '0' OR @jc = '' OR s.server_no = @jc) AND (@valid = 0 OR s.valid_date IS NULL OR s.valid_date >= @today) " +
-                "AND (ISNULL(i.limit_sendbranch, '0') = '0' OR s.branch_no = @branch) ORDER BY s.sheet_no",
-                P("@q", qTxt ?? string.Empty), P("@zero", includeZeroCount ? 1 : 0), P("@jc", jcNo ?? string.Empty), P("@valid", onlyValid ? 1 : 0), P("@today", DateTime.Today),
-                P("@branch", branchNo ?? string.Empty));
+            return JiCiConsumeSheets(qTxt, includeZeroCount, branchNo, type, string.Empty, includeExpired);
         }
 
-        /// <summary>计次消费获取办卡单信息（只取未过期的）</summary>
+        /// <summary>计次消费获取办卡单信息（jcNo不为空时只取此疗程，不取已过期的）</summary>
         public DataTable GetJiciSheetQuickJiCiConsume(string qTxt, bool includeZeroCount, string jcNo, string branchNo)
         {
-            return GetJiciSheetList2JiCiConsume(qTxt, includeZeroCount, branchNo, jcNo, true);
+            return JiCiConsumeSheets(qTxt, includeZeroCount, branchNo, string.Empty, jcNo, false);
+        }
+
+        private static DataTable JiCiConsumeSheets(string qTxt, bool includeZeroCount, string branchNo, string type, string serverNo, bool includeExpired)
+        {
+            return Query("SELECT " + JiCiSheetColumns + JiCiSheetFrom + "WHERE s.approve_flag = '1' AND (s.sheet_no = @q OR s.card_id = @q OR v.mobile = @q OR v.card_no = @q) " +
+                "AND (@zero = 1 OR ISNULL(s.remain_count, 0) > 0) AND (@type = '0' OR @type = '' OR i.jici_type = @type) AND (@server = '' OR s.server_no = @server) " +
+                "AND (@expired = 1 OR s.valid_date IS NULL OR s.valid_date >= @today) AND (ISNULL(i.limit_sendbranch, '0') = '0' OR s.branch_no = @branch) ORDER BY s.sheet_no",
+                P("@q", qTxt ?? string.Empty), P("@zero", includeZeroCount ? 1 : 0), P("@type", type ?? string.Empty), P("@server", serverNo ?? string.Empty),
+                P("@expired", includeExpired ? 1 : 0), P("@today", DateTime.Today), P("@branch", branchNo ?? string.Empty));
         }
 
         /// <summary>办卡单在本门店的计次消费（ref_flow_id不为空时只取此消费流水）</summary>
