@@ -103,6 +103,8 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal("I", save.Rows[0]["oper_type"].ToString());
             Assert.Equal(100m, Convert.ToDecimal(save.Rows[0]["sav_amt"]));
             Assert.Equal(100m, Convert.ToDecimal(service.GetListPayFlow(Branch, "M10S001").Rows[0]["pay_amount"]));
+            Assert.True(service.CheckSavPay("M10S001", "WX#RMB#", 100m));
+            Assert.False(service.CheckSavPay("M10S001", "WX#", 100m));
             Assert.Equal(15m, Convert.ToDecimal(Query("SELECT acc_num FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0]));
         }
 
@@ -143,6 +145,22 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal(-1m, service.SavCardPlusAmt(Branch, false, "M10XXXX", "", "", 10m, false, "M10F004", "1001", false, "", null, ref mess));
             Assert.Equal(30m, Balance());
             Assert.Equal("M10F001", service.LastFlowNoWithVipPLUSSale(Card));
+        }
+
+        [Fact]
+        public void SVPPayTakesTheTenderedAmountFromTheBalanceOrIsRefused()
+        {
+            var service = new PosService();
+            var tender = new DataTable("tend");
+            tender.Columns.Add("pay_amt", typeof(decimal));
+            tender.Rows.Add(15m);
+
+            Assert.True(service.SVPPay(Branch, "M10F010", "1001", "", Card, "M10N001", tender));
+            Assert.Equal(35m, Balance());
+
+            tender.Rows[0]["pay_amt"] = 40m;
+            Assert.False(service.SVPPay(Branch, "M10F011", "1001", "", Card, "M10N001", tender));
+            Assert.Equal(35m, Balance());
         }
 
         [Fact]

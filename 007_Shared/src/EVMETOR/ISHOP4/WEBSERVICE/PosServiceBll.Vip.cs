@@ -136,16 +136,11 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             }
             InTransaction((conn, trans) =>
             {
-                int rows = Exec(conn, trans, "UPDATE t_rm_vip_info SET residual_amt = ISNULL(residual_amt, 0) - @amt WHERE card_id = @card AND card_no = @no AND ISNULL(residual_amt, 0) >= @amt",
-                    P("@amt", amt), P("@card", cardId), P("@no", cardNo));
-                if (rows == 0)
+                if (ChangeBalance(conn, trans, cardId, cardNo, -amt, flowNo, "P", "POS储值支付", branchNo, cashierNo, saleMan) < 0)
                 {
                     result.Message = "会员卡[" + cardId + "]不存在或储值余额不足！";
                     return;
                 }
-                Exec(conn, trans, "INSERT INTO t_rm_vip_savelist (card_id, flow_no, oper_type, com_flag, ope_date, oper_des, sav_amt, branch_no, oper_id, sale_id) " +
-                    "VALUES (@card, @flow, 'P', '1', GETDATE(), @des, @amt, @branch, @cashier, @sale)",
-                    P("@card", cardId), P("@flow", flowNo), P("@des", "POS储值支付"), P("@amt", -amt), P("@branch", branchNo), P("@cashier", cashierNo), P("@sale", saleMan));
                 result.Success = result.Data = true;
             });
             return result;
