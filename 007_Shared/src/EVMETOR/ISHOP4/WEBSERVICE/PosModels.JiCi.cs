@@ -13,9 +13,6 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public string card_id { get; set; }
         public string server_no { get; set; }
         public string branch_no { get; set; }
-        public string tel_no { get; set; }
-        public string cust_no { get; set; }
-        public string cust_name { get; set; }
         public decimal sheet_amt { get; set; }
         public decimal store_count { get; set; }
         public decimal remain_count { get; set; }
