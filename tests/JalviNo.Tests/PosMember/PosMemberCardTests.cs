@@ -148,7 +148,7 @@ namespace JalviNo.Tests.PosMember
         }
 
         [Fact]
-        public void SVPPayTakesTheTenderedAmountFromTheBalanceOrIsRefused()
+        public void TillPaymentsTakeTheTenderedAmountFromTheBalanceOrAreRefused()
         {
             var service = new PosService();
             var tender = new DataTable("tend");
@@ -161,6 +161,9 @@ namespace JalviNo.Tests.PosMember
             tender.Rows[0]["pay_amt"] = 40m;
             Assert.False(service.SVPPay(Branch, "M10F011", "1001", "", Card, "M10N001", tender));
             Assert.Equal(35m, Balance());
+            Assert.Equal(25m, service.CheckSaveCardPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 1m));
+            Assert.Equal(-1m, service.CheckSaveCardPayStatus(Branch, "M10F013", Card, "M10N001", 30m, 1m));
+            Assert.True(service.CheckVipPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 25m));
         }
 
         [Fact]

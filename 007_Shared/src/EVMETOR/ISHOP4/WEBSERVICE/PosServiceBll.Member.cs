@@ -351,10 +351,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             {
                 object bal = Scalar(conn, trans, "SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card AND card_no = @no", P("@card", cardId), P("@no", cardNo));
                 if (bal == null || Dec(bal) < payAmt) return;
-                Exec(conn, trans, "UPDATE t_rm_vip_info SET residual_amt = residual_amt - @amt, use_num = ISNULL(use_num, 0) + @num WHERE card_id = @card",
-                    P("@amt", payAmt), P("@num", payNum), P("@card", cardId));
-                Exec(conn, trans, "INSERT INTO t_rm_vip_savelist (card_id, flow_no, oper_type, com_flag, ope_date, oper_des, sav_amt, branch_no) VALUES (@card, @flow, 'P', '1', GETDATE(), @des, @amt, @branch)",
-                    P("@card", cardId), P("@flow", flowNo), P("@des", "储值卡支付"), P("@amt", -payAmt), P("@branch", branchNo));
+                Exec(conn, trans, "UPDATE t_rm_vip_info SET use_num = ISNULL(use_num, 0) + @num WHERE card_id = @card", P("@num", payNum), P("@card", cardId));
+                ChangeBalance(conn, trans, cardId, cardNo, -payAmt, flowNo, "P", "储值卡支付", branchNo, "", "");
                 remain = Dec(bal) - payAmt;
             });
             return remain;
