@@ -179,6 +179,21 @@ namespace JalviNo.Tests.PosMember
         }
 
         [Fact]
+        public void ChangeGoesOntoTheCardAndASmallBalanceIsClearedOnlyFromTheAmountTheTillSaw()
+        {
+            var service = new PosService();
+
+            Assert.True(service.UpdateVipChangeAmt("RMB", Card, 0.6m));
+            Assert.Equal(50.6m, Balance());
+
+            Assert.False(service.CardSmallAmtByRMB(Branch, "1001", "M10N001", 0.6m, 0m, "清零"));
+            Assert.True(service.CardSmallAmtByRMB(Branch, "1001", "M10N001", 50.6m, 50m, "清零"));
+            Assert.Equal(50m, Balance());
+            Assert.Equal(new[] { 0.6m, -0.6m }, Query("SELECT sav_amt FROM t_rm_vip_savelist WHERE card_id = @c ORDER BY flow_id", P("@c", Card)).Rows.Cast<DataRow>()
+                .Select(r => Convert.ToDecimal(r[0])));
+        }
+
+        [Fact]
         public void TheRechargeRuleOfTheHighestReachedAmountApplies()
         {
             Exec("INSERT INTO t_rm_vip_saveset (branch_no, vip_type, save_amt, send_amt, send_acc, send_cnt, begin_date, end_date) VALUES (@b, 'M10T', 100, 10, 1, 0, @from, @to)",
