@@ -65,6 +65,7 @@ CREATE TABLE t_rm_vip_info_spec_mombaby (
     baby_sex char(1) NULL,
     baby_birthday datetime NULL,
     due_date datetime NULL,
+    modify_date datetime NULL,
     memo nvarchar(200) NULL
 )
 GO
@@ -94,6 +95,7 @@ CREATE TABLE t_pm_promotion_plan (
     item_no varchar(30) NULL,
     branch_no varchar(20) NULL,
     begin_date datetime NULL,
+    modify_date datetime NULL,
     end_date datetime NULL
 )
 GO
@@ -162,6 +164,7 @@ CREATE TABLE t_rm_vip_spec_set (
     save_amt decimal(18, 2) NULL,
     give_amt decimal(18, 2) NULL,
     begin_date datetime NULL,
+    modify_date datetime NULL,
     end_date datetime NULL
 )
 GO
@@ -390,7 +393,10 @@ CREATE TABLE t_im_sheet_master (
     approve_date datetime NULL,
     memo nvarchar(200) NULL,
     sheet_amt decimal(18, 2) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    supcust_no varchar(20) NULL,
+    reason_no varchar(20) NULL,
+    pay_date datetime NULL
 )
 GO
 CREATE TABLE t_im_sheet_detail (
@@ -406,7 +412,11 @@ CREATE TABLE t_im_check_master (
     branch_no varchar(20) NULL,
     oper_id varchar(20) NULL,
     approve_flag char(1) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    check_no varchar(30) NULL,
+    oper_range varchar(20) NULL,
+    check_cls varchar(20) NULL,
+    memo nvarchar(200) NULL
 )
 GO
 -- Suppliers' purchase prices.
@@ -505,6 +515,7 @@ GO
 CREATE TABLE t_rm_sorder_detail (
     order_no varchar(50) NOT NULL,
     item_no varchar(30) NULL,
+    ret_qty decimal(18, 4) NULL,
     qty decimal(18, 4) NULL,
     price decimal(18, 4) NULL
 )

@@ -32,7 +32,11 @@ CREATE TABLE t_rm_vip_setup (
     branch_no varchar(20) NOT NULL PRIMARY KEY,
     card_type varchar(20) NULL,
     send_way varchar(10) NULL,
-    oper_id varchar(20) NULL
+    oper_id varchar(20) NULL,
+    setup_id varchar(50) NULL,
+    setup_name nvarchar(100) NULL,
+    setup_value nvarchar(500) NULL,
+    modify_date datetime NULL
 )
 GO
 -- The last verification code sent to a mobile number.

@@ -10,13 +10,12 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// </summary>
     public partial class PosServiceBll
     {
-        private const string PackageSheetColumns = "s.sheet_no, s.package_no, p.package_name, s.card_id, s.tel_no, s.cust_no, s.cust_name, s.branch_no, s.sheet_amt, s.approve_flag, s.oper_id, s.memo, s.oper_date";
-        private const string PackageSheetFrom = " FROM t_rm_vip_stored_package s LEFT JOIN t_rm_vip_packageinfo p ON p.package_no = s.package_no ";
+        private const string PackageSheetFrom = " FROM t_rm_vip_stored_package p LEFT JOIN t_rm_vip_packageinfo k ON k.package_no = p.package_no ";
 
         /// <summary>会员已购（已审核）的套卡协议单</summary>
         public DataTable GetJiCiPackageBought(string branchNo, string cardId)
         {
-            return Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE s.card_id = @card AND s.approve_flag = '1' AND (@branch = '' OR s.branch_no = @branch) ORDER BY s.oper_date DESC",
+            return Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE p.card_id = @card AND p.approve_flag = '1' AND (@branch = '' OR p.branch_no = @branch) ORDER BY p.oper_date DESC",
                 P("@card", cardId), P("@branch", branchNo ?? ""));
         }
 
@@ -26,7 +25,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public DataSet GetJiCiPackageUpgradable(string branchNo, string sheetNo, decimal minMoney)
         {
             var ds = new DataSet();
-            DataTable sheet = Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE s.sheet_no = @sheet", P("@sheet", sheetNo));
+            DataTable sheet = Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE p.sheet_no = @sheet", P("@sheet", sheetNo));
             sheet.TableName = "Sheet";
             decimal floor = sheet.Rows.Count == 0 ? minMoney : System.Math.Max(minMoney, Dec(sheet.Rows[0]["sheet_amt"]));
             DataTable packages = Query("SELECT package_no, package_name, package_amt FROM t_rm_vip_packageinfo WHERE approve_flag = '1' " +
@@ -44,28 +43,6 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return Query("SELECT d.package_no, d.server_no, f.server_name, d.store_count, d.item_amount, ISNULL(k.stock_qty, 0) AS stock_qty FROM t_rm_vip_package_detail d " +
                 "LEFT JOIN t_rm_vip_storedinfo f ON f.server_no = d.server_no LEFT JOIN t_im_branch_stock k ON k.item_no = d.server_no AND k.branch_no = @stock " +
                 "WHERE d.package_no = @package ORDER BY d.server_no", P("@package", package_no), P("@stock", stockNo ?? ""));
-        }
-
-        /// <summary>套卡升级：原单改为新套卡、金额加补差价，记补差价的收款流水（dtPayFlow的pay_way、pay_amount，或payWay与payAmt）</summary>
-        public bool JiCiPackageUpgrade(JiCiPackageUpgradeRequest request)
-        {
-            return AllOrNone((conn, trans) =>
-            {
-                if (Exec(conn, trans, "UPDATE t_rm_vip_stored_package SET package_no = @package, sheet_amt = sheet_amt + @amt WHERE sheet_no = @sheet AND approve_flag = '1'",
-                    P("@package", request.newPackageNo), P("@amt", request.payAmt), P("@sheet", request.sheetNo)) == 0) return false;
-                var pays = new List<KeyValuePair<string, decimal>>();
-                if (request.dtPayFlow != null)
-                {
-                    foreach (DataRow r in request.dtPayFlow.Rows) pays.Add(new KeyValuePair<string, decimal>(Str(r["pay_way"]), Dec(r["pay_amount"])));
-                }
-                else pays.Add(new KeyValuePair<string, decimal>(request.payWay ?? "", request.payAmt));
-                foreach (var pay in pays)
-                {
-                    Exec(conn, trans, "INSERT INTO t_rm_payflow (flow_no, sell_way, pay_way, pay_amount, branch_no, oper_id, memo, oper_date) VALUES (@flow, 'J', @way, @amt, @branch, @oper, @sheet, GETDATE())",
-                        P("@flow", request.flowNo ?? ""), P("@way", pay.Key), P("@amt", pay.Value), P("@branch", request.branchNo ?? ""), P("@oper", request.operId ?? ""), P("@sheet", request.sheetNo));
-                }
-                return true;
-            });
         }
 
         /// <summary>门店可用的套卡转让方案（表Plans）</summary>
@@ -107,23 +84,6 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public int DelJiCiPackageSheet(string sheetNo)
         {
             return Exec("DELETE FROM t_rm_vip_stored_package WHERE sheet_no = @sheet AND ISNULL(approve_flag, '0') = '0'", P("@sheet", sheetNo));
-        }
-
-        /// <summary>审核套卡协议单：为套卡的每个项目生成会员的计次服务，记收款流水；返回1成功，0单据不存在或已审核</summary>
-        public int ApproveJiCiPackageSheet(ApproveJiCiPackageSheetRequest request)
-        {
-            return AllOrNone((conn, trans) =>
-            {
-                if (Exec(conn, trans, "UPDATE t_rm_vip_stored_package SET approve_flag = '1', approve_man = @oper, approve_date = GETDATE() WHERE sheet_no = @sheet AND ISNULL(approve_flag, '0') = '0'",
-                    P("@oper", request.operId), P("@sheet", request.sheetNo)) == 0) return false;
-                Exec(conn, trans, "INSERT INTO t_rm_vip_stored (sheet_no, card_id, server_no, branch_no, remain_count, remain_amt, oper_date, com_flag, flow_no) " +
-                    "SELECT s.sheet_no, s.card_id, d.server_no, s.branch_no, d.store_count, d.item_amount, GETDATE(), '1', @flow FROM t_rm_vip_stored_package s " +
-                    "JOIN t_rm_vip_package_detail d ON d.package_no = s.package_no WHERE s.sheet_no = @sheet", P("@flow", request.flowNo ?? ""), P("@sheet", request.sheetNo));
-                Exec(conn, trans, "INSERT INTO t_rm_payflow (flow_no, card_id, sell_way, pay_way, pay_amount, branch_no, oper_id, memo, oper_date) " +
-                    "SELECT @flow, card_id, 'J', @way, sheet_amt, branch_no, @oper, @card, GETDATE() FROM t_rm_vip_stored_package WHERE sheet_no = @sheet",
-                    P("@flow", request.flowNo ?? ""), P("@way", request.payWay ?? ""), P("@oper", request.operId), P("@card", request.payCard ?? ""), P("@sheet", request.sheetNo));
-                return true;
-            }) ? 1 : 0;
         }
 
         /// <summary>修改未审核的套卡协议单，返回修改的行数</summary>
