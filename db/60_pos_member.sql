@@ -158,16 +158,3 @@ CREATE TABLE t_pm_promotion_limit (
     sold_qty decimal(18, 4) NULL
 )
 GO
--- Count-card package transfer plans and the amount each package is transferred for.
-CREATE TABLE t_rm_vip_package_tfplan (
-    plan_no varchar(30) NOT NULL PRIMARY KEY,
-    plan_name nvarchar(100) NULL,
-    branch_no varchar(20) NULL
-)
-GO
-CREATE TABLE t_rm_vip_package_tfplan_detail (
-    plan_no varchar(30) NOT NULL,
-    package_no varchar(30) NOT NULL,
-    item_amount decimal(18, 2) NULL
-)
-GO

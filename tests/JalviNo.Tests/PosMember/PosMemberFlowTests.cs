@@ -48,6 +48,12 @@ namespace JalviNo.Tests.PosMember
             Exec("DELETE FROM t_rm_vip_info_spec_mombaby WHERE card_id LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_setup WHERE branch_no LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_savelist WHERE card_id LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_stored WHERE card_id LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_stored_package WHERE sheet_no LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_packageinfo WHERE package_no LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_package_detail WHERE package_no LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_packageplan_master WHERE package_planno LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_vip_packageplan_detail WHERE package_planno LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_info WHERE card_id LIKE 'M10%'");
         }
 
@@ -240,6 +246,33 @@ namespace JalviNo.Tests.PosMember
 
             Assert.Equal(100m, Convert.ToDecimal(sums.Rows[0]["sav_amt"]));
             Assert.Equal(2, Convert.ToInt32(sums.Rows[0]["sav_count"]));
+        }
+
+        [Fact]
+        public void APackageSheetIsEditedUntilApprovedThenBoughtAndPricedInATransferPlan()
+        {
+            Exec("INSERT INTO t_rm_vip_packageinfo (package_no, approve_flag, package_name, package_amt, valid_days) VALUES ('M10PK1', '1', N'护理套卡', 300, 30), ('M10PK2', '1', N'大套卡', 500, 30)");
+            Exec("INSERT INTO t_rm_vip_package_detail (package_no, server_no, store_count, item_amount) VALUES ('M10PK1', 'M10SV', 5, 300)");
+            Exec("INSERT INTO t_rm_vip_packageplan_master (package_planno, approve_flag, plan_name) VALUES ('M10TF1', '1', N'转让方案')");
+            Exec("INSERT INTO t_rm_vip_packageplan_detail (package_planno, server_no, store_count, item_amount) VALUES ('M10TF1', 'M10SV', 3, 120)");
+            Exec("INSERT INTO t_rm_vip_stored_package (sheet_no, package_no, card_id, branch_no, sheet_amt, approve_flag, oper_id, oper_date) VALUES ('M10P1', 'M10PK1', @c, @b, 280, '0', '1001', GETDATE())",
+                P("@c", Card), P("@b", Branch));
+            var service = new PosService();
+
+            Assert.Equal(1, service.UpdateJiCiPackageSheet(new EVMETOR.ISHOP4.WEBSERVICE.Model.t_rm_vip_stored_package { sheet_no = "M10P1", package_no = "M10PK1", card_id = Card, branch_no = Branch, sheet_amt = 300m, oper_id = "1001" }));
+            Assert.Empty(service.GetJiCiPackageBought(Branch, Card).Rows);
+            Assert.Equal(1, service.ApproveJiCiPackageSheet(new ApproveJiCiPackageSheetRequest { sheetNo = "M10P1", operId = "1001", flowNo = "M10P1F", payWay = "RMB" }));
+
+            Assert.Equal(300m, Convert.ToDecimal(service.GetJiCiPackageBought(Branch, Card).Rows[0]["sheet_amt"]));
+            Assert.Equal(0, service.DelJiCiPackageSheet("M10P1"));
+            Assert.Equal(0, service.UpdateJiCiPackageSheet(new EVMETOR.ISHOP4.WEBSERVICE.Model.t_rm_vip_stored_package { sheet_no = "M10P1", package_no = "M10PK2", card_id = Card, branch_no = Branch }));
+            Assert.Equal(new[] { "M10PK2" }, service.GetJiCiPackageUpgradable(Branch, "M10P1", 0m).Tables["Packages"].Rows.Cast<DataRow>()
+                .Select(r => r["package_no"].ToString().Trim()).Where(n => n.StartsWith("M10")));
+            Assert.Equal(5m, Convert.ToDecimal(service.GetJiCiPackageItems("M10PK1", "").Rows[0]["store_count"]));
+            DataTable plan = service.GetJiCiPackageDetailBySheetNo("M10P1", "").Tables["Details"];
+            Assert.Equal(120m, Convert.ToDecimal(plan.Rows[0]["item_amount"]));
+            Assert.Equal(120m, Convert.ToDecimal(service.GetJiCiPackageDetailBy("M10TF1", plan.Rows[0]["sheet_no"].ToString(), "").Tables["Details"].Rows[0]["item_amount"]));
+            Assert.Contains(service.GetJiCiPackageTFPlanList(Branch).Tables["Plans"].Rows.Cast<DataRow>(), r => r["package_planno"].ToString().Trim() == "M10TF1");
         }
     }
 }

@@ -6,7 +6,7 @@ using EVMETOR.ISHOP4.WEBSERVICE.Model;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// POS的计次套卡业务：已购套卡、可升级套卡、套卡项目、升级、转让方案、套卡协议单的修改、审核与删除
+    /// POS的计次套卡业务：已购套卡、可升级套卡、套卡项目、转让方案（t_rm_vip_packageplan_master），套卡协议单的修改与删除
     /// </summary>
     public partial class PosServiceBll
     {
@@ -37,43 +37,44 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return ds;
         }
 
-        /// <summary>套卡的项目（服务与次数），附项目在仓库stockNo的库存</summary>
+        /// <summary>套卡的项目（疗程与次数、金额），见GetJiCiPackageDetailByPackageNo</summary>
         public DataTable GetJiCiPackageItems(string package_no, string stockNo)
         {
-            return Query("SELECT d.package_no, d.server_no, f.server_name, d.store_count, d.item_amount, ISNULL(k.stock_qty, 0) AS stock_qty FROM t_rm_vip_package_detail d " +
-                "LEFT JOIN t_rm_vip_storedinfo f ON f.server_no = d.server_no LEFT JOIN t_im_branch_stock k ON k.item_no = d.server_no AND k.branch_no = @stock " +
-                "WHERE d.package_no = @package ORDER BY d.server_no", P("@package", package_no), P("@stock", stockNo ?? ""));
+            DataTable dt = GetJiCiPackageDetailByPackageNo(package_no, stockNo).Tables["Detail"];
+            dt.DataSet.Tables.Remove(dt);
+            return dt;
         }
 
-        /// <summary>门店可用的套卡转让方案（表Plans）</summary>
+        /// <summary>门店可用的已审核转让方案（表Plans）</summary>
         public DataSet GetJiCiPackageTFPlanList(string branchNo)
         {
-            DataTable dt = Query("SELECT plan_no, plan_name, branch_no FROM t_rm_vip_package_tfplan WHERE ISNULL(branch_no, '') = '' OR branch_no = @branch ORDER BY plan_no", P("@branch", branchNo ?? ""));
+            DataTable dt = Query("SELECT package_planno, plan_name, branch_no FROM t_rm_vip_packageplan_master WHERE approve_flag = '1' " +
+                "AND (ISNULL(branch_no, '') = '' OR ',' + branch_no + ',' LIKE '%,' + @branch + ',%') ORDER BY package_planno", P("@branch", branchNo ?? ""));
             dt.TableName = "Plans";
             var ds = new DataSet();
             ds.Tables.Add(dt);
             return ds;
         }
 
-        /// <summary>这些套卡（ids逗号分隔）在转让方案planNo中的转让金额item_amount（表Details）</summary>
+        /// <summary>这些计次办卡单（ids为单号，逗号分隔）的疗程在转让方案planNo中的次数与转让金额item_amount（表Details）</summary>
         public DataSet GetJiCiPackageDetailBy(string planNo, string ids, string stockNo)
         {
             var ps = new List<SqlParameter> { P("@plan", planNo) };
             string list = InList(ids, "p", ps);
-            DataTable dt = list.Length == 0 ? new DataTable() : Query("SELECT d.plan_no, d.package_no, p.package_name, d.item_amount FROM t_rm_vip_package_tfplan_detail d " +
-                "LEFT JOIN t_rm_vip_packageinfo p ON p.package_no = d.package_no WHERE d.plan_no = @plan AND d.package_no IN (" + list + ") ORDER BY d.package_no", ps.ToArray());
+            DataTable dt = list.Length == 0 ? new DataTable() : Query("SELECT s.sheet_no, d.package_planno, d.server_no, d.store_count, d.item_amount FROM t_rm_vip_stored s " +
+                "JOIN t_rm_vip_packageplan_detail d ON d.server_no = s.server_no WHERE d.package_planno = @plan AND s.sheet_no IN (" + list + ") ORDER BY s.sheet_no", ps.ToArray());
             dt.TableName = "Details";
             var ds = new DataSet();
             ds.Tables.Add(dt);
             return ds;
         }
 
-        /// <summary>套卡协议单的套卡所在的各转让方案及其中的转让金额（表Details）</summary>
+        /// <summary>套卡协议单生成的办卡单的疗程在各转让方案下的次数与金额（表Details）</summary>
         public DataSet GetJiCiPackageDetailBySheetNo(string sheetNo, string stockNo)
         {
-            DataTable dt = Query("SELECT d.plan_no, t.plan_name, d.package_no, d.item_amount, COUNT(*) OVER (PARTITION BY d.package_no) AS plan_count FROM t_rm_vip_stored_package s " +
-                "JOIN t_rm_vip_package_tfplan_detail d ON d.package_no = s.package_no LEFT JOIN t_rm_vip_package_tfplan t ON t.plan_no = d.plan_no WHERE s.sheet_no = @sheet ORDER BY d.plan_no",
-                P("@sheet", sheetNo));
+            DataTable dt = Query("SELECT s.sheet_no, d.package_planno, m.plan_name, d.server_no, d.store_count, d.item_amount FROM t_rm_vip_stored s " +
+                "JOIN t_rm_vip_packageplan_detail d ON d.server_no = s.server_no LEFT JOIN t_rm_vip_packageplan_master m ON m.package_planno = d.package_planno " +
+                "WHERE s.package_sheet = @sheet ORDER BY d.package_planno, s.sheet_no", P("@sheet", sheetNo));
             dt.TableName = "Details";
             var ds = new DataSet();
             ds.Tables.Add(dt);
