@@ -54,6 +54,9 @@ namespace JalviNo.Tests.PosMember
             Exec("DELETE FROM t_rm_vip_package_detail WHERE package_no LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_packageplan_master WHERE package_planno LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_packageplan_detail WHERE package_planno LIKE 'M10%'");
+            Exec("DELETE FROM t_rm_cert_info WHERE cert_code LIKE 'M10%'");
+            Exec("DELETE FROM t_sys_mailmsg_info WHERE msg_id IN (SELECT msg_id FROM t_sys_mailmsg_branch WHERE branch_no LIKE 'M10%')");
+            Exec("DELETE FROM t_sys_mailmsg_branch WHERE branch_no LIKE 'M10%'");
             Exec("DELETE FROM t_rm_vip_info WHERE card_id LIKE 'M10%'");
         }
 
@@ -94,6 +97,32 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal("0", bll.GetAllGiftInfo("M10G3").cert_status);
             Assert.True(new PosService().UpdateGiftCert(Branch, "M10S3", "1001", "M10G3", Card));
             Assert.Equal("1", bll.GetAllGiftInfo("M10G3").cert_status);
+        }
+
+        [Fact]
+        public void CouponsGivenWithARechargeStayWithinTheLimitAMemberMayHold()
+        {
+            Exec("INSERT INTO t_rm_cert_info (cert_code, cert_name, limit_num) VALUES ('M10Q', N'充值券', 3)");
+            Cert("M10G5", "0", DateTime.Today.AddDays(10));
+            var service = new PosService();
+
+            Assert.Equal(string.Empty, service.ResidualGiftValidate(Card, "M10Q", 1, 2));
+            Assert.Equal("券[M10Q]每人限领3张，会员已领1张！", service.ResidualGiftValidate(Card, "M10Q", 2, 2));
+            Assert.Equal("券[M10QX]不存在！", service.ResidualGiftValidate(Card, "M10QX", 1, 1));
+        }
+
+        [Fact]
+        public void ATillSeesTheUnreadMessagesOfItsBranch()
+        {
+            Exec("INSERT INTO t_sys_mailmsg_info (oper_id, msg_from, msg_subject, msg_detail, oper_date) VALUES ('', '1001', N'M10通知', N'盘点', GETDATE())");
+            object id = Query("SELECT MAX(msg_id) FROM t_sys_mailmsg_info WHERE msg_subject = N'M10通知'").Rows[0][0];
+            Exec("INSERT INTO t_sys_mailmsg_branch (msg_id, branch_no, read_flag) VALUES (@id, @b, '0'), (@id, 'M10G', '1')", P("@id", id), P("@b", Branch));
+            var service = new PosService();
+
+            Assert.True(service.CheckNewMailMsg(Branch, "1002"));
+            Assert.Equal(1, service.NewCheckNewMailMsg(Branch, ""));
+            Assert.Equal("M10通知", service.GetMailMsgInfo(Branch, "").Rows[0]["msg_subject"].ToString());
+            Assert.False(service.CheckNewMailMsg("M10G", ""));
         }
 
         [Fact]
