@@ -265,17 +265,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>一张未用且未过期的券（giftType为空时不论类别）；没有时为null</summary>
         public t_rm_gift_certificate GetGiftInfo(string giftNo, string giftType)
         {
-            DataTable dt = Query("SELECT cert_no, cert_code, card_id, gift_type, cert_amt, cert_status, begin_date, end_date FROM t_rm_gift_cert WHERE cert_no = @no " +
-                "AND (@type = '' OR gift_type = @type) AND ISNULL(cert_status, '0') = '0' AND (end_date IS NULL OR end_date >= GETDATE())", P("@no", giftNo), P("@type", giftType ?? ""));
-            if (dt.Rows.Count == 0) return null;
-            DataRow r = dt.Rows[0];
-            return new t_rm_gift_certificate
-            {
-                cert_no = Str(r["cert_no"]), cert_code = Str(r["cert_code"]), card_id = Str(r["card_id"]), gift_type = Str(r["gift_type"]),
-                cert_amt = Dec(r["cert_amt"]), cert_status = Str(r["cert_status"]),
-                begin_date = r["begin_date"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["begin_date"]),
-                end_date = r["end_date"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["end_date"])
-            };
+            return ToGift(Query("SELECT " + GiftColumns + " FROM t_rm_gift_cert WHERE cert_no = @no " +
+                "AND (@type = '' OR gift_type = @type) AND ISNULL(cert_status, '0') = '0' AND (end_date IS NULL OR end_date >= GETDATE())", P("@no", giftNo), P("@type", giftType ?? "")));
         }
 
         /// <summary>会员各类券（certNos为券类型编号）已使用与未使用的张数</summary>
