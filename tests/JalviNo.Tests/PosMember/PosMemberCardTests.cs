@@ -75,6 +75,10 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal(Card, service.GetVipIDByOther(Mobile, true));
             Assert.Equal(string.Empty, service.GetVipIDByOther("13910109999", true));
             Assert.Single(service.GetVipListByOther(Mobile, true).Rows);
+            Assert.Single(service.GetSingleVipCard("M10N001", true, 1, "M10T", Branch).Rows);
+            Assert.Empty(service.GetSingleVipCard("M10N001", true, 1, "M10T", "M10OTHER").Rows);
+            Assert.Single(service.GetListVipCard("会员", true, 0, "", Branch, true, "1").Rows);
+            Assert.Empty(service.GetListVipCard("会员", true, 0, "", "M10OTHER", true, "1").Rows);
         }
 
         [Fact]
