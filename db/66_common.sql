@@ -10,7 +10,8 @@ GO
 -- Branch areas (t_bd_branch_info.branch_clsno); codes are graded, a child starts with its parent's code.
 CREATE TABLE t_bd_branch_area (
     branch_clsno varchar(20) NOT NULL PRIMARY KEY,
-    branch_clsname nvarchar(100) NULL
+    branch_clsname nvarchar(100) NULL,
+    branch_cls_parent varchar(20) NULL
 )
 GO
 -- Supplier and customer areas (t_bd_supcust_info.supcust_clsno), supcust_flag S supplier, C customer.
@@ -18,6 +19,9 @@ CREATE TABLE t_bd_supcust_cls (
     supcust_clsno varchar(20) NOT NULL,
     supcust_flag char(1) NOT NULL,
     supcust_clsname nvarchar(100) NULL,
+    supcust_cls_parent varchar(20) NULL,
+    supcust_display_flag char(1) NULL,
+    supcust_comp_rate decimal(18, 4) NULL,
     PRIMARY KEY (supcust_clsno, supcust_flag)
 )
 GO

@@ -7,21 +7,7 @@ CREATE TABLE t_bd_base_code_type (
 GO
 INSERT INTO t_bd_base_code_type (type_no, type_name) VALUES ('GC', N'礼券类别')
 GO
--- t_bd_base_code: created in db/63_pos_download.sql
--- Branch areas (t_bd_branch_info.branch_clsno); codes two characters a level, branch_cls_parent the area above. The
--- wholesale reports' file may create the table first; the parent column is added either way.
-IF OBJECT_ID('t_bd_branch_area') IS NULL
--- t_bd_branch_area: created in db/66_common.sql
-ALTER TABLE t_bd_branch_area ADD branch_cls_parent varchar(20) NULL
-GO
--- Supplier and customer areas (t_bd_supcust_info.supcust_clsno), supcust_flag S supplier, C customer; as above.
-IF OBJECT_ID('t_bd_supcust_cls') IS NULL
--- t_bd_supcust_cls: created in db/66_common.sql
-ALTER TABLE t_bd_supcust_cls ADD
-    supcust_cls_parent varchar(20) NULL,
-    supcust_display_flag char(1) NULL,
-    supcust_comp_rate decimal(18, 4) NULL
-GO
+-- t_bd_branch_area and t_bd_supcust_cls (with their parent columns): created in db/66_common.sql
 -- Branch prices, removed with their branch.
 CREATE TABLE t_pc_branch_price (
     branch_no varchar(20) NOT NULL
