@@ -12,6 +12,7 @@ CREATE TABLE t_sys_pos_status (
     oper_date datetime NULL,
     oper_id varchar(20) NULL,
     client_version varchar(30) NULL,
+    gray_status varchar(10) NULL,
     login_date datetime NULL
 )
 GO

@@ -1,3 +1,10 @@
+// The POS controller pieces write TraceLevel.X for the trace categories of JalviNo.CalteNo.Common.TraceLevel (also
+// where they import both JalviNo.CalteNo.Common and the filter namespace), and Filters.Pos.Trace for the Trace filter.
+global using TraceLevel = JalviNo.CalteNo.Common.TraceLevel;
+global using Filters = JalviNo.CalteNo.WebApi.Common.Filters;
+// POSController.cs writes CommonBLL.Begin/Log without importing EVMETOR.ISHOP4.BLL.
+global using CommonBLL = EVMETOR.ISHOP4.BLL.CommonBLL;
+
 // Namespaces that the controllers import and that hold no type of their own yet.
 // System.Web.Http.Cors: the Microsoft.AspNet.WebApi.Cors package is not served; the controllers import it
 // without using any of its attributes.
@@ -9,3 +16,9 @@ namespace JalviNo.eShop.Model { }
 namespace JalviNo.eShop.PosModel { }
 namespace JalviNo.CalteNo.Application.Md { }
 namespace JalviNo.CalteNo.Application.Common { }
+
+namespace JalviNo.CalteNo.Host.Api.Controllers { }
+namespace JalviNo.eShop.PosModel.payment { }
+namespace JalviNo.eShop.PosModel.vip { }
+namespace JalviNo.eShop.PosModel.WvVipCard { }
+namespace JalviNo.CalteNo.PublicComponent.Http { }

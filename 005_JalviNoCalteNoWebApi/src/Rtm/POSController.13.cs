@@ -15,7 +15,6 @@ using EVMETOR.ISHOP4.WEBSERVICE.Model.Stock;
 using EVMETOR.ISHOP4.WEBSERVICE.Model.WOrder;
 using JalviNo.CalteNo.Application.WeiXin;
 using System.Web.Http;
-using TraceLevel = JalviNo.CalteNo.WebApi.Common.Filters.Pos.TraceLevel;
 
 namespace JalviNo.CalteNo.WebApi.Rtm
 {

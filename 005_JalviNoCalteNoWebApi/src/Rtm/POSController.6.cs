@@ -23,7 +23,7 @@ using t_rm_vip_stored_package = EVMETOR.ISHOP4.WEBSERVICE.Model.t_rm_vip_stored_
 
 namespace JalviNo.CalteNo.WebApi.Rtm
 {
-    public class POSController : POSControllerBase
+    public partial class POSController : POSControllerBase
     {
         #region 孕婴童相关
 

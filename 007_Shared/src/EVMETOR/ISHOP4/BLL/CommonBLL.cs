@@ -7,7 +7,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 公共业务：系统参数、菜单名称、菜单按钮权限
     /// </summary>
-    public static class CommonBLL
+    public static partial class CommonBLL
     {
         /// <summary>
         /// 取系统参数值，不存在时返回默认值

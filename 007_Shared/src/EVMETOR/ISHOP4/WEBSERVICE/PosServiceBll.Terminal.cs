@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JalviNo.CalteNo.Common;
+using JalviNo.CalteNo.Application.Core;
 
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
@@ -17,9 +18,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// 检查POS终端：门店须存在；终端未登记时按此MAC登记；已登记时MAC须一致，且此MAC未被其它终端占用。
         /// 返回本门店已登记的终端数（失败为0，原因在retMsg）
         /// </summary>
-        public ExecuteResult<long> CheckPosInfo(string branchNo, string posId, string macAddr, string hostName, ref string retMsg)
+        public Result<long> CheckPosInfo(string branchNo, string posId, string macAddr, string hostName, ref string retMsg)
         {
-            var result = new ExecuteResult<long> { Success = false, Data = 0 };
+            var result = new Result<long> { Success = false, Data = 0 };
             if (string.IsNullOrWhiteSpace(branchNo) || string.IsNullOrWhiteSpace(posId) || string.IsNullOrWhiteSpace(macAddr))
             {
                 retMsg = "门店、POS机号与MAC地址不能为空！";
@@ -175,9 +176,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>
         /// 取终端的下一个流水号：终端登记中的流水号加1并返回；终端未登记时失败（Data为0）
         /// </summary>
-        public ExecuteResult<int> GetFlowNoByMax(string branch_no, string pos_id)
+        public Result<int> GetFlowNoByMax(string branch_no, string pos_id)
         {
-            var result = new ExecuteResult<int>();
+            var result = new Result<int>();
             int rows = Exec("UPDATE t_sys_pos_status SET flow_no = ISNULL(flow_no, 0) + 1 WHERE branch_no = @branch AND pos_id = @pos",
                 P("@branch", branch_no), P("@pos", pos_id));
             if (rows == 0)
@@ -194,11 +195,11 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>
         /// 终端已上传的最大销售流水号，没有时为空串
         /// </summary>
-        public ExecuteResult<string> GetMaxSaleflow(string branchNO, string PosID)
+        public Result<string> GetMaxSaleflow(string branchNO, string PosID)
         {
             string max = Str(Scalar("SELECT MAX(flow_no) FROM t_rm_saleflow WHERE branch_no = @branch AND pos_id = @pos",
                 P("@branch", branchNO), P("@pos", PosID)));
-            return new ExecuteResult<string> { Success = true, Data = max };
+            return new Result<string> { Success = true, Data = max };
         }
 
         /// <summary>

@@ -1,0 +1,50 @@
+namespace JalviNo.CalteNo.Application.Core
+{
+    /// <summary>
+    /// 带数据的执行结果
+    /// </summary>
+    public class Result<T>
+    {
+        public bool Success { get; set; }
+
+        public string Message { get; set; }
+
+        public T Data { get; set; }
+
+        public Result<T> SetData(T data)
+        {
+            Success = true;
+            Data = data;
+            return this;
+        }
+
+        public Result<T> SetError(string message)
+        {
+            Success = false;
+            Message = message;
+            return this;
+        }
+
+        /// <summary>
+        /// 系统出错（异常）时的失败结果
+        /// </summary>
+        public Result<T> SetSysError(string message)
+        {
+            return SetError(message);
+        }
+    }
+
+    /// <summary>
+    /// 会员卡状态（t_rm_vip_info.card_status）
+    /// </summary>
+    public enum CardStatus
+    {
+        正常未挂失 = 0,
+        充值待激活 = 1,
+        已挂失 = 2,
+        已退会 = 3,
+        挂失待激活 = 4,
+        换卡 = 5,
+        解除捆绑 = 6
+    }
+}

@@ -1,0 +1,45 @@
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Web.Http;
+using JalviNo.CalteNo.WebApi;
+using JalviNo.eShop.PosModel.common;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace JalviNo.Tests.PosApi
+{
+    /// <summary>
+    /// Calls api/POS/{action} as a till does, through the routes the site registers (WebApiConfig.Register), served in
+    /// memory: arguments in the query string, data posted as DataTableConvertor.ToBinaryString writes it.
+    /// </summary>
+    public static class PosApi
+    {
+        public static string Post(string actionAndQuery, object body = null)
+        {
+            var config = new HttpConfiguration();
+            WebApiConfig.Register(config);
+            config.EnsureInitialized();
+            using (var server = new HttpServer(config))
+            using (var client = new HttpClient(server))
+            {
+                var content = new StringContent(body == null ? string.Empty : DataTableConvertor.ToBinaryString(body), Encoding.UTF8, "text/plain");
+                HttpResponseMessage response = client.PostAsync("http://localhost/api/POS/" + actionAndQuery, content).Result;
+                string text = response.Content.ReadAsStringAsync().Result;
+                Assert.True(response.StatusCode == HttpStatusCode.OK, text);
+                return text;
+            }
+        }
+
+        public static T Post<T>(string actionAndQuery, object body = null)
+        {
+            return JsonConvert.DeserializeObject<T>(Post(actionAndQuery, body));
+        }
+
+        /// <summary>An action answering DataTableConvertor.ToBinaryString(data), read back.</summary>
+        public static T PostBinary<T>(string actionAndQuery, object body = null)
+        {
+            return DataTableConvertor.FromBinaryString<T>(Post<string>(actionAndQuery, body));
+        }
+    }
+}
