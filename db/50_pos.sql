@@ -13,6 +13,7 @@ CREATE TABLE t_sys_pos_status (
     oper_id varchar(20) NULL,
     client_version varchar(30) NULL,
     gray_status varchar(10) NULL,
+    hdd_sn varchar(100) NULL,
     login_date datetime NULL
 )
 GO

@@ -4,6 +4,8 @@ global using TraceLevel = JalviNo.CalteNo.Common.TraceLevel;
 global using Filters = JalviNo.CalteNo.WebApi.Common.Filters;
 // POSController.cs writes CommonBLL.Begin/Log without importing EVMETOR.ISHOP4.BLL.
 global using CommonBLL = EVMETOR.ISHOP4.BLL.CommonBLL;
+// POSController.2.cs writes DBHelper without importing EVMETOR.ISHOP4.DAL.
+global using DBHelper = EVMETOR.ISHOP4.DAL.DBHelper;
 
 // Namespaces that the controllers import and that hold no type of their own yet.
 // System.Web.Http.Cors: the Microsoft.AspNet.WebApi.Cors package is not served; the controllers import it
@@ -22,3 +24,7 @@ namespace JalviNo.eShop.PosModel.payment { }
 namespace JalviNo.eShop.PosModel.vip { }
 namespace JalviNo.eShop.PosModel.WvVipCard { }
 namespace JalviNo.CalteNo.PublicComponent.Http { }
+namespace JalviNo.CalteNo.Entity.Enum { }
+namespace JalviNo.CalteNo.Entity.PO.Pos { }
+namespace JalviNo.CalteNo.Application.Interface.Sys { }
+namespace JalviNo.CalteNo.Domain.Service.Sys { }

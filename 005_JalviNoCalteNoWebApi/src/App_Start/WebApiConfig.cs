@@ -23,6 +23,8 @@ namespace JalviNo.CalteNo.WebApi
             JsonMediaTypeFormatter json = config.Formatters.JsonFormatter;
             json.SerializerSettings.DateFormatString = "yyyy-MM-dd HH:mm:ss";
             json.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
+            // [Serializable] DTOs (the POS binary format) answer by their properties, as the others do
+            json.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();
         }
     }
 }

@@ -43,6 +43,12 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         protected readonly JavaScriptSerializer serizer = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
 
         /// <summary>
+        /// POS升级：升级配置文件、增量升级文件的读写锁
+        /// </summary>
+        protected static readonly object _lockConfigFile = new object();
+        protected static readonly object _lockFileList = new object();
+
+        /// <summary>
         /// 读取POS提交的数据（请求正文为DataTableConvertor.ToBinaryString写出的字符串）
         /// </summary>
         protected T GetPostData<T>()

@@ -97,15 +97,14 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
-        /// 绑定终端的MAC（及主机IP、主机名）；终端未登记或门店不符时失败
+        /// 绑定终端的MAC（及主机IP、主机名、硬盘序列号）；终端未登记或门店不符时失败
         /// </summary>
-        public ExecuteResult<bool> UpdatePosMac(string branchNo, string posId, string posMac, string posHostIp, string posHostName, SqlTransaction trans)
+        public Result<bool> UpdatePosMac(string branchNo, string posId, string posMac, string posHostIp, string posHostName, string hddSn)
         {
-            string sql = "UPDATE t_sys_pos_status SET pos_mac = @mac, host_ip = ISNULL(@ip, host_ip), host_name = ISNULL(@host, host_name), oper_date = GETDATE() " +
+            string sql = "UPDATE t_sys_pos_status SET pos_mac = @mac, host_ip = ISNULL(@ip, host_ip), host_name = ISNULL(@host, host_name), hdd_sn = ISNULL(@hdd, hdd_sn), oper_date = GETDATE() " +
                          "WHERE branch_no = @branch AND pos_id = @pos";
-            SqlParameter[] ps = { P("@mac", posMac), P("@ip", posHostIp), P("@host", posHostName), P("@branch", branchNo), P("@pos", posId) };
-            int rows = trans == null ? Exec(sql, ps) : Exec(trans.Connection, trans, sql, ps);
-            var result = new ExecuteResult<bool> { Success = rows > 0, Data = rows > 0 };
+            int rows = Exec(sql, P("@mac", posMac), P("@ip", posHostIp), P("@host", posHostName), P("@hdd", hddSn), P("@branch", branchNo), P("@pos", posId));
+            var result = new Result<bool> { Success = rows > 0, Data = rows > 0 };
             if (rows == 0)
             {
                 result.Message = "POS机[" + posId + "]未在门店[" + branchNo + "]登记！";

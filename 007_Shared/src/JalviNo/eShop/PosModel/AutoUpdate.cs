@@ -15,6 +15,7 @@ namespace JalviNo.eShop.PosModel
     /// <summary>
     /// 升级文件：名称、服务器上的路径、大小与版本（MD5）；名称、大小、版本相同即为同一文件
     /// </summary>
+    [System.Serializable]
     public class UpdateFile
     {
         public string Name { get; set; }
