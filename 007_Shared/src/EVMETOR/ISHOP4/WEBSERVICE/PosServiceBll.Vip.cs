@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JalviNo.CalteNo.Common;
+using JalviNo.CalteNo.Application.Core;
 
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
@@ -126,9 +127,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>
         /// 会员卡储值支付：校验卡号与卡面号，按dtTendVipInfo（pay_amt）扣减储值余额并记账
         /// </summary>
-        public ExecuteResult<bool> SVPPay(string branchNo, string flowNo, string cashierNo, string saleMan, string cardId, string cardNo, DataTable dtTendVipInfo)
+        public Result<bool> SVPPay(string branchNo, string flowNo, string cashierNo, string saleMan, string cardId, string cardNo, DataTable dtTendVipInfo)
         {
-            var result = new ExecuteResult<bool>();
+            var result = new Result<bool>();
             decimal amt = 0m;
             if (dtTendVipInfo != null && dtTendVipInfo.Columns.Contains("pay_amt"))
             {
