@@ -13,5 +13,13 @@ namespace JalviNo.CalteNo.Common
         {
             return new ExecuteResult { Success = success, Message = message };
         }
+
+        /// <summary>
+        /// 带上数据的同一结果
+        /// </summary>
+        public ExecuteResult<object> SetData(object data)
+        {
+            return new ExecuteResult<object> { Success = Success, Message = Message, Data = data };
+        }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using JalviNo.CalteNo.Entity;
 using JalviNo.CalteNo.Application.Core;
 using JalviNo.eShop.PosModel;
 
@@ -52,6 +54,39 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                                  "WHERE (@card_no = '' OR card_no = @card_no) AND (@mobile = '' OR mobile = @mobile) AND (@vip_name = '' OR vip_name LIKE '%' + @vip_name + '%') ORDER BY card_id",
                 P("@card_no", cardNo), P("@mobile", mobile), P("@vip_name", vipName));
             return dt.Rows.Count == 0 ? result.SetError("未找到符合条件的会员！") : result.SetData(dt);
+        }
+
+        /// <summary>
+        /// 门店商品库存（通用版）：itemType为1（捆绑商品）时为各组成商品的库存，否则为商品本身的库存；每行为商品编号与库存数量
+        /// </summary>
+        public Result<List<object>> GetItemStockQtyWithGeneral(string branchNo, string itemNo, int itemType)
+        {
+            string sql = itemType == 1
+                ? "SELECT c.item_no, ISNULL(SUM(s.stock_qty), 0) AS stock_qty FROM t_bd_item_combsplit c LEFT JOIN t_im_branch_stock s ON s.item_no = c.item_no AND s.branch_no = @branch WHERE c.comb_item_no = @item GROUP BY c.item_no ORDER BY c.item_no"
+                : "SELECT @item AS item_no, ISNULL(SUM(stock_qty), 0) AS stock_qty FROM t_im_branch_stock WHERE branch_no = @branch AND item_no = @item";
+            var list = new List<object>();
+            foreach (DataRow row in Query(sql, P("@branch", branchNo), P("@item", itemNo)).Rows)
+            {
+                list.Add(new t_im_branch_stock { item_no = Str(row["item_no"]), stock_qty = Dec(row["stock_qty"]) });
+            }
+            return new Result<List<object>>().SetData(list);
+        }
+
+        /// <summary>
+        /// 商品某条码在门店的实际库存
+        /// </summary>
+        public Result<decimal> GetItemBarcodeRealStockQty(string branchNo, string itemNo, string barcode)
+        {
+            return new Result<decimal>().SetData(Dec(Scalar("SELECT ISNULL(SUM(stock_qty), 0) FROM t_im_barcode_stock WHERE branch_no = @branch AND item_no = @item AND item_barcode = @barcode",
+                P("@branch", branchNo), P("@item", itemNo), P("@barcode", barcode))));
+        }
+
+        /// <summary>
+        /// 误操作归还：该流水用掉的券恢复为未用
+        /// </summary>
+        public bool UpdateGiftLYQReturn(string flowNo)
+        {
+            return Exec("UPDATE t_rm_gift_cert SET cert_status = '0', flow_no = NULL, use_date = NULL WHERE flow_no = @flow AND cert_status = '1'", P("@flow", flowNo)) > 0;
         }
 
         /// <summary>
