@@ -363,11 +363,13 @@ public sealed partial class PgSession : IDisposable
     {
         var val = v.Value;
         var p = new NpgsqlParameter();
-        if (unknown && val != null)
+        if (unknown)
         {
+            // the retry leaves every type, a NULL's too, for PostgreSQL to infer from the statement
             p.NpgsqlDbType = NpgsqlDbType.Unknown;
             p.Value = val switch
             {
+                null => DBNull.Value,
                 bool b => b ? "1" : "0",
                 DateTime d => d.ToString("yyyy-MM-dd HH:mm:ss.ffffff", System.Globalization.CultureInfo.InvariantCulture),
                 DateTimeOffset o => o.ToString("yyyy-MM-dd HH:mm:ss.ffffffzzz", System.Globalization.CultureInfo.InvariantCulture),

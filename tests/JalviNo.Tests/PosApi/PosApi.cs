@@ -19,6 +19,7 @@ namespace JalviNo.Tests.PosApi
         {
             var config = new HttpConfiguration();
             WebApiConfig.Register(config);
+            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
             config.EnsureInitialized();
             using (var server = new HttpServer(config))
             using (var client = new HttpClient(server))

@@ -1,3 +1,6 @@
+using System;
+using System.Data;
+
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
@@ -13,5 +16,14 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public string memo { get; set; }
         public string type { get; set; }
         public string branch_no { get; set; }
+    }
+
+    /// <summary>
+    /// 批量保存的计次办卡单：办卡单及其项目明细
+    /// </summary>
+    [Serializable]
+    public class t_rm_vip_stored_ext : t_rm_vip_stored
+    {
+        public DataTable dtItems { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 计次办卡单（主表）
     /// </summary>
+    [Serializable]
     public class t_rm_vip_stored
     {
         public string sheet_no { get; set; }
@@ -32,6 +33,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 计次办卡计划（疗程）
     /// </summary>
+    [Serializable]
     public class t_rm_vip_storedinfo
     {
         public string server_no { get; set; }
@@ -49,6 +51,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 计次消费、退单、兑换流水
     /// </summary>
+    [Serializable]
     public class t_rm_vip_stored_saleflow
     {
         public string flow_no { get; set; }
@@ -70,6 +73,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 计次套卡升级请求：把已买的套卡单升级为另一个套卡，补差价
     /// </summary>
+    [Serializable]
     public class JiCiPackageUpgradeRequest
     {
         public string sheetNo { get; set; }
@@ -85,6 +89,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 计次套卡协议单审核请求
     /// </summary>
+    [Serializable]
     public class ApproveJiCiPackageSheetRequest
     {
         public string sheetNo { get; set; }
@@ -100,6 +105,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model
     /// <summary>
     /// 计次套卡协议单
     /// </summary>
+    [Serializable]
     public class t_rm_vip_stored_package
     {
         public string sheet_no { get; set; }
@@ -118,6 +124,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model
     /// <summary>
     /// 计次办卡单审核请求（无操作日志）
     /// </summary>
+    [Serializable]
     public class ApproveJiCiSheetRequest
     {
         public string sheetNo { get; set; }
@@ -130,6 +137,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model
     /// <summary>
     /// 计次套卡退单：套卡协议单号、退款金额与退款方式
     /// </summary>
+    [Serializable]
     public class JiCiPackageRetOrderDTO
     {
         public string sheet_no { get; set; }

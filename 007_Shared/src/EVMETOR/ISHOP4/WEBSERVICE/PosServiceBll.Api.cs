@@ -113,6 +113,14 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
+        /// 计次办卡单新增（含项目明细，同PosServiceBll.AddJiCiSheet），不另带付款
+        /// </summary>
+        public static Result<string> AddJiCiSheet(this PosServiceBll bll, t_rm_vip_stored sheet, DataTable dtItems, string payWay, IDbTransaction trans)
+        {
+            return bll.AddJiCiSheet(sheet, dtItems, payWay, (DataTable)null);
+        }
+
+        /// <summary>
         /// 写收银员交班记录（同PosServiceBll.InsertAccountRecord）
         /// </summary>
         public static bool InsertAccountRecord(this PosServiceBll bll, string branchNo, string cashierId, string posId, DateTime dtStart, DateTime dtEnd, decimal sumAmt, ref string errMsg)

@@ -32,6 +32,14 @@ namespace JalviNo.CalteNo.Application.Core
         {
             return SetError(message);
         }
+
+        /// <summary>
+        /// 业务层的ExecuteResult即同一结果
+        /// </summary>
+        public static implicit operator Result<T>(JalviNo.CalteNo.Common.ExecuteResult<T> result)
+        {
+            return result == null ? null : new Result<T> { Success = result.Success, Message = result.Message, Data = result.Data };
+        }
     }
 
     /// <summary>

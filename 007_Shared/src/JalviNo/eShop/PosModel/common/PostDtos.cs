@@ -1,0 +1,36 @@
+using System;
+using System.Data;
+
+namespace JalviNo.eShop.PosModel.common
+{
+    /// <summary>
+    /// POS提交的对象与其校验串
+    /// </summary>
+    [Serializable]
+    public class CheckdataAndModDto<T>
+    {
+        public T mod { get; set; }
+        public string checkdata { get; set; }
+    }
+
+    /// <summary>
+    /// POS提交的对象（主表）与明细表
+    /// </summary>
+    [Serializable]
+    public class ModelAndDTDto<T>
+    {
+        public T mod { get; set; }
+        public DataTable dataTable { get; set; }
+    }
+
+    /// <summary>
+    /// POS提交的两个对象与一张表
+    /// </summary>
+    [Serializable]
+    public class TwoModelAndDataTableDto<T1, T2>
+    {
+        public T1 modOne { get; set; }
+        public T2 modTwo { get; set; }
+        public DataTable dataTable { get; set; }
+    }
+}
