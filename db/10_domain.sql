@@ -33,6 +33,8 @@ CREATE TABLE t_rm_vip_info (
     save_amt decimal(18, 2) NULL,
     card_type varchar(20) NULL,
     card_status char(1) NULL,
+    com_flag char(1) NULL,
+    com_branch varchar(20) NULL,
     branch_no varchar(20) NULL,
     vip_name nvarchar(50) NULL,
     vip_tel varchar(30) NULL,

@@ -60,9 +60,9 @@ CREATE TABLE t_rm_account_record (
     oper_date datetime NULL
 )
 GO
--- Mother-and-baby members' extra data.
+-- Mother-and-baby members' extra data: a row per baby.
 CREATE TABLE t_rm_vip_info_spec_mombaby (
-    card_id varchar(30) NOT NULL PRIMARY KEY,
+    card_id varchar(30) NOT NULL,
     baby_name nvarchar(50) NULL,
     baby_sex char(1) NULL,
     baby_birthday datetime NULL,
@@ -265,6 +265,9 @@ CREATE TABLE t_rm_gift_cert (
     use_date datetime NULL,
     oper_date datetime NULL,
     cert_amt decimal(18, 2) NULL,
+    use_branch varchar(20) NULL,
+    use_oper varchar(20) NULL,
+    use_card_id varchar(30) NULL,
     begin_date datetime NULL,
     end_date datetime NULL,
     cert_status char(1) NULL,
