@@ -6,6 +6,8 @@ global using Filters = JalviNo.CalteNo.WebApi.Common.Filters;
 global using CommonBLL = EVMETOR.ISHOP4.BLL.CommonBLL;
 // POSController.2.cs writes DBHelper without importing EVMETOR.ISHOP4.DAL.
 global using DBHelper = EVMETOR.ISHOP4.DAL.DBHelper;
+// The POS pieces import both EVMETOR.ISHOP4.MODEL and EVMETOR.ISHOP4.WEBSERVICE; their member is the POS one.
+global using t_rm_vip_info = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info;
 
 // Namespaces that the controllers import and that hold no type of their own yet.
 // System.Web.Http.Cors: the Microsoft.AspNet.WebApi.Cors package is not served; the controllers import it
@@ -21,7 +23,7 @@ namespace JalviNo.CalteNo.Application.Common { }
 
 namespace JalviNo.CalteNo.Host.Api.Controllers { }
 namespace JalviNo.eShop.PosModel.payment { }
-namespace JalviNo.eShop.PosModel.vip { }
+
 namespace JalviNo.eShop.PosModel.WvVipCard { }
 namespace JalviNo.CalteNo.PublicComponent.Http { }
 namespace JalviNo.CalteNo.Entity.Enum { }

@@ -17,8 +17,6 @@ using JalviNo.CalteNo.Entity;
 using JalviNo.CalteNo.Entity.Vip;
 using JalviNo.CalteNo.Common;
 using Configuration = System.Configuration.Configuration;
-using SavInfo = JalviNo.CalteNo.Entity.DTM.SAVInfo;
-using JSONhelper = SJ.EYBaby.Rtm.Api.JSONhelper;
 using t_rm_vip_stored_package = EVMETOR.ISHOP4.WEBSERVICE.Model.t_rm_vip_stored_package;
 
 namespace JalviNo.CalteNo.WebApi.Rtm

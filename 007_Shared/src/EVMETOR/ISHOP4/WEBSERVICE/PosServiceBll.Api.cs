@@ -90,6 +90,18 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
+        /// 撤销储值付款（见SavCardAddAmt），付款明细为dsTendInfo的第一张表；Data为退回后的余额，失败时为-1
+        /// </summary>
+        public Result<decimal> SavCardAddAmt2(string branchNo, bool isManageByArea, string cardId, string cardNo, decimal addAmt, string flowNO, string cashierN0, int oriPayNum,
+            bool bIsStudy, string payCardNum, DataSet dsTendInfo)
+        {
+            string mess = string.Empty;
+            decimal remain = SavCardAddAmt(branchNo, isManageByArea, cardId, cardNo, addAmt, flowNO, cashierN0, oriPayNum, bIsStudy, payCardNum,
+                dsTendInfo == null || dsTendInfo.Tables.Count == 0 ? null : dsTendInfo.Tables[0], ref mess);
+            return new Result<decimal> { Success = remain >= 0, Data = remain, Message = mess };
+        }
+
+        /// <summary>
         /// 销售流水是否以多笔付款结算
         /// </summary>
         public bool IsMorePayToOrder(string flow_no)
@@ -118,6 +130,24 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public static Result<string> AddJiCiSheet(this PosServiceBll bll, t_rm_vip_stored sheet, DataTable dtItems, string payWay, IDbTransaction trans)
         {
             return bll.AddJiCiSheet(sheet, dtItems, payWay, (DataTable)null);
+        }
+
+        /// <summary>
+        /// 修改储值卡密码（同PosServiceBll.SavCardUpdatePass）
+        /// </summary>
+        public static bool SavCardUpdatePass(this PosServiceBll bll, string cardNo, string cardId, string oldPass, string newPass, out string mess)
+        {
+            mess = string.Empty;
+            return bll.SavCardUpdatePass(cardNo, cardId, oldPass, newPass, ref mess);
+        }
+
+        /// <summary>
+        /// 充值赠券包校验（同RMVipInfoBll.CertBagValidate）
+        /// </summary>
+        public static bool CertBagValidate(this EVMETOR.ISHOP4.BLL.RMVipInfoBll bll, Dictionary<string, string> data, out string msg)
+        {
+            msg = string.Empty;
+            return bll.CertBagValidate(data, ref msg);
         }
 
         /// <summary>

@@ -40,6 +40,14 @@ namespace JalviNo.CalteNo.Application.Core
         {
             return result == null ? null : new Result<T> { Success = result.Success, Message = result.Message, Data = result.Data };
         }
+
+        /// <summary>
+        /// 不带数据的ExecuteResult：成功与否和信息
+        /// </summary>
+        public static implicit operator Result<T>(JalviNo.CalteNo.Common.ExecuteResult result)
+        {
+            return result == null ? null : new Result<T> { Success = result.Success, Message = result.Message };
+        }
     }
 
     /// <summary>
