@@ -7,6 +7,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 会员充值规则（充值送金额、积分、次数、券）
     /// </summary>
+    [System.Serializable]
     public class t_rm_vip_saveset
     {
         public decimal flow_id { get; set; }
@@ -72,6 +73,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员充值欠款结算单（主表）
     /// </summary>
+    [System.Serializable]
     public class t_vip_recpay_master
     {
         public string sheet_no { get; set; }
@@ -85,6 +87,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员充值欠款结算单（明细：结算的充值流水）
     /// </summary>
+    [System.Serializable]
     public class t_vip_recpay_detail
     {
         public string sheet_no { get; set; }

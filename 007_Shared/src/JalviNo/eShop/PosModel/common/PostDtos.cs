@@ -34,3 +34,17 @@ namespace JalviNo.eShop.PosModel.common
         public DataTable dataTable { get; set; }
     }
 }
+
+namespace JalviNo.eShop.PosModel.common
+{
+    /// <summary>
+    /// POS提交的主表、明细与一张表（如付款）
+    /// </summary>
+    [Serializable]
+    public class MasterDetailsDatatableResultDto<TMaster, TDetail>
+    {
+        public TMaster master { get; set; }
+        public System.Collections.Generic.List<TDetail> details { get; set; }
+        public DataTable dt { get; set; }
+    }
+}
