@@ -33,6 +33,11 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         protected readonly RMVipInfoBll _RMVipInfoBll = new RMVipInfoBll();
 
         /// <summary>
+        /// 电子发票业务层
+        /// </summary>
+        protected readonly EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll posTaxbll = new EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll();
+
+        /// <summary>
         /// 系统参数
         /// </summary>
         protected readonly ISysSettingService _sysSetSrv = new SysSettingService();

@@ -30,6 +30,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 门店默认发卡方式
     /// </summary>
+    [System.Serializable]
     public class t_rm_vip_setup
     {
         public string branch_no { get; set; }
@@ -99,6 +100,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员其他资料查询请求
     /// </summary>
+    [System.Serializable]
     public class VipFundsQueryRequest
     {
         public string card_id { get; set; }

@@ -81,6 +81,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 会员寄存的商品
     /// </summary>
+    [System.Serializable]
     public class t_rm_tend_vip_info
     {
         public string card_id { get; set; }

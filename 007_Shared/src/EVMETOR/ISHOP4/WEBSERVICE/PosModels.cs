@@ -49,6 +49,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// POS上传的会员资料
     /// </summary>
+    [System.Serializable]
     public class t_rm_vip_info
     {
         public string card_id { get; set; }
@@ -68,6 +69,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 母婴会员的特殊资料
     /// </summary>
+    [System.Serializable]
     public class t_rm_vip_info_spec_mombaby
     {
         public string CardId { get; set; }
