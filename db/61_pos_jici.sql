@@ -1,4 +1,4 @@
--- Issue 11: count cards (JiCi) and packages, technicians and appointments, e-invoices, face binding,
+-- Issue 11: count cards (JiCi) and packages, technicians and appointments, e-invoices,
 -- online prizes and lottery, online points mall, special stored value, stock-sheet check details.
 -- Items of a count-card sheet and of a count-card plan.
 CREATE TABLE t_rm_vip_stored_item (
@@ -116,12 +116,6 @@ CREATE TABLE t_im_check_detail (
     stock_qty decimal(18, 4) NULL
 )
 GO
-CREATE TABLE t_rm_vip_face (
-    face_id varchar(64) NOT NULL PRIMARY KEY,
-    card_id varchar(30) NULL,
-    oper_date datetime NULL
-)
-GO
 -- Online scratch-card prizes (status 0 open, 1 collected) and lottery draws (loss_flag 1 collected).
 CREATE TABLE t_rm_online_prize (
     flow_no varchar(30) NOT NULL PRIMARY KEY,
@@ -144,7 +138,10 @@ CREATE TABLE t_rm_lottery_flow (
     prize_name nvarchar(100) NULL,
     item_no varchar(30) NULL,
     loss_flag char(1) NULL,
-    oper_date datetime NULL
+    oper_date datetime NULL,
+    flow_id int  NULL,
+    lottery_no varchar(50) NULL,
+    prize_amt decimal(18, 2) NULL
 )
 GO
 CREATE TABLE t_rm_olscore_flow (

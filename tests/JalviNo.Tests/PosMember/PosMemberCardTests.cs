@@ -103,6 +103,8 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal("I", save.Rows[0]["oper_type"].ToString());
             Assert.Equal(100m, Convert.ToDecimal(save.Rows[0]["sav_amt"]));
             Assert.Equal(100m, Convert.ToDecimal(service.GetListPayFlow(Branch, "M10S001").Rows[0]["pay_amount"]));
+            Assert.True(service.CheckSavPay("M10S001", "WX#RMB#", 100m));
+            Assert.False(service.CheckSavPay("M10S001", "WX#", 100m));
             Assert.Equal(15m, Convert.ToDecimal(Query("SELECT acc_num FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0]));
         }
 
@@ -146,6 +148,25 @@ namespace JalviNo.Tests.PosMember
         }
 
         [Fact]
+        public void TillPaymentsTakeTheTenderedAmountFromTheBalanceOrAreRefused()
+        {
+            var service = new PosService();
+            var tender = new DataTable("tend");
+            tender.Columns.Add("pay_amt", typeof(decimal));
+            tender.Rows.Add(15m);
+
+            Assert.True(service.SVPPay(Branch, "M10F010", "1001", "", Card, "M10N001", tender));
+            Assert.Equal(35m, Balance());
+
+            tender.Rows[0]["pay_amt"] = 40m;
+            Assert.False(service.SVPPay(Branch, "M10F011", "1001", "", Card, "M10N001", tender));
+            Assert.Equal(35m, Balance());
+            Assert.Equal(25m, service.CheckSaveCardPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 1m));
+            Assert.Equal(-1m, service.CheckSaveCardPayStatus(Branch, "M10F013", Card, "M10N001", 30m, 1m));
+            Assert.True(service.CheckVipPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 25m));
+        }
+
+        [Fact]
         public void AReturnPutsThePaidAmountBackButNoMore()
         {
             var service = new PosService();
@@ -155,6 +176,21 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal(-1m, service.SavCardAddAmt(Branch, false, Card, "M10N001", 25m, "M10F005", "1001", 1, false, "", null, ref mess));
             Assert.Equal(50m, service.SavCardAddAmt(Branch, false, Card, "M10N001", 20m, "M10F005", "1001", 1, false, "", null, ref mess));
             Assert.Equal(50m, Balance());
+        }
+
+        [Fact]
+        public void ChangeGoesOntoTheCardAndASmallBalanceIsClearedOnlyFromTheAmountTheTillSaw()
+        {
+            var service = new PosService();
+
+            Assert.True(service.UpdateVipChangeAmt("RMB", Card, 0.6m));
+            Assert.Equal(50.6m, Balance());
+
+            Assert.False(service.CardSmallAmtByRMB(Branch, "1001", "M10N001", 0.6m, 0m, "清零"));
+            Assert.True(service.CardSmallAmtByRMB(Branch, "1001", "M10N001", 50.6m, 50m, "清零"));
+            Assert.Equal(50m, Balance());
+            Assert.Equal(new[] { 0.6m, -0.6m }, Query("SELECT sav_amt FROM t_rm_vip_savelist WHERE card_id = @c ORDER BY flow_id", P("@c", Card)).Rows.Cast<DataRow>()
+                .Select(r => Convert.ToDecimal(r[0])));
         }
 
         [Fact]

@@ -125,14 +125,6 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
-        /// 计次办卡单新增（含项目明细，同PosServiceBll.AddJiCiSheet），不另带付款
-        /// </summary>
-        public static Result<string> AddJiCiSheet(this PosServiceBll bll, t_rm_vip_stored sheet, DataTable dtItems, string payWay, IDbTransaction trans)
-        {
-            return bll.AddJiCiSheet(sheet, dtItems, payWay, (DataTable)null);
-        }
-
-        /// <summary>
         /// 修改储值卡密码（同PosServiceBll.SavCardUpdatePass）
         /// </summary>
         public static bool SavCardUpdatePass(this PosServiceBll bll, string cardNo, string cardId, string oldPass, string newPass, out string mess)

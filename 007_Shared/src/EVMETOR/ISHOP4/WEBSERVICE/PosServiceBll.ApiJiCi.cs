@@ -126,7 +126,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             foreach (t_rm_vip_stored_ext sheet in sheets)
             {
                 sheet.branch_no = branch_no;
-                Result<string> saved = AddJiCiSheet(sheet, sheet.dtItems, sheet.pay_way, (DataTable)null);
+                Result<string> saved = AddJiCiSheet(sheet, sheet.dtItems, sheet.memo, null);
                 if (!saved.Success) return result.SetError(saved.Message);
                 sheetNos.Add(saved.Data);
             }

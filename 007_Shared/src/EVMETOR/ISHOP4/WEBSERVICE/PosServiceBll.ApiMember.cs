@@ -66,7 +66,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>客户（cust_no）在门店已审核、可转让的套卡协议单</summary>
         public DataTable GetJiCiPackageTransferList(string custNo, string branchNo)
         {
-            return Query("SELECT " + JiCiPackageSheetColumns + PackageSheetFrom + "WHERE s.cust_no = @cust AND s.approve_flag = '1' AND (@branch = '' OR s.branch_no = @branch) ORDER BY s.sheet_no", P("@cust", custNo), P("@branch", branchNo ?? string.Empty));
+            return Query("SELECT " + PackageSheetColumns + PackageSheetFrom + "WHERE p.cust_no = @cust AND p.approve_flag = '1' AND (@branch = '' OR p.branch_no = @branch) ORDER BY p.sheet_no", P("@cust", custNo), P("@branch", branchNo ?? string.Empty));
         }
 
         /// <summary>

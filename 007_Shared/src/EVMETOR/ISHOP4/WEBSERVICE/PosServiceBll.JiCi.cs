@@ -21,6 +21,12 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
 
         private const string JiCiPlanColumns = "server_no, server_name, jici_type, branch_no, store_count, store_amt, valid_days, limit_use_times, limit_sendbranch, memo";
 
+        /// <summary>可为空的日期参数（空值也按datetime传）</summary>
+        private static SqlParameter PDate(string name, DateTime? value)
+        {
+            return new SqlParameter(name, SqlDbType.DateTime) { Value = (object)value ?? DBNull.Value };
+        }
+
         #region 计次办卡计划（疗程）
 
         /// <summary>计次办卡计划新增，返回新增的条数（已存在时为0）</summary>
@@ -51,7 +57,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return GetJiCiPlanList(string.Empty, branchNo);
         }
 
-        private const string PlanInBranch = "(ISNULL(i.limit_sendbranch, '0') = '0' OR EXISTS (SELECT 1 FROM t_rm_vip_storedinfo_branch b WHERE b.server_no = i.server_no AND b.branch_no = @branch))";
+        private const string PlanInBranch = "(ISNULL(i.limit_sendbranch, '0') = '0' OR EXISTS (SELECT 1 FROM t_rm_vip_storedinfo_branch b WHERE b.server_no = i.server_no AND b.branch_no = @branch AND b.flag = '0'))";
 
         /// <summary>计次办卡计划详情（不存在时Data为null）</summary>
         public ExecuteResult<t_rm_vip_storedinfo> GetJiCiPlanInfoByServerNo(string serverNo)
@@ -116,18 +122,24 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return AddJiCiSheet(sheet, null, string.Empty, null).Data;
         }
 
-        /// <summary>计次办卡单新增（含项目明细）：未给单号时按JC+门店+日期编号；次数、金额未给时取计划的</summary>
-        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string payWay, DataTable dtPayFlow)
+        /// <summary>
+        /// 计次办卡单新增（含项目明细）：未给单号时按JC+门店+日期编号；次数、金额未给时取计划的；memo不为空时为单据备注；
+        /// trans不为空时在调用方的事务中写入
+        /// </summary>
+        public ExecuteResult<string> AddJiCiSheet(t_rm_vip_stored sheet, DataTable dtItems, string memo, SqlTransaction trans)
         {
             t_rm_vip_storedinfo plan = GetJiCiPlanInfoByServerNo(sheet.server_no).Data;
             if (plan == null) return new ExecuteResult<string> { Success = false, Message = "疗程[" + sheet.server_no + "]不存在！" };
+            if (!string.IsNullOrEmpty(memo)) sheet.memo = memo;
             string sheetNo = sheet.sheet_no;
-            InTransaction((conn, trans) =>
+            Action<SqlConnection, SqlTransaction> work = (c, t) =>
             {
-                if (string.IsNullOrEmpty(sheetNo)) sheetNo = NextSheetNo(conn, trans, "t_rm_vip_stored", "JC", sheet.branch_no);
-                InsertJiCiSheet(conn, trans, sheetNo, sheet, plan, "0");
-                WriteJiCiItems(conn, trans, sheetNo, dtItems);
-            });
+                if (string.IsNullOrEmpty(sheetNo)) sheetNo = NextSheetNo(c, t, "t_rm_vip_stored", "JC", sheet.branch_no);
+                InsertJiCiSheet(c, t, sheetNo, sheet, plan, "0");
+                WriteJiCiItems(c, t, sheetNo, dtItems);
+            };
+            if (trans != null) work(trans.Connection, trans);
+            else InTransaction(work);
             sheet.sheet_no = sheetNo;
             return new ExecuteResult<string> { Success = true, Data = sheetNo };
         }
@@ -143,7 +155,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 "@flag, @oper, @approver, @approve_date, @valid, @flow, @pay, @paycard, @package, @memo, GETDATE())",
                 P("@sheet", sheetNo), P("@card", s.card_id), P("@server", plan.server_no), P("@branch", s.branch_no),
                 P("@amt", amt), P("@count", count), P("@remain", approved ? count : 0m), P("@remain_amt", approved ? amt : 0m), P("@flag", approveFlag), P("@oper", s.oper_id),
-                P("@approver", approved ? s.oper_id : null), P("@approve_date", approved ? (object)DateTime.Now : null), P("@valid", valid), P("@flow", s.flow_no), P("@pay", s.pay_way),
+                P("@approver", approved ? s.oper_id : null), PDate("@approve_date", approved ? DateTime.Now : (DateTime?)null), PDate("@valid", valid), P("@flow", s.flow_no), P("@pay", s.pay_way),
                 P("@paycard", s.pay_card), P("@package", s.package_sheet), P("@memo", s.memo));
         }
 
@@ -165,7 +177,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return Exec("UPDATE t_rm_vip_stored SET card_id = @card, server_no = @server, sheet_amt = @amt, store_count = @count, " +
                 "valid_date = @valid, memo = @memo WHERE sheet_no = @sheet AND approve_flag = '0'",
                 P("@card", mod.card_id), P("@server", mod.server_no), P("@amt", mod.sheet_amt),
-                P("@count", mod.store_count), P("@valid", mod.valid_date), P("@memo", mod.memo), P("@sheet", mod.sheet_no));
+                P("@count", mod.store_count), PDate("@valid", mod.valid_date), P("@memo", mod.memo), P("@sheet", mod.sheet_no));
         }
 
         /// <summary>修改未审核的计次办卡单及其项目明细</summary>
@@ -235,16 +247,19 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return rows;
         }
 
-        /// <summary>已审核计次办卡单批量修改有效期与客户（sheetNo为逗号分隔的单号）</summary>
+        /// <summary>
+        /// 计次办卡单批量审核：sheetNo为逗号分隔的单号，只审其中未审核且属于此会员（custNo内码或custTel手机，为空不限）、此疗程（serNo，为空不限）的单；
+        /// validate不为空时为新的有效期。返回审核的单据数
+        /// </summary>
         public int UpJiCiApprovedSheet(string sheetNo, string validate, string custNo, string custTel, string serNo)
         {
-            var ps = new List<SqlParameter> { P("@valid", string.IsNullOrEmpty(validate) ? (object)null : Convert.ToDateTime(validate)), P("@cust", custNo ?? string.Empty),
-                P("@server", serNo ?? string.Empty) };
+            var ps = new List<SqlParameter> { PDate("@valid", string.IsNullOrEmpty(validate) ? (DateTime?)null : Convert.ToDateTime(validate)), P("@cust", custNo ?? string.Empty),
+                P("@tel", custTel ?? string.Empty), P("@server", serNo ?? string.Empty) };
             string names = InList(sheetNo, "s", ps);
             if (names.Length == 0) return 0;
-            return Exec("UPDATE t_rm_vip_stored SET valid_date = ISNULL(@valid, valid_date), card_id = CASE WHEN @cust = '' THEN card_id ELSE @cust END, " +
-                "server_no = CASE WHEN @server = '' THEN server_no ELSE @server END " +
-                "WHERE approve_flag = '1' AND sheet_no IN (" + names + ")", ps.ToArray());
+            return Exec("UPDATE t_rm_vip_stored SET approve_flag = '1', remain_count = store_count, remain_amt = sheet_amt, approve_date = GETDATE(), valid_date = ISNULL(@valid, valid_date) " +
+                "WHERE approve_flag = '0' AND sheet_no IN (" + names + ") AND (@cust = '' OR card_id = @cust) AND (@server = '' OR server_no = @server) " +
+                "AND (@tel = '' OR card_id IN (SELECT card_id FROM t_rm_vip_info WHERE mobile = @tel))", ps.ToArray());
         }
 
         /// <summary>计次办卡单（主表）</summary>
