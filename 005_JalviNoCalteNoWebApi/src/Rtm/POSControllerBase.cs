@@ -33,6 +33,16 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         protected readonly RMVipInfoBll _RMVipInfoBll = new RMVipInfoBll();
 
         /// <summary>
+        /// POS下载业务层
+        /// </summary>
+        protected readonly DownloadBll downloadBll = new DownloadBll();
+
+        /// <summary>
+        /// POS上传业务层
+        /// </summary>
+        protected readonly UploadBll uploadBll = new UploadBll();
+
+        /// <summary>
         /// 电子发票业务层
         /// </summary>
         protected readonly EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll posTaxbll = new EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll();
