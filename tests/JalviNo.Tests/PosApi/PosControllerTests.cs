@@ -116,5 +116,18 @@ namespace JalviNo.Tests.PosApi
             Assert.False(empty.success);
             Assert.Equal("传入的DataTable为空", empty.message);
         }
+
+        [Fact]
+        public void EachTracedCallIsLoggedWithItsCategory()
+        {
+            string log = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            long before = System.IO.File.Exists(log) ? new System.IO.FileInfo(log).Length : 0;
+
+            PosApi.Post<Result<int>>("GetFlowNoByMax?branch_no=" + Branch + "&pos_id=A14NONE");
+
+            byte[] all = System.IO.File.ReadAllBytes(log);
+            string written = System.Text.Encoding.UTF8.GetString(all, (int)before, all.Length - (int)before);
+            Assert.Matches(@"DEBUG \[Other\] GetFlowNoByMax \d+ms", written);
+        }
     }
 }
