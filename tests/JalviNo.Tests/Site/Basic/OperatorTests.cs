@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Web;
+using System.Web.SessionState;
 using System.Web.UI.WebControls;
 using Xunit;
 using static JalviNo.Tests.Db;
@@ -64,6 +66,19 @@ namespace JalviNo.Tests.Site.Basic
             SiteHarness.Call(page, "btnQuery_Click", page, EventArgs.Empty);
             DataTable rows = C<EVMETOR.WebControl.GridViewEx>(page, "gvRpt").DtSource;
             Assert.Equal(new[] { "B18O1|基础代码|B18改名" }, rows.Rows.Cast<DataRow>().Select(r => r["oper_id"] + "|" + r["trans_no"] + "|" + r["description"]));
+
+            // Printing hands the rows to ReportShow.aspx through the session.
+            var session = new HttpSessionStateContainer("B18", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 10, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session);
+            SiteHarness.LogIn(OperId);
+            SiteHarness.Call(page, "btnPrint_Click", page, EventArgs.Empty);
+            var show = Open<RdlcDoc_ReportShow>("RdlcDoc/ReportShow.aspx", p => SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session));
+            Table table = C<Table>(show, "tblReport");
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Contains(table.Rows[1].Cells.Cast<TableCell>(), c => c.Text == "B18改名");
+            Assert.Contains("操作员：测试" + OperId, HttpUtility.HtmlDecode(C<Literal>(show, "litParams").Text));
+            SessionStateUtility.RemoveHttpSessionStateFromContext(HttpContext.Current);
 
             C<TextBox>(page, "hidFlowId").Text = rows.Rows[0]["flow_id"].ToString();
             SiteHarness.Call(page, "btnDelect_Click", page, EventArgs.Empty);

@@ -11,11 +11,11 @@ namespace EVMETOR.ISHOP4.BLL
     public partial class BDBranchInfoBll
     {
         /// <summary>
-        /// 区域下的机构（area为空时全部）：编号、名称、上级分店
+        /// 区域下的机构（area为空时全部）：编号、名称、上级分店（以自己为店头的分店没有上级）
         /// </summary>
         public DataTable SelectBranchByArea(string area)
         {
-            return DBHelper.GetData("SELECT branch_no, branch_name, ISNULL(branch_header, '') AS branch_header FROM t_bd_branch_info " +
+            return DBHelper.GetData("SELECT branch_no, branch_name, CASE WHEN branch_header = branch_no THEN '' ELSE ISNULL(branch_header, '') END AS branch_header FROM t_bd_branch_info " +
                 "WHERE @area = '' OR branch_clsno = @area OR (LEN(branch_no) > 4 AND LEFT(branch_no, 4) IN (SELECT branch_no FROM t_bd_branch_info WHERE branch_clsno = @area)) ORDER BY branch_no",
                 DBHelper.Param("@area", area ?? string.Empty));
         }
