@@ -57,3 +57,16 @@ CREATE TABLE t_sys_mac_grant (
     PRIMARY KEY (mac_address, oper_id)
 )
 GO
+-- Credit (GZ) customers of the tills; the POS files may create the table first.
+IF OBJECT_ID('t_rm_gzcustomer_temp') IS NULL
+CREATE TABLE t_rm_gzcustomer_temp (
+    temp_cust_no varchar(30) NOT NULL PRIMARY KEY,
+    cust_name nvarchar(100) NULL,
+    branch_no varchar(20) NULL,
+    cust_man nvarchar(50) NULL,
+    cust_tel varchar(30) NULL,
+    cust_addr nvarchar(200) NULL,
+    cust_other1 nvarchar(200) NULL,
+    cust_other2 nvarchar(200) NULL
+)
+GO

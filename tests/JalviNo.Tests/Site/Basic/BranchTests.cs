@@ -24,6 +24,7 @@ namespace JalviNo.Tests.Site.Basic
         {
             Exec("DELETE FROM t_bd_branch_info WHERE branch_no LIKE 'B18%'");
             Exec("DELETE FROM t_bd_branch_area WHERE branch_clsno LIKE 'B8%'");
+            Exec("DELETE FROM t_rm_gzcustomer_temp WHERE temp_cust_no LIKE 'B18%'");
         }
 
         private static ProCode_Bas_BranchArea SaveArea(string parent, string code, string name)
@@ -61,6 +62,22 @@ namespace JalviNo.Tests.Site.Basic
             SiteHarness.Call(area, "btnDelete_Click", area, EventArgs.Empty);
             Assert.True(SiteHarness.ScriptContains(area, "该区域下存在子区域信息"));
             Assert.Equal(2, Query("SELECT * FROM t_bd_branch_area WHERE branch_clsno LIKE 'B8%'").Rows.Count);
+        }
+
+        [Fact]
+        public void AGZCustomerIsShownWithItsBranchAndSaved()
+        {
+            Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('B18A', N'B18门店')");
+            Exec("INSERT INTO t_rm_gzcustomer_temp (temp_cust_no, cust_name, branch_no, cust_man) VALUES ('B18G1', N'B18客户', 'B18A', N'张三')");
+            var page = Open<ProCode_Rtm_GZCustomerDetail>("ProCode_Rtm_GZCustomerDetail.aspx", null, "menuId=T5&temp_cust_no=B18G1");
+            Assert.Equal("B18客户", C<TextBox>(page, "txtCust_Name").Text);
+            Assert.Equal("B18门店", C<Controls_UCBranchNo>(page, "txtBranchNo").objName.Text);
+            C<TextBox>(page, "txtCust_Name").Text = "B18新客户";
+            C<TextBox>(page, "txtCust_Tel").Text = "123";
+            SiteHarness.Call(page, "btnInsert_Click", page, EventArgs.Empty);
+            Assert.True(SiteHarness.ScriptContains(page, "保存成功"));
+            Assert.Equal("B18新客户|123|张三", Query("SELECT cust_name, cust_tel, cust_man FROM t_rm_gzcustomer_temp WHERE temp_cust_no = 'B18G1'")
+                .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + r[2]).Single());
         }
     }
 }
