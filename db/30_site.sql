@@ -35,7 +35,8 @@ CREATE TABLE t_sys_oper_grant (
 GO
 CREATE TABLE t_sys_menu (
     menu_id varchar(20) NOT NULL PRIMARY KEY,
-    menu_name nvarchar(100) NULL
+    menu_name nvarchar(100) NULL,
+    sub_id varchar(20) NULL
 )
 GO
 -- The buttons (comma-separated control ids) that a right (grant_id) governs on a menu's page.

@@ -70,3 +70,10 @@ CREATE TABLE t_rm_gzcustomer_temp (
     cust_other2 nvarchar(200) NULL
 )
 GO
+-- The sub-modules that group the menus (t_sys_menu.sub_id); trade_type empty for every trade type.
+CREATE TABLE t_sys_menu_sub (
+    sub_id varchar(20) NOT NULL PRIMARY KEY,
+    sub_name nvarchar(100) NULL,
+    trade_type varchar(10) NULL
+)
+GO

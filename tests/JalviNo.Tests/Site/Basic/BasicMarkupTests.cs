@@ -28,6 +28,7 @@ namespace JalviNo.Tests.Site.Basic
         [InlineData("Signature.aspx", typeof(ProCode_Adm_Signature))]
         [InlineData("RdlcDoc/ReportShow.aspx", typeof(RdlcDoc_ReportShow))]
         [InlineData("ProCode_Rtm_GZCustomerDetail.aspx", typeof(ProCode_Rtm_GZCustomerDetail))]
+        [InlineData("BusinessNavigation.aspx", typeof(ProCode_Adm_BusinessNavigation))]
         [InlineData("AddPurEfficientInquiry.aspx", typeof(ProCode_Pur_Supplier))]
         [InlineData("ProCode_Wsm_Customer.aspx", typeof(ProCode_Wsm_Customer))]
         [InlineData("ProCode_Pur_SupcustArea.aspx", typeof(ProCode_Pur_SupcustArea))]
