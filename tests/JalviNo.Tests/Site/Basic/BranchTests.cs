@@ -79,5 +79,19 @@ namespace JalviNo.Tests.Site.Basic
             Assert.Equal("B18新客户|123|张三", Query("SELECT cust_name, cust_tel, cust_man FROM t_rm_gzcustomer_temp WHERE temp_cust_no = 'B18G1'")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + r[2]).Single());
         }
+
+        [Fact]
+        public void ABranchLetterCodeEditedInTheGridIsCutAndSaved()
+        {
+            Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('B18A', N'B18门店')");
+            var page = Open<ProCode_Adm_BranchZfb>("BranchZno.aspx");
+            var grid = C<EVMETOR.WebControl.GridViewEx>(page, "gvTendItemList");
+            grid.CellEdit += (sender, e) => SiteHarness.Call(page, "gvTendItemList_CellEdit", sender, e);
+            int row = grid.DtSource.Rows.Cast<DataRow>().ToList().FindIndex(r => r["branch_no"].ToString() == "B18A");
+            ((System.Web.UI.IPostBackEventHandler)grid).RaisePostBackEvent("Cell$" + row + "$branch_zno$" + new string('Z', 70));
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "保存成功"));
+            Assert.Equal(new string('Z', 60), Query("SELECT branch_zno FROM t_bd_branch_info WHERE branch_no = 'B18A'").Rows[0][0]);
+        }
     }
 }
