@@ -39,11 +39,13 @@ namespace JalviNo.Tests.Site.Phone
         public static List<Tuple<string, JObject>> Calls(string markup, Func<string, string> sample)
         {
             var calls = new List<Tuple<string, JObject>>();
-            foreach (Match box in Regex.Matches(markup, @"<(div|select)\b[^>]*\bdata-api=""[^""]*""[^>]*>(.*?)</\1>", RegexOptions.Singleline))
+            var boxes = Regex.Matches(markup, @"<div\b[^>]*\bdata-api=""[^""]*""[^>]*>(.*?)</div>", RegexOptions.Singleline).Cast<Match>()
+                .Concat(Regex.Matches(markup, @"<select\b[^>]*\bdata-api=""[^""]*""[^>]*>()").Cast<Match>());
+            foreach (Match box in boxes)
             {
                 string open = box.Value.Substring(0, box.Value.IndexOf('>') + 1);
                 var body = JObject.Parse(Attr(open, "data-body") ?? "{}");
-                foreach (Match field in Regex.Matches(box.Groups[2].Value, @"<(input|select)\b[^>]*\bname=""[^""]*""[^>]*>"))
+                foreach (Match field in Regex.Matches(box.Groups[1].Value, @"<(input|select)\b[^>]*\bname=""[^""]*""[^>]*>"))
                 {
                     string name = Attr(field.Value, "name");
                     string value = Attr(field.Value, "value") ?? sample(name);
