@@ -112,7 +112,13 @@ ALTER TABLE t_rm_payflow ADD
 GO
 CREATE TABLE t_bd_payment_info (
     pay_way varchar(10) NOT NULL PRIMARY KEY,
-    pay_name nvarchar(50) NULL
+    pay_name nvarchar(50) NULL,
+    pay_flag char(1) NULL,
+    rate decimal(18, 4) NULL,
+    default_amt decimal(18, 4) NULL,
+    jf_flag char(1) NULL,
+    acc_flag varchar(10) NULL,
+    pay_memo nvarchar(100) NULL
 )
 GO
 -- Stock movements: db_no + in, - out.

@@ -24,7 +24,9 @@ CREATE TABLE t_bd_branch_area (
 GO
 -- Branch prices, removed with their branch.
 CREATE TABLE t_pc_branch_price (
-    branch_no varchar(20) NOT NULL
+    branch_no varchar(20) NOT NULL,
+    item_no varchar(30) NULL,
+    sale_price decimal(18, 4) NULL
 )
 GO
 -- Operator roles (t_sys_operator.role_id).

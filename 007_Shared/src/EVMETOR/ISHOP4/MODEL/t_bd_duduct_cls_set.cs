@@ -1,0 +1,13 @@
+namespace EVMETOR.ISHOP4.MODEL
+{
+    /// <summary>
+    /// 门店按类别的提成设置（t_bd_duduct_cls_set）
+    /// </summary>
+    public class t_bd_duduct_cls_set
+    {
+        public string branch_no { get; set; }
+        public string item_clsno { get; set; }
+        public decimal cls_rate { get; set; }
+        public string memo { get; set; }
+    }
+}
