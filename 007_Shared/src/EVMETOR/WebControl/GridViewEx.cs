@@ -45,7 +45,7 @@ namespace EVMETOR.WebControl
         }
 
         /// <summary>
-        /// 调用页面的“控件ID_Bind”方法取数，再绑定本页数据
+        /// 调用页面的“控件ID_Bind”方法取数（页面没有此方法时用其已设的DtSource），再绑定本页数据
         /// </summary>
         public void DataTableBing()
         {
@@ -54,13 +54,10 @@ namespace EVMETOR.WebControl
             {
                 bind = t.GetMethod(ID + "_Bind", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
             }
-            if (bind == null)
-            {
-                throw new MissingMethodException(Page.GetType().Name, ID + "_Bind");
-            }
             try
             {
-                bind.Invoke(Page, null);
+                // A page without the method has set DtSource itself (e.g. ProCode_Rtm_GoodSaleSetting).
+                bind?.Invoke(Page, null);
             }
             catch (TargetInvocationException ex)
             {
@@ -79,13 +76,14 @@ namespace EVMETOR.WebControl
         }
 
         /// <summary>
-        /// 清空表格（首次打开、未查询时）
+        /// 清空表格的数据行（首次打开、未查询时；DtSource留下空表）
         /// </summary>
         public void ResetEmptyData()
         {
             CurrentPageIndex = 0;
             RowCount = 0;
-            DtSource = null;
+            // The columns stay (pages go on adding rows to DtSource after clearing it, e.g. ProCode_Rtm_GoodSaleSetting).
+            DtSource = DtSource == null ? null : DtSource.Clone();
             DataSource = null;
             DataBind();
         }
