@@ -13,6 +13,15 @@ namespace EVMETOR.Common
         }
 
         /// <summary>
+        /// 转字符串，空值时返回默认值
+        /// </summary>
+        public static string TryStr(object value, string defaultValue)
+        {
+            string s = SIConverter.TryStr(value);
+            return s.Length == 0 ? defaultValue : s;
+        }
+
+        /// <summary>
         /// 字符串转整数（转换失败时返回默认值）
         /// </summary>
         public static int TryInt(this string value, int defaultValue = 0)
