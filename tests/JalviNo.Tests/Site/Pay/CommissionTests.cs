@@ -29,7 +29,7 @@ namespace JalviNo.Tests.Site.Pay
 
         private static void CleanUp()
         {
-            foreach (string table in new[] { "t_bd_duduct_cls_set", "t_bd_deduct_item_set", "t_pc_branch_price", "t_rm_saleflow", "t_rm_rebate_detail", "t_rm_rebate_flow", "t_bd_branch_info" })
+            foreach (string table in new[] { "t_bd_duduct_cls_set", "t_bd_deduct_brand_set", "t_bd_deduct_item_set", "t_pc_branch_price", "t_rm_saleflow", "t_rm_rebate_detail", "t_rm_rebate_flow", "t_bd_branch_info" })
             {
                 Exec("DELETE FROM " + table + " WHERE branch_no LIKE 'K20%'");
             }
@@ -68,6 +68,22 @@ namespace JalviNo.Tests.Site.Pay
             Assert.True(SiteHarness.ScriptContains(copy, "[K20Z]门店复制失败"));
             Assert.Equal(new[] { "K20A|K2001|0.0500", "K20B|K2001|0.0500" }, Query("SELECT branch_no, item_clsno, cls_rate FROM t_bd_duduct_cls_set WHERE branch_no LIKE 'K20%' ORDER BY branch_no")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + r[2]));
+        }
+
+        [Fact]
+        public void ABrandCommissionIsListedUnderItsBranchAndDeleted()
+        {
+            Exec("INSERT INTO t_bd_deduct_brand_set (branch_no, item_brand, brand_rate, memo) VALUES ('K20A', 'K20B1', 0.02, ''), ('K20B', 'K20B1', 0.03, '')");
+            var list = Open<ProCode_Rtm_DuductBrandSet>("DuductBrandSet.aspx", p => WithSession());
+            C<TreeView>(list, "TVVipType").Nodes[0].ChildNodes.Cast<TreeNode>().Single(n => n.Value == "K20B").Select();
+            SiteHarness.Call(list, "TVVip_Type_SelectedNodeChanged", list, EventArgs.Empty);
+            Assert.Equal(new[] { "K20B|K20乙店|K20B1|0.0300" }, C<GridViewEx>(list, "gvVipInfoList").DtSource.Rows.Cast<DataRow>()
+                .Select(r => r["branch_no"] + "|" + r["branch_name"] + "|" + r["item_brand"] + "|" + r["brand_rate"]));
+
+            C<TextBox>(list, "hidCardID").Text = "K20B&branch_name=K20乙店&item_brand=K20B1";
+            Click(list, "btnDelete_Click");
+            Assert.True(SiteHarness.ScriptContains(list, "删除成功"));
+            Assert.Equal(new[] { "K20A" }, Query("SELECT branch_no FROM t_bd_deduct_brand_set WHERE branch_no LIKE 'K20%'").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }
 
         [Fact]
