@@ -18,5 +18,7 @@ namespace EVMETOR.ISHOP4.MODEL
         public string acc_flag { get; set; }
         /// <summary>是否开钱箱（1是）</summary>
         public string open_drawer_flag { get; set; }
+        /// <summary>默认金额</summary>
+        public decimal default_amt { get; set; }
     }
 }
