@@ -406,7 +406,10 @@ GO
 CREATE TABLE t_bd_supcust_item (
     supcust_no varchar(20) NOT NULL,
     item_no varchar(30) NOT NULL,
-    in_price decimal(18, 4) NULL
+    in_price decimal(18, 4) NULL,
+    top_price decimal(18, 4) NULL,
+    bottom_price decimal(18, 4) NULL,
+    last_price decimal(18, 4) NULL
 )
 GO
 -- Pinduoduo pick-up orders.

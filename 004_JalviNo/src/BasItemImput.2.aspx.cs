@@ -28,7 +28,7 @@ public partial class ProCode_Bas_BasItemImput : BasePage
     /// <param name="data"></param>
     /// <param name="timeOut"></param>
     /// <returns></returns>
-    public static string RequestToOnline(
+    public string RequestToOnline(
         string url, Dictionary<string, object> dic,
         string method, string contentType,
         string data,

@@ -3,7 +3,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 /// <summary>
-/// 基础编码输入（如操作员编号）：编码框objNo
+/// 基础编码输入（如操作员编号）：编码框objNo、名称objName、显示框objTextShow
 /// </summary>
 public class Controls_UCBaseCode : UserControl
 {
@@ -12,9 +12,21 @@ public class Controls_UCBaseCode : UserControl
     /// </summary>
     public readonly TextBox objNo = new TextBox { ID = "objNo" };
 
+    /// <summary>
+    /// 名称
+    /// </summary>
+    public readonly TextBox objName = new TextBox { ID = "objName" };
+
+    /// <summary>
+    /// 显示的“[编码]名称”
+    /// </summary>
+    public readonly TextBox objTextShow = new TextBox { ID = "objTextShow" };
+
     protected override void OnInit(EventArgs e)
     {
         Controls.Add(objNo);
+        Controls.Add(objName);
+        Controls.Add(objTextShow);
         base.OnInit(e);
     }
 }

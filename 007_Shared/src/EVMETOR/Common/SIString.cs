@@ -31,7 +31,7 @@ namespace EVMETOR.Common
         /// <summary>
         /// 字符串转小数（转换失败时返回默认值）
         /// </summary>
-        public static decimal TryDec(string value, decimal defaultValue = 0)
+        public static decimal TryDec(object value, decimal defaultValue = 0)
         {
             return SIConverter.TryDec(value, defaultValue);
         }

@@ -254,5 +254,10 @@ namespace EVMETOR.WebControl
         public DataRow CurrentRow { get; private set; }
 
         public string ColumnName { get; private set; }
+
+        /// <summary>
+        /// 处理程序拒绝本次修改时置true，单元格恢复原值
+        /// </summary>
+        public bool Cancel { get; set; }
     }
 }

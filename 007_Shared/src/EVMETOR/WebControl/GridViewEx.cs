@@ -166,8 +166,14 @@ namespace EVMETOR.WebControl
                 if (parts.Length == 4 && int.TryParse(parts[1], out row) && dt != null && row >= 0 && row < dt.Rows.Count && dt.Columns.Contains(parts[2]))
                 {
                     DataRow dr = dt.Rows[row];
+                    object old = dr[parts[2]];
                     dr[parts[2]] = parts[3].Length == 0 && dt.Columns[parts[2]].DataType != typeof(string) ? (object)DBNull.Value : parts[3];
-                    CellEdit?.Invoke(this, new GridViewCellEventArgs(dr, parts[2]));
+                    var args = new GridViewCellEventArgs(dr, parts[2]);
+                    CellEdit?.Invoke(this, args);
+                    if (args.Cancel)
+                    {
+                        dr[parts[2]] = old;
+                    }
                     DtSource = dt;
                     DataSumRefresh();
                 }

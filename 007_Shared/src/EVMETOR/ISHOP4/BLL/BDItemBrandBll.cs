@@ -7,7 +7,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// 商品品牌（t_bd_item_brand）。多级品牌的下级编码以上级编码开头，一级品牌为2位编码；
     /// 启用“品牌编码采用一级六位”后品牌只有一级，编码6位。
     /// </summary>
-    public class BDItemBrandBll
+    public partial class BDItemBrandBll
     {
         /// <summary>
         /// 是否有品牌带下级品牌（有编码以另一品牌编码开头的品牌）
