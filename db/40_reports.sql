@@ -20,7 +20,8 @@ CREATE TABLE t_bd_item_brand (
 GO
 CREATE TABLE t_bd_supcust_info (
     supcust_no varchar(20) NOT NULL PRIMARY KEY,
-    sup_name nvarchar(100) NULL
+    sup_name nvarchar(100) NULL,
+    sup_rem varchar(40) NULL
 )
 GO
 CREATE TABLE t_bd_item_info (

@@ -69,3 +69,63 @@ CREATE TABLE t_bd_milkstage_define (
     milkstage_name nvarchar(50) NULL
 )
 GO
+-- Tax classification codes of items.
+CREATE TABLE t_bd_item_tax (
+    item_no varchar(30) NOT NULL PRIMARY KEY,
+    tax_no varchar(40) NULL,
+    oper_date datetime NULL
+)
+GO
+-- Online-shop multi-unit items: the items of each spec (base code type GG) with their unit and quantity.
+CREATE TABLE t_bd_item_multi_unit (
+    spec_no varchar(20) NOT NULL,
+    item_no varchar(30) NOT NULL,
+    unit_no nvarchar(20) NULL,
+    unit_qty decimal(18, 4) NULL
+)
+GO
+-- Defaults of new items (the row item_no = default).
+CREATE TABLE t_bd_item_setup (
+    item_no varchar(40) NOT NULL PRIMARY KEY,
+    item_subno varchar(40) NULL,
+    item_name nvarchar(200) NULL,
+    item_subname nvarchar(200) NULL,
+    item_clsno varchar(40) NULL,
+    item_brand varchar(40) NULL,
+    item_brandname nvarchar(200) NULL,
+    combine_sta varchar(40) NULL,
+    item_rem varchar(40) NULL,
+    unit_no varchar(40) NULL,
+    item_size nvarchar(200) NULL,
+    main_supcust varchar(40) NULL,
+    purchase_tax decimal(18, 4) NULL,
+    sale_tax decimal(18, 4) NULL,
+    price decimal(18, 4) NULL,
+    sale_price decimal(18, 4) NULL,
+    base_price decimal(18, 4) NULL,
+    vip_price decimal(18, 4) NULL,
+    po_cycle int NULL,
+    sale_min_price decimal(18, 4) NULL,
+    trans_price decimal(18, 4) NULL,
+    item_stock varchar(40) NULL,
+    branch_price varchar(40) NULL,
+    change_price varchar(40) NULL,
+    promote_flag varchar(40) NULL,
+    vip_acc_flag varchar(40) NULL,
+    en_dis varchar(40) NULL,
+    status varchar(40) NULL,
+    en_gift varchar(40) NULL,
+    dpfm_type varchar(40) NULL,
+    return_rate decimal(18, 4) NULL
+)
+GO
+-- Label and kitchen printing flags of items (1 prints).
+CREATE TABLE t_bd_item_print (
+    item_no varchar(30) NOT NULL PRIMARY KEY,
+    Label_print int NULL,
+    Kitchen_print1 int NULL,
+    Kitchen_print2 int NULL,
+    Kitchen_print3 int NULL,
+    Kitchen_print4 int NULL
+)
+GO

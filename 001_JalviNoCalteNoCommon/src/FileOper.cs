@@ -6,7 +6,7 @@ namespace JalviNo.CalteNo.Common
     /// <summary>
     /// 文件操作
     /// </summary>
-    public static class FileOper
+    public static partial class FileOper
     {
         /// <summary>
         /// 文件内容的Base64串；文件不存在时为空串

@@ -424,8 +424,8 @@ public partial class ProCode_Bas_WshopMultiUnit : BasePage
         sale_price.HeaderText = "零售价";
         sale_price.HeaderStyle.Width = Unit.Pixel(90);
         sale_price.ItemStyle.HorizontalAlign = HorizontalAlign.Right; 
-        sale_price.GlobalFormat = EVMETOR.WebControlNew.GlobalFormatType.Money;
-        sale_price.PriceGrant = EVMETOR.WebControlNew.PriceGrantType.SalePriceGrant;
+        sale_price.GlobalFormat = GlobalFormatType.Money;
+        sale_price.PriceGrant = PriceGrantType.SalePriceGrant;
         DcfList.Add(sale_price);
 
 

@@ -33,6 +33,14 @@ namespace JalviNo.Tests.Site
         [InlineData("SystemSetting.aspx", typeof(ProCode_Adm_SystemSetting))]
         [InlineData("SeamlessQuerySet.aspx", typeof(JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet))]
         [InlineData("OperatorStop.aspx", typeof(ProCode_Adm_OperatorStop))]
+        [InlineData("BasItemImput.aspx", typeof(ProCode_Bas_BasItemImput))]
+        [InlineData("BasItemPic.aspx", typeof(ProCode_Bas_BasItemPic))]
+        [InlineData("UpdateZJM.aspx", typeof(ProCode_Bas_UpdateZJM))]
+        [InlineData("ItemTaxNo.aspx", typeof(ProCode_Bas_ItemTaxNo))]
+        [InlineData("ItemTaxNoInput.aspx", typeof(ProCode_Bas_ItemTaxNoInput))]
+        [InlineData("NewItemDefault.aspx", typeof(ProCode_Bas_NewItemDefault))]
+        [InlineData("WshopMultiUnit.aspx", typeof(ProCode_Bas_WshopMultiUnit))]
+        [InlineData("ItemPrintSettings.aspx", typeof(ProCode_Bas_ItemPrintSettings))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));

@@ -23,7 +23,7 @@ namespace EVMETOR.Common
         /// <summary>
         /// 转整数（如文本长度等非字符串值），转换失败时返回默认值
         /// </summary>
-        public static int TryInt(object value, int defaultValue = 0)
+        public static int TryInt(this object value, int defaultValue = 0)
         {
             return SIConverter.TryInt(value, defaultValue);
         }
@@ -32,6 +32,14 @@ namespace EVMETOR.Common
         /// 字符串转小数（转换失败时返回默认值）
         /// </summary>
         public static decimal TryDec(object value, decimal defaultValue = 0)
+        {
+            return SIConverter.TryDec(value, defaultValue);
+        }
+
+        /// <summary>
+        /// 字符串转小数（转换失败时返回默认值）
+        /// </summary>
+        public static decimal TryDec(this string value, decimal defaultValue = 0)
         {
             return SIConverter.TryDec(value, defaultValue);
         }

@@ -21,5 +21,23 @@ namespace EVMETOR.ISHOP4.BLL
             long next = dt.Rows.Cast<DataRow>().Select(r => { long n; return long.TryParse(r["code_id"].ToString().Trim(), out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1;
             return Insert(new t_bd_base_code { type_no = typeNo, code_id = next.ToString(), code_name = codeName.Trim(), memo = string.Empty });
         }
+
+        /// <summary>
+        /// 某类别的全部代码，分页
+        /// </summary>
+        public PagingBase GetAllCode(string typeNo, PagingBase pageModel)
+        {
+            return GetAllCode(new System.Collections.Generic.Dictionary<string, object> { { "type_no", typeNo }, { "code_name", string.Empty } }, pageModel);
+        }
+
+        /// <summary>
+        /// 规格（代码类别GG的代码specNo）下的多单位商品，售价取门店branchNo的价格，分页
+        /// </summary>
+        public PagingBase GetRelationGoods(string specNo, string branchNo, PagingBase pageModel)
+        {
+            return PagingQuery.Fill(pageModel, BDItemMultiUnitBll.Columns, BDItemMultiUnitBll.From
+                + " WHERE u.spec_no = @spec_no", "u.item_no", new[] { "item_no", "item_name", "unit_no", "unit_qty", "sale_price" },
+                DBHelper.Param("@spec_no", specNo ?? string.Empty), DBHelper.Param("@branch_no", branchNo ?? string.Empty));
+        }
     }
 }

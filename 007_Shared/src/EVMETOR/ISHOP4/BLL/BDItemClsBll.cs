@@ -1,3 +1,4 @@
+using System.Data;
 using EVMETOR.ISHOP4.DAL;
 
 namespace EVMETOR.ISHOP4.BLL
@@ -15,6 +16,26 @@ namespace EVMETOR.ISHOP4.BLL
             return DBHelper.GetData("SELECT item_clsno FROM t_bd_item_cls a WHERE item_clsno = @item_clsno"
                 + (flag == "1" ? " AND NOT EXISTS (SELECT 1 FROM t_bd_item_cls b WHERE b.item_clsno <> a.item_clsno AND b.item_clsno LIKE a.item_clsno + '%')" : string.Empty),
                 DBHelper.Param("@item_clsno", clsNo)).Rows.Count > 0;
+        }
+
+        /// <summary>
+        /// 下级类别（parentNo为空时为一级类别）；grant不是ALL或空时只取其中（逗号分隔）列出的类别及其下级
+        /// </summary>
+        public DataTable SelectByParentNo(string parentNo, string grant)
+        {
+            string g = (grant ?? string.Empty).Trim();
+            return DBHelper.GetData("SELECT item_clsno, item_clsname, cls_parent FROM t_bd_item_cls WHERE ISNULL(cls_parent, '') = @parent"
+                + (g == string.Empty || g.ToUpper() == "ALL" ? string.Empty
+                    : " AND EXISTS (SELECT 1 FROM dbo.split(@grant, ',') s WHERE item_clsno LIKE s.col + '%' OR s.col LIKE item_clsno + '%')")
+                + " ORDER BY item_clsno", DBHelper.Param("@parent", (parentNo ?? string.Empty).Trim()), DBHelper.Param("@grant", g));
+        }
+
+        /// <summary>
+        /// 打印设置：类别及其下级类别的商品
+        /// </summary>
+        public DataTable GetItemPrintInfoByCls(string clsNo)
+        {
+            return DBHelper.GetData(BDItemInfoBll.PrintInfoSql + "WHERE i.item_clsno LIKE @cls ORDER BY i.item_no", DBHelper.Param("@cls", clsNo + "%"));
         }
     }
 }

@@ -22,5 +22,22 @@ namespace EVMETOR.ISHOP4.BLL
         {
             return Convert.ToString(DBHelper.ExecuteScalar("SELECT sup_name FROM t_bd_supcust_info WHERE supcust_no = @supcust_no", DBHelper.Param("@supcust_no", supcustNo))) ?? string.Empty;
         }
+
+        /// <summary>
+        /// 供应商或客户（flag：S供应商，C客户）是否存在
+        /// </summary>
+        public bool Exists(string supcustNo, string flag)
+        {
+            return ExistsByBranch(supcustNo, flag, null);
+        }
+
+        /// <summary>
+        /// 供应商（supNo不为空时只取该供应商）
+        /// </summary>
+        public System.Data.DataTable SelectSup(string supNo)
+        {
+            return DBHelper.GetData("SELECT supcust_no, sup_name FROM t_bd_supcust_info WHERE supcust_flag = 'S' AND (@no = '' OR supcust_no = @no) ORDER BY supcust_no",
+                DBHelper.Param("@no", supNo ?? string.Empty));
+        }
     }
 }

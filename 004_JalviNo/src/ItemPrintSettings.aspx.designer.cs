@@ -1,0 +1,14 @@
+public partial class ProCode_Bas_ItemPrintSettings
+{
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    protected global::System.Web.UI.ScriptManager ScriptManager1;
+    protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+    protected global::System.Web.UI.WebControls.DropDownList ddlTreeSelect;
+    protected global::System.Web.UI.WebControls.TreeView TVItemType;
+    protected global::System.Web.UI.WebControls.TextBox txtItemNo;
+    protected global::System.Web.UI.WebControls.Button btnQuery;
+    protected global::System.Web.UI.WebControls.TextBox hidRolesNo;
+    protected global::System.Web.UI.WebControls.HiddenField hidMenuId;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl divHead;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl divRight;
+}
