@@ -39,9 +39,28 @@ ALTER TABLE t_bd_supcust_cls ADD
     supcust_display_flag char(1) NULL,
     supcust_comp_rate decimal(18, 4) NULL
 GO
--- Branch prices, removed with their branch.
+-- Branch prices, removed with their branch; sale_flag 0 normal, 1 stop sale, 2 phased out, 3 stop buy.
 CREATE TABLE t_pc_branch_price (
-    branch_no varchar(20) NOT NULL
+    branch_no varchar(20) NOT NULL,
+    item_no varchar(30) NULL,
+    sale_flag char(1) NULL,
+    price decimal(18, 4) NULL,
+    base_price decimal(18, 4) NULL,
+    sale_price decimal(18, 4) NULL,
+    scheme_price decimal(18, 4) NULL,
+    vip_price decimal(18, 4) NULL,
+    vip_price2 decimal(18, 4) NULL,
+    vip_price3 decimal(18, 4) NULL,
+    vip_price4 decimal(18, 4) NULL,
+    vip_price5 decimal(18, 4) NULL,
+    base_price1 decimal(18, 4) NULL,
+    base_price2 decimal(18, 4) NULL,
+    base_price3 decimal(18, 4) NULL,
+    base_price4 decimal(18, 4) NULL,
+    base_price5 decimal(18, 4) NULL,
+    base_price6 decimal(18, 4) NULL,
+    base_price7 decimal(18, 4) NULL,
+    base_price8 decimal(18, 4) NULL
 )
 GO
 -- Operator roles (t_sys_operator.role_id).

@@ -24,31 +24,6 @@ CREATE TABLE t_im_barcode_stock (
     valid_date datetime NULL
 )
 GO
--- Prices of an item per branch; sale_flag 0 normal, 1 phased out, 2 stop sale, 3 stop buy.
-CREATE TABLE t_pc_branch_price (
-    branch_no varchar(20) NOT NULL,
-    item_no varchar(30) NOT NULL,
-    sale_flag char(1) NULL,
-    price decimal(18, 4) NULL,
-    base_price decimal(18, 4) NULL,
-    sale_price decimal(18, 4) NULL,
-    scheme_price decimal(18, 4) NULL,
-    vip_price decimal(18, 4) NULL,
-    vip_price2 decimal(18, 4) NULL,
-    vip_price3 decimal(18, 4) NULL,
-    vip_price4 decimal(18, 4) NULL,
-    vip_price5 decimal(18, 4) NULL,
-    base_price1 decimal(18, 4) NULL,
-    base_price2 decimal(18, 4) NULL,
-    base_price3 decimal(18, 4) NULL,
-    base_price4 decimal(18, 4) NULL,
-    base_price5 decimal(18, 4) NULL,
-    base_price6 decimal(18, 4) NULL,
-    base_price7 decimal(18, 4) NULL,
-    base_price8 decimal(18, 4) NULL,
-    PRIMARY KEY (branch_no, item_no)
-)
-GO
 -- Components of combined, split, auto-transfer (4) and auto-process (P) items.
 CREATE TABLE t_bd_item_combsplit (
     comb_item_no varchar(30) NOT NULL,
@@ -127,5 +102,14 @@ CREATE TABLE t_bd_item_print (
     Kitchen_print2 int NULL,
     Kitchen_print3 int NULL,
     Kitchen_print4 int NULL
+)
+GO
+-- Operators' data grants: data_type 0 item class, 1 brand; data_grant 1 granted.
+CREATE TABLE t_sys_oper_data_grant (
+    oper_id varchar(20) NOT NULL,
+    data_type char(1) NOT NULL,
+    data_no varchar(20) NOT NULL,
+    data_grant char(1) NULL,
+    other nvarchar(100) NULL
 )
 GO

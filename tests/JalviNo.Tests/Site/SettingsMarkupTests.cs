@@ -41,6 +41,7 @@ namespace JalviNo.Tests.Site
         [InlineData("NewItemDefault.aspx", typeof(ProCode_Bas_NewItemDefault))]
         [InlineData("WshopMultiUnit.aspx", typeof(ProCode_Bas_WshopMultiUnit))]
         [InlineData("ItemPrintSettings.aspx", typeof(ProCode_Bas_ItemPrintSettings))]
+        [InlineData("Bas_ItemOut.aspx", typeof(ProCode_Bas_ItemOut))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));

@@ -20,6 +20,8 @@ namespace EVMETOR.WebControl
         GlobalFormatType GlobalFormat { get; set; }
         /// <summary>格式串（GlobalFormat为None时不用）</summary>
         string GlobalFormatString { get; set; }
+        /// <summary>单价权限类型：操作员无此权限时不显示</summary>
+        PriceGrantType PriceGrant { get; set; }
     }
 
     /// <summary>
@@ -195,6 +197,8 @@ namespace EVMETOR.WebControl
 
         public string GlobalFormatString { get; set; }
 
+        public PriceGrantType PriceGrant { get; set; }
+
         /// <summary>列标志（1为选择列）</summary>
         public int ColFlag { get; set; }
     }
@@ -223,6 +227,8 @@ namespace EVMETOR.WebControl
         public GlobalFormatType GlobalFormat { get; set; }
 
         public string GlobalFormatString { get; set; }
+
+        public PriceGrantType PriceGrant { get; set; }
 
         protected override string FormatDataTextValue(object dataTextValue)
         {
@@ -255,6 +261,8 @@ namespace EVMETOR.WebControl
         public GlobalFormatType GlobalFormat { get; set; }
 
         public string GlobalFormatString { get; set; }
+
+        public PriceGrantType PriceGrant { get; set; }
     }
 
     /// <summary>

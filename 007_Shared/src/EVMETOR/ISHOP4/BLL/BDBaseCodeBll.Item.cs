@@ -39,5 +39,14 @@ namespace EVMETOR.ISHOP4.BLL
                 + " WHERE u.spec_no = @spec_no", "u.item_no", new[] { "item_no", "item_name", "unit_no", "unit_qty", "sale_price" },
                 DBHelper.Param("@spec_no", specNo ?? string.Empty), DBHelper.Param("@branch_no", branchNo ?? string.Empty));
         }
+
+        /// <summary>
+        /// 代码类别的代码（codeId为空时全部）
+        /// </summary>
+        public DataTable SelectByTypeNoAndCodeId(string typeNo, string codeId)
+        {
+            return DBHelper.GetData("SELECT type_no, code_id, code_name, memo FROM t_bd_base_code WHERE type_no = @type_no AND (@code_id = '' OR code_id = @code_id) ORDER BY code_id",
+                DBHelper.Param("@type_no", typeNo), DBHelper.Param("@code_id", codeId ?? string.Empty));
+        }
     }
 }

@@ -37,5 +37,14 @@ namespace EVMETOR.ISHOP4.BLL
         {
             return DBHelper.GetData(BDItemInfoBll.PrintInfoSql + "WHERE i.item_clsno LIKE @cls ORDER BY i.item_no", DBHelper.Param("@cls", clsNo + "%"));
         }
+
+        /// <summary>
+        /// 操作员有数据权限的类别（t_sys_oper_data_grant，data_type 0）
+        /// </summary>
+        public DataTable SelectClsByOperDataGrant(string operId)
+        {
+            return DBHelper.GetData("SELECT c.item_clsno, c.item_clsname, c.cls_parent FROM t_bd_item_cls c JOIN t_sys_oper_data_grant g ON g.data_no = c.item_clsno"
+                + " AND g.data_type = '0' AND g.data_grant = '1' WHERE g.oper_id = @oper_id ORDER BY c.item_clsno", DBHelper.Param("@oper_id", operId));
+        }
     }
 }

@@ -39,5 +39,13 @@ namespace EVMETOR.ISHOP4.BLL
             return DBHelper.GetData("SELECT supcust_no, sup_name FROM t_bd_supcust_info WHERE supcust_flag = 'S' AND (@no = '' OR supcust_no = @no) ORDER BY supcust_no",
                 DBHelper.Param("@no", supNo ?? string.Empty));
         }
+
+        /// <summary>
+        /// 商品树的供应商（supNo不为空时只取该供应商）；conditions为操作员的数据权限条件
+        /// </summary>
+        public System.Data.DataTable SelectSupByBranch(string supNo, Dictionary<string, string> conditions)
+        {
+            return SelectSup(supNo);
+        }
     }
 }
