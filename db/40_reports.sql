@@ -10,7 +10,11 @@ GO
 CREATE TABLE t_bd_item_cls (
     item_clsno varchar(20) NOT NULL PRIMARY KEY,
     item_clsname nvarchar(100) NULL,
-    cls_parent varchar(20) NULL
+    cls_parent varchar(20) NULL,
+    item_flag char(1) NULL,
+    display_flag char(1) NULL,
+    comp_rate decimal(18, 4) NULL,
+    net_flag char(1) NULL
 )
 GO
 CREATE TABLE t_bd_item_brand (

@@ -20,6 +20,7 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using JalviNo.CalteNo.PublicComponent;
 using EVMETOR.ISHOP4.MODEL.MODELEX;
+using EVMETOR.WebControl;
 using JalviNo.CalteNo.Domain.Admin.Contract;
 using JalviNo.CalteNo.Domain.Admin.Implement;
 using JalviNo.CalteNo.Common;
