@@ -19,7 +19,10 @@ CREATE TABLE t_bd_item_cls (
 GO
 CREATE TABLE t_bd_item_brand (
     item_brand varchar(20) NOT NULL PRIMARY KEY,
-    item_brandname nvarchar(100) NULL
+    item_brandname nvarchar(100) NULL,
+    brand_parent varchar(20) NULL,
+    comp_rate decimal(18, 4) NULL,
+    licence_type varchar(20) NULL
 )
 GO
 CREATE TABLE t_bd_supcust_info (

@@ -113,3 +113,9 @@ CREATE TABLE t_sys_oper_data_grant (
     other nvarchar(100) NULL
 )
 GO
+-- Licence types that brands refer to (t_bd_item_brand.licence_type).
+CREATE TABLE t_bd_licence_type (
+    type_no varchar(20) NOT NULL PRIMARY KEY,
+    type_name nvarchar(50) NULL
+)
+GO

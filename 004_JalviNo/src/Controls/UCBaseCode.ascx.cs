@@ -22,6 +22,15 @@ public class Controls_UCBaseCode : UserControl
     /// </summary>
     public readonly TextBox objTextShow = new TextBox { ID = "objTextShow" };
 
+    /// <summary>
+    /// 是否可输入（编码框与选择）
+    /// </summary>
+    public bool ctlEnabled
+    {
+        get { return objNo.Enabled; }
+        set { objNo.Enabled = value; }
+    }
+
     protected override void OnInit(EventArgs e)
     {
         Controls.Add(objNo);

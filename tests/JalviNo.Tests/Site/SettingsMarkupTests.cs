@@ -43,6 +43,7 @@ namespace JalviNo.Tests.Site
         [InlineData("ItemPrintSettings.aspx", typeof(ProCode_Bas_ItemPrintSettings))]
         [InlineData("Bas_ItemOut.aspx", typeof(ProCode_Bas_ItemOut))]
         [InlineData("BasicMateria_ItemClass.aspx", typeof(ProCode_BasicMateria_ItemClass))]
+        [InlineData("ProCode_Bas_ItemBrand.aspx", typeof(ProCode_Bas_ItemBrand))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));
