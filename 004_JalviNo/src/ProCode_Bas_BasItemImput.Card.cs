@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web.UI.WebControls;
 using EVMETOR.Common;
 using EVMETOR.ISHOP4.BLL;
@@ -25,49 +26,32 @@ public partial class ProCode_Bas_BasItemImput
         set { ViewState["dtSupStar"] = value; }
     }
 
+    /// <summary>
+    /// 页面内容写入model：是否类的勾选存为"1"/"0"，空的价格、税率按0
+    /// </summary>
     private void ControlToModel()
     {
+        Func<TextBox, decimal> dec = box => box.Text.Trim() != "" ? SIString.TryDec(box.Text.Trim()) : 0;
+        Func<CheckBox, string> flag = box => box.Checked ? "1" : "0";
         model.item_no = txtItemNo.Text.Trim();
         model.item_name = txtItemName.Text.Trim();
         model.item_subname = txtSubName.Text.Trim();
-
-        // With bi_sub_have_set on, an empty subno is stored as "0", the placeholder that the
-        // duplicate check skips.
-        if (PubClass.GetSystemValue("bi_sub_have_set") != "1")
-        {
-            model.item_subno = txtSubNo.Text.Trim();
-        }
-        else
-        {
-            if (txtSubNo.Text.Trim() == "")
-            {
-                model.item_subno = "0";
-            }
-            else
-            {
-                model.item_subno = txtSubNo.Text.Trim();
-            }
-        }
+        // With bi_sub_have_set on, an empty subno is stored as "0", the placeholder that the duplicate check skips.
+        model.item_subno = PubClass.GetSystemValue("bi_sub_have_set") == "1" && txtSubNo.Text.Trim() == "" ? "0" : txtSubNo.Text.Trim();
         model.item_rem = txtHelpCode.Text.Trim();
         model.item_clsno = txtItemCls.objNo.Text.Trim().ToUpper();
         model.item_brand = txtBranch.objNo.Text.Trim().ToUpper();
         switch (txtSupFlag.Text.Trim())
         {
-            case "购销":
-                model.item_sup_flag = "A";
-                break;
             case "代销":
+            case "扣率代销":
                 model.item_sup_flag = "B";
                 break;
             case "联营":
                 model.item_sup_flag = "C";
                 break;
             case "租赁":
-                model.item_sup_flag = "D"; break;
-            // Rate consignment is stored as "B", the same code as plain consignment. It is told
-            // apart only by its rate.
-            case "扣率代销":
-                model.item_sup_flag = "B";
+                model.item_sup_flag = "D";
                 break;
             default:
                 model.item_sup_flag = "A";
@@ -87,169 +71,58 @@ public partial class ProCode_Bas_BasItemImput
         model.item_size = txtItemSize.Text.Trim();
         model.product_area = txtProductArea.Text.Trim();
         model.purchase_spec = SIString.TryDec(txtPurchaseSpec.Text.Trim());
-        if (txtBuildDate.Text.Trim() == "")
-        {
-            model.build_date = DateTime.Now;
-        }
-        else
-        {
-            // Throws on a date that cannot be parsed. In btnSave_Click this is caught by the
-            // surrounding try.
-            model.build_date = Convert.ToDateTime(txtBuildDate.Text.Trim());
-        }
-        // The creator is kept only when the builder shown on screen is someone else. Otherwise the
-        // current operator is written.
-        if (txtBuildMan.Text.Trim() == "" || txtBuildMan.Text.Trim() == GVar.OperName)
-        {
-            model.oper_id = GVar.OperId;
-        }
-        else
-        {
-            model.oper_id = txtBuildNo.Text.Trim();
-        }
-        model.unit_no = txtUnitNo.Text.Trim();
-        model.pro_code1 = txtProCode1.objNo.Text;
-        model.pro_code2 = txtProCode2.objNo.Text;
-        model.pro_code3 = txtProCode3.objNo.Text;
-        model.pro_code4 = txtProCode4.objNo.Text;
-        model.pro_code5 = txtProCode5.objNo.Text;
-        model.pro_code6 = txtProCode6.objNo.Text;
-        // For code 7, text typed into the free-text box wins over the picker. The picker stores
-        // the code name, not the id.
-        if (txtProCode7.Visible && !String.IsNullOrWhiteSpace(txtProCode7.Text))
-        {
-            model.pro_code7 = txtProCode7.Text.Trim();
-        }
-        else
-        {
-            model.pro_code7 = ucProCode7.objName.Text;
-        }
-        // With year/season on, codes 8 and 9 follow the same rule as code 7. With it off, only the
-        // text boxes are read.
-        if (EnableYearSeason)
-        {
-            if (txtProCode8.Visible && !String.IsNullOrWhiteSpace(txtProCode8.Text))
-            {
-                model.pro_code8 = txtProCode8.Text.Trim();
-            }
-            else
-            {
-                model.pro_code8 = ucProCode8.objName.Text;
-            }
-            if (txtProCode9.Visible && !String.IsNullOrWhiteSpace(txtProCode9.Text))
-            {
-                model.pro_code9 = txtProCode9.Text.Trim();
-            }
-            else
-            {
-                model.pro_code9 = ucProCode9.objName.Text;
-            }
-        }
-        else
-        {
-            // 自动生成
-            model.pro_code8 = txtProCode8.Text;
-            model.pro_code9 = txtProCode9.Text;
-        }
-        // decimal.Parse throws on text that is not numeric, where the other fields fall back to
-        // TryDec.
+        model.build_date = txtBuildDate.Text.Trim() == "" ? DateTime.Now : Convert.ToDateTime(txtBuildDate.Text.Trim());
+        model.oper_id = txtBuildMan.Text.Trim() == "" || txtBuildMan.Text.Trim() == GVar.OperName ? GVar.OperId : txtBuildNo.Text.Trim();
+        string[] codes = new[] { txtProCode1, txtProCode2, txtProCode3, txtProCode4, txtProCode5, txtProCode6 }.Select(p => p.objNo.Text).ToArray();
+        model.pro_code1 = codes[0];
+        model.pro_code2 = codes[1];
+        model.pro_code3 = codes[2];
+        model.pro_code4 = codes[3];
+        model.pro_code5 = codes[4];
+        model.pro_code6 = codes[5];
+        // Attributes 7 to 9 are typed in, or else taken from their code pickers; 8 and 9 (year, season) only so with the feature on.
+        Func<TextBox, Controls_UCBaseCode, string> typed = (box, uc) => box.Visible && !String.IsNullOrWhiteSpace(box.Text) ? box.Text.Trim() : uc.objName.Text;
+        model.pro_code7 = typed(txtProCode7, ucProCode7);
+        model.pro_code8 = EnableYearSeason ? typed(txtProCode8, ucProCode8) : txtProCode8.Text;
+        model.pro_code9 = EnableYearSeason ? typed(txtProCode9, ucProCode9) : txtProCode9.Text;
         model.purchase_tax = txtPurchaseTax.Text.Trim() != "" ? decimal.Parse(txtPurchaseTax.Text.Trim()) : 0;
-        model.sale_tax = txtSaleTax.Text.Trim() != "" ? SIString.TryDec(txtSaleTax.Text) : 0;
-        model.price = txtPrice.Text.Trim() != "" ? SIString.TryDec(txtPrice.Text) : 0;
-        model.sale_price = txtSalePrice.Text.Trim() != "" ? SIString.TryDec(txtSalePrice.Text) : 0;
-        model.base_price = txtBasePrice.Text.Trim() != "" ? SIString.TryDec(txtBasePrice.Text) : 0;
-        model.base_price1 = txtBasePrice1.Text.Trim() != "" ? SIString.TryDec(txtBasePrice1.Text) : 0;
-        model.base_price2 = txtBasePrice2.Text.Trim() != "" ? SIString.TryDec(txtBasePrice2.Text) : 0;
-        model.base_price3 = txtBasePrice3.Text.Trim() != "" ? SIString.TryDec(txtBasePrice3.Text) : 0;
-        model.base_price4 = txtBasePrice4.Text.Trim() != "" ? SIString.TryDec(txtBasePrice4.Text) : 0;
-        model.base_price5 = txtBasePrice5.Text.Trim() != "" ? SIString.TryDec(txtBasePrice5.Text) : 0;
-        model.base_price6 = txtBasePrice6.Text.Trim() != "" ? SIString.TryDec(txtBasePrice6.Text) : 0;
-        model.base_price7 = txtBasePrice7.Text.Trim() != "" ? SIString.TryDec(txtBasePrice7.Text) : 0;
-        model.base_price8 = txtBasePrice8.Text.Trim() != "" ? SIString.TryDec(txtBasePrice8.Text) : 0;
-        model.vip_price = txtVipPrice.Text.Trim() != "" ? SIString.TryDec(txtVipPrice.Text) : 0;
-        model.vip_price2 = txtVipPrice2.Text.Trim() != "" ? SIString.TryDec(txtVipPrice2.Text) : 0;
-        model.vip_price3 = txtVipPrice3.Text.Trim() != "" ? SIString.TryDec(txtVipPrice3.Text) : 0;
-        model.vip_price4 = txtVipPrice4.Text.Trim() != "" ? SIString.TryDec(txtVipPrice4.Text) : 0;
-        model.vip_price5 = txtVipPrice5.Text.Trim() != "" ? SIString.TryDec(txtVipPrice5.Text) : 0;
-        model.scheme_price = txtSchemePrice.Text.Trim() != "" ? SIString.TryDec(txtSchemePrice.Text.Trim()) : 0;
-        model.sale_min_price = txtSaleMinPrice.Text.Trim() != "" ? SIString.TryDec(txtSaleMinPrice.Text.Trim()) : 0;
-        if (ckBranchPrice.Checked)
-        {
-            model.branch_price = "1";
-        }
-        else
-        {
-            model.branch_price = "0";
-        }
-        if (ckBaseSnFlag.Checked)
-        {
-            model.base_sn_flag = "1";
-        }
-        else
-        {
-            model.base_sn_flag = "0";
-        }
-        if (ckChangePrice.Checked)
-        {
-            model.change_price = "1";
-        }
-        else
-        {
-            model.change_price = "0";
-        }
-        if (ckPresentPrice.Checked)
-        {
-            model.en_gift = "1";
-        }
-        else
-        {
-            model.en_gift = "0";
-        }
-        if (ckStock.Checked)
-        {
-            model.item_stock = "1";
-        }
-        else
-        {
-            model.item_stock = "0";
-        }
+        model.sale_tax = dec(txtSaleTax);
+        model.price = dec(txtPrice);
+        model.sale_price = dec(txtSalePrice);
+        model.base_price = dec(txtBasePrice);
+        decimal[] bases = new[] { txtBasePrice1, txtBasePrice2, txtBasePrice3, txtBasePrice4, txtBasePrice5, txtBasePrice6, txtBasePrice7, txtBasePrice8 }.Select(dec).ToArray();
+        model.base_price1 = bases[0];
+        model.base_price2 = bases[1];
+        model.base_price3 = bases[2];
+        model.base_price4 = bases[3];
+        model.base_price5 = bases[4];
+        model.base_price6 = bases[5];
+        model.base_price7 = bases[6];
+        model.base_price8 = bases[7];
+        model.vip_price = dec(txtVipPrice);
+        model.vip_price2 = dec(txtVipPrice2);
+        model.vip_price3 = dec(txtVipPrice3);
+        model.vip_price4 = dec(txtVipPrice4);
+        model.vip_price5 = dec(txtVipPrice5);
+        model.scheme_price = dec(txtSchemePrice);
+        model.sale_min_price = dec(txtSaleMinPrice);
+        model.branch_price = flag(ckBranchPrice);
+        model.base_sn_flag = flag(ckBaseSnFlag);
+        model.change_price = flag(ckChangePrice);
+        model.en_gift = flag(ckPresentPrice);
         // Bundle and auto-process items never manage stock, whatever the checkbox says.
-        if (model.combine_sta == "1" || model.combine_sta == "P")
-        {
-            model.item_stock = "0";
-        }
-        if (ckDiscount.Checked)
-        {
-            model.en_dis = "1";
-        }
-        else
-        {
-            model.en_dis = "0";
-        }
-        if (ckPoint.Checked)
-        {
-            model.vip_acc_flag = "1";
-        }
-        else
-        {
-            model.vip_acc_flag = "0";
-        }
+        model.item_stock = model.combine_sta == "1" || model.combine_sta == "P" ? "0" : flag(ckStock);
+        model.en_dis = flag(ckDiscount);
+        model.vip_acc_flag = flag(ckPoint);
         model.stock_type = ddlListStockType.SelectedValue;
         model.dpfm_type = ddlListDpfmType.SelectedValue;
-        if(string.IsNullOrEmpty(txtRate.Text)){
-            model.return_rate = 0;
-        }
-        else {
-            model.return_rate = SIString.TryDec(txtRate.Text);
-        }
-        model.product_area = txtProductArea.Text.Trim();
+        model.return_rate = dec(txtRate);
+        model.milkstage_no = ddMilkStage.SelectedValue;
+        model.first_remind = dec(txtFirst_remind);
+        model.second_remind = dec(txtSecond_remind);
+        model.third_remind = dec(txtThird_remind);
         model.item_picture = upLoadImg.imgUrl;
     }
-
-    protected void gvList_Bind()
-    {
-    }
-
 
     /// <summary>
     /// 计重方式：0-普通，1-计重，2-计数
