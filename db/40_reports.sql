@@ -10,12 +10,19 @@ GO
 CREATE TABLE t_bd_item_cls (
     item_clsno varchar(20) NOT NULL PRIMARY KEY,
     item_clsname nvarchar(100) NULL,
-    cls_parent varchar(20) NULL
+    cls_parent varchar(20) NULL,
+    item_flag char(1) NULL,
+    display_flag char(1) NULL,
+    comp_rate decimal(18, 4) NULL,
+    net_flag char(1) NULL
 )
 GO
 CREATE TABLE t_bd_item_brand (
     item_brand varchar(20) NOT NULL PRIMARY KEY,
-    item_brandname nvarchar(100) NULL
+    item_brandname nvarchar(100) NULL,
+    brand_parent varchar(20) NULL,
+    comp_rate decimal(18, 4) NULL,
+    licence_type varchar(20) NULL
 )
 GO
 CREATE TABLE t_bd_supcust_info (
@@ -24,7 +31,8 @@ CREATE TABLE t_bd_supcust_info (
     supcust_clsno varchar(20) NULL,
     linkman nvarchar(50) NULL,
     tel varchar(50) NULL,
-    display_flag char(1) NULL
+    display_flag char(1) NULL,
+    sup_rem varchar(40) NULL,
 )
 GO
 CREATE TABLE t_bd_item_info (
@@ -47,7 +55,57 @@ CREATE TABLE t_bd_item_info (
     pro_code4 varchar(30) NULL,
     pro_code5 varchar(30) NULL,
     pro_code6 varchar(30) NULL,
-    pro_code7 varchar(30) NULL
+    pro_code7 varchar(30) NULL,
+    item_subname nvarchar(200) NULL,
+    item_rem varchar(40) NULL,
+    item_sup_flag varchar(40) NULL,
+    sup_ly_rate decimal(18, 4) NULL,
+    item_supcust varchar(40) NULL,
+    unit_no varchar(40) NULL,
+    item_size nvarchar(200) NULL,
+    product_area nvarchar(200) NULL,
+    combine_sta varchar(40) NULL,
+    measure_flag varchar(40) NULL,
+    sale_flag varchar(40) NULL,
+    stock_type varchar(40) NULL,
+    dpfm_type varchar(40) NULL,
+    po_cycle int NULL,
+    valid_days decimal(18, 4) NULL,
+    vip_acc_flag varchar(40) NULL,
+    price decimal(18, 4) NULL,
+    vip_price decimal(18, 4) NULL,
+    vip_price2 decimal(18, 4) NULL,
+    vip_price3 decimal(18, 4) NULL,
+    vip_price4 decimal(18, 4) NULL,
+    vip_price5 decimal(18, 4) NULL,
+    base_price1 decimal(18, 4) NULL,
+    base_price2 decimal(18, 4) NULL,
+    base_price3 decimal(18, 4) NULL,
+    base_price4 decimal(18, 4) NULL,
+    base_price5 decimal(18, 4) NULL,
+    base_price6 decimal(18, 4) NULL,
+    base_price7 decimal(18, 4) NULL,
+    base_price8 decimal(18, 4) NULL,
+    sale_min_price decimal(18, 4) NULL,
+    scheme_price decimal(18, 4) NULL,
+    return_rate decimal(18, 4) NULL,
+    purchase_tax decimal(18, 4) NULL,
+    sale_tax decimal(18, 4) NULL,
+    change_price varchar(40) NULL,
+    en_dis varchar(40) NULL,
+    en_gift varchar(40) NULL,
+    base_sn_flag varchar(40) NULL,
+    branch_price varchar(40) NULL,
+    item_stock varchar(40) NULL,
+    item_picture varchar(40) NULL,
+    memo nvarchar(200) NULL,
+    oper_id varchar(40) NULL,
+    build_date datetime NULL,
+    modify_oper_id varchar(40) NULL,
+    milkstage_no varchar(40) NULL,
+    first_remind decimal(18, 4) NULL,
+    second_remind decimal(18, 4) NULL,
+    third_remind decimal(18, 4) NULL
 )
 GO
 -- Retail sale lines (t_rm_saleflow of 20_sender.sql): sell_way B is a return, anything else a sale.

@@ -16,9 +16,9 @@ CREATE TABLE t_bd_item_comb (
 )
 GO
 CREATE TABLE t_bd_item_element (
+    comb_item_no varchar(30) NOT NULL,
     item_no varchar(30) NOT NULL,
-    element_item_no varchar(30) NOT NULL,
-    element_qty decimal(18, 4) NULL,
+    item_qty decimal(18, 4) NULL,
     modify_date datetime NULL
 )
 GO
