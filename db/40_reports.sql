@@ -32,7 +32,7 @@ CREATE TABLE t_bd_supcust_info (
     linkman nvarchar(50) NULL,
     tel varchar(50) NULL,
     display_flag char(1) NULL,
-    sup_rem varchar(40) NULL,
+    sup_rem varchar(40) NULL
 )
 GO
 CREATE TABLE t_bd_item_info (
@@ -44,8 +44,8 @@ CREATE TABLE t_bd_item_info (
     sale_price decimal(18, 4) NULL,
     commission_rate decimal(18, 4) NULL,
     ws_price decimal(18, 4) NULL,
-    unit_no nvarchar(20) NULL,
-    item_size nvarchar(50) NULL,
+    unit_no nvarchar(40) NULL,
+    item_size nvarchar(200) NULL,
     measure_flag char(1) NULL,
     sale_flag char(1) NULL,
     combine_sta char(1) NULL,
@@ -61,12 +61,7 @@ CREATE TABLE t_bd_item_info (
     item_sup_flag varchar(40) NULL,
     sup_ly_rate decimal(18, 4) NULL,
     item_supcust varchar(40) NULL,
-    unit_no varchar(40) NULL,
-    item_size nvarchar(200) NULL,
     product_area nvarchar(200) NULL,
-    combine_sta varchar(40) NULL,
-    measure_flag varchar(40) NULL,
-    sale_flag varchar(40) NULL,
     stock_type varchar(40) NULL,
     dpfm_type varchar(40) NULL,
     po_cycle int NULL,
