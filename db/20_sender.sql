@@ -71,12 +71,14 @@ CREATE TABLE t_rm_payflow (
 GO
 CREATE TABLE t_rm_saleflow (
     flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    ret_flow_no varchar(30) NULL,
     flow_no varchar(30) NULL
 )
 GO
 -- Stored-value card list: oper_type 1 recharge, 5 payment
 CREATE TABLE t_rm_vip_savelist (
     flow_id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    voucher_no varchar(30) NULL,
     card_id varchar(30) NULL,
     flow_no varchar(30) NULL,
     oper_type char(1) NULL,
@@ -95,7 +97,18 @@ CREATE TABLE t_rm_vip_stored (
     valid_date datetime NULL,
     oper_date datetime NULL,
     branch_no varchar(20) NULL,
-    com_flag char(1) NULL
+    com_flag char(1) NULL,
+    sheet_amt decimal(18, 2) NULL,
+    store_count decimal(18, 2) NULL,
+    approve_flag char(1) NULL,
+    oper_id varchar(20) NULL,
+    approve_man varchar(20) NULL,
+    approve_date datetime NULL,
+    pay_way varchar(10) NULL,
+    pay_card varchar(50) NULL,
+    package_sheet varchar(30) NULL,
+    memo nvarchar(200) NULL,
+    first_flag char(1) NULL
 )
 GO
 -- Count-card consumption
@@ -108,12 +121,23 @@ CREATE TABLE t_rm_vip_stored_saleflow (
     oper_date datetime NULL,
     branch_no varchar(20) NULL,
     server_no varchar(30) NULL,
-    consume_count decimal(18, 2) NULL
+    consume_count decimal(18, 2) NULL,
+    flow_no varchar(30) NULL,
+    card_id varchar(30) NULL,
+    sell_way char(1) NULL,
+    consume_amt decimal(18, 2) NULL,
+    oper_id varchar(20) NULL,
+    jishi_no varchar(20) NULL,
+    memo nvarchar(200) NULL,
+    ref_flow_id varchar(30) NULL
 )
 GO
 -- Deposits (sell_way A) and pick-ups (B)
 CREATE TABLE t_rm_tend_luggage_info (
     com_no int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    cust_name nvarchar(50) NULL,
+    cust_tel varchar(30) NULL,
+    reason_no varchar(20) NULL,
     flow_id int NULL,
     flow_no varchar(30) NULL,
     card_id varchar(30) NULL,
