@@ -29,14 +29,23 @@ CREATE TABLE t_rm_vip_saveset_spec (
 )
 GO
 CREATE TABLE t_rm_vip_setup (
-    branch_no varchar(20) NOT NULL PRIMARY KEY,
+    branch_no varchar(20) NULL,
     card_type varchar(20) NULL,
     send_way varchar(10) NULL,
     oper_id varchar(20) NULL,
     setup_id varchar(50) NULL,
     setup_name nvarchar(100) NULL,
     setup_value nvarchar(500) NULL,
-    modify_date datetime NULL
+    modify_date datetime NULL,
+    card_id varchar(30) NULL,
+    sale_id varchar(20) NULL,
+    vip_sex char(1) NULL,
+    pass varchar(50) NULL,
+    vip_start_date datetime NULL,
+    vip_end_date datetime NULL,
+    sav_start_date datetime NULL,
+    sav_end_date datetime NULL,
+    vip_creditamt decimal(18, 2) NULL
 )
 GO
 -- The last verification code sent to a mobile number.

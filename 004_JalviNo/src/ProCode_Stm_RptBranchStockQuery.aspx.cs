@@ -10,6 +10,15 @@ using System.Data;
 
 public partial class ProCode_Stm_RptBranchStockQuery : BasePage
 {
+    protected System.Web.UI.WebControls.TextBox txtItemNo;
+    protected System.Web.UI.WebControls.TextBox txtItemSubno;
+    protected Controls_UCBaseCode ucWarehouse;
+    protected Controls_UCBaseCode ucTrandMark;
+    protected System.Web.UI.WebControls.Button btnQuery;
+    protected Controls_UCBaseCode ucItemCls;
+    protected Controls_UCBaseCode ucSupplier;
+    protected Controls_UCBaseCode txtBranchArea;
+
     #region 页面初始化
     /// <summary>
     /// Runs on every request, postbacks included, so the script that sizes the detail area is

@@ -10,6 +10,13 @@ using System.Data;
 
 public partial class ProCode_Stm_RptBranchStockSaleQuery : BasePage
 {
+    protected System.Web.UI.WebControls.TextBox txtItemNo;
+    protected System.Web.UI.WebControls.TextBox txtItemSubno;
+    protected Controls_UCBaseCode ucWarehouse;
+    protected Controls_UCBaseCode ucTrandMark;
+    protected System.Web.UI.WebControls.Button btnQuery;
+    protected Controls_UCOperDate txtOperDate;
+
     #region 页面初始化
     protected void Page_Load(object sender, EventArgs e)
     {     

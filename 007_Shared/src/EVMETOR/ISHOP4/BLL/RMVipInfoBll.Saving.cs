@@ -46,7 +46,7 @@ namespace EVMETOR.ISHOP4.BLL
     /// <summary>
     /// 会员充值规则（t_rm_vip_saveset）及其指定付款商品
     /// </summary>
-    public class RMVipSaveSetBll
+    public partial class RMVipSaveSetBll
     {
         /// <summary>充值金额适用的规则（见PosServiceBll.GetUsedRechargeType）；flowId不为空时只取此规则</summary>
         public DataTable GetSaveSetDt(decimal rechareAmt, string branchNo, string cardType, decimal? flowId)

@@ -27,17 +27,6 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     }
 
     /// <summary>
-    /// 门店默认发卡方式
-    /// </summary>
-    public class t_rm_vip_setup
-    {
-        public string branch_no { get; set; }
-        public string card_type { get; set; }
-        public string send_way { get; set; }
-        public string oper_id { get; set; }
-    }
-
-    /// <summary>
     /// 储值卡充值请求（DES加密的JSON）
     /// </summary>
     public class SavCardAddRequest

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using EVMETOR.ISHOP4.MODEL.Vip;
 using JalviNo.CalteNo.Common;
 
 namespace EVMETOR.ISHOP4.WEBSERVICE

@@ -1,0 +1,3 @@
+// Namespaces that the member and stock-query pages import and that hold nothing they use. An empty namespace is not
+// emitted into an assembly, so they are declared here, in the compilation that imports them.
+namespace EVMETOR.ISHOP4.MODEL.DataConstant { }

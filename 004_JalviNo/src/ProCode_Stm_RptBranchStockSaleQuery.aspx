@@ -1,0 +1,30 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="ProCode_Stm_RptBranchStockSaleQuery" %>
+<%@ Register TagPrefix="evw" Namespace="EVMETOR.WebControl" Assembly="JalviNo.CalteNo" %>
+<%@ Register TagPrefix="uc" TagName="UCBaseCode" Src="~/Controls/UCBaseCode.ascx" %>
+<%@ Register TagPrefix="uc" TagName="UCCalendar" Src="~/Controls/UCCalendar.ascx" %>
+<%@ Register TagPrefix="uc" TagName="UCOperDate" Src="~/Controls/UCOperDate.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title>商品分布库存表(含销售)</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server">
+            <ContentTemplate>
+                <div id="divQuery">
+                    仓库 <uc:UCBaseCode ID="ucWarehouse" runat="server" />
+                    货号 <asp:TextBox ID="txtItemNo" runat="server" />
+                    自编码 <asp:TextBox ID="txtItemSubno" runat="server" />
+                    品牌 <uc:UCBaseCode ID="ucTrandMark" runat="server" />
+                    日期 <uc:UCOperDate ID="txtOperDate" runat="server" />
+                    <asp:Button ID="btnQuery" runat="server" Text="导出" OnClick="btnQuery_Click" />
+                    <div id="SheetDetailDiv"></div>
+                </div>
+            </ContentTemplate>
+        </asp:UpdatePanel>
+    </form>
+</body>
+</html>

@@ -1,0 +1,6 @@
+namespace EVMETOR.ISHOP4.BLL
+{
+    public partial class RMVipTypeBll
+    {
+    }
+}

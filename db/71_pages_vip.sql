@@ -1,0 +1,20 @@
+-- Issue 21: the member, stored-value, points, count-card, gift-certificate and stock-query pages of the back office.
+-- Gifts to a member by level: give_type 1 points on a new member; give_flag 1 given, give_val how much.
+CREATE TABLE t_rm_vip_give_set (
+    vip_type varchar(20) NOT NULL,
+    give_type char(1) NOT NULL,
+    give_flag char(1) NULL,
+    give_val decimal(18, 2) NULL,
+    oper_id varchar(20) NULL,
+    oper_date datetime NULL
+)
+GO
+-- Points turned into stored value: a tier of vip_acc points gives vip_amt (card_type 0 for all levels).
+CREATE TABLE t_vip_acctoamt_set (
+    card_type varchar(20) NOT NULL,
+    vip_acc decimal(18, 2) NOT NULL,
+    vip_amt decimal(18, 2) NULL,
+    oper_id varchar(20) NULL,
+    oper_date datetime NULL
+)
+GO
