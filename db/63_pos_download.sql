@@ -41,6 +41,7 @@ CREATE TABLE t_bd_base_code (
     type_no varchar(20) NOT NULL,
     code_id varchar(20) NOT NULL,
     code_name nvarchar(100) NULL,
+    memo nvarchar(200) NULL,
     PRIMARY KEY (type_no, code_id)
 )
 GO

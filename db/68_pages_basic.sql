@@ -7,14 +7,7 @@ CREATE TABLE t_bd_base_code_type (
 GO
 INSERT INTO t_bd_base_code_type (type_no, type_name) VALUES ('GC', N'礼券类别')
 GO
-CREATE TABLE t_bd_base_code (
-    type_no varchar(10) NOT NULL,
-    code_id varchar(20) NOT NULL,
-    code_name nvarchar(100) NULL,
-    memo nvarchar(200) NULL,
-    PRIMARY KEY (type_no, code_id)
-)
-GO
+-- t_bd_base_code: created in db/63_pos_download.sql
 -- Branch areas (t_bd_branch_info.branch_clsno); codes two characters a level, branch_cls_parent the area above. The
 -- wholesale reports' file may create the table first; the parent column is added either way.
 IF OBJECT_ID('t_bd_branch_area') IS NULL

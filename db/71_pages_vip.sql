@@ -18,3 +18,6 @@ CREATE TABLE t_vip_acctoamt_set (
     oper_date datetime NULL
 )
 GO
+-- The code category of count-card types (JCType, JCPlan).
+INSERT INTO t_bd_base_code_type (type_no, type_name) VALUES ('JC', N'计次类型')
+GO

@@ -34,14 +34,20 @@ namespace EVMETOR.ISHOP4.BLL.Vip
                 + "WHERE card_id = @card_id", Params(model));
         }
 
+        /// <summary>日期参数：空值也按日期类型传</summary>
+        private static System.Data.SqlClient.SqlParameter Date(string name, System.DateTime? value)
+        {
+            return new System.Data.SqlClient.SqlParameter(name, SqlDbType.DateTime) { Value = (object)value ?? System.DBNull.Value };
+        }
+
         private static System.Data.SqlClient.SqlParameter[] Params(t_rm_vip_setup m)
         {
             return new[]
             {
                 DBHelper.Param("@card_id", m.card_id), DBHelper.Param("@card_type", m.card_type), DBHelper.Param("@sale_id", m.sale_id),
-                DBHelper.Param("@vip_sex", m.vip_sex), DBHelper.Param("@pass", m.pass), DBHelper.Param("@vip_start_date", m.vip_start_date),
-                DBHelper.Param("@vip_end_date", m.vip_end_date), DBHelper.Param("@sav_start_date", m.sav_start_date),
-                DBHelper.Param("@sav_end_date", m.sav_end_date), DBHelper.Param("@vip_creditamt", m.vip_creditamt)
+                DBHelper.Param("@vip_sex", m.vip_sex), DBHelper.Param("@pass", m.pass), Date("@vip_start_date", m.vip_start_date),
+                Date("@vip_end_date", m.vip_end_date), Date("@sav_start_date", m.sav_start_date),
+                Date("@sav_end_date", m.sav_end_date), DBHelper.Param("@vip_creditamt", m.vip_creditamt)
             };
         }
     }

@@ -1,0 +1,30 @@
+using System;
+using Xunit;
+
+namespace JalviNo.Tests.Site.Vip
+{
+    /// <summary>
+    /// Each member and stock-query page's markup names its class, holds every control its code uses under the same id,
+    /// and wires only handlers that its class has (the check of the basic-data pages).
+    /// </summary>
+    [Collection("Site")]
+    public class VipMarkupTests
+    {
+        [Theory]
+        [InlineData("NewVipDefault.aspx", typeof(ProCode_Vip_NewVipDefault))]
+        [InlineData("NewVipGiveAccSet.aspx", typeof(ProCode_Vip_NewVipGiveAccSet))]
+        [InlineData("VipAcc2SavAmtRules.aspx", typeof(ProCode_Vip_VipAcc2SavAmtRules))]
+        [InlineData("VipBatchScoreEncourageVal.aspx", typeof(ProCode_Vip_VipBatchScoreEncourageVal))]
+        [InlineData("VipAccClear.aspx", typeof(ProCode_Vip_VipAccClear))]
+        [InlineData("ProCode_Stm_RptBranchStockQuery.aspx", typeof(ProCode_Stm_RptBranchStockQuery))]
+        [InlineData("ProCode_Stm_RptBranchStockSaleQuery.aspx", typeof(ProCode_Stm_RptBranchStockSaleQuery))]
+        [InlineData("JCType.aspx", typeof(ProCode_Vip_JCType))]
+        public void MarkupNamesTheClassItsControlsAndHandlers(string aspx, Type page)
+        {
+            using (var check = new Basic.BasicMarkupTests())
+            {
+                check.MarkupNamesTheClassItsControlsAndHandlers(aspx, page);
+            }
+        }
+    }
+}
