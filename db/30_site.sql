@@ -15,6 +15,7 @@ CREATE TABLE t_sys_operator (
     sale_id varchar(20) NULL,
     is_area_oper char(1) NULL,
     branch_area_no varchar(20) NULL,
+    oper_type varchar(10) NULL,
     role_id varchar(20) NULL
 )
 GO

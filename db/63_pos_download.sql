@@ -42,6 +42,7 @@ CREATE TABLE t_bd_base_code (
     code_id varchar(20) NOT NULL,
     code_name nvarchar(100) NULL,
     memo nvarchar(200) NULL,
+    display_flag char(1) NULL,
     PRIMARY KEY (type_no, code_id)
 )
 GO

@@ -37,6 +37,7 @@ namespace JalviNo.Tests.PosJiCi
             Exec("DELETE FROM t_rm_vip_stored_saleflow WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_stored_package WHERE card_id LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_storedinfo WHERE server_no LIKE 'J11%'");
+            Exec("DELETE FROM t_rm_vip_jici_plan WHERE plan_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_packageinfo WHERE package_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_vip_package_detail WHERE package_no LIKE 'J11%'");
             Exec("DELETE FROM t_rm_payflow WHERE card_id LIKE 'J11%'");
@@ -46,7 +47,7 @@ namespace JalviNo.Tests.PosJiCi
 
         private static string SoldAndApproved(PosService service, string serverNo, int count, int limitPerDay)
         {
-            Assert.Equal(1, service.AddJiCiPlan(new t_rm_vip_storedinfo { server_no = serverNo, server_name = "护理" + serverNo, store_count = count, store_amt = 300m, limit_use_times = limitPerDay }));
+            Assert.Equal(1, service.AddJiCiPlan(new t_rm_vip_storedinfo { server_no = serverNo, server_name = "护理" + serverNo, store_count = count, store_amt = 100m, limit_use_times = limitPerDay }));
             string sheetNo = service.AddJiCiSheet(new t_rm_vip_stored { card_id = Card, server_no = serverNo, branch_no = Branch, oper_id = "1001" });
             Assert.StartsWith("JC" + Branch, sheetNo);
             Assert.Equal(1, service.ApproveJiCiSheetWithPay(sheetNo, "1001", "J11F-" + serverNo, "", "", "", "RMB"));
@@ -68,18 +69,21 @@ namespace JalviNo.Tests.PosJiCi
             t_rm_vip_stored sheet = service.GetJiCiSheetInfo(sheetNo);
             Assert.Equal("1", sheet.approve_flag);
             Assert.Equal(3m, sheet.remain_count);
-            Assert.Equal(300m, Convert.ToDecimal(Query("SELECT SUM(pay_amount) FROM t_rm_payflow WHERE card_id = @c AND sell_way = 'J'", P("@c", Card)).Rows[0][0]));
+            Assert.Equal(100m, Convert.ToDecimal(Query("SELECT SUM(pay_amount) FROM t_rm_payflow WHERE card_id = @c AND sell_way = 'J'", P("@c", Card)).Rows[0][0]));
             Assert.Equal(0, service.ApproveJiCiSheet(sheetNo, "1001", "J11F2", "", "", ""));
 
-            Assert.True(Consume(service, sheetNo, 2, out string msg), msg);
-            Assert.True(Consume(service, sheetNo, 1, out msg), msg);
-            Assert.False(Consume(service, sheetNo, 1, out msg));
+            for (int use = 0; use < 3; use++)
+            {
+                Assert.True(Consume(service, sheetNo, 1, out string ok), ok);
+            }
+            Assert.False(Consume(service, sheetNo, 1, out string msg));
             Assert.Contains("剩余次数", msg);
 
             sheet = service.GetJiCiSheetInfo(sheetNo);
+            // 100 over 3 uses: 33.33 each, and the last use takes what is left.
             Assert.Equal(0m, sheet.remain_count);
             Assert.Equal(0m, sheet.remain_amt);
-            Assert.Equal(2, service.GetJiCiConsumeList(Card, "J11S1", Branch).Rows.Count);
+            Assert.Equal(3, service.GetJiCiConsumeList(Card, "J11S1", Branch).Rows.Count);
             Assert.Contains("\"Success\":false", service.ValidateJiCiConsumeLimitUseTimes(sheetNo, "J11S1", 1));
         }
 
@@ -93,6 +97,19 @@ namespace JalviNo.Tests.PosJiCi
             Assert.False(Consume(service, sheetNo, 1, out msg));
             Assert.Contains("每日限用次数1", msg);
             Assert.Equal(4m, service.GetJiCiSheetInfo(sheetNo).remain_count);
+        }
+
+        [Fact]
+        public void AnExpiredSheetIsNeitherOfferedNorConsumed()
+        {
+            var service = new PosService();
+            string sheetNo = SoldAndApproved(service, "J11SA", 2, 0);
+            Assert.Single(service.GetJiciSheetList2JiCiConsume(Card, false, Branch).Rows);
+            Exec("UPDATE t_rm_vip_stored SET valid_date = @d WHERE sheet_no = @s", P("@d", DateTime.Today.AddDays(-1)), P("@s", sheetNo));
+
+            Assert.Empty(service.GetJiciSheetList2JiCiConsume(Card, false, Branch).Rows);
+            Assert.False(Consume(service, sheetNo, 1, out string msg));
+            Assert.Contains("已过期", msg);
         }
 
         [Fact]
@@ -118,6 +135,19 @@ namespace JalviNo.Tests.PosJiCi
         }
 
         [Fact]
+        public void ThePlansOfAServiceShowTheCountsLeftOnTheCard()
+        {
+            var service = new PosService();
+            SoldAndApproved(service, "J11S9", 3, 0);
+            Exec("INSERT INTO t_rm_vip_jici_plan (plan_no, server_no, service_id, plan_name, plan_count, plan_price, branch_no) VALUES ('J11JP1', 'J11S9', '', N'三次', 3, 300, ''), " +
+                 "('J11JP2', 'J11S9', '', N'别店', 3, 300, 'J11Z')");
+
+            Assert.Single(service.GetJiCiPlanList3("J11S9", "", Branch).Rows);
+            DataTable withCard = service.GetJiCiPlanList4(Card, "J11S9", "", Branch);
+            Assert.Equal(3m, Convert.ToDecimal(withCard.Rows[0]["remain_count"]));
+        }
+
+        [Fact]
         public void AReturnRefundsTheRemainingAmountAndClosesTheSheet()
         {
             var service = new PosService();
@@ -131,7 +161,7 @@ namespace JalviNo.Tests.PosJiCi
             t_rm_vip_stored sheet = service.GetJiCiSheetInfo(sheetNo);
             Assert.Equal("3", sheet.approve_flag);
             Assert.Equal(0m, sheet.remain_count);
-            Assert.Equal(-200m, Convert.ToDecimal(Query("SELECT pay_amount FROM t_rm_payflow WHERE flow_no = 'J11R1'").Rows[0][0]));
+            Assert.Equal(-66.67m, Convert.ToDecimal(Query("SELECT pay_amount FROM t_rm_payflow WHERE flow_no = 'J11R1'").Rows[0][0]));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 会员充值规则（充值送金额、积分、次数、券）
     /// </summary>
+    [System.Serializable]
     public class t_rm_vip_saveset
     {
         public decimal flow_id { get; set; }
@@ -61,6 +62,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员充值欠款结算单（主表）
     /// </summary>
+    [System.Serializable]
     public class t_vip_recpay_master
     {
         public string sheet_no { get; set; }
@@ -74,6 +76,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员充值欠款结算单（明细：结算的充值流水）
     /// </summary>
+    [System.Serializable]
     public class t_vip_recpay_detail
     {
         public string sheet_no { get; set; }
@@ -85,6 +88,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 会员其他资料查询请求
     /// </summary>
+    [System.Serializable]
     public class VipFundsQueryRequest
     {
         public string card_id { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JalviNo.CalteNo.Common;
+using JalviNo.CalteNo.Application.Core;
 
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
@@ -17,9 +18,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// 检查POS终端：门店须存在；终端未登记时按此MAC登记；已登记时MAC须一致，且此MAC未被其它终端占用。
         /// 返回本门店已登记的终端数（失败为0，原因在retMsg）
         /// </summary>
-        public ExecuteResult<long> CheckPosInfo(string branchNo, string posId, string macAddr, string hostName, ref string retMsg)
+        public Result<long> CheckPosInfo(string branchNo, string posId, string macAddr, string hostName, ref string retMsg)
         {
-            var result = new ExecuteResult<long> { Success = false, Data = 0 };
+            var result = new Result<long> { Success = false, Data = 0 };
             if (string.IsNullOrWhiteSpace(branchNo) || string.IsNullOrWhiteSpace(posId) || string.IsNullOrWhiteSpace(macAddr))
             {
                 retMsg = "门店、POS机号与MAC地址不能为空！";
@@ -96,15 +97,14 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         }
 
         /// <summary>
-        /// 绑定终端的MAC（及主机IP、主机名）；终端未登记或门店不符时失败
+        /// 绑定终端的MAC（及主机IP、主机名、硬盘序列号）；终端未登记或门店不符时失败
         /// </summary>
-        public ExecuteResult<bool> UpdatePosMac(string branchNo, string posId, string posMac, string posHostIp, string posHostName, SqlTransaction trans)
+        public Result<bool> UpdatePosMac(string branchNo, string posId, string posMac, string posHostIp, string posHostName, string hddSn)
         {
-            string sql = "UPDATE t_sys_pos_status SET pos_mac = @mac, host_ip = ISNULL(@ip, host_ip), host_name = ISNULL(@host, host_name), oper_date = GETDATE() " +
+            string sql = "UPDATE t_sys_pos_status SET pos_mac = @mac, host_ip = ISNULL(@ip, host_ip), host_name = ISNULL(@host, host_name), hdd_sn = ISNULL(@hdd, hdd_sn), oper_date = GETDATE() " +
                          "WHERE branch_no = @branch AND pos_id = @pos";
-            SqlParameter[] ps = { P("@mac", posMac), P("@ip", posHostIp), P("@host", posHostName), P("@branch", branchNo), P("@pos", posId) };
-            int rows = trans == null ? Exec(sql, ps) : Exec(trans.Connection, trans, sql, ps);
-            var result = new ExecuteResult<bool> { Success = rows > 0, Data = rows > 0 };
+            int rows = Exec(sql, P("@mac", posMac), P("@ip", posHostIp), P("@host", posHostName), P("@hdd", hddSn), P("@branch", branchNo), P("@pos", posId));
+            var result = new Result<bool> { Success = rows > 0, Data = rows > 0 };
             if (rows == 0)
             {
                 result.Message = "POS机[" + posId + "]未在门店[" + branchNo + "]登记！";
@@ -175,9 +175,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>
         /// 取终端的下一个流水号：终端登记中的流水号加1并返回；终端未登记时失败（Data为0）
         /// </summary>
-        public ExecuteResult<int> GetFlowNoByMax(string branch_no, string pos_id)
+        public Result<int> GetFlowNoByMax(string branch_no, string pos_id)
         {
-            var result = new ExecuteResult<int>();
+            var result = new Result<int>();
             int rows = Exec("UPDATE t_sys_pos_status SET flow_no = ISNULL(flow_no, 0) + 1 WHERE branch_no = @branch AND pos_id = @pos",
                 P("@branch", branch_no), P("@pos", pos_id));
             if (rows == 0)
@@ -194,11 +194,11 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>
         /// 终端已上传的最大销售流水号，没有时为空串
         /// </summary>
-        public ExecuteResult<string> GetMaxSaleflow(string branchNO, string PosID)
+        public Result<string> GetMaxSaleflow(string branchNO, string PosID)
         {
             string max = Str(Scalar("SELECT MAX(flow_no) FROM t_rm_saleflow WHERE branch_no = @branch AND pos_id = @pos",
                 P("@branch", branchNO), P("@pos", PosID)));
-            return new ExecuteResult<string> { Success = true, Data = max };
+            return new Result<string> { Success = true, Data = max };
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace EVMETOR.ISHOP4.MODEL.Vip
     /// <summary>
     /// 门店默认发卡方式（branch_no的一行）；新会员默认值（card_id为“default”的一行）
     /// </summary>
+    [Serializable]
     public class t_rm_vip_setup
     {
         public string branch_no { get; set; }
