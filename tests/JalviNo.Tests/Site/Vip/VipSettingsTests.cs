@@ -33,6 +33,7 @@ namespace JalviNo.Tests.Site.Vip
             Exec("DELETE FROM t_rm_vip_give_set WHERE vip_type LIKE 'V21%'");
             Exec("DELETE FROM t_rm_vip_info WHERE card_id LIKE 'V21%'");
             Exec("DELETE FROM t_rm_vip_acclist WHERE card_id LIKE 'V21%'");
+            Exec("DELETE FROM t_vip_acctoamt_set WHERE vip_acc = 21021");
         }
 
         private static ProCode_Vip_NewVipDefault SaveDefault(string cardType, string saleId)
@@ -99,6 +100,28 @@ namespace JalviNo.Tests.Site.Vip
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + (r[2] == DBNull.Value ? "" : ((DateTime)r[2]).ToString("yyyy-MM-dd"))));
             Assert.Equal(new[] { "V21C1|-|120.00" }, Query("SELECT card_id, db_flag, acc_num FROM t_rm_vip_acclist WHERE card_id LIKE 'V21%'")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + r[2]));
+        }
+
+        [Fact]
+        public void ThePointsToAmountRulesAreListed()
+        {
+            Exec("INSERT INTO t_vip_acctoamt_set (card_type, vip_acc, vip_amt) VALUES ('0', 21021, 21)");
+            var page = Open<ProCode_Vip_VipAcc2SavAmtRules>("VipAcc2SavAmtRules.aspx");
+            var rules = (DataTable)C<EVMETOR.WebControl.GridViewEx>(page, "gv1").DataSource;
+            Assert.Contains("21021.00|21.00", rules.Rows.Cast<DataRow>().Select(r => r["vip_acc"] + "|" + r["vip_amt"]));
+        }
+
+        [Fact]
+        public void ABatchRewardValueMustBeAboveZero()
+        {
+            var page = Open<ProCode_Vip_VipBatchScoreEncourageVal>("VipBatchScoreEncourageVal.aspx");
+            C<TextBox>(page, "txtPNum").Text = "0";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "积分奖励值需大于0"));
+            Assert.False(SiteHarness.ScriptContains(page, "RetSelValue()"));
+            C<TextBox>(page, "txtPNum").Text = "5";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "RetSelValue()"));
         }
     }
 }
