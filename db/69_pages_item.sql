@@ -97,3 +97,7 @@ CREATE TABLE t_bd_licence_type (
     type_name nvarchar(50) NULL
 )
 GO
+
+-- Discarded items (Bas_ItemOutDis): the item rows moved out of t_bd_item_info, same columns
+SELECT * INTO t_bd_item_info_dis FROM t_bd_item_info WHERE 1 = 0
+GO

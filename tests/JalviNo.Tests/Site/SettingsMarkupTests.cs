@@ -42,6 +42,7 @@ namespace JalviNo.Tests.Site
         [InlineData("WshopMultiUnit.aspx", typeof(ProCode_Bas_WshopMultiUnit))]
         [InlineData("ItemPrintSettings.aspx", typeof(ProCode_Bas_ItemPrintSettings))]
         [InlineData("Bas_ItemOut.aspx", typeof(ProCode_Bas_ItemOut))]
+        [InlineData("Bas_ItemOutDis.aspx", typeof(ProCode_Bas_ItemOutDis))]
         [InlineData("BasicMateria_ItemClass.aspx", typeof(ProCode_BasicMateria_ItemClass))]
         [InlineData("ProCode_Bas_ItemBrand.aspx", typeof(ProCode_Bas_ItemBrand))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)

@@ -20,6 +20,23 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
+        /// itemNos中是否有在商品档案里的货号
+        /// </summary>
+        public bool Exists(string[] itemNos)
+        {
+            return GetNoByNos(itemNos).Rows.Count > 0;
+        }
+
+        /// <summary>
+        /// “货号/货号/…”的品名，逗号分隔
+        /// </summary>
+        public string GetItemNameBatch(string itemNos)
+        {
+            DataTable dt = DBHelper.GetData("SELECT item_name FROM t_bd_item_info WHERE item_no IN (SELECT col FROM dbo.split(@items, '/'))", DBHelper.Param("@items", itemNos ?? string.Empty));
+            return string.Join(",", dt.Rows.Cast<DataRow>().Select(r => r["item_name"].ToString()));
+        }
+
+        /// <summary>
         /// itemNos中在商品档案里的货号
         /// </summary>
         public DataTable GetNoByNos(string[] itemNos)

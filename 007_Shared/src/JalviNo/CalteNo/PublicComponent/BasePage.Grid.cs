@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using EVMETOR.ISHOP4.MODEL;
 using EVMETOR.WebControl;
 using JalviNo.CalteNo.Common;
@@ -66,6 +67,37 @@ namespace JalviNo.CalteNo.PublicComponent
                     row[checkColumn] = false;
                 }
             }
+        }
+
+        /// <summary>
+        /// 导出前整理查询结果：只留表格中显示的绑定列，按表格顺序排列，列名换成标题
+        /// </summary>
+        protected virtual DataTable DataTableFormat(DataTable targetDt, DataControlFieldCollection formatCols)
+        {
+            var kept = new List<string>();
+            foreach (DataControlField col in formatCols)
+            {
+                var bound = col as BoundField;
+                if (bound != null && bound.Visible && targetDt.Columns.Contains(bound.DataField))
+                {
+                    targetDt.Columns[bound.DataField].SetOrdinal(kept.Count);
+                    targetDt.Columns[bound.DataField].ColumnName = bound.HeaderText;
+                    kept.Add(bound.HeaderText);
+                }
+            }
+            while (targetDt.Columns.Count > kept.Count)
+            {
+                targetDt.Columns.RemoveAt(kept.Count);
+            }
+            return targetDt;
+        }
+
+        /// <summary>
+        /// 导出文件的目录（站点的ExportFiles），没有时建立
+        /// </summary>
+        protected string generateExportDir()
+        {
+            return System.IO.Directory.CreateDirectory(Server.MapPath("~/ExportFiles")).FullName;
         }
     }
 }
