@@ -43,6 +43,7 @@ namespace JalviNo.Tests.Site
         [InlineData("ItemPrintSettings.aspx", typeof(ProCode_Bas_ItemPrintSettings))]
         [InlineData("Bas_ItemOut.aspx", typeof(ProCode_Bas_ItemOut))]
         [InlineData("Bas_ItemOutDis.aspx", typeof(ProCode_Bas_ItemOutDis))]
+        [InlineData("ProCode_Bas_UpdateItemList.aspx", typeof(ProCode_Bas_UpdateItemList))]
         [InlineData("BasicMateria_ItemClass.aspx", typeof(ProCode_BasicMateria_ItemClass))]
         [InlineData("ProCode_Bas_ItemBrand.aspx", typeof(ProCode_Bas_ItemBrand))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
