@@ -1,5 +1,5 @@
 using EVMETOR.ISHOP4.BLL.Posprint.Object.Entity;
-using EVMETOR.ISHOP4.WEBSERVICE.Model.Account.ChargeAccount.ReceiveAccountFlow;
+using EVMETOR.ISHOP4.WEBSERVICE.Model.Account.ChargeAccount;
 using EVMETOR.ISHOP4.WEBSERVICE.Model.WOrder;
 using JalviNo.CalteNo.Application.Business.Impl;
 using JalviNo.CalteNo.Application.Core;
@@ -23,7 +23,7 @@ using System.Text;
 
 namespace JalviNo.CalteNo.WebApi.Rtm
 {
-    public class POSController : POSControllerBase
+    public partial class POSController : POSControllerBase
     {
         /// <summary>
         /// 处理礼品订单

@@ -17,6 +17,12 @@ namespace JalviNo.Tests.PosApi
     {
         public static string Post(string actionAndQuery, object body = null)
         {
+            return PostTo("POS", actionAndQuery, body);
+        }
+
+        /// <summary>The same call to another controller of the tills (Tools, DownLoad, UpLoad).</summary>
+        public static string PostTo(string controller, string actionAndQuery, object body = null)
+        {
             var config = new HttpConfiguration();
             WebApiConfig.Register(config);
             config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
@@ -25,9 +31,9 @@ namespace JalviNo.Tests.PosApi
             using (var client = new HttpClient(server))
             {
                 var content = new StringContent(body == null ? string.Empty : DataTableConvertor.ToBinaryString(body), Encoding.UTF8, "text/plain");
-                HttpResponseMessage response = client.PostAsync("http://localhost/api/POS/" + actionAndQuery, content).Result;
-                string text = response.Content.ReadAsStringAsync().Result;
-                Assert.True(response.StatusCode == HttpStatusCode.OK, text);
+                HttpResponseMessage response = client.PostAsync("http://localhost/api/" + controller + "/" + actionAndQuery, content).Result;
+                string text = response.Content == null ? string.Empty : response.Content.ReadAsStringAsync().Result;
+                Assert.True(response.IsSuccessStatusCode, text);
                 return text;
             }
         }
