@@ -17,3 +17,36 @@ CREATE TABLE t_bd_branch_group_info (
     PRIMARY KEY (group_no, branch_no)
 )
 GO
+-- Colour and size groups of the item maintenance (Tools)
+CREATE TABLE t_bd_color_group (
+    group_no varchar(20) NOT NULL PRIMARY KEY,
+    group_name nvarchar(50) NULL
+)
+GO
+CREATE TABLE t_bd_color_group_detail (
+    group_no varchar(20) NOT NULL,
+    color_no varchar(20) NOT NULL,
+    color_name nvarchar(50) NULL,
+    PRIMARY KEY (group_no, color_no)
+)
+GO
+CREATE TABLE t_bd_size_group (
+    group_no varchar(20) NOT NULL PRIMARY KEY,
+    group_name nvarchar(50) NULL
+)
+GO
+CREATE TABLE t_bd_size_group_detail (
+    group_no varchar(20) NOT NULL,
+    size_no varchar(20) NOT NULL,
+    size_name nvarchar(50) NULL,
+    PRIMARY KEY (group_no, size_no)
+)
+GO
+-- Counters (柜组) by status and type
+CREATE TABLE t_bd_counter (
+    counter_no varchar(20) NOT NULL PRIMARY KEY,
+    counter_name nvarchar(50) NULL,
+    counter_type varchar(10) NULL,
+    status char(1) NULL
+)
+GO

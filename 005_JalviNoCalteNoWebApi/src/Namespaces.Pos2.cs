@@ -1,6 +1,9 @@
-// Namespaces that the POS controller pieces .8-.15, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
 // DownLoadController writes FileOper without importing JalviNo.CalteNo.Common.
 global using FileOper = JalviNo.CalteNo.Common.FileOper;
+// ToolsController writes t_bd_item_info without importing EVMETOR.ISHOP4.MODEL.
+global using t_bd_item_info = EVMETOR.ISHOP4.MODEL.t_bd_item_info;
+
+// Namespaces that the POS controller pieces .8-.15, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
 namespace EVMETOR.ISHOP4.BLL.Model { }
 namespace EVMETOR.ISHOP4.BLL.Posprint { }
 namespace EVMETOR.ISHOP4.MODEL.Common { }
