@@ -50,3 +50,44 @@ CREATE TABLE t_bd_counter (
     status char(1) NULL
 )
 GO
+-- Queue calling: numbers taken (state 0 waiting, 1 called, 2 done, 3 passed), service desks, branch settings
+CREATE TABLE t_qu_queue (
+    flow_id bigint IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+    queue_no varchar(20) NULL,
+    sheet_no varchar(30) NULL,
+    branch_no varchar(20) NULL,
+    server_no varchar(20) NULL,
+    state char(1) NULL,
+    oper_date datetime NULL,
+    call_date datetime NULL
+)
+GO
+CREATE TABLE t_qu_info (
+    branch_no varchar(20) NOT NULL,
+    server_no varchar(20) NOT NULL,
+    server_name nvarchar(50) NULL,
+    queue_prefix varchar(10) NULL,
+    PRIMARY KEY (branch_no, server_no)
+)
+GO
+CREATE TABLE t_sys_branch_queue (
+    branch_no varchar(20) NOT NULL,
+    sys_var_id varchar(50) NOT NULL,
+    sys_var_value nvarchar(200) NULL,
+    PRIMARY KEY (branch_no, sys_var_id)
+)
+GO
+-- Queued stored-value payments booked: one row a payment (flow_no, pay_num) of a sale
+CREATE TABLE t_rm_vip_savpay_temp (
+    flow_no varchar(30) NOT NULL,
+    pay_num int NOT NULL,
+    branch_no varchar(20) NULL,
+    pos_id varchar(20) NULL,
+    card_id varchar(30) NULL,
+    pay_amt decimal(18, 4) NULL,
+    residual_amt decimal(18, 4) NULL,
+    oper_id varchar(20) NULL,
+    oper_date datetime NULL,
+    PRIMARY KEY (flow_no, pay_num)
+)
+GO

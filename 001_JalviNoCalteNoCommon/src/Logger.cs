@@ -15,6 +15,11 @@ namespace JalviNo.CalteNo.Common
             Write("DEBUG", message);
         }
 
+        public static void DebugFormat(string format, params object[] args)
+        {
+            Write("DEBUG", string.Format(format, args));
+        }
+
         public static void Info(string message)
         {
             Write("INFO", message);
@@ -28,6 +33,11 @@ namespace JalviNo.CalteNo.Common
         public static void Error(Exception ex)
         {
             Write("ERROR", ex.ToString());
+        }
+
+        public static void Error(string message, Exception ex)
+        {
+            Write("ERROR", message + " " + ex);
         }
 
         private static void Write(string level, string message)

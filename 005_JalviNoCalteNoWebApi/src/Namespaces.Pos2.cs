@@ -2,6 +2,8 @@
 global using FileOper = JalviNo.CalteNo.Common.FileOper;
 // ToolsController writes t_bd_item_info without importing EVMETOR.ISHOP4.MODEL.
 global using t_bd_item_info = EVMETOR.ISHOP4.MODEL.t_bd_item_info;
+// POSController.14 writes SearchModel (the appointment query of DRController) importing only JalviNo.CalteNo.WebApi.DR.
+global using SearchModel = JalviNo.CalteNo.WebApi.DR.Models.SearchModel;
 
 // Namespaces that the POS controller pieces .8-.15, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
 namespace EVMETOR.ISHOP4.BLL.Model { }

@@ -43,6 +43,11 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         protected readonly UploadBll uploadBll = new UploadBll();
 
         /// <summary>
+        /// 排队叫号业务层
+        /// </summary>
+        protected readonly QueueCallBll queueCallBll = new QueueCallBll();
+
+        /// <summary>
         /// 电子发票业务层
         /// </summary>
         protected readonly EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll posTaxbll = new EVMETOR.ISHOP4.WEBSERVICE.BLL.PosTaxTicketBll();

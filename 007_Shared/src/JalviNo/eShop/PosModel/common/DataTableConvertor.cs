@@ -48,4 +48,15 @@ namespace JalviNo.eShop.PosModel.common
     public class DataSetConvertor : DataTableConvertor
     {
     }
+
+    /// <summary>
+    /// data.ToBinaryString()：与DataTableConvertor.ToBinaryString相同
+    /// </summary>
+    public static class BinaryStringExtension
+    {
+        public static string ToBinaryString(this object data)
+        {
+            return DataTableConvertor.ToBinaryString(data);
+        }
+    }
 }
