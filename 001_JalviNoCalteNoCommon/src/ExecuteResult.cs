@@ -5,6 +5,16 @@ namespace JalviNo.CalteNo.Common
     /// </summary>
     public class ExecuteResult
     {
+        public ExecuteResult()
+        {
+        }
+
+        public ExecuteResult(bool success, string message)
+        {
+            Success = success;
+            Message = message;
+        }
+
         public bool Success { get; set; }
 
         public bool IsSuccess { get { return Success; } }

@@ -376,7 +376,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<QueryOrderStateResultDto> QueryOrderState(string funcName, string online_billno, string businessType, string reason, string offline_branchNo
             , string Status, string refundStatus,bool isDemo)
         {
-            ResponseDto<QueryOrderStateResultDto> resDto = new ResponseDto<QueryOrderStateResultDto>();
+            ResponseDto<QueryOrderStateResultDto> resDto = new ResponseDto<QueryOrderStateResultDto> { Result = new QueryOrderStateResultDto() };
             RetReturnMsg retxxMsg = new RetReturnMsg();
             bool retDo = true;
             string err = string.Empty;

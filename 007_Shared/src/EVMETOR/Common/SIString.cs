@@ -7,7 +7,7 @@ namespace EVMETOR.Common
     /// </summary>
     public static partial class SIString
     {
-        public static string TryStr(object value)
+        public static string TryStr(this object value)
         {
             return SIConverter.TryStr(value);
         }
@@ -15,7 +15,7 @@ namespace EVMETOR.Common
         /// <summary>
         /// 转字符串，空值时返回默认值
         /// </summary>
-        public static string TryStr(object value, string defaultValue)
+        public static string TryStr(this object value, string defaultValue)
         {
             string s = SIConverter.TryStr(value);
             return s.Length == 0 ? defaultValue : s;

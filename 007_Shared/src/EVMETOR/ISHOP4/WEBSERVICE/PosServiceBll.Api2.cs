@@ -101,5 +101,11 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         {
             return Str(Scalar("SELECT sys_var_value FROM t_sys_system WHERE sys_var_id = 'pos_qrlogin_regist'")) == "1";
         }
+    
+        /// <summary>销售流水用到的会员生日方案</summary>
+        public DataTable GetVipBirthdayPlanNo(string flowNo)
+        {
+            return Query("SELECT DISTINCT plan_no FROM t_rm_vip_birthday_flow WHERE flow_no = @flow", P("@flow", flowNo));
+        }
     }
 }

@@ -7,5 +7,6 @@ namespace JalviNo.eShop.PosModel
     {
         public bool success { get; set; }
         public string message { get; set; }
+        public string ErrorCode { get; set; }
     }
 }

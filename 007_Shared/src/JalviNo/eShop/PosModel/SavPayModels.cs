@@ -93,3 +93,25 @@ namespace JalviNo.eShop.PosModel
         public decimal pay_num { get; set; }
     }
 }
+
+namespace JalviNo.eShop.PosModel
+{
+    /// <summary>外卖订单状态查询的结果：订单状态与退款状态</summary>
+    public class QueryOrderStateResultDto
+    {
+        public string Status { get; set; }
+        public string refundStatus { get; set; }
+    }
+}
+
+namespace JalviNo.eShop.PosModel
+{
+    /// <summary>POS提交的两张表</summary>
+    [System.Serializable]
+    public class TwoDataTableDto
+    {
+        public System.Data.DataTable dataTableOne { get; set; }
+        public System.Data.DataTable dataTableTwo { get; set; }
+        public string checkdata { get; set; }
+    }
+}
