@@ -22,10 +22,14 @@ namespace JalviNo.Tests.PosApi2
             // The platform answered "sucess": no error code, and the state the till passed stands (the answer has no Result).
             Assert.True(string.IsNullOrEmpty(r.ErrorCode), r.ErrorCode);
             Assert.Equal("1", r.Result.Status);
+            // A connection group of its own: the query leaves its response to the platform open, as the code does.
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8093/");
+            request.ConnectionGroupName = "Q15";
             string sent;
-            using (var client = new WebClient { Encoding = Encoding.UTF8 })
+            using (var response = request.GetResponse())
+            using (var reader = new System.IO.StreamReader(response.GetResponseStream(), Encoding.UTF8))
             {
-                sent = client.DownloadString("http://127.0.0.1:8093/");
+                sent = reader.ReadToEnd();
             }
             Assert.Contains("\"OnlineBillNo\": \"Q15ON1\"", sent);
             Assert.Contains("\"businessType\": \"ELM\"", sent);

@@ -7,6 +7,7 @@ namespace JalviNo.eShop.PosModel
     {
         public bool success { get; set; }
         public string message { get; set; }
+        [Newtonsoft.Json.JsonProperty(NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string ErrorCode { get; set; }
     }
 }
