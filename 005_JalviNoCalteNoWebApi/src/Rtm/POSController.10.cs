@@ -18,7 +18,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
     using EVMETOR.ISHOP4.MODEL;
     using EVMETOR.ISHOP4.MODEL.Prc;
     using EVMETOR.ISHOP4.WEBSERVICE;
-    using t_rm_vip_info = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info;
+    using t_rm_vip_info = EVMETOR.ISHOP4.MODEL.t_rm_vip_info;
     #endregion
 
     //

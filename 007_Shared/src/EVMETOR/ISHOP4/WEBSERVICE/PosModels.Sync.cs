@@ -37,6 +37,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 礼券（领用券）
     /// </summary>
+    [Serializable]
     public class t_rm_gift_certificate
     {
         public string cert_no { get; set; }

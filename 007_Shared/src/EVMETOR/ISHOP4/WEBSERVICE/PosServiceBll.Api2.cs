@@ -107,5 +107,41 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         {
             return Query("SELECT DISTINCT plan_no FROM t_rm_vip_birthday_flow WHERE flow_no = @flow", P("@flow", flowNo));
         }
+    
+        #region 礼品券
+
+        /// <summary>券类别限用的商品（服务）</summary>
+        public DataTable GetCertLimitService(string cert_code)
+        {
+            return Query("SELECT cert_code, item_no FROM t_rm_cert_item WHERE cert_code = @code ORDER BY item_no", P("@code", cert_code));
+        }
+
+        /// <summary>会员未用且未过期的券（不限门店）</summary>
+        public DataTable GetVipGiftCertInfo(string cardId)
+        {
+            return GetVipGiftCertInfo(cardId, string.Empty);
+        }
+
+        /// <summary>这张小票送出的券已被使用的金额（consume_amt）</summary>
+        public DataTable GetGiftCertConsumeAmtBySendFlowNo(string saleFlowNo)
+        {
+            return Query("SELECT ISNULL(SUM(cert_amt), 0) AS consume_amt FROM t_rm_gift_cert WHERE send_flow_no = @flow AND cert_status = '1'", P("@flow", saleFlowNo));
+        }
+
+        /// <summary>保存POS发出的券（已有的券号不重复写），Data为写入的张数</summary>
+        public Result<int> SaveGiftInfo(System.Collections.Generic.List<t_rm_gift_certificate> data)
+        {
+            int n = 0;
+            foreach (t_rm_gift_certificate c in data ?? new System.Collections.Generic.List<t_rm_gift_certificate>())
+            {
+                n += Exec("INSERT INTO t_rm_gift_cert (cert_no, cert_code, card_id, gift_type, cert_amt, cert_status, begin_date, end_date, oper_date) " +
+                          "SELECT @no, @code, @card, @type, @amt, @status, @begin, @end, GETDATE() WHERE NOT EXISTS (SELECT 1 FROM t_rm_gift_cert WHERE cert_no = @no)",
+                    P("@no", c.cert_no), P("@code", c.cert_code), P("@card", c.card_id), P("@type", c.gift_type), P("@amt", c.cert_amt), P("@status", c.cert_status ?? "0"),
+                    P("@begin", (object)c.begin_date ?? DBNull.Value), P("@end", (object)c.end_date ?? DBNull.Value));
+            }
+            return new Result<int>().SetData(n);
+        }
+
+        #endregion
     }
 }
