@@ -5,6 +5,7 @@ namespace EVMETOR.ISHOP4.MODEL
     /// <summary>
     /// 商品资料
     /// </summary>
+    [Serializable]
     public class t_bd_item_info
     {
         public string item_no { get; set; }
