@@ -21,3 +21,19 @@ GO
 -- The code category of count-card types (JCType, JCPlan).
 INSERT INTO t_bd_base_code_type (type_no, type_name) VALUES ('JC', N'计次类型')
 GO
+-- Gift certificate classes (a tree by cert_parent) and the certificate settings listed by GiftCertificateSet.
+CREATE TABLE t_rm_gift_cert_cls (
+    cert_clsno varchar(20) NOT NULL PRIMARY KEY,
+    cert_clsname varchar(60) NULL,
+    cert_parent varchar(20) NULL
+)
+GO
+CREATE TABLE t_rm_gift_cert_set (
+    cert_code varchar(30) NOT NULL PRIMARY KEY,
+    cert_clsno varchar(20) NULL,
+    send_status char(1) NULL,
+    usedscene char(1) NULL,
+    memo varchar(200) NULL,
+    oper_date datetime NULL
+)
+GO
