@@ -37,3 +37,11 @@ CREATE TABLE t_rm_gift_cert_set (
     oper_date datetime NULL
 )
 GO
+-- Stored-value payment rates of a member level by item class (set_type C) or brand (B) (SavePaySetting).
+CREATE TABLE t_rm_vip_savepay (
+    vip_type varchar(20) NOT NULL,
+    set_type char(1) NOT NULL,
+    type_no varchar(20) NOT NULL,
+    pay_rate decimal(18, 2) NULL
+)
+GO

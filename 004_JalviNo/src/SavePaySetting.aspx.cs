@@ -57,7 +57,7 @@ public partial class ProCode_Vip_SavePaySetting : BasePage
     /// </summary>
     private void BindVipType()
     {
-        DataTable dt = _rmVipType.getVipTypeInfo();
+        DataTable dt = _rmVipType.Select();
         if (dt != null)
         {
             this.ddlVipType.DataValueField = "type_id";
