@@ -8,7 +8,8 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.Site.Vip
 {
     /// <summary>
-    /// Stored-value payment rates of a member level by item class, kept through SavePaySetting's own handlers.
+    /// Stored-value payment rates of a member level by item class (SavePaySetting) and the points-to-amount tiers of the
+    /// stored-card settings (SaveCardSetting), kept through the pages' own handlers.
     /// </summary>
     public class SavePayTests : SettingsPage
     {
@@ -28,6 +29,7 @@ namespace JalviNo.Tests.Site.Vip
             Exec("DELETE FROM t_rm_vip_savepay WHERE vip_type = 'V21Y'");
             Exec("DELETE FROM t_rm_vip_type WHERE type_id = 'V21Y'");
             Exec("DELETE FROM t_bd_item_cls WHERE item_clsno = 'V21K'");
+            Exec("DELETE FROM t_vip_acctoamt_set WHERE vip_acc = 21022");
         }
 
         [Fact]
@@ -59,5 +61,25 @@ namespace JalviNo.Tests.Site.Vip
             Assert.Equal("V21K|V21饮料", row["type_no"] + "|" + row["type_name"]);
             Assert.True(C<RadioButton>(page, "rdoCls").Checked);
         }
-    }
+    
+        [Fact]
+        public void APointsTierIsAddedOnceCheckedAndDeletedOnTheStoredCardSettings()
+        {
+            var page = Open<ProCode_Vip_SaveCardSetting>("SaveCardSetting.aspx");
+            C<TextBox>(page, "txtScore").Text = "21022";
+            C<TextBox>(page, "txtSavValue").Text = "5";
+            Click(page, "btnAdd_Click");
+            Assert.True(page.IsExistVipAcc("21022"));
+            Assert.Contains("21022.00|5.00", ((DataTable)C<EVMETOR.WebControl.GridViewEx>(page, "gv1").DataSource).Rows.Cast<DataRow>().Select(r => r["vip_acc"] + "|" + r["vip_amt"]));
+            page = Open<ProCode_Vip_SaveCardSetting>("SaveCardSetting.aspx");
+            C<TextBox>(page, "txtScore").Text = "21022";
+            C<TextBox>(page, "txtSavValue").Text = "6";
+            Click(page, "btnAdd_Click");
+            Assert.Equal(new[] { "5.00" }, Query("SELECT vip_amt FROM t_vip_acctoamt_set WHERE vip_acc = 21022").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+
+            C<TextBox>(page, "hidNO1").Text = "21022";
+            Click(page, "btnDel_Click");
+            Assert.False(page.IsExistVipAcc("21022"));
+        }
+}
 }

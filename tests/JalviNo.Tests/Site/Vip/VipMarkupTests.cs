@@ -19,6 +19,7 @@ namespace JalviNo.Tests.Site.Vip
         [InlineData("ProCode_Stm_RptBranchStockQuery.aspx", typeof(ProCode_Stm_RptBranchStockQuery))]
         [InlineData("ProCode_Stm_RptBranchStockSaleQuery.aspx", typeof(ProCode_Stm_RptBranchStockSaleQuery))]
         [InlineData("JCType.aspx", typeof(ProCode_Vip_JCType))]
+        [InlineData("SaveCardSetting.aspx", typeof(ProCode_Vip_SaveCardSetting))]
         [InlineData("SavePaySetting.aspx", typeof(ProCode_Vip_SavePaySetting))]
         [InlineData("JCPlan.aspx", typeof(ProCode_Vip_JCPlan))]
         [InlineData("GiftCertificateSet.aspx", typeof(ProCode_Prc_GiftCertificateSet))]
