@@ -25,7 +25,10 @@ GO
 CREATE TABLE t_rm_gift_cert_cls (
     cert_clsno varchar(20) NOT NULL PRIMARY KEY,
     cert_clsname varchar(60) NULL,
-    cert_parent varchar(20) NULL
+    cert_parent varchar(20) NULL,
+    cert_flag char(1) NULL,
+    display_flag char(1) NULL,
+    comp_rate numeric(16,4) NULL
 )
 GO
 CREATE TABLE t_rm_gift_cert_set (

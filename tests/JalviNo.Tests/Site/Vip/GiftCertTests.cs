@@ -27,7 +27,7 @@ namespace JalviNo.Tests.Site.Vip
         {
             Exec("DELETE FROM t_rm_gift_cert WHERE cert_no LIKE 'V21%'");
             Exec("DELETE FROM t_rm_gift_cert_set WHERE cert_code LIKE 'V21%'");
-            Exec("DELETE FROM t_rm_gift_cert_cls WHERE cert_clsno LIKE 'V21%'");
+            Exec("DELETE FROM t_rm_gift_cert_cls WHERE cert_clsno LIKE 'V21%' OR cert_clsno = 'V2'");
         }
 
         [Fact]
@@ -54,6 +54,36 @@ namespace JalviNo.Tests.Site.Vip
             Click(page, "btnDelete_Click");
             Assert.True(SiteHarness.ScriptContains(page, "删除成功"));
             Assert.Equal(new[] { "V21G1" }, Query("SELECT cert_code FROM t_rm_gift_cert_set WHERE cert_code LIKE 'V21%'").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
+        [Fact]
+        public void AClassIsAddedUnderItsParentRefusedTwiceByNameAndDeletedWhenUnused()
+        {
+            Exec("INSERT INTO t_rm_gift_cert_cls (cert_clsno, cert_clsname, cert_parent) VALUES ('V2', N'V21券', '')");
+            var page = Open<ProCode_Prc_GiftCertClass>("GiftCertClass.aspx");
+            TreeView tree = C<TreeView>(page, "TVItemType");
+            tree.Nodes[0].ChildNodes.Cast<TreeNode>().Single(n => n.Value == "V2").Select();
+            Click(page, "btnInsert_Click");
+            Assert.Equal("V2", C<Label>(page, "lbItemCls").Text);
+            C<TextBox>(page, "txtClsNO").Text = "1X";
+            C<TextBox>(page, "txtClsName").Text = "V21代金";
+            C<TextBox>(page, "txtCompRate").Text = "0.5";
+            Click(page, "btnSave_Click");
+            DataRow row = Query("SELECT cert_parent, display_flag, comp_rate FROM t_rm_gift_cert_cls WHERE cert_clsno = 'V21X'").Rows[0];
+            Assert.Equal(new object[] { "V2", "1", 0.5m }, new object[] { row[0].ToString(), row[1].ToString(), Convert.ToDecimal(row[2]) });
+
+            C<TextBox>(page, "hidClsNo").Text = "";
+            C<TextBox>(page, "txtClsNO").Text = "1Y";
+            C<TextBox>(page, "txtClsName").Text = "V21代金";
+            Click(page, "btnSave_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "类别名称重复"));
+
+            C<TextBox>(page, "hidClsNo").Text = "V2";
+            Click(page, "btnDelete_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "有子类别"));
+            C<TextBox>(page, "hidClsNo").Text = "V21X";
+            Click(page, "btnDelete_Click");
+            Assert.Equal(0, Query("SELECT cert_clsno FROM t_rm_gift_cert_cls WHERE cert_clsno = 'V21X'").Rows.Count);
         }
     }
 }

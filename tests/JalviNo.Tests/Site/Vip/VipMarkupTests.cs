@@ -23,6 +23,7 @@ namespace JalviNo.Tests.Site.Vip
         [InlineData("SavePaySetting.aspx", typeof(ProCode_Vip_SavePaySetting))]
         [InlineData("JCPlan.aspx", typeof(ProCode_Vip_JCPlan))]
         [InlineData("GiftCertificateSet.aspx", typeof(ProCode_Prc_GiftCertificateSet))]
+        [InlineData("GiftCertClass.aspx", typeof(ProCode_Prc_GiftCertClass))]
         public void MarkupNamesTheClassItsControlsAndHandlers(string aspx, Type page)
         {
             using (var check = new Basic.BasicMarkupTests())
