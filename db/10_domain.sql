@@ -77,7 +77,8 @@ GO
 CREATE TABLE t_rm_vip_discount (
     vip_type varchar(20) NOT NULL,
     acc_num decimal(18, 2) NOT NULL,
-    acc_disc decimal(18, 4) NOT NULL
+    acc_disc decimal(18, 4) NOT NULL,
+    memo nvarchar(200) NULL
 )
 GO
 CREATE TABLE t_rm_vip_acclist (

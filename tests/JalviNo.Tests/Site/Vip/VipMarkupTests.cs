@@ -24,6 +24,7 @@ namespace JalviNo.Tests.Site.Vip
         [InlineData("JCPlan.aspx", typeof(ProCode_Vip_JCPlan))]
         [InlineData("GiftCertificateSet.aspx", typeof(ProCode_Prc_GiftCertificateSet))]
         [InlineData("GiftCertClass.aspx", typeof(ProCode_Prc_GiftCertClass))]
+        [InlineData("ScoreDiscountInput.aspx", typeof(ProCode_Vip_ScoreDiscountInput))]
         public void MarkupNamesTheClassItsControlsAndHandlers(string aspx, Type page)
         {
             using (var check = new Basic.BasicMarkupTests())

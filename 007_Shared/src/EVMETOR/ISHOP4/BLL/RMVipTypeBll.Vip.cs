@@ -15,6 +15,14 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>会员等级是否存在</summary>
+        /// <summary>
+        /// 积分折扣可选的会员类别
+        /// </summary>
+        public DataTable GetVipTypeAcc()
+        {
+            return Select();
+        }
+
         public bool Exists(string typeId)
         {
             return System.Convert.ToInt32(DBHelper.ExecuteScalar("SELECT COUNT(*) FROM t_rm_vip_type WHERE type_id = @type_id", DBHelper.Param("@type_id", typeId))) > 0;
