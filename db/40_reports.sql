@@ -32,7 +32,14 @@ CREATE TABLE t_bd_supcust_info (
     linkman nvarchar(50) NULL,
     tel varchar(50) NULL,
     display_flag char(1) NULL,
-    sup_rem varchar(40) NULL
+    sup_rem varchar(40) NULL,
+    mobile varchar(30) NULL,
+    sup_tel varchar(50) NULL,
+    check_out_day int NULL,
+    oper_id varchar(20) NULL,
+    branch_grant varchar(20) NULL,
+    vip_card_id varchar(30) NULL,
+    discount decimal(18, 4) NULL
 )
 GO
 CREATE TABLE t_bd_item_info (

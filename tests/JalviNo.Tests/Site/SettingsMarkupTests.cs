@@ -46,6 +46,7 @@ namespace JalviNo.Tests.Site
         [InlineData("ProCode_Bas_UpdateItemList.aspx", typeof(ProCode_Bas_UpdateItemList))]
         [InlineData("BasicMateria_ItemClass.aspx", typeof(ProCode_BasicMateria_ItemClass))]
         [InlineData("ProCode_Bas_ItemBrand.aspx", typeof(ProCode_Bas_ItemBrand))]
+        [InlineData("FileOptimization.aspx", typeof(ProCode_Adm_FileOptimization))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));
