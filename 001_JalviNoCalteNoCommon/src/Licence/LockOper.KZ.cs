@@ -42,5 +42,15 @@ namespace JalviNo.CalteNo.Common
             }
             return 0;
         }
+
+        /// <summary>
+        /// 同上，Web API的写法（out参数；C#不能只按ref/out重载，多一个可省的参数以区分）
+        /// </summary>
+        public static int LockCheckKZMemberIsEnabled(string branchNo, string operId, string kzCode, out LockOperResult<bool> result, out string msg, bool outForm = true)
+        {
+            result = null;
+            msg = string.Empty;
+            return LockCheckKZMemberIsEnabled(branchNo, operId, kzCode, ref result, ref msg);
+        }
     }
 }

@@ -24,6 +24,16 @@ namespace JalviNo.eShop.PosModel.common
     }
 
     /// <summary>
+    /// 疗程校验提交的套餐编号与明细
+    /// </summary>
+    [Serializable]
+    public class CertbagFlowValidatorDto
+    {
+        public System.Collections.Generic.List<string> certbags_ids { get; set; }
+        public DataTable certDetail { get; set; }
+    }
+
+    /// <summary>
     /// POS提交的两个对象与一张表
     /// </summary>
     [Serializable]
