@@ -405,6 +405,12 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>计次消费：验证后扣次数与金额（未给金额时按单次金额折算，用完最后的次数时扣完剩余金额）、记消费流水，库房（stockNo）不为空时按办卡单项目扣库存</summary>
         public bool JiCiConsume(t_rm_vip_stored_saleflow sflow, string stockNo, t_rm_vip_stored stored, ref string msg)
         {
+            return JiCiConsumeNew(sflow, stockNo, stored, null, ref msg);
+        }
+
+        /// <summary>计次消费（同JiCiConsume）；tbItem有行时按其商品（item_no、item_qty、item_price）扣库存，否则按办卡单项目</summary>
+        public bool JiCiConsumeNew(t_rm_vip_stored_saleflow sflow, string stockNo, t_rm_vip_stored stored, DataTable tbItem, ref string msg)
+        {
             string sheetNo = string.IsNullOrEmpty(sflow.sheet_no) ? stored.sheet_no : sflow.sheet_no;
             ExecuteResult check = ValidateJiCiConsumeLimitUseTimes(sheetNo, sflow.server_no, (int)sflow.consume_count);
             if (!check.Success)
@@ -423,9 +429,10 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 InsertJiCiFlow(conn, trans, sflow, sheetNo, "A", sflow.consume_count, amt, null);
                 if (!string.IsNullOrEmpty(stockNo))
                 {
-                    foreach (DataRow row in GetJiciStoreItemFromSheet(sheetNo, stockNo).Rows)
+                    bool given = tbItem != null && tbItem.Rows.Count > 0;
+                    foreach (DataRow row in (given ? tbItem : GetJiciStoreItemFromSheet(sheetNo, stockNo)).Rows)
                     {
-                        MoveStock(conn, trans, stockNo, Str(row["item_no"]), -Dec(row["item_qty"]) * sflow.consume_count, Dec(row["item_price"]), sheetNo, "JC");
+                        MoveStock(conn, trans, stockNo, Str(row["item_no"]), -Dec(row["item_qty"]) * (given ? 1 : sflow.consume_count), Dec(row["item_price"]), sheetNo, "JC");
                     }
                 }
                 ok = true;

@@ -58,3 +58,43 @@ namespace JalviNo.eShop.PosModel.common
         public DataTable dt { get; set; }
     }
 }
+
+namespace JalviNo.eShop.PosModel.common
+{
+    /// <summary>
+    /// POS提交的两个对象
+    /// </summary>
+    [Serializable]
+    public class TwoModelDto<T1, T2>
+    {
+        public T1 modOne { get; set; }
+        public T2 modTwo { get; set; }
+    }
+
+    /// <summary>
+    /// 返回给POS的单据表头与明细表
+    /// </summary>
+    [Serializable]
+    public class MasterAndDTResultDto<T>
+    {
+        public T master { get; set; }
+        public DataTable dataTable { get; set; }
+    }
+
+    /// <summary>
+    /// POS提交的单据表头与明细列表
+    /// </summary>
+    [Serializable]
+    public class MasterAndDetailsDto<TMaster, TDetail>
+    {
+        public TMaster master { get; set; }
+        public System.Collections.Generic.List<TDetail> detailList { get; set; }
+    }
+
+    /// <summary>
+    /// 接口应答（同JalviNo.CalteNo.Common.Smg.BaseResult）
+    /// </summary>
+    public class BaseResult : JalviNo.CalteNo.Common.Smg.BaseResult
+    {
+    }
+}
