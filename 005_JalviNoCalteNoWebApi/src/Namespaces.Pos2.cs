@@ -6,33 +6,26 @@ global using t_bd_item_info = EVMETOR.ISHOP4.MODEL.t_bd_item_info;
 global using SearchModel = JalviNo.CalteNo.WebApi.DR.Models.SearchModel;
 
 // Namespaces that the POS controller pieces .8-.15, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
+// (a parent namespace is declared by its child).
 namespace EVMETOR.ISHOP4.BLL.Model { }
-namespace EVMETOR.ISHOP4.BLL.Posprint { }
 namespace EVMETOR.ISHOP4.MODEL.Common { }
 namespace EVMETOR.ISHOP4.MODEL.Report { }
 namespace Evmetor.Payments.Bandit { }
 namespace Evmetor.Payments.SF { }
-namespace JalviNo.CalteNo.Application.Business { }
 namespace JalviNo.CalteNo.Application.Core.Pay { }
-namespace JalviNo.CalteNo.Application.Dtos { }
-namespace JalviNo.CalteNo.Application.Pos { }
 namespace JalviNo.CalteNo.Application.RefundMerge { }
 namespace JalviNo.CalteNo.Common.Attritute { }
 namespace JalviNo.CalteNo.Common.Log { }
 namespace JalviNo.CalteNo.Common.PrintSocket { }
 namespace JalviNo.CalteNo.Domain.Core.Bus { }
 namespace JalviNo.CalteNo.Domain.Core.Queries { }
-namespace JalviNo.CalteNo.Domain.VIP { }
 namespace JalviNo.CalteNo.Infrastructure.WebServices { }
 namespace JalviNo.CalteNo.WebApi.BLL { }
-namespace JalviNo.CalteNo.WebApi.Common.Util { }
 namespace JalviNo.CalteNo.WebApi.Common.Utility { }
 namespace JalviNo.CalteNo.WebApi.Common.ZipHelper { }
-namespace JalviNo.CalteNo.WebApi.Controllers { }
 namespace JalviNo.eShop.FrameWorkLib.Pos { }
 namespace JalviNo.eShop.PosModel.AdmArchWorkbench { }
 namespace JalviNo.eShop.PosModel.BossX { }
-namespace JalviNo.eShop.PosModel.Cashier { }
 namespace JalviNo.eShop.PosModel.CashierOperation { }
 namespace JalviNo.eShop.PosModel.CashierOrderRefund { }
 namespace JalviNo.eShop.PosModel.Common { }
@@ -40,7 +33,6 @@ namespace JalviNo.eShop.PosModel.CrmFlow { }
 namespace JalviNo.eShop.PosModel.CrmFlowStream { }
 namespace JalviNo.eShop.PosModel.CrmJFSJZZ { }
 namespace JalviNo.eShop.PosModel.CrmVipLock { }
-namespace JalviNo.eShop.PosModel.Erp { }
 namespace JalviNo.eShop.PosModel.NonsensitiveUnion { }
 namespace JalviNo.eShop.PosModel.NtUnionPay { }
 namespace JalviNo.eShop.PosModel.Param { }
@@ -73,5 +65,4 @@ namespace JalviNo.CalteNo.Application.Pos.ExceptionTrack { }
 namespace JalviNo.CalteNo.WebApi.Controllers.PosController { }
 namespace WxPayAPI { }
 // zlib.net (not served on NuGet): DownLoad, .14 and .15 import it without using any of its types.
-namespace zlib { }
 namespace zlib.net { }
