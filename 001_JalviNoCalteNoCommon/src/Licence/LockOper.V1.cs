@@ -150,25 +150,7 @@ namespace JalviNo.CalteNo.Common
         /// </summary>
         private static Response<string> RequestV1(LicenseRequest dataReq)
         {
-            Response<DataContent> resp;
-            try
-            {
-                string enJson = SignatureTool.AESEncrypt(JsonConvert.SerializeObject(dataReq), "GB2312", AesKey, AesIv);
-                string body = JsonConvert.SerializeObject(new Request<Default> { Version = "1.0.0", Data = new Default { Content = enJson } });
-                resp = JsonConvert.DeserializeObject<Response<DataContent>>(LicenseHelperV2Common.Post(Url, body));
-            }
-            catch (Exception ex)
-            {
-                throw new LicHelperException("请求许可服务异常", ex);
-            }
-            if (resp == null)
-            {
-                throw new LicHelperException("请求许可服务异常");
-            }
-            if (resp.Data == null)
-            {
-                throw new LicHelperException(string.IsNullOrEmpty(resp.Message) ? "许可服务拒绝了请求" : resp.Message);
-            }
+            Response<DataContent> resp = Send(dataReq);
             Response<string> inner = JsonConvert.DeserializeObject<Response<string>>(SignatureTool.AESDecrypt(resp.Data.Content, "GB2312", AesKey, AesIv));
             if (inner == null)
             {

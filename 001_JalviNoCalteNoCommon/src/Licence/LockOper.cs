@@ -250,9 +250,9 @@ namespace JalviNo.CalteNo.Common
         }
 
         /// <summary>
-        /// 发送请求；应答的内容按“内容\n分店\n操作员\n机器码”验签，验签不过返回null
+        /// 发送请求（AES加密的JSON）；服务拒绝（无Data）时抛出LicHelperException，带服务的消息
         /// </summary>
-        public static DataContent RequestChecked(LicenseRequest dataReq)
+        private static Response<DataContent> Send(LicenseRequest dataReq)
         {
             Response<DataContent> resp;
             try
@@ -274,6 +274,15 @@ namespace JalviNo.CalteNo.Common
                 // 服务拒绝时只有Code和Message
                 throw new LicHelperException(string.IsNullOrEmpty(resp.Message) ? "许可服务拒绝了请求" : resp.Message);
             }
+            return resp;
+        }
+
+        /// <summary>
+        /// 发送请求；应答的内容按“内容\n分店\n操作员\n机器码”验签，验签不过返回null
+        /// </summary>
+        public static DataContent RequestChecked(LicenseRequest dataReq)
+        {
+            Response<DataContent> resp = Send(dataReq);
             string inString = resp.Data.Content + "\n" + dataReq.BranchNo + "\n" + dataReq.OperId + "\n" + dataReq.SysGuid;
             return SignatureTool.RSACheckContent(inString, resp.Data.Sign, PubKeyBody, "GB2312", "SHA1", false) ? resp.Data : null;
         }
