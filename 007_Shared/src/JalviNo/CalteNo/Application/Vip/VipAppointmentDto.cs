@@ -5,6 +5,7 @@ namespace JalviNo.CalteNo.Application.Vip
     /// <summary>
     /// 会员服务预约
     /// </summary>
+    [Serializable]
     public class VipAppointmentDto
     {
         public string v_guid { get; set; }

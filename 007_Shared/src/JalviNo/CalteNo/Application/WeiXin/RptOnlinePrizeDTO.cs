@@ -6,6 +6,7 @@ namespace JalviNo.CalteNo.Application.WeiXin
     /// <summary>
     /// 线上刮刮卡中奖记录
     /// </summary>
+    [Serializable]
     public class RptOnlinePrizeDTO
     {
         public string flow_no { get; set; }
