@@ -44,6 +44,12 @@ namespace JalviNo.Tests.PosApi2
             Exec("DELETE FROM t_rm_vip_appointment WHERE card_id LIKE 'R32%'");
             Exec("DELETE FROM t_rm_online_prize WHERE flow_no LIKE 'R32%'");
             Exec("DELETE FROM t_bd_item_info WHERE item_no LIKE 'R32%'");
+            Exec("DELETE FROM t_rm_vip_stored WHERE sheet_no LIKE 'R32%'");
+            Exec("DELETE FROM t_rm_olscore_flow WHERE flow_no LIKE 'R32%'");
+            Exec("DELETE FROM t_im_branch_stock WHERE branch_no = @b", P("@b", Branch));
+            Exec("DELETE FROM t_im_flow WHERE branch_no = @b", P("@b", Branch));
+            Exec("DELETE FROM t_rm_vip_acclist WHERE card_id LIKE 'R32%'");
+            Exec("DELETE FROM t_rm_vip_info WHERE card_id LIKE 'R32%'");
         }
 
         private static string Day(int days, string time = "120000")
@@ -165,6 +171,44 @@ namespace JalviNo.Tests.PosApi2
 
             Exec("INSERT INTO t_bd_item_info (item_no, item_name) VALUES ('R32I1', N'R32商品')");
             Assert.Equal("2", PosApi.PosApi.Post<string>("GetItemNames", "R32I1,2;R32I9,1"));
+        }
+
+        [Fact]
+        public void PlusIsBoughtWithItsPaymentsPostedAndRefunded()
+        {
+            Exec("INSERT INTO t_rm_vip_stored (sheet_no, server_no, card_id, remain_count) VALUES ('R32PL1', 'R32S1', '', 5)");
+            var pay = new DataTable("pay");
+            pay.Columns.Add("pay_way");
+            pay.Columns.Add("pay_amount", typeof(decimal));
+            pay.Rows.Add("RMB", 99m);
+            string buy = "BuyVipPlus?cardId=R32C1&plusNo=R32PL1&flowNo=R32PF1&branchNo=" + Branch + "&casherNo=1001&saleId=&sellWay=J&memo=";
+
+            Assert.True(PosApi.PosApi.Post<bool>(buy, pay));
+            Assert.False(PosApi.PosApi.Post<bool>(buy.Replace("R32C1", "R32C2"), pay));
+            Assert.Equal(99m, PosApi.PosApi.Post<decimal>("GetPlusCurrentMonthAmount?cardId=R32C1"));
+            Assert.Equal("R32PL1", Assert.Single(PosApi.PosApi.PostBinary<DataTable>("GetVipCertificate?cardId=R32C1").Rows.Cast<DataRow>())["sheet_no"].ToString());
+            Assert.True(PosApi.PosApi.Post<bool>("RefundVipPlus?cardId=R32C1&flowNo=R32PF2&giftcert_nos='R32PL1'&branchNo=" + Branch + "&casherNo=1001&saleId=", new DataSet()));
+            Assert.Equal("R", Query("SELECT com_flag FROM t_rm_vip_stored WHERE sheet_no = 'R32PL1'").Rows[0][0].ToString());
+        }
+
+        [Fact]
+        public void AnOnlineScoreExchangeTakesBranchStockAndPoints()
+        {
+            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_status, acc_num) VALUES ('R32C1', 'R32C1', '0', 100)");
+            Exec("INSERT INTO t_bd_item_info (item_no, item_name) VALUES ('R32I1', N'R32商品')");
+            Exec("INSERT INTO t_im_branch_stock (branch_no, item_no, stock_qty) VALUES (@b, 'R32I1', 10)", P("@b", Branch));
+            var items = new DataTable("items");
+            items.Columns.Add("flow_no");
+            items.Columns.Add("item_no");
+            items.Columns.Add("item_barcode");
+            items.Columns.Add("qty", typeof(decimal));
+            items.Rows.Add("R32OL1", "R32I1", "69R32", 3m);
+
+            Assert.True(PosApi.PosApi.Post<bool>("OLScoreUpdateStock?isSend=false&branchNo=" + Branch + "&card_id=R32C1&operId=1001&adAcc=40", items));
+            Assert.Equal("69R32", PosApi.PosApi.PostBinary<DataTable>("OLScoreItembarcode?oLScoreFlowNo=R32OL1&item_no=R32I1").Rows[0]["item_barcode"].ToString());
+            Assert.Equal(60m, Convert.ToDecimal(Query("SELECT acc_num FROM t_rm_vip_info WHERE card_id = 'R32C1'").Rows[0][0]));
+            var stock = PosApi.PosApi.Post<QueryResponseDto<EVMETOR.ISHOP4.WEBSERVICE.Model.Stock.ItemStockDTO>>("FindStockByItemNos?operId=1001&branchNo=" + Branch, "R32I1;R32I9");
+            Assert.Equal(7m, Assert.Single(stock.Result).stock_qty);
         }
     }
 }
