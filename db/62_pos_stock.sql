@@ -97,6 +97,7 @@ CREATE TABLE t_rm_vip_gift_goods (
     get_oper varchar(20) NULL,
     get_branch varchar(20) NULL,
     get_date datetime NULL,
+    flow_no varchar(30) NULL,
     oper_date datetime NULL
 )
 GO

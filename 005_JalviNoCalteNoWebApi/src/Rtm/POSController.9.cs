@@ -23,6 +23,7 @@ using System.Text;
 
 namespace JalviNo.CalteNo.WebApi.Rtm
 {
+    using t_rm_vip_info = EVMETOR.ISHOP4.MODEL.t_rm_vip_info;
     public partial class POSController : POSControllerBase
     {
         /// <summary>

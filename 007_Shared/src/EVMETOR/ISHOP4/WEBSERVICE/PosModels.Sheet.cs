@@ -116,6 +116,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model.WOrder
     /// <summary>
     /// 外卖/配送单的物流信息
     /// </summary>
+    [Serializable]
     public class UpdateOrderDeliverDTO
     {
         public string sheet_no { get; set; }
@@ -128,6 +129,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model.WOrder
     /// <summary>
     /// 配送单发往配送平台的参数
     /// </summary>
+    [Serializable]
     public class DadaOrderSendDTO
     {
         public string sheet_no { get; set; }

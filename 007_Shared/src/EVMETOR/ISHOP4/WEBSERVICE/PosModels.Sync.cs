@@ -5,6 +5,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 购物卡（GZ）交易流水
     /// </summary>
+    [Serializable]
     public class t_rm_gzcustomer
     {
         public string pay_no { get; set; }
@@ -22,6 +23,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// <summary>
     /// 购物卡客户备用表（POS上新建的客户）
     /// </summary>
+    [Serializable]
     public class t_rm_gzcustomer_temp
     {
         public string temp_cust_no { get; set; }
@@ -56,6 +58,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE.Model.Account.ChargeAccount
     /// <summary>
     /// 挂账客户的收款流水
     /// </summary>
+    [Serializable]
     public class ReceiveAccountFlow
     {
         public string cust_no { get; set; }
