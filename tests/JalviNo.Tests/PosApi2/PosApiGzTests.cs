@@ -97,7 +97,7 @@ namespace JalviNo.Tests.PosApi2
         }
 
         [Fact]
-        public void AMembersCreditInfoShowsItsLimitAndWhatItOwes()
+        public void AMembersCreditInfoShowsItsLimitAndItsCreditAmount()
         {
             Exec("INSERT INTO t_rm_vip_info (card_id, card_no, vip_name, mobile, card_type, vip_creditamt) VALUES ('G31V1', 'G31V1', N'G31会员', @m, '1', 500)", P("@m", mobile));
             Exec("INSERT INTO t_rm_gzcustomer (pay_no, branch_no, card_id, pay_amt, pay_status) VALUES ('GZG31X1', @b, 'G31V1', 80, '1')", P("@b", Branch));
@@ -173,6 +173,17 @@ namespace JalviNo.Tests.PosApi2
             Assert.Equal(1, PosApi.PosApi.PostBinary<DataSet>("ScanShopingRefundOrder?branchNo=" + Branch, "G31S1").Tables["SOrderDetail"].Rows.Count);
             Assert.Equal("", PosApi.PosApi.Post<string>("ScanShopingNeedRefundPart?orderNo=G31S1", "G31I1"));
             Assert.True(PosApi.PosApi.Post<bool>("IsCloseStore?storeNo=" + Branch));
+        }
+
+        [Fact]
+        public void ATableChangedSinceTheTillsTimeIsSeen()
+        {
+            Exec("INSERT INTO t_rm_worder_master (sheet_no, branch_no, order_state, oper_date) VALUES ('G31W2', @b, '1', GETDATE())", P("@b", Branch));
+            string before = DateTime.Now.AddHours(-1).ToString("yyyyMMddHHmmss"), after = DateTime.Now.AddHours(1).ToString("yyyyMMddHHmmss");
+
+            Assert.True(PosApi.PosApi.Post<bool>("CheckPrice?tableName=t_rm_worder_master&minStr=" + before + "&branchNo=" + Branch));
+            Assert.False(PosApi.PosApi.Post<bool>("CheckPromotionProject?tableName=t_rm_worder_master&minStr=" + after + "&branchNo=" + Branch));
+            Assert.True(PosApi.PosApi.Post<bool>("CheckItemInfo?oldTS=none"));
         }
     }
 }

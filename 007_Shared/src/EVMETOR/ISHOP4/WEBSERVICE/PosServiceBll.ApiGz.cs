@@ -25,7 +25,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return result.SetData(InsertGZCustomer(c) > 0);
         }
 
-        /// <summary>会员的挂账信息：会员资料、挂账额度vip_creditamt，及已挂账金额gz_amt（GetGZVipAllAmt）</summary>
+        /// <summary>会员的挂账信息：会员资料、挂账额度vip_creditamt，及挂账金额gz_amt（GetGZVipAllAmt）</summary>
         public DataTable GetGZVipInfo(string cardId)
         {
             DataTable dt = Query("SELECT card_id, card_no, vip_name, mobile, card_type, ISNULL(vip_creditamt, 0) AS vip_creditamt FROM t_rm_vip_info WHERE card_id = @card",
@@ -59,7 +59,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                     Logger.Error("挂账短信：客户[" + f.cust_no + "]不存在，操作员" + oper_id);
                     continue;
                 }
-                SendGzMessage(Str(dt.Rows[0]["cust_tel"]), Str(dt.Rows[0]["cust_name"]), Str(dt.Rows[0]["branch_name"]), type, f.receive_amt, f.memo, oper_id);
+                SendGzMessage(Str(dt.Rows[0]["cust_tel"]), Str(dt.Rows[0]["cust_name"]), Str(dt.Rows[0]["branch_name"]), type, f.receive_amt, null, oper_id);
             }
         }
 
