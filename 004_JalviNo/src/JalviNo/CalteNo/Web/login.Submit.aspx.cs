@@ -86,7 +86,7 @@ namespace JalviNo.CalteNo.Web
                 LocalMac = "0"
             };
             string priceRight = oper["price_right"].ToString().Trim();
-            gvar.PriceRight = priceRight.Length >= 4 ? priceRight : priceRight.PadRight(4, '1');
+            gvar.PriceRight = priceRight.Length >= 6 ? priceRight : priceRight.PadRight(6, '1');
             gvar.Sale_flag = !string.IsNullOrEmpty(gvar.Sale_id);
 
             DataTable branch = DBHelper.GetData("SELECT * FROM t_bd_branch_info WHERE branch_no = @branch_no",

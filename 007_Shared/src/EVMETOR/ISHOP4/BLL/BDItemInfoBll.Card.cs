@@ -32,9 +32,9 @@ namespace EVMETOR.ISHOP4.BLL
 
         /// <summary>
         /// 名称或自编码是否已被其他商品使用。type："1&amp;"新增时查名称，"2&amp;"新增时查自编码，
-        /// "3&amp;货号"、"4&amp;货号"修改时查名称、自编码（不算该货号本身）；自编码"0"不查
+        /// "3&amp;货号"、"4&amp;货号"修改时查名称、自编码（不算该货号本身）；自编码"0"不查。table为查的表（新品申请查t_bd_appitem_info）
         /// </summary>
-        public bool ItemExist(string value, string type)
+        public bool ItemExist(string value, string type, string table = "t_bd_item_info")
         {
             string[] parts = (type ?? string.Empty).Split('&');
             string column = parts[0] == "1" || parts[0] == "3" ? "item_name" : "item_subno";
@@ -42,7 +42,7 @@ namespace EVMETOR.ISHOP4.BLL
             {
                 return false;
             }
-            return DBHelper.GetData("SELECT item_no FROM t_bd_item_info WHERE " + column + " = @value AND item_no <> @item_no",
+            return DBHelper.GetData("SELECT item_no FROM " + table + " WHERE " + column + " = @value AND item_no <> @item_no",
                 DBHelper.Param("@value", value), DBHelper.Param("@item_no", parts.Length > 1 ? parts[1] : string.Empty)).Rows.Count > 0;
         }
 

@@ -32,11 +32,11 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
-        /// 供应商（supNo不为空时只取该供应商）
+        /// 供应商（supNo不为空时只取该供应商），带所属机构branch_grant
         /// </summary>
         public System.Data.DataTable SelectSup(string supNo)
         {
-            return DBHelper.GetData("SELECT supcust_no, sup_name FROM t_bd_supcust_info WHERE supcust_flag = 'S' AND (@no = '' OR supcust_no = @no) ORDER BY supcust_no",
+            return DBHelper.GetData("SELECT supcust_no, sup_name, branch_grant FROM t_bd_supcust_info WHERE supcust_flag = 'S' AND (@no = '' OR supcust_no = @no) ORDER BY supcust_no",
                 DBHelper.Param("@no", supNo ?? string.Empty));
         }
 

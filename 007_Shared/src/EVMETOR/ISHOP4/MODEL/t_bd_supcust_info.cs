@@ -10,5 +10,6 @@ namespace EVMETOR.ISHOP4.MODEL
         public string supcust_clsno { get; set; }
         public string mobile { get; set; }
         public string sup_tel { get; set; }
+        public string branch_grant { get; set; }
     }
 }

@@ -32,8 +32,8 @@ namespace JalviNo.CalteNo.PublicComponent
         public bool IsAreaOper { get; set; }
         /// <summary>区域操作员所属区域编号</summary>
         public string CBranchAearNo { get; set; } = string.Empty;
-        /// <summary>价格权限：四位0/1，依次为进价、售价、批发价、会员价</summary>
-        public string PriceRight { get; set; } = "1111";
+        /// <summary>价格权限：六位0/1，各页按位读取各种价格的权限（第一位为进价）</summary>
+        public string PriceRight { get; set; } = "111111";
         /// <summary>数据权限类型：0-按品牌，1-按类别</summary>
         public string DataGrantType { get; set; } = string.Empty;
         /// <summary>类别数据权限（逗号分隔的类别编号，空表示全部）</summary>

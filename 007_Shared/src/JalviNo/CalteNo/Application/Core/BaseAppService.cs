@@ -27,9 +27,7 @@ namespace JalviNo.CalteNo.Application.Core
         /// </summary>
         public string GetBranchSupVisible(string branchNo)
         {
-            DataTable dt = GetData("SELECT is_sup_visible FROM t_bd_branch_info WHERE branch_no = @branch_no",
-                new List<SqlParameter> { new SqlParameter("@branch_no", branchNo ?? string.Empty) });
-            return dt.Rows.Count == 0 ? string.Empty : SIConverter.TryStr(dt.Rows[0]["is_sup_visible"]).Trim();
+            return CommonDAL.GetIsSupVisible(branchNo);
         }
 
         /// <summary>
