@@ -159,6 +159,15 @@ namespace JalviNo.Tests.Site.Item
         }
 
         [Fact]
+        public void ASubNumberOfAnotherApplicationIsReportedButNotTheApplicationsOwn()
+        {
+            Applied("I34E2", "I34杏", "0");
+            var page = Open("type=1");
+            Assert.Equal(2, page.ExistSubNo("I34E2", ""));
+            Assert.Equal(0, page.ExistSubNo("I34E2", "I34E2"));
+        }
+
+        [Fact]
         public void AHeadOfficeApplicationTakesOnlyAHeadOfficeSupplier()
         {
             var page = Fill("I34A3", "I34李", "I34T");
