@@ -17,7 +17,9 @@ CREATE TABLE t_bd_branch_info (
     branch_tel varchar(50) NULL,
     memo nvarchar(200) NULL,
     net_flag char(1) NULL,
-    branch_zno varchar(60) NULL
+    branch_zno varchar(60) NULL,
+    auto_join char(1) NULL,
+    auto_selft char(1) NULL
 )
 GO
 CREATE TABLE t_rm_vip_type (

@@ -15,7 +15,6 @@ using EVMETOR.ISHOP4.MODEL;
 using EVMETOR.ISHOP4.DAL;
 
 using EVMETOR.Common;
-using EVMETOR.WebControlNew;
 using System.Data.SqlTypes;
 using System.Drawing;
 

@@ -21,11 +21,11 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
-        /// 全部机构（编号、名称）
+        /// 全部机构（编号、名称、类型、上级分店）
         /// </summary>
         public DataTable SelectBranch()
         {
-            return DBHelper.GetData("SELECT branch_no, branch_name FROM t_bd_branch_info ORDER BY branch_no");
+            return DBHelper.GetData("SELECT branch_no, branch_name, trade_type, branch_header FROM t_bd_branch_info ORDER BY branch_no");
         }
 
         /// <summary>
@@ -45,11 +45,11 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
-        /// 一个机构的资料（含网店状态net_flag：1上架）
+        /// 一个机构的资料（含网店状态net_flag：1上架；加盟店的自动加盟auto_join、自动自采auto_selft：1启用）
         /// </summary>
         public DataTable GetBranchInfoByID(string branchNo)
         {
-            return DBHelper.GetData("SELECT branch_no, branch_name, branch_clsno, trade_type, branch_header, address, branch_tel, memo, net_flag FROM t_bd_branch_info WHERE branch_no = @branch",
+            return DBHelper.GetData("SELECT branch_no, branch_name, branch_clsno, trade_type, branch_header, address, branch_tel, memo, net_flag, auto_join, auto_selft FROM t_bd_branch_info WHERE branch_no = @branch",
                 DBHelper.Param("@branch", branchNo));
         }
 

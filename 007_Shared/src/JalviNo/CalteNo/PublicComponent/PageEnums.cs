@@ -41,6 +41,7 @@ namespace JalviNo.CalteNo.PublicComponent
         None = 0,
         InPrc, CostPrice, TaxCost, AmountCost, StockChangeCost, TaxPrice, TaxRate, OrgPrc,
         OutPrc, Sale, SalePriceGrant, RetailPrice, TagPrc, PopPrc,
-        VipPrc, MemberPrice, IntegralPrice, WholePrice, UAMPrice
+        VipPrc, MemberPrice, IntegralPrice, WholePrice, UAMPrice,
+        会员价1, 会员价2, 验货价 = InPrc, 批发价 = WholePrice, 零售价 = RetailPrice, 会员价 = MemberPrice
     }
 }

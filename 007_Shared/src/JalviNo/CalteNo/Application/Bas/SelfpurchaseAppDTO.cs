@@ -9,6 +9,10 @@ namespace JalviNo.CalteNo.Application.Bas
         public string branch_no { get; set; }
         public string oper_id { get; set; }
         public string approve_flag { get; set; }
+        /// <summary>提交的申请单：主表、明细，是否同时审核</summary>
+        public SelfpurchaseAppDTO master { get; set; }
+        public System.Collections.Generic.List<SelfpurchaseAppDetailDTO> detail { get; set; }
+        public bool IsAutoApprove { get; set; }
     }
 
     /// <summary>
