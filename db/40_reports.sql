@@ -100,6 +100,7 @@ CREATE TABLE t_bd_item_info (
     branch_price varchar(40) NULL,
     item_stock varchar(40) NULL,
     item_picture varchar(40) NULL,
+    net_flag char(1) NULL,
     memo nvarchar(200) NULL,
     oper_id varchar(40) NULL,
     build_date datetime NULL,

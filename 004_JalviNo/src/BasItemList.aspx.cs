@@ -22,7 +22,6 @@ using EVMETOR.Common;
 using EVMETOR.ISHOP4.BLL;
 using EVMETOR.ISHOP4.MODEL;
 using EVMETOR.WebControl;
-using EVMETOR.WebControlNew;
 
 public class ProCode_Bas_BasItemList : BasePage
 {

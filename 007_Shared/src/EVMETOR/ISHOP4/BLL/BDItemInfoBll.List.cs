@@ -16,7 +16,8 @@ namespace EVMETOR.ISHOP4.BLL
         public string AlterMessage { get; private set; }
 
         private const string ListColumns = "a.item_no, a.item_subno, a.item_name, a.unit_no, a.item_size, a.item_clsno, c.item_clsname, a.item_brand, a.main_supcust,"
-            + " a.price, a.sale_price, a.vip_price, a.sale_flag, a.build_date, a.pro_code1, a.pro_code2, a.pro_code3, a.pro_code4, a.pro_code5, a.pro_code6, a.pro_code8, a.pro_code9";
+            + " a.price, a.sale_price, a.vip_price, a.sale_flag, a.build_date, a.pro_code1, a.pro_code2, a.pro_code3, a.pro_code4, a.pro_code5, a.pro_code6, a.pro_code8, a.pro_code9,"
+            + " CASE WHEN a.net_flag = '1' THEN '已上架' ELSE '未上架' END AS net_flag, ROW_NUMBER() OVER (ORDER BY a.item_no) AS rownum";
 
         /// <summary>
         /// 商品列表，分页。conditions：QureyStr（关键字；以单引号开头时是导入的“'货号','货号'”列表）、ClsNo、Brand、SupNo、YearNo、SeasonNo；
