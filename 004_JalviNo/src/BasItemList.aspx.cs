@@ -694,7 +694,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         ExcelHelper.GenerateExcelXLSXZip(dt, path, max, ref filePath2);
 
-        filePath2 = getClientExportFilePath(filePath2.Substring(filePath2.LastIndexOf(@"\") + 1));
+        filePath2 = getClientExportFilePath(System.IO.Path.GetFileName(filePath2));
         ScriptManager.RegisterStartupScript(Page, Page.GetType(), "onrptexport", "<script>Export('" + filePath2
             + "');</script>", false);
     }
