@@ -47,6 +47,10 @@ namespace JalviNo.Tests.Site
         [InlineData("BasicMateria_ItemClass.aspx", typeof(ProCode_BasicMateria_ItemClass))]
         [InlineData("ProCode_Bas_ItemBrand.aspx", typeof(ProCode_Bas_ItemBrand))]
         [InlineData("FileOptimization.aspx", typeof(ProCode_Adm_FileOptimization))]
+        [InlineData("BasItemImputApp.aspx", typeof(ProCode_Bas_BasItemImputApp))]
+        [InlineData("BasItemListApp.aspx", typeof(ProCode_Bas_BasItemListApp))]
+        [InlineData("BasItemList.aspx", typeof(ProCode_Bas_BasItemList))]
+        [InlineData("ProCode_Bas_ItemElementSet.aspx", typeof(ProCode_Bas_ItemElementSet))]
         public void MarkupNamesTheClassAndEveryControlOfItsCode(string aspx, Type page)
         {
             string markup = File.ReadAllText(Path.Combine(SiteHarness.SiteRoot, aspx));

@@ -85,12 +85,6 @@ namespace JalviNo.Tests.Site.Item
         }
 
         [Fact]
-        public void MarkupHoldsEveryControlOfTheCode()
-        {
-            new SettingsMarkupTests().MarkupNamesTheClassAndEveryControlOfItsCode("BasItemImputApp.aspx", typeof(ProCode_Bas_BasItemImputApp));
-        }
-
-        [Fact]
         public void AnApplicationIsSavedUnapprovedAndItsNumberIsNotAppliedForTwice()
         {
             var page = Fill("I34A1", "I34苹果");
