@@ -16,7 +16,8 @@ CREATE TABLE t_sys_operator (
     is_area_oper char(1) NULL,
     branch_area_no varchar(20) NULL,
     oper_type varchar(10) NULL,
-    role_id varchar(20) NULL
+    role_id varchar(20) NULL,
+    member_salesperson char(1) NULL
 )
 GO
 -- An operator's rights on a menu: grant0 view, grant1 modify, grant2 add, grant3 delete, grant4 approve,

@@ -68,7 +68,20 @@ CREATE TABLE t_rm_vip_info_spec_mombaby (
     baby_birthday datetime NULL,
     due_date datetime NULL,
     modify_date datetime NULL,
-    memo nvarchar(200) NULL
+    memo nvarchar(200) NULL,
+    baby_id int NULL,
+    baby_zjm varchar(50) NULL,
+    baby_birthday_lunar datetime NULL,
+    diaper_brand varchar(20) NULL,
+    first_milk_brand nvarchar(100) NULL,
+    second_milk_brand nvarchar(100) NULL,
+    third_milk_brand nvarchar(100) NULL,
+    mother_name nvarchar(50) NULL,
+    birth_flag char(1) NULL,
+    milk_stage nvarchar(50) NULL,
+    baby_weight decimal(18, 2) NULL,
+    diaper_size nvarchar(50) NULL,
+    pre_birth_date datetime NULL
 )
 GO
 -- Deposits collected at the till (state DJ collected, HS returned).

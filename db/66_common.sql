@@ -105,7 +105,8 @@ GO
 CREATE TABLE t_rm_vip_group (
     group_no varchar(20) NOT NULL PRIMARY KEY,
     group_name nvarchar(100) NULL,
-    group_type varchar(10) NULL
+    group_type varchar(10) NULL,
+    brief_desc nvarchar(200) NULL
 )
 GO
 CREATE TABLE t_rm_diaper_size (

@@ -22,6 +22,7 @@ using JalviNo.CalteNo.Domain;
 using JalviNo.CalteNo.Domain.Admin.Implement;
 using JalviNo.CalteNo.Domain.Admin.Contract;
 using JalviNo.CalteNo.Application.Vip;
+using t_rm_vip_info_spec_mombaby = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info_spec_mombaby;
 
 public partial class ProCode_Bas_VipInfoInput : BasePage
 {

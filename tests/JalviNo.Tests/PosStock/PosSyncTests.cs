@@ -134,7 +134,7 @@ namespace JalviNo.Tests.PosStock
             Assert.Equal(0, service.ChangeCard("S12V3", "S12V4", "S12O2", Branch));
 
             DataTable cards = Query("SELECT card_id, residual_amt, acc_num, card_status FROM t_rm_vip_info WHERE card_id IN ('S12V3', 'S12V4') ORDER BY card_id");
-            Assert.Equal("0", vip.Decrypt(cards.Rows[0]["residual_amt"].ToString()));
+            Assert.Equal(0m, vip.Decrypt(cards.Rows[0]["residual_amt"].ToString()));
             Assert.Equal("5", cards.Rows[0]["card_status"].ToString().Trim());
             Assert.Equal(100m, Convert.ToDecimal(vip.Decrypt(cards.Rows[1]["residual_amt"].ToString())));
             Assert.Equal(45m, Convert.ToDecimal(cards.Rows[1]["acc_num"]));

@@ -11,9 +11,9 @@ namespace EVMETOR.ISHOP4.BLL
         private static readonly byte[] AmtKey = Encoding.ASCII.GetBytes("JvCtAmt8");
 
         /// <summary>解密会员金额（储值余额residual_amt），空值为0</summary>
-        public string Decrypt(string cipherText)
+        public decimal Decrypt(string cipherText)
         {
-            return string.IsNullOrEmpty(cipherText) ? "0" : SIConverter.Decrypt(cipherText);
+            return string.IsNullOrEmpty(cipherText) ? 0m : Convert.ToDecimal(SIConverter.Decrypt(cipherText));
         }
 
         /// <summary>加密会员金额（DES，Base64密文）</summary>

@@ -28,22 +28,6 @@ namespace EVMETOR.ISHOP4.BLL
                 DBHelper.Param("@bySale", v("sale_flag") == bool.TrueString && v("sale_id") != string.Empty ? 1 : 0), DBHelper.Param("@sale", v("sale_id")));
         }
 
-        /// <summary>新增会员卡</summary>
-        public int Insert(t_rm_vip_info m)
-        {
-            return DBHelper.ExecuteNonQuery("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, pass, card_status, branch_no, residual_amt, use_num, vip_start_date, vip_end_date, " +
-                "sav_start_date, sav_end_date, oper_id, oper_date) VALUES (@id, @no, @type, @pass, @status, @branch, @res, @use, @vs, @ve, @ss, @se, @oper, @date)",
-                DBHelper.Param("@id", m.card_id), DBHelper.Param("@no", m.card_no), DBHelper.Param("@type", m.card_type), DBHelper.Param("@pass", m.pass),
-                DBHelper.Param("@status", m.card_status), DBHelper.Param("@branch", m.branch_no), DBHelper.Param("@res", m.residual_amt), DBHelper.Param("@use", m.use_num),
-                DateParam("@vs", m.vip_start_date), DateParam("@ve", m.vip_end_date), DateParam("@ss", m.sav_start_date), DateParam("@se", m.sav_end_date),
-                DBHelper.Param("@oper", m.oper_id), DBHelper.Param("@date", m.oper_date));
-        }
-
-        private static SqlParameter DateParam(string name, DateTime? value)
-        {
-            return new SqlParameter(name, SqlDbType.DateTime) { Value = value.HasValue ? (object)value.Value : DBNull.Value };
-        }
-
         /// <summary>
         /// 换卡：新卡记新的储值余额（newCard.residual_amt，已加密）并接过原卡的现有积分（acc_num-dec_num）；原卡余额改为oldCard.memo（已加密）、积分清零、状态为换卡
         /// </summary>

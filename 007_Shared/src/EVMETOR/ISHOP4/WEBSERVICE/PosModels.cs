@@ -78,6 +78,21 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public System.DateTime? BabyBirthday { get; set; }
         public System.DateTime? DueDate { get; set; }
         public string Memo { get; set; }
+        /// <summary>后台会员资料页的孕婴特性：宝宝列表中的行号、宝宝编号及其余资料</summary>
+        public int RowIndex { get; set; }
+        public int BabyId { get; set; }
+        public string BabyZJM { get; set; }
+        public System.DateTime? BabyBirthdayLunar { get; set; }
+        public string DiaperBrand { get; set; }
+        public string FirstMilkBrand { get; set; }
+        public string SecondMilkBrand { get; set; }
+        public string ThirdMilkBrand { get; set; }
+        public string MotherName { get; set; }
+        public string BirthFlag { get; set; }
+        public string MilkStage { get; set; }
+        public decimal BabyWeight { get; set; }
+        public string DiaperSize { get; set; }
+        public System.DateTime? PreBirthDate { get; set; }
     }
 
     /// <summary>

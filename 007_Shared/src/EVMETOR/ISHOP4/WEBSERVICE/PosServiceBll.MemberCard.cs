@@ -267,10 +267,16 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 InTransaction((conn, trans) =>
                 {
                     Exec(conn, trans, "DELETE FROM t_rm_vip_info_spec_mombaby WHERE card_id = @card", P("@card", cardId));
+                    int babyId = 0;
                     foreach (t_rm_vip_info_spec_mombaby s in spec ?? new List<t_rm_vip_info_spec_mombaby>())
                     {
-                        Exec(conn, trans, "INSERT INTO t_rm_vip_info_spec_mombaby (card_id, baby_name, baby_sex, baby_birthday, due_date, memo) VALUES (@card, @name, @sex, CAST(@birthday AS datetime), CAST(@due AS datetime), @memo)",
-                            P("@card", cardId), P("@name", s.BabyName), P("@sex", s.BabySex), P("@birthday", s.BabyBirthday), P("@due", s.DueDate), P("@memo", s.Memo));
+                        Exec(conn, trans, "INSERT INTO t_rm_vip_info_spec_mombaby (card_id, baby_name, baby_sex, baby_birthday, due_date, memo, baby_id, baby_zjm, baby_birthday_lunar, diaper_brand, "
+                            + "first_milk_brand, second_milk_brand, third_milk_brand, mother_name, birth_flag, milk_stage, baby_weight, diaper_size, pre_birth_date) VALUES (@card, @name, @sex, "
+                            + "CAST(@birthday AS datetime), CAST(@due AS datetime), @memo, @baby_id, @zjm, CAST(@lunar AS datetime), @diaper, @milk1, @milk2, @milk3, @mother, @birth_flag, @stage, @weight, @size, CAST(@pre AS datetime))",
+                            P("@card", cardId), P("@name", s.BabyName), P("@sex", s.BabySex), P("@birthday", s.BabyBirthday), P("@due", s.DueDate), P("@memo", s.Memo),
+                            P("@baby_id", ++babyId), P("@zjm", s.BabyZJM), P("@lunar", s.BabyBirthdayLunar), P("@diaper", s.DiaperBrand), P("@milk1", s.FirstMilkBrand),
+                            P("@milk2", s.SecondMilkBrand), P("@milk3", s.ThirdMilkBrand), P("@mother", s.MotherName), P("@birth_flag", s.BirthFlag), P("@stage", s.MilkStage),
+                            P("@weight", s.BabyWeight), P("@size", s.DiaperSize), P("@pre", s.PreBirthDate));
                     }
                 });
                 return true;
@@ -291,12 +297,18 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>母婴会员的宝宝资料</summary>
         public List<t_rm_vip_info_spec_mombaby> GetMombabySpecInfoList(string vipCardId)
         {
-            return Query("SELECT card_id, baby_name, baby_sex, baby_birthday, due_date, memo FROM t_rm_vip_info_spec_mombaby WHERE card_id = @card ORDER BY baby_birthday", P("@card", vipCardId))
-                .Rows.Cast<DataRow>().Select(r => new t_rm_vip_info_spec_mombaby
+            return Query("SELECT * FROM t_rm_vip_info_spec_mombaby WHERE card_id = @card ORDER BY baby_birthday, baby_id", P("@card", vipCardId))
+                .Rows.Cast<DataRow>().Select((r, i) => new t_rm_vip_info_spec_mombaby
                 {
                     CardId = Str(r["card_id"]), BabyName = Str(r["baby_name"]), BabySex = Str(r["baby_sex"]), Memo = Str(r["memo"]),
                     BabyBirthday = r["baby_birthday"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["baby_birthday"]),
-                    DueDate = r["due_date"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["due_date"])
+                    DueDate = r["due_date"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["due_date"]),
+                    RowIndex = i, BabyId = r["baby_id"] == DBNull.Value ? 0 : Convert.ToInt32(r["baby_id"]), BabyZJM = Str(r["baby_zjm"]),
+                    BabyBirthdayLunar = r["baby_birthday_lunar"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["baby_birthday_lunar"]),
+                    DiaperBrand = Str(r["diaper_brand"]), FirstMilkBrand = Str(r["first_milk_brand"]), SecondMilkBrand = Str(r["second_milk_brand"]),
+                    ThirdMilkBrand = Str(r["third_milk_brand"]), MotherName = Str(r["mother_name"]), BirthFlag = Str(r["birth_flag"]), MilkStage = Str(r["milk_stage"]),
+                    BabyWeight = r["baby_weight"] == DBNull.Value ? 0m : Convert.ToDecimal(r["baby_weight"]), DiaperSize = Str(r["diaper_size"]),
+                    PreBirthDate = r["pre_birth_date"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(r["pre_birth_date"])
                 }).ToList();
         }
 

@@ -7,7 +7,7 @@ namespace EVMETOR.ISHOP4.BLL.Vip
     /// <summary>
     /// 新会员默认值（t_rm_vip_setup）
     /// </summary>
-    public class RMVipSetupBll
+    public partial class RMVipSetupBll
     {
         private const string Columns = "card_type, sale_id, vip_sex, pass, vip_start_date, vip_end_date, sav_start_date, sav_end_date, vip_creditamt";
 
