@@ -18,8 +18,8 @@
                     会员等级 <uc:UCBaseCode ID="card_type" runat="server" />
                     营业员 <uc:UCBaseCode ID="sale_id" runat="server" />
                     性别 <asp:RadioButtonList ID="vip_sex" runat="server" RepeatDirection="Horizontal">
-                        <asp:ListItem Value="1" Selected="True">男</asp:ListItem>
-                        <asp:ListItem Value="0">女</asp:ListItem>
+                        <asp:ListItem Value="男" Selected="True">男</asp:ListItem>
+                        <asp:ListItem Value="女">女</asp:ListItem>
                     </asp:RadioButtonList>
                     密码 <asp:TextBox ID="pass" runat="server" TextMode="Password" />
                     会员开始 <uc:UCCalendar ID="vip_start_date" runat="server" />

@@ -18,7 +18,8 @@ namespace JalviNo.Tests.Site.Vip
         public VipInfoInputTests()
         {
             CleanUp();
-            Exec("INSERT INTO t_rm_vip_type (type_id, type_name) VALUES ('V37T', N'V37等级')");
+            Exec("INSERT INTO t_rm_vip_type (type_id, type_name, limit_times) VALUES ('V37T', N'V37等级', 12)");
+            Exec("INSERT INTO t_bd_supcust_cls (supcust_clsno, supcust_flag, supcust_clsname) VALUES ('V37Q', 'C', N'V37区域')");
             Exec("INSERT INTO t_rm_vip_tag (tag_id, tag_name) VALUES ('V37G1', N'V37标签一'), ('V37G2', N'V37标签二')");
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('V371', N'V37门店')");
             Exec("INSERT INTO t_sys_operator (oper_id, oper_name, member_salesperson) VALUES (@id, N'V37操作员', '1')", P("@id", OperId));
@@ -40,6 +41,7 @@ namespace JalviNo.Tests.Site.Vip
             Exec("DELETE FROM t_rm_vip_type WHERE type_id = 'V37T'");
             Exec("DELETE FROM t_rm_vip_tag WHERE tag_id LIKE 'V37%'");
             Exec("DELETE FROM t_bd_branch_info WHERE branch_no = 'V371'");
+            Exec("DELETE FROM t_bd_supcust_cls WHERE supcust_clsno = 'V37Q'");
             Exec("DELETE FROM t_sys_operator WHERE oper_id = @id", P("@id", OperId));
         }
 
@@ -71,6 +73,7 @@ namespace JalviNo.Tests.Site.Vip
 
         private static void Fill(ProCode_Bas_VipInfoInput page, string cardId, string mobile, string socialId)
         {
+            C<DropDownList>(page, "card_type").SelectedValue = "V37T";
             C<TextBox>(page, "card_id").Text = cardId;
             C<TextBox>(page, "card_no").Text = cardId;
             C<TextBox>(page, "vip_name").Text = "V37会员";
@@ -80,12 +83,19 @@ namespace JalviNo.Tests.Site.Vip
         }
 
         [Fact]
-        public void AMemberIsCreatedWithTagsHealthAndBabyThenEdited()
+        public void AMemberIsCreatedWithLevelAreaTagsHealthAndBabyThenEdited()
         {
             SetSys("vip_HealthInfo_show", "1");
+            SetSys("TradeVersions", "M");
             var page = OpenCard(1);
-            Assert.Equal("V37T", C<DropDownList>(page, "card_type").SelectedValue);
+            C<DropDownList>(page, "card_type").SelectedValue = "V37T";
+            SiteHarness.Call(page, "cardtype_SelectIndexChanged", page, EventArgs.Empty);
+            Assert.Equal(12m, decimal.Parse(C<TextBox>(page, "use_num").Text));
             Fill(page, "V37A", "13700000037", "V37ID1");
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "会员详细地址为空"));
+            C<TextBox>(page, "txtVipAdd").Text = "V37路1号";
+            C<Controls_UCBaseCode>(page, "AreaId").objNo.Text = "V37Q";
             C<TextBox>(page, "hidCheckLabels").Text = "V37G1,V37G2,";
             C<TextBox>(page, "txtDishnAge").Text = "5";
             C<CheckBox>(page, "chkHypertension").Checked = true;
@@ -96,8 +106,9 @@ namespace JalviNo.Tests.Site.Vip
             Click(page, "btnSaveBaby_Click");
             Click(page);
 
-            DataRow vip = Query("SELECT card_no, card_type, vip_name, mobile, branch_no, oper_id FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0];
-            Assert.Equal("V37A|V37T|V37会员|13700000037|V371|" + OperId, string.Join("|", vip.ItemArray.Select(v => v.ToString().Trim())));
+            DataRow vip = Query("SELECT card_no, card_type, vip_name, mobile, branch_no, oper_id, use_num FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0];
+            Assert.Equal("V37A|V37T|V37会员|13700000037|V371|" + OperId + "|12.00", string.Join("|", vip.ItemArray.Select(v => v.ToString().Trim())));
+            Assert.Equal("V37Q", Query("SELECT area_id FROM t_rm_vip_area WHERE vip_card_id = 'V37A'").Rows[0][0].ToString().Trim());
             Assert.Equal("V37G1,V37G2", string.Join(",", Query("SELECT tag_id FROM t_rm_vip_tag_detail WHERE card_id = 'V37A' ORDER BY tag_id").Rows.Cast<DataRow>().Select(r => r[0])));
             DataRow health = Query("SELECT dishn_age, hypertension FROM t_rm_vip_health_info WHERE card_id = 'V37A'").Rows[0];
             Assert.Equal("5|1&0&&&&", health[0] + "|" + health[1]);
@@ -107,21 +118,24 @@ namespace JalviNo.Tests.Site.Vip
             page = OpenCard(2, "V37A");
             Assert.Equal("V37会员", C<TextBox>(page, "vip_name").Text);
             Assert.Equal("V37门店", C<Controls_UCBranchNo>(page, "txtBranchNo").objName.Text);
+            Assert.Equal("V37区域", C<Controls_UCBaseCode>(page, "AreaId").objName.Text);
             Assert.Equal("V37G1,V37G2,", C<TextBox>(page, "hidInitCheckLabels").Text);
             Assert.Equal("5", C<TextBox>(page, "txtDishnAge").Text);
             Assert.Equal("V37宝宝", C<TextBox>(page, "txtBabyName").Text);
             C<TextBox>(page, "vip_name").Text = "V37改名";
             C<TextBox>(page, "hidCheckLabels").Text = "V37G2,";
             C<TextBox>(page, "txtDishnAge").Text = "6";
+            C<Controls_UCBaseCode>(page, "AreaId").objNo.Text = "";
             Click(page);
             Assert.Equal("V37改名", Query("SELECT vip_name FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0][0]);
             Assert.Equal("V37G2", string.Join(",", Query("SELECT tag_id FROM t_rm_vip_tag_detail WHERE card_id = 'V37A'").Rows.Cast<DataRow>().Select(r => r[0])));
             Assert.Equal("6", Query("SELECT dishn_age FROM t_rm_vip_health_info WHERE card_id = 'V37A'").Rows[0][0]);
             Assert.Equal(1, Query("SELECT baby_name FROM t_rm_vip_info_spec_mombaby WHERE card_id = 'V37A'").Rows.Count);
+            Assert.Equal(0, Query("SELECT area_id FROM t_rm_vip_area WHERE vip_card_id = 'V37A'").Rows.Count);
         }
 
         [Fact]
-        public void ARepeatedMemberIdCardNumberMobileOrIdIsRefused()
+        public void ARepeatedMemberIdCardNumberMobileOrIdAndAMissingLunarDayAreRefused()
         {
             Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, mobile, social_id, branch_no) VALUES ('V37B', 'V37NO', 'V37T', '13700000038', 'V37ID2', 'V371')");
             SetSys("can_vip_tel_same", "1");
@@ -133,17 +147,24 @@ namespace JalviNo.Tests.Site.Vip
 
             Fill(page, "V37C", "13700000038", "");
             Click(page);
-            Assert.True(SiteHarness.ScriptContains(page, "会员手机号不允许重复"), "tel");
+            Assert.True(SiteHarness.ScriptContains(page, "会员手机号不允许重复"));
 
             page = OpenCard(1);
             Fill(page, "V37C", "13700000039", "V37ID2");
             Click(page);
-            Assert.True(SiteHarness.ScriptContains(page, "会员其它ID号不允许重复"), "social");
+            Assert.True(SiteHarness.ScriptContains(page, "会员其它ID号不允许重复"));
 
             page = OpenCard(1);
             Fill(page, "V37B", "13700000039", "");
             Click(page);
-            Assert.True(SiteHarness.ScriptContains(page, "会员ID[V37B]重复"), "id");
+            Assert.True(SiteHarness.ScriptContains(page, "会员ID[V37B]重复"));
+
+            page = OpenCard(1);
+            Fill(page, "V37C", "13700000039", "");
+            C<DropDownList>(page, "bth_flag").SelectedValue = "1";
+            C<Controls_UCCalendar>(page, "birthday").Text = "2023-01-31";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "月份1中没有31日"));
             Assert.Equal(0, Query("SELECT card_id FROM t_rm_vip_info WHERE card_id = 'V37C'").Rows.Count);
             Assert.Equal("13700000038", Query("SELECT mobile FROM t_rm_vip_info WHERE card_id = 'V37B'").Rows[0][0].ToString().Trim());
         }

@@ -38,10 +38,10 @@ namespace JalviNo.Tests.Site.Vip
 
         private static ProCode_Vip_NewVipDefault SaveDefault(string cardType, string saleId)
         {
-            var page = Open<ProCode_Vip_NewVipDefault>("NewVipDefault.aspx", p => Items(p, "vip_sex", "1", "0"));
+            var page = Open<ProCode_Vip_NewVipDefault>("NewVipDefault.aspx", p => Items(p, "vip_sex", "男", "女"));
             C<Controls_UCBaseCode>(page, "card_type").objNo.Text = cardType;
             C<Controls_UCBaseCode>(page, "sale_id").objNo.Text = saleId;
-            C<RadioButtonList>(page, "vip_sex").SelectedValue = "0";
+            C<RadioButtonList>(page, "vip_sex").SelectedValue = "女";
             C<Controls_UCCalendar>(page, "vip_end_date").Text = "2030-01-31";
             C<TextBox>(page, "vip_creditamt").Text = "150";
             Click(page, "btnInsert_Click");
@@ -55,10 +55,10 @@ namespace JalviNo.Tests.Site.Vip
             Assert.True(SiteHarness.ScriptContains(SaveDefault("V21T", "V21S"), "保存成功"));
             Assert.Equal(1, Query("SELECT * FROM t_rm_vip_setup WHERE card_id = 'default'").Rows.Count);
 
-            var page = Open<ProCode_Vip_NewVipDefault>("NewVipDefault.aspx", p => Items(p, "vip_sex", "1", "0"));
+            var page = Open<ProCode_Vip_NewVipDefault>("NewVipDefault.aspx", p => Items(p, "vip_sex", "男", "女"));
             Assert.Equal("V21T", C<Controls_UCBaseCode>(page, "card_type").objNo.Text);
             Assert.Equal("V21S", C<Controls_UCBaseCode>(page, "sale_id").objNo.Text);
-            Assert.Equal("0", C<RadioButtonList>(page, "vip_sex").SelectedValue);
+            Assert.Equal("女", C<RadioButtonList>(page, "vip_sex").SelectedValue);
             Assert.StartsWith("2030-01-31", C<Controls_UCCalendar>(page, "vip_end_date").Text);
 
             Assert.True(SiteHarness.ScriptContains(SaveDefault("V21X", "V21S"), "会员等级不存在"));
