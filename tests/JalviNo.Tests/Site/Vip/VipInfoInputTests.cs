@@ -42,6 +42,9 @@ namespace JalviNo.Tests.Site.Vip
             Exec("DELETE FROM t_rm_vip_tag WHERE tag_id LIKE 'V37%'");
             Exec("DELETE FROM t_bd_branch_info WHERE branch_no = 'V371'");
             Exec("DELETE FROM t_bd_supcust_cls WHERE supcust_clsno = 'V37Q'");
+            Exec("DELETE FROM t_rm_vip_savelist WHERE card_id LIKE 'V37%'");
+            Exec("DELETE FROM t_rm_vip_group_detail WHERE card_id LIKE 'V37%'");
+            Exec("DELETE FROM t_rm_vip_group WHERE group_no = 'V37M'");
             Exec("DELETE FROM t_sys_operator WHERE oper_id = @id", P("@id", OperId));
         }
 
@@ -167,6 +170,25 @@ namespace JalviNo.Tests.Site.Vip
             Assert.True(SiteHarness.ScriptContains(page, "月份1中没有31日"));
             Assert.Equal(0, Query("SELECT card_id FROM t_rm_vip_info WHERE card_id = 'V37C'").Rows.Count);
             Assert.Equal("13700000038", Query("SELECT mobile FROM t_rm_vip_info WHERE card_id = 'V37B'").Rows[0][0].ToString().Trim());
+        }
+
+        [Fact]
+        public void AMembersMarketingGroupsAndRechargeSummaryAreShown()
+        {
+            string balance = new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("88.5");
+            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, residual_amt) VALUES ('V37D', 'V37D', 'V37T', @r)", P("@r", balance));
+            Exec("INSERT INTO t_rm_vip_savelist (card_id, sav_amt, ope_date) VALUES ('V37D', 50, '2026-01-02'), ('V37D', 40, '2026-03-04'), ('V37D', -1.5, '2026-03-05')");
+            Exec("INSERT INTO t_rm_vip_group (group_no, group_name, brief_desc) VALUES ('V37M', N'V37高频', N'V37每周到店')");
+            Exec("INSERT INTO t_rm_vip_group_detail (group_no, card_id) VALUES ('V37M', 'V37D')");
+            var page = OpenCard(2, "V37D");
+
+            var recharge = page.ShowRecharge("V37D", 1);
+            Assert.Equal("88.5|90|2|2026-03-04", recharge.residual_amt + "|" + recharge.save_amt.ToString("0.##") + "|" + recharge.save_count + "|" + recharge.last_save_date.Value.ToString("yyyy-MM-dd"));
+
+            Assert.Empty(ProCode_Bas_VipInfoInput.GetVipLabels("V37D", 1));
+            SetSys("vafunc_19", "1");
+            var group = ProCode_Bas_VipInfoInput.GetVipLabels("V37D", 1).Single();
+            Assert.Equal("V37高频|V37每周到店", group.group_name + "|" + group.brief_desc);
         }
     }
 }
