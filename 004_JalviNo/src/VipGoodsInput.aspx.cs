@@ -246,7 +246,7 @@ public partial class ProCode_Vip_VipGoodsInput : BasePage
 
         if (!_bdItemInfoBll.Exists(txtVg.objNo.Text.Trim()) && !string.IsNullOrEmpty(txtVg.objNo.Text.Trim()))
         {
-            EVMETOR.APP.BasePage.Alert("你输入的商品不存在，请重新输入！", this.Page);
+            BasePage.Alert("你输入的商品不存在，请重新输入！", this.Page);
             ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
             return;
         }
@@ -256,20 +256,20 @@ public partial class ProCode_Vip_VipGoodsInput : BasePage
             string saleFlag = dtStatus.Rows[0]["sale_flag"].ToString().Trim();  //商品状态,0:正常,1:暂停,2:淘汰
             if (saleFlag == "2")
             {
-                EVMETOR.APP.BasePage.Alert("你输入的商品已淘汰，请重新输入！", this.Page);
+                BasePage.Alert("你输入的商品已淘汰，请重新输入！", this.Page);
                 ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
                 return;
             }
             string combine_sta = dtStatus.Rows[0]["combine_sta"].ToString().Trim();  //捆绑状态，1：捆绑;0：非捆绑 ;A:混售
             if (combine_sta == "1")
             {
-                EVMETOR.APP.BasePage.Alert("你输入的商品是捆绑商品，只能在POS收银系统销售，\\r\\n不允许在后台发生业务！", this.Page);
+                BasePage.Alert("你输入的商品是捆绑商品，只能在POS收银系统销售，\\r\\n不允许在后台发生业务！", this.Page);
                 ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
                 return;
             }
             if (combine_sta == "A")
             {
-                EVMETOR.APP.BasePage.Alert("你输入的商品是混售商品，只能在POS收银系统销售，\\r\\n不允许在后台发生业务！", this.Page);
+                BasePage.Alert("你输入的商品是混售商品，只能在POS收银系统销售，\\r\\n不允许在后台发生业务！", this.Page);
                 ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
                 return;
             }
@@ -297,7 +297,7 @@ public partial class ProCode_Vip_VipGoodsInput : BasePage
             }
             if (flag)
             {
-                EVMETOR.APP.BasePage.Alert(string.Format("你输入的分店{0}不存在，请重新输入！", branchs), this.Page);
+                BasePage.Alert(string.Format("你输入的分店{0}不存在，请重新输入！", branchs), this.Page);
                 ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
                 return;
             }

@@ -1,9 +1,10 @@
 using System;
 using System.Web.UI;
+using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 /// <summary>
-/// 基础编码输入（如操作员编号）：编码框objNo、名称objName、显示框objTextShow
+/// 基础编码输入（如操作员编号）：编码框objNo、名称objName、显示框objTextShow、选择按钮objImage
 /// </summary>
 public class Controls_UCBaseCode : UserControl
 {
@@ -23,6 +24,11 @@ public class Controls_UCBaseCode : UserControl
     public readonly TextBox objTextShow = new TextBox { ID = "objTextShow" };
 
     /// <summary>
+    /// 选择按钮
+    /// </summary>
+    public readonly HtmlImage objImage = new HtmlImage { ID = "objImage", Alt = "选择" };
+
+    /// <summary>
     /// 是否可输入（编码框与选择）
     /// </summary>
     public bool ctlEnabled
@@ -36,6 +42,7 @@ public class Controls_UCBaseCode : UserControl
         Controls.Add(objNo);
         Controls.Add(objName);
         Controls.Add(objTextShow);
+        Controls.Add(objImage);
         base.OnInit(e);
     }
 }
