@@ -71,7 +71,8 @@ CREATE TABLE t_rm_vip_info (
     referrer_id varchar(30) NULL,
     oper_date datetime NULL,
     modify_date datetime NULL,
-    vip_date datetime NULL
+    vip_date datetime NULL,
+    now_acc_num decimal(18, 2) NULL
 )
 GO
 CREATE TABLE t_rm_vip_discount (

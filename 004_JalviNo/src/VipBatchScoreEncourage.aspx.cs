@@ -325,7 +325,7 @@ public class ProCode_Vip_VipBatchScoreEncourage : BasePage
 
             }
             selbase = string.Format(selbase, sqlWhere);
-            return EVMETOR.ISHOP4.WEBSERVICE.DBHelper.GetData(selbase).ToList<CardImportDto>();
+            return EVMETOR.ISHOP4.DAL.DBHelper.GetData(selbase).ToList<CardImportDto>();
         }
         catch (Exception ex)
         {

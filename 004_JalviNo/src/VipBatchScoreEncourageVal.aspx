@@ -8,6 +8,9 @@
 <head runat="server">
     <meta charset="utf-8" />
     <title>积分奖励值</title>
+    <script type="text/javascript">
+        function RetSelValue() { window.opener.SetScore(document.getElementById('txtPNum').value); window.close(); }
+    </script>
 </head>
 <body>
     <form id="form1" runat="server">
