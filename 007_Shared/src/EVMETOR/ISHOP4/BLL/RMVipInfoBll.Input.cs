@@ -40,7 +40,7 @@ namespace EVMETOR.ISHOP4.BLL
         /// <summary>会员是否存在</summary>
         public bool Exists(string cardId)
         {
-            return Count("SELECT COUNT(*) FROM t_rm_vip_info WHERE card_id = @card_id", DBHelper.Param("@card_id", cardId)) > 0;
+            return new PosServiceBll().CheckVipCardId(cardId);
         }
 
         /// <summary>会员ID已存在时返回它的发卡门店（[门店号]），否则返回空串</summary>
@@ -60,21 +60,19 @@ namespace EVMETOR.ISHOP4.BLL
         /// <summary>别的会员已用了此手机号</summary>
         public bool TelSame(string cardId, string mobile)
         {
-            return Count("SELECT COUNT(*) FROM t_rm_vip_info WHERE mobile = @mobile AND card_id <> @card_id",
-                DBHelper.Param("@mobile", mobile), DBHelper.Param("@card_id", cardId)) > 0;
+            return new PosServiceBll().ExistsMobileSame(cardId, mobile);
         }
 
         /// <summary>别的会员已用了此证件号</summary>
         public bool ExistsSocialID(string cardId, string socialId)
         {
-            return Count("SELECT COUNT(*) FROM t_rm_vip_info WHERE social_id = @social_id AND card_id <> @card_id",
-                DBHelper.Param("@social_id", socialId), DBHelper.Param("@card_id", cardId)) > 0;
+            return new PosServiceBll().ExistsSocialSame(cardId, socialId);
         }
 
-        /// <summary>营业员存在且未停用（sale_status为“0”时停用）</summary>
+        /// <summary>营业员存在且可用（门店为空或与branchNo相同）</summary>
         public bool ExistsSaleID(string saleId, string branchNo)
         {
-            return Count("SELECT COUNT(*) FROM t_rm_saleman WHERE sale_id = @sale_id AND ISNULL(sale_status, '1') <> '0'", DBHelper.Param("@sale_id", saleId)) > 0;
+            return new PosServiceBll().CheckSaleManIsValid(saleId, branchNo);
         }
 
         /// <summary>会员资料（带等级、发卡门店、营业员名称及推荐人姓名），不存在时为null</summary>
