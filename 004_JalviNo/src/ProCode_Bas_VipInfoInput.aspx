@@ -448,7 +448,7 @@
             <asp:Button ID="btnDeleteBaby" runat="server" Text="删除宝宝" OnClick="btnDeleteBaby_Click" />
             <evw:GridViewEx ID="gvBabyList" runat="server" AutoGenerateColumns="false" OnRowDataBound="OnRowDataBound" OnSelectedIndexChanged="OnSelectedIndexChanged">
                 <Columns>
-                    <evw:BoundFieldEx HeaderText="胎次" />
+                    <evw:BoundFieldEx DataField="RowIndex" HeaderText="胎次" />
                     <evw:BoundFieldEx DataField="BabyName" HeaderText="宝宝姓名" />
                     <evw:BoundFieldEx DataField="BabySex" HeaderText="性别" />
                     <evw:BoundFieldEx DataField="BabyBirthday" HeaderText="出生日期" DataFormatString="{0:yyyy-MM-dd}" />

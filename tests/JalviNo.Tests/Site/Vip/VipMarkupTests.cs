@@ -25,6 +25,7 @@ namespace JalviNo.Tests.Site.Vip
         [InlineData("GiftCertificateSet.aspx", typeof(ProCode_Prc_GiftCertificateSet))]
         [InlineData("GiftCertClass.aspx", typeof(ProCode_Prc_GiftCertClass))]
         [InlineData("ScoreDiscountInput.aspx", typeof(ProCode_Vip_ScoreDiscountInput))]
+        [InlineData("ProCode_Bas_VipInfoInput.aspx", typeof(ProCode_Bas_VipInfoInput))]
         public void MarkupNamesTheClassItsControlsAndHandlers(string aspx, Type page)
         {
             using (var check = new Basic.BasicMarkupTests())
