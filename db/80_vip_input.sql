@@ -33,3 +33,6 @@ CREATE TABLE t_rm_vip_proname (
     use_flag char(1) NULL
 )
 GO
+-- The code category of the health data's entity types (t_bd_base_code type ET), kept on the basic-code page.
+INSERT INTO t_bd_base_code_type (type_no, type_name) VALUES ('ET', N'会员实体类型')
+GO
