@@ -72,7 +72,17 @@ CREATE TABLE t_rm_vip_info (
     oper_date datetime NULL,
     modify_date datetime NULL,
     vip_date datetime NULL,
-    now_acc_num decimal(18, 2) NULL
+    now_acc_num decimal(18, 2) NULL,
+    annex_property1 varchar(20) NULL,
+    annex_property2 varchar(20) NULL,
+    annex_property3 varchar(20) NULL,
+    annex_property4 varchar(20) NULL,
+    annex_property5 varchar(20) NULL,
+    annex_property6 varchar(20) NULL,
+    annex_property7 varchar(20) NULL,
+    annex_property8 varchar(20) NULL,
+    annex_property9 varchar(20) NULL,
+    annex_property10 varchar(20) NULL
 )
 GO
 CREATE TABLE t_rm_vip_discount (

@@ -22,10 +22,7 @@ namespace EVMETOR.ISHOP4.BLL
         {
             var ps = new List<SqlParameter>
             {
-                DBHelper.Param("@branch_no", branchNo ?? ""), DBHelper.Param("@vip_type", vipType ?? ""), DBHelper.Param("@login", loginBranchNo ?? ""),
-                DBHelper.Param("@area", isAreaOper && loginBranchNo == "0000" ? cBranchAearNo ?? "" : ""), DBHelper.Param("@by_area", vipManageByArea ?? "0"),
-                DBHelper.Param("@trade", conds.ContainsKey("currentBranchTradeType") ? conds["currentBranchTradeType"] : ""),
-                DBHelper.Param("@vip_only", conds.ContainsKey("isVipOnly") ? conds["isVipOnly"] : "0"),
+                DBHelper.Param("@branch_no", branchNo ?? ""), DBHelper.Param("@vip_type", vipType ?? ""),
                 DBHelper.Param("@sale_id", conds.ContainsKey("sale_flag") && conds["sale_flag"] == "True" ? conds["sale_id"] : ""),
                 Amount("@lj", ljNum),
                 Amount("@xfd", xfNumD),
@@ -34,14 +31,26 @@ namespace EVMETOR.ISHOP4.BLL
             string where = "FROM t_rm_vip_info a LEFT JOIN t_bd_branch_info b ON b.branch_no = a.branch_no LEFT JOIN t_rm_vip_type t ON t.type_id = a.card_type "
                 + "WHERE (@branch_no = '' OR a.branch_no = @branch_no) AND (@vip_type = '' OR a.card_type = @vip_type) AND (@sale_id = '' OR a.sale_id = @sale_id) "
                 + "AND (@lj IS NULL OR ISNULL(a.acc_num, 0) >= @lj) AND (@xfd IS NULL OR ISNULL(a.consum_count, 0) >= @xfd) AND (@xfx IS NULL OR ISNULL(a.consum_count, 0) <= @xfx) "
-                + "AND (@area = '' OR b.branch_clsno LIKE @area + '%') AND (@login = '0000' "
-                + "OR (@by_area = '1' AND b.branch_clsno LIKE (SELECT LEFT(x.branch_clsno, 2) FROM t_bd_branch_info x WHERE x.branch_no = @login) + '%') "
-                + "OR (@by_area <> '1' AND @trade = '1' AND ((@vip_only = '0' AND ISNULL(b.isviponly, '0') = '0') OR a.branch_no IN (SELECT y.branch_no FROM t_bd_branch_info y WHERE y.branch_header = @login OR (y.trade_type = '1' AND y.branch_no = @login)))) "
-                + "OR (@by_area <> '1' AND @trade <> '1' AND ((@vip_only = '0' AND ISNULL(b.isviponly, '0') = '0') OR (@vip_only <> '0' AND b.isviponly = '1' AND a.branch_no = @login))))"
+                + VipScope(ps, loginBranchNo, vipManageByArea, conds.ContainsKey("currentBranchTradeType") ? conds["currentBranchTradeType"] : "",
+                    conds.ContainsKey("isVipOnly") ? conds["isVipOnly"] : "0", isAreaOper && loginBranchNo == "0000" ? cBranchAearNo : "")
                 + InList("a.card_id", cardIds, "@c", ps);
             return PagingQuery.Fill(pageModel, "a.card_id, a.card_no, a.vip_name, a.card_type, t.type_name, a.branch_no, b.branch_name, a.mobile, ISNULL(a.acc_num, 0) AS acc_num, "
                 + "ISNULL(a.consum_count, 0) AS consum_count, a.vip_start_date, a.vip_end_date", where, "a.card_id",
                 new[] { "card_id", "card_no", "vip_name", "card_type", "branch_no", "acc_num", "consum_count" }, ps.ToArray());
+        }
+
+        /// <summary>
+        /// 登录者可见的会员（a为t_rm_vip_info，b为其机构）：总部全部（区域操作员只看area区域下的）；门店按会员分区管理时看同区域机构的，
+        /// 否则按经营方式与是否只用本店会员（isVipOnly）
+        /// </summary>
+        internal static string VipScope(List<SqlParameter> ps, string loginBranchNo, string vipManageByArea, string tradeType, string isVipOnly, string area)
+        {
+            ps.AddRange(new[] { DBHelper.Param("@login", loginBranchNo ?? ""), DBHelper.Param("@area", area ?? ""), DBHelper.Param("@by_area", vipManageByArea ?? "0"),
+                DBHelper.Param("@trade", tradeType ?? ""), DBHelper.Param("@vip_only", isVipOnly ?? "0") });
+            return " AND (@area = '' OR b.branch_clsno LIKE @area + '%') AND (@login = '0000' "
+                + "OR (@by_area = '1' AND b.branch_clsno LIKE (SELECT LEFT(x.branch_clsno, 2) FROM t_bd_branch_info x WHERE x.branch_no = @login) + '%') "
+                + "OR (@by_area <> '1' AND @trade = '1' AND ((@vip_only = '0' AND ISNULL(b.isviponly, '0') = '0') OR a.branch_no IN (SELECT y.branch_no FROM t_bd_branch_info y WHERE y.branch_header = @login OR (y.trade_type = '1' AND y.branch_no = @login)))) "
+                + "OR (@by_area <> '1' AND @trade <> '1' AND ((@vip_only = '0' AND ISNULL(b.isviponly, '0') = '0') OR (@vip_only <> '0' AND b.isviponly = '1' AND a.branch_no = @login))))";
         }
 
         /// <summary>条件金额（空为不限，参数为空值）</summary>

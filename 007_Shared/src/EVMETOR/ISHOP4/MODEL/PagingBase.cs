@@ -15,6 +15,8 @@ namespace EVMETOR.ISHOP4.MODEL
         public string SortDirection { get; set; }
         /// <summary>取全部数据（不分页，打印、导出时）</summary>
         public bool GeAllData { get; set; }
+        /// <summary>过滤窗口的过滤条件（BasePage.CreateFiltrateWhere所得，空为不过滤）</summary>
+        public string FiltrateWhere { get; set; }
         /// <summary>总行数</summary>
         public int RowCount { get; set; }
         /// <summary>本页数据</summary>

@@ -41,16 +41,7 @@ namespace JalviNo.CalteNo.PublicComponent
         /// </summary>
         public List<BoundFieldEx> GetItemProColumn()
         {
-            var list = new List<BoundFieldEx>();
-            for (int i = 1; i <= 9; i++)
-            {
-                string set = PubClass.GetSystemValue("item_pro_code" + i).Trim();
-                if (set.StartsWith("1") && set.Length > 2)
-                {
-                    list.Add(new BoundFieldEx { DataField = "pro_code" + i, ColName = "pro_code" + i, HeaderText = set.Substring(2), SortExpression = "pro_code" + i });
-                }
-            }
-            return list;
+            return ProColumns("item_pro_code", "pro_code", 9);
         }
 
         /// <summary>
