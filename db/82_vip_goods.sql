@@ -15,3 +15,17 @@ CREATE TABLE t_rm_vip_good (
     branch_flag varchar(20) NULL
 )
 GO
+-- Member marketing plans (VipMarkPlanQuery): approve_flag 0 new, 1 approved, 2 stopped; branch_no the branch that made it.
+CREATE TABLE t_rm_vip_mkplan (
+    plan_no varchar(30) NOT NULL PRIMARY KEY,
+    plan_name nvarchar(100) NULL,
+    approve_flag char(1) NULL,
+    branch_no varchar(20) NULL,
+    oper_id varchar(20) NULL,
+    oper_date datetime NULL,
+    approve_man varchar(20) NULL,
+    approve_date datetime NULL,
+    stop_man varchar(20) NULL,
+    stop_date datetime NULL
+)
+GO

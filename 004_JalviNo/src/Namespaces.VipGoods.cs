@@ -1,3 +1,4 @@
-// Namespaces that the member gift pages import and that hold nothing they use (see Namespaces.Vip.cs).
+// Namespaces that the member gift and marketing-plan pages import and that hold nothing they use (see Namespaces.Vip.cs).
 namespace EVMETOR.APP { }
 namespace EVMETOR.DAL { }
+namespace ProCode_Vip { }
