@@ -29,7 +29,8 @@ CREATE TABLE t_rm_vip_type (
     discount decimal(18, 4) NULL,
     acc_flag char(1) NULL,
     item_flag char(1) NULL,
-    branch_clsno varchar(20) NULL
+    branch_clsno varchar(20) NULL,
+    limit_times decimal(18, 2) NULL
 )
 GO
 CREATE TABLE t_rm_vip_info (
@@ -72,7 +73,29 @@ CREATE TABLE t_rm_vip_info (
     oper_date datetime NULL,
     modify_date datetime NULL,
     vip_date datetime NULL,
+    vip_sex nvarchar(2) NULL,
+    vip_zjm varchar(50) NULL,
+    vip_email varchar(100) NULL,
+    vip_add1 nvarchar(50) NULL,
+    vip_zip varchar(20) NULL,
+    vip_tax decimal(18, 2) NULL,
+    consum_amt decimal(18, 2) NULL,
     now_acc_num decimal(18, 2) NULL,
+    item_amt decimal(18, 2) NULL,
+    source_card_id varchar(30) NULL,
+    marriage nvarchar(10) NULL,
+    degree nvarchar(50) NULL,
+    duty nvarchar(50) NULL,
+    salary_level nvarchar(20) NULL,
+    nation nvarchar(20) NULL,
+    height decimal(18, 2) NULL,
+    weight decimal(18, 2) NULL,
+    blood_type nvarchar(10) NULL,
+    vip_credentials nvarchar(20) NULL,
+    vip_work nvarchar(10) NULL,
+    vip_intent nvarchar(10) NULL,
+    photo nvarchar(200) NULL,
+    picture_type varchar(10) NULL,
     annex_property1 varchar(20) NULL,
     annex_property2 varchar(20) NULL,
     annex_property3 varchar(20) NULL,
@@ -82,7 +105,18 @@ CREATE TABLE t_rm_vip_info (
     annex_property7 varchar(20) NULL,
     annex_property8 varchar(20) NULL,
     annex_property9 varchar(20) NULL,
-    annex_property10 varchar(20) NULL
+    annex_property10 varchar(20) NULL,
+    vip_spec_date1 datetime NULL,
+    vip_spec_date2 datetime NULL,
+    vip_spec_date3 datetime NULL,
+    modify_oper varchar(20) NULL,
+    hz_pfwt varchar(10) NULL,
+    hz_date datetime NULL,
+    hz_memo nvarchar(200) NULL,
+    hz_zz varchar(50) NULL,
+    hz_qgyy varchar(10) NULL,
+    hz_pffn varchar(50) NULL,
+    hz_gzsx varchar(50) NULL
 )
 GO
 CREATE TABLE t_rm_vip_discount (
