@@ -10,7 +10,7 @@ namespace JalviNo.Tests.Site.Vip
 {
     /// <summary>
     /// Member gifts kept through VipGoodsInput's and VipGoods' own handlers: saved for several branches, listed, loaded,
-    /// edited and deleted; the checks on the item, the points and a gift certificate's limit.
+    /// edited and deleted (a store not deleting gifts of all branches); the checks on the item, the points and a gift certificate's limit.
     /// </summary>
     public class VipGoodsTests : SettingsPage
     {
@@ -70,6 +70,11 @@ namespace JalviNo.Tests.Site.Vip
             Assert.Equal(80m, Convert.ToDecimal(Query("SELECT vg_vip_num FROM t_rm_vip_good WHERE flow_id = " + flowId).Rows[0][0]));
 
             C<TextBox>(list, "hidFlowId").Text = flowId;
+            C<TextBox>(list, "hidBranchNo").Text = "ALL";
+            JalviNo.CalteNo.PublicComponent.BasePage.GVar.TradeType = "1";
+            Click(list, "btnDelete_Click");
+            Assert.True(SiteHarness.ScriptContains(list, "门店不能删除所有分店的礼品"));
+            JalviNo.CalteNo.PublicComponent.BasePage.GVar.TradeType = "0";
             C<TextBox>(list, "hidBranchNo").Text = "V392";
             Click(list, "btnDelete_Click");
             Assert.True(SiteHarness.ScriptContains(list, "删除成功"));
