@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web.UI.WebControls;
 using Xunit;
 using static JalviNo.Tests.Db;
@@ -7,7 +8,8 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.Site.Vip
 {
     /// <summary>
-    /// A points discount tier edited and a repeated tier refused through ScoreDiscountInput's own handlers.
+    /// A points discount tier edited and a repeated tier refused through ScoreDiscountInput's own handlers; the tiers
+    /// listed, opened for editing only under a discount level, and deleted through ScoreDiscount's.
     /// </summary>
     public class ScoreDiscountTests : SettingsPage
     {
@@ -24,8 +26,8 @@ namespace JalviNo.Tests.Site.Vip
 
         private static void CleanUp()
         {
-            Exec("DELETE FROM t_rm_vip_discount WHERE vip_type = 'V21D'");
-            Exec("DELETE FROM t_rm_vip_type WHERE type_id = 'V21D'");
+            Exec("DELETE FROM t_rm_vip_discount WHERE vip_type = 'V21D' OR vip_type LIKE 'V38%'");
+            Exec("DELETE FROM t_rm_vip_type WHERE type_id = 'V21D' OR type_id LIKE 'V38%'");
         }
 
         [Fact]
@@ -49,6 +51,34 @@ namespace JalviNo.Tests.Site.Vip
             Click(page);
             Assert.True(SiteHarness.ScriptContains(page, "已存在此会员积分折扣信息"));
             Assert.Equal(1, Query("SELECT vip_type FROM t_rm_vip_discount WHERE vip_type = 'V21D'").Rows.Count);
+        }
+
+        [Fact]
+        public void TiersAreListedOpenedOnlyUnderADiscountLevelAndDeleted()
+        {
+            Exec("INSERT INTO t_rm_vip_type (type_id, type_name, sale_way) VALUES ('V38D', N'V38折扣', '1'), ('V38P', N'V38会员价', '0')");
+            Exec("INSERT INTO t_rm_vip_discount (vip_type, acc_num, acc_disc) VALUES ('V38D', 100, 0.9), ('V38D', 500, 0.8), ('V38P', 100, 0.95)");
+            var page = Open<ProCode_Vip_ScoreDiscount>("ScoreDiscount.aspx");
+            var tiers = C<EVMETOR.WebControl.GridViewEx>(page, "gvScoreDiscount").DtSource.Rows.Cast<DataRow>()
+                .Where(r => r["vip_type"].ToString().StartsWith("V38")).Select(r => r["vip_type"] + "|" + r["type_name"] + "|" + r["acc_num"]);
+            Assert.Equal(new[] { "V38D|V38折扣|100.00", "V38D|V38折扣|500.00", "V38P|V38会员价|100.00" }, tiers);
+
+            C<TextBox>(page, "hidTypeId").Text = "V38P";
+            C<TextBox>(page, "hidAccNum").Text = "100";
+            Click(page, "btnModify_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "V38P的优惠方式为非折扣类型"));
+            // The dialog itself is opened by a ScriptManager script, which Mono drops on a page built without the markup's
+            // ScriptManager; what shows is that the discount level passes the check.
+            C<TextBox>(page, "hidTypeId").Text = "V38D";
+            Click(page, "btnModify_Click");
+            Assert.False(SiteHarness.ScriptContains(page, "V38D的优惠方式为非折扣类型"));
+
+            C<TextBox>(page, "hidAccNum").Text = "500";
+            Click(page, "btnDelete_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "删除成功"));
+            Assert.Equal("", C<TextBox>(page, "hidTypeId").Text);
+            Assert.Equal(new[] { "V38D|100.00", "V38P|100.00" }, Query("SELECT vip_type, acc_num FROM t_rm_vip_discount WHERE vip_type LIKE 'V38%' ORDER BY vip_type, acc_num")
+                .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]));
         }
     }
 }
