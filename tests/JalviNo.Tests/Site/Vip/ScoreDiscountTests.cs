@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Web;
+using System.Web.SessionState;
 using System.Web.UI.WebControls;
 using Xunit;
 using static JalviNo.Tests.Db;
@@ -62,6 +64,14 @@ namespace JalviNo.Tests.Site.Vip
             var tiers = C<EVMETOR.WebControl.GridViewEx>(page, "gvScoreDiscount").DtSource.Rows.Cast<DataRow>()
                 .Where(r => r["vip_type"].ToString().StartsWith("V38")).Select(r => r["vip_type"] + "|" + r["type_name"] + "|" + r["acc_num"]);
             Assert.Equal(new[] { "V38D|V38折扣|100.00", "V38D|V38折扣|500.00", "V38P|V38会员价|100.00" }, tiers);
+
+            // Printing hands all the tiers to ReportShow.aspx through the session.
+            var session = new HttpSessionStateContainer("V38", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 10, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session);
+            Click(page, "btnPrint_Click");
+            Assert.Equal(3, ((EVMETOR.ISHOP4.BLL.CommReport)HttpContext.Current.Session["pintQryData"]).dtdata.Rows.Cast<DataRow>().Count(r => r["vip_type"].ToString().StartsWith("V38")));
+            SessionStateUtility.RemoveHttpSessionStateFromContext(HttpContext.Current);
 
             C<TextBox>(page, "hidTypeId").Text = "V38P";
             C<TextBox>(page, "hidAccNum").Text = "100";
