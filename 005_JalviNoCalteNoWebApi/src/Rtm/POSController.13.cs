@@ -58,7 +58,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.Result = ws.AddAppointment(post, ref message);
+				result.Result = ws.AddAppointment(post, out message);
 				result.message = message;
 
 				return this.serizer.Serialize(result);
@@ -86,7 +86,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.success = ws.DeleteAppointments(post, ref message);
+				result.success = ws.DeleteAppointments(post, out message);
 				result.message = message;
 				return result;
 			}
@@ -110,7 +110,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.success = ws.UpdateAppointment(post, ref message);
+				result.success = ws.UpdateAppointment(post, out message);
 				result.message = message;
 
 				return result;
@@ -135,7 +135,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.success = ws.ConfirmAppointment(post, ref message);
+				result.success = ws.ConfirmAppointment(post, out message);
 				result.message = message;
 
 				return result;
@@ -160,7 +160,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.success = ws.CancelAppointment(post, ref message);
+				result.success = ws.CancelAppointment(post, out message);
 				result.message = message;
 
 				return result;
@@ -185,7 +185,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var ws = new VipAppointmentBll();
 			try
 			{
-				result.success = ws.ActiveAppointment(post, ref message);
+				result.success = ws.ActiveAppointment(post, out message);
 				result.message = message;
 				return result;
 			}
@@ -432,7 +432,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var item_no = this.GetPostData<string>();
 			var _SRMVipInfo = new RMVipInfoBll();
 			string errMsg = string.Empty;
-			var item_class_name = _SRMVipInfo.GetItemClassNames(item_no, ref errMsg);
+			var item_class_name = _SRMVipInfo.GetItemClassNames(item_no, out errMsg);
 			_SRMVipInfo = null;
 			return item_class_name;
 		}
@@ -443,7 +443,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var item_no = this.GetPostData<string>();
 			var _SRMVipInfo = new RMVipInfoBll();
 			string errMsg = string.Empty;
-			var item_brand_name = _SRMVipInfo.GetItemBrandNames(item_no, ref errMsg);
+			var item_brand_name = _SRMVipInfo.GetItemBrandNames(item_no, out errMsg);
 			_SRMVipInfo = null;
 			return item_brand_name;
 		}
@@ -454,7 +454,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var item_no = this.GetPostData<string>();
 			var _SRMVipInfo = new RMVipInfoBll();
 			string errMsg = string.Empty;
-			var item_name = _SRMVipInfo.GetItemNames(item_no, ref errMsg);
+			var item_name = _SRMVipInfo.GetItemNames(item_no, out errMsg);
 			_SRMVipInfo = null;
 
 			return item_name;
@@ -468,7 +468,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
 			var codes = this.GetPostData<string>();
 			var _SRMVipInfo = new RMVipInfoBll();
 			string errMsg = string.Empty;
-			var result = _SRMVipInfo.GetStoredNames(codes, ref errMsg);
+			var result = _SRMVipInfo.GetStoredNames(codes, out errMsg);
 			_SRMVipInfo = null;
 			return result;
 		}
