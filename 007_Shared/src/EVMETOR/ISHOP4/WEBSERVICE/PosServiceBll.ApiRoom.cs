@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using EVMETOR.ISHOP4.BLL;
-using JalviNo.CalteNo.Application.Vip;
 
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
