@@ -541,7 +541,7 @@ public partial class ProCode_Bas_BasItemListApp : BasePage
             return 14;
         }
     }
-    protected string ApproveMsg(string msgParms)
+    public static string ApproveMsg(string msgParms)
     {
         string msgReturn = string.Empty;
 
