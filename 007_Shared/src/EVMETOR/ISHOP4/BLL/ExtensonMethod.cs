@@ -20,20 +20,34 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
-        /// 数据表转为模型列表：每行一个T，列填同名属性（DBNull不填，字符串去掉首尾空格）
+        /// 数据表转为模型列表：每行一个T（见ToModel）
         /// </summary>
         public static List<T> ToList<T>(this DataTable dt) where T : new()
         {
-            return dt.Rows.Cast<DataRow>().Select(row =>
+            return dt.Rows.Cast<DataRow>().Select(row => row.ToModel<T>()).ToList();
+        }
+
+        /// <summary>
+        /// 数据行转成模型：按列名填同名属性（不分大小写）；字符串去掉首尾空格，空值或没有的列为空串
+        /// </summary>
+        public static T ToModel<T>(this DataRow row) where T : new()
+        {
+            var model = new T();
+            foreach (var pi in typeof(T).GetProperties().Where(p => p.CanWrite))
             {
-                var model = new T();
-                foreach (var pi in typeof(T).GetProperties().Where(p => p.CanWrite && dt.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value))
+                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                object value = row.Table.Columns.Contains(pi.Name) ? row[pi.Name] : DBNull.Value;
+                if (value == DBNull.Value)
                 {
-                    Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
-                    pi.SetValue(model, t == typeof(string) ? row[pi.Name].ToString().Trim() : Convert.ChangeType(row[pi.Name], t));
+                    if (t == typeof(string))
+                    {
+                        pi.SetValue(model, string.Empty, null);
+                    }
+                    continue;
                 }
-                return model;
-            }).ToList();
+                pi.SetValue(model, t == typeof(string) ? value.ToString().Trim() : Convert.ChangeType(value, t), null);
+            }
+            return model;
         }
     }
 }

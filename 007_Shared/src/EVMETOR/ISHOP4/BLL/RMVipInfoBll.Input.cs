@@ -83,7 +83,7 @@ namespace EVMETOR.ISHOP4.BLL
             {
                 return null;
             }
-            t_rm_vip_info model = ToModel<t_rm_vip_info>(dt.Rows[0]);
+            t_rm_vip_info model = dt.Rows[0].ToModel<t_rm_vip_info>();
             if (!string.IsNullOrEmpty(model.referrer_id))
             {
                 model.referrer_name = Convert.ToString(DBHelper.ExecuteScalar("SELECT vip_name FROM t_rm_vip_info WHERE card_id = @card_id", DBHelper.Param("@card_id", model.referrer_id))).Trim();
@@ -132,7 +132,7 @@ namespace EVMETOR.ISHOP4.BLL
         public t_rm_vip_info GetVipHealthInfoById(string cardId)
         {
             DataTable dt = DBHelper.GetData("SELECT TOP 1 * FROM t_rm_vip_health_info WHERE card_id = @card_id ORDER BY check_date DESC", DBHelper.Param("@card_id", cardId));
-            return dt.Rows.Count == 0 ? null : ToModel<t_rm_vip_info>(dt.Rows[0]);
+            return dt.Rows.Count == 0 ? null : dt.Rows[0].ToModel<t_rm_vip_info>();
         }
 
         /// <summary>健康信息的实体类型（基础代码ET）</summary>
@@ -224,27 +224,6 @@ namespace EVMETOR.ISHOP4.BLL
                 ps.Add(new SqlParameter("@" + c, type) { Value = value ?? DBNull.Value, SourceColumn = c });
             }
             return ps;
-        }
-
-        /// <summary>结果行转成模型（按列名填同名属性，不分大小写；字符串去掉首尾空格，空值为空串）</summary>
-        internal static T ToModel<T>(DataRow row) where T : new()
-        {
-            var model = new T();
-            foreach (var pi in typeof(T).GetProperties().Where(p => p.CanWrite))
-            {
-                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
-                object value = row.Table.Columns.Contains(pi.Name) ? row[pi.Name] : DBNull.Value;
-                if (value == DBNull.Value)
-                {
-                    if (t == typeof(string))
-                    {
-                        pi.SetValue(model, string.Empty, null);
-                    }
-                    continue;
-                }
-                pi.SetValue(model, t == typeof(string) ? value.ToString().Trim() : Convert.ChangeType(value, t), null);
-            }
-            return model;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace EVMETOR.ISHOP4.BLL.Vip
         public t_rm_vip_setup GetInfoByBranch(string branchNo)
         {
             var dt = DBHelper.GetData("SELECT branch_no, card_type, send_way, oper_id FROM t_rm_vip_setup WHERE branch_no = @branch AND ISNULL(card_id, '') <> 'default'", DBHelper.Param("@branch", branchNo));
-            return dt.Rows.Count == 0 ? null : RMVipInfoBll.ToModel<t_rm_vip_setup>(dt.Rows[0]);
+            return dt.Rows.Count == 0 ? null : dt.Rows[0].ToModel<t_rm_vip_setup>();
         }
     }
 }
