@@ -54,5 +54,22 @@ namespace JalviNo.CalteNo.Common
                 return Encoding.UTF8.GetString(ms.ToArray());
             }
         }
+
+        /// <summary>
+        /// 加密会员金额（DES，Base64密文）
+        /// </summary>
+        public static string Encrypt(string plainText)
+        {
+            using (var des = new DESCryptoServiceProvider { Key = AmtKey, IV = AmtKey })
+            using (var ms = new MemoryStream())
+            {
+                using (var cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write))
+                {
+                    byte[] data = Encoding.UTF8.GetBytes(plainText);
+                    cs.Write(data, 0, data.Length);
+                }
+                return Convert.ToBase64String(ms.ToArray());
+            }
+        }
     }
 }

@@ -30,7 +30,8 @@ namespace JalviNo.Tests.PosApi
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES (@b, N'A14门店3')", P("@b", Branch));
             Exec("INSERT INTO t_rm_vip_type (type_id, type_name, saving_flag) VALUES ('A14T', N'储值会员', '1')");
             Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, vip_name, mobile, pass, acc_num, residual_amt, vip_end_date) " +
-                "VALUES (@c, 'A14N001', 'A14T', '0', @b, N'甲十四', '13914140001', '123', 10, '50', @end)", P("@c", Card), P("@b", Branch), P("@end", DateTime.Today.AddYears(1)));
+                "VALUES (@c, 'A14N001', 'A14T', '0', @b, N'甲十四', '13914140001', '123', 10, @r, @end)", P("@c", Card), P("@b", Branch), P("@end", DateTime.Today.AddYears(1)),
+                P("@r", new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("50")));
         }
 
         public void Dispose()
@@ -53,7 +54,7 @@ namespace JalviNo.Tests.PosApi
 
         private static decimal Balance()
         {
-            return Convert.ToDecimal(Query("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0]);
+            return new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Decrypt(Query("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0].ToString());
         }
 
         [Fact]

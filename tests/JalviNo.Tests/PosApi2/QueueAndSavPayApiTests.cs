@@ -23,8 +23,8 @@ namespace JalviNo.Tests.PosApi2
         {
             SiteHarness.NoRequest();
             Cleanup();
-            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_status, branch_no, vip_name, residual_amt, vip_end_date) VALUES (@c, 'Q15N001', '0', @b, N'Q15会员', '50', @end)",
-                P("@c", Card), P("@b", Branch), P("@end", DateTime.Today.AddYears(1)));
+            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_status, branch_no, vip_name, residual_amt, vip_end_date) VALUES (@c, 'Q15N001', '0', @b, N'Q15会员', @r, @end)",
+                P("@c", Card), P("@b", Branch), P("@end", DateTime.Today.AddYears(1)), P("@r", new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("50")));
         }
 
         public void Dispose()

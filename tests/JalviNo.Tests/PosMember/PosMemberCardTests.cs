@@ -27,7 +27,8 @@ namespace JalviNo.Tests.PosMember
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES (@b, N'会员测试门店')", P("@b", Branch));
             Exec("INSERT INTO t_rm_vip_type (type_id, type_name, saving_flag) VALUES ('M10T', N'储值会员', '1')");
             Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, vip_name, mobile, pass, acc_num, residual_amt, vip_end_date) " +
-                "VALUES (@c, 'M10N001', 'M10T', '0', @b, N'会员甲', @m, '123', 10, '50', @end)", P("@c", Card), P("@b", Branch), P("@m", Mobile), P("@end", DateTime.Today.AddYears(1)));
+                "VALUES (@c, 'M10N001', 'M10T', '0', @b, N'会员甲', @m, '123', 10, @r, @end)", P("@c", Card), P("@b", Branch), P("@m", Mobile), P("@end", DateTime.Today.AddYears(1)),
+                P("@r", new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("50")));
         }
 
         public void Dispose()
@@ -50,7 +51,7 @@ namespace JalviNo.Tests.PosMember
 
         private static decimal Balance()
         {
-            return Convert.ToDecimal(Query("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0]);
+            return new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Decrypt(Query("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @c", P("@c", Card)).Rows[0][0].ToString());
         }
 
         [Fact]
@@ -168,6 +169,18 @@ namespace JalviNo.Tests.PosMember
             Assert.Equal(25m, service.CheckSaveCardPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 1m));
             Assert.Equal(-1m, service.CheckSaveCardPayStatus(Branch, "M10F013", Card, "M10N001", 30m, 1m));
             Assert.True(service.CheckVipPayStatus(Branch, "M10F012", Card, "M10N001", 10m, 25m));
+        }
+
+        [Fact]
+        public void TheLoginsAutoRebatePutsDueRebatesOnTheEncryptedBalanceOnce()
+        {
+            Exec("INSERT INTO t_rm_vip_savelist (card_id, flow_no, oper_type, com_flag, ope_date, sav_amt, branch_no) VALUES (@c, 'M10R1', 'R', '0', @d, 7.5, @b), (@c, 'M10R2', 'R', '0', @d, 2.5, @b)",
+                P("@c", Card), P("@d", DateTime.Now.AddDays(-1)), P("@b", Branch));
+
+            new JalviNo.CalteNo.Application.Adm.LogInAppService().ValueCardAutoRebate("1001", Branch);
+            new JalviNo.CalteNo.Application.Adm.LogInAppService().ValueCardAutoRebate("1001", Branch);
+
+            Assert.Equal(60m, Balance());
         }
 
         [Fact]

@@ -24,8 +24,8 @@ namespace JalviNo.Tests.PosMember
         {
             SiteHarness.NoRequest();
             Cleanup();
-            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_status, branch_no, vip_name, mobile, residual_amt) VALUES (@c, 'M10N101', '0', @b, N'会员乙', '13910100101', '0')",
-                P("@c", Card), P("@b", Branch));
+            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_status, branch_no, vip_name, mobile, residual_amt) VALUES (@c, 'M10N101', '0', @b, N'会员乙', '13910100101', @r)",
+                P("@c", Card), P("@b", Branch), P("@r", new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("0")));
         }
 
         public void Dispose()

@@ -43,6 +43,7 @@ namespace JalviNo.Tests.Site.Vip
             Exec("DELETE FROM t_bd_branch_info WHERE branch_no = 'V371'");
             Exec("DELETE FROM t_bd_supcust_cls WHERE supcust_clsno = 'V37Q'");
             Exec("DELETE FROM t_rm_vip_savelist WHERE card_id LIKE 'V37%'");
+            Exec("DELETE FROM t_rm_payflow WHERE flow_no LIKE 'V37%'");
             Exec("DELETE FROM t_rm_vip_group_detail WHERE card_id LIKE 'V37%'");
             Exec("DELETE FROM t_rm_vip_group WHERE group_no = 'V37M'");
             Exec("DELETE FROM t_sys_operator WHERE oper_id = @id", P("@id", OperId));
@@ -170,6 +171,24 @@ namespace JalviNo.Tests.Site.Vip
             Assert.True(SiteHarness.ScriptContains(page, "月份1中没有31日"));
             Assert.Equal(0, Query("SELECT card_id FROM t_rm_vip_info WHERE card_id = 'V37C'").Rows.Count);
             Assert.Equal("13700000038", Query("SELECT mobile FROM t_rm_vip_info WHERE card_id = 'V37B'").Rows[0][0].ToString().Trim());
+        }
+
+        [Fact]
+        public void ATillsTopUpPaymentAndUndoMoveWithAChangedCardOntoTheMemberCard()
+        {
+            Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, residual_amt, vip_end_date) VALUES " +
+                "('V37E', 'V37E', 'V37T', '0', 'V371', @r, '2099-01-01'), ('V37F', 'V37F', 'V37T', '0', 'V371', NULL, '2099-01-01')",
+                P("@r", new EVMETOR.ISHOP4.BLL.RMVipInfoBll().Encrypt("20")));
+            var service = new PosService();
+            string mess = string.Empty;
+
+            Assert.True(service.SavCardAddAmtByRMB1("V371", "1001", "1", "V37S1", "V37E", "V37E", 100m, 0m, "20", 100m, "RMB", "", "0", "0", ""));
+            Assert.Equal(90m, service.SavCardPlusAmt("V371", false, "V37E", "V37E", "", 30m, false, "V37P1", "1001", false, "", null, ref mess));
+            Assert.Equal(120m, service.SavCardAddAmt("V371", false, "V37E", "V37E", 30m, "V37P1", "1001", 1, false, "", null, ref mess));
+            Assert.Equal(0, service.ChangeCard("V37E", "V37F", "V37O", "V371"));
+
+            Assert.Equal(120m, Convert.ToDecimal(C<TextBox>(OpenCard(2, "V37F"), "residual_amt").Text));
+            Assert.Equal(0m, new PosService().GetResidualAmtByVip("V37E"));
         }
 
         [Fact]

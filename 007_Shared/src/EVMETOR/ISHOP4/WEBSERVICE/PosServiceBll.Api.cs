@@ -53,7 +53,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             DataTable dt = Query("SELECT card_id, card_no, card_type, card_status, vip_name, mobile, branch_no, acc_num, residual_amt, vip_end_date FROM t_rm_vip_info " +
                                  "WHERE (@card_no = '' OR card_no = @card_no) AND (@mobile = '' OR mobile = @mobile) AND (@vip_name = '' OR vip_name LIKE '%' + @vip_name + '%') ORDER BY card_id",
                 P("@card_no", cardNo), P("@mobile", mobile), P("@vip_name", vipName));
-            return dt.Rows.Count == 0 ? result.SetError("未找到符合条件的会员！") : result.SetData(dt);
+            return dt.Rows.Count == 0 ? result.SetError("未找到符合条件的会员！") : result.SetData(ShowResidual(dt));
         }
 
         /// <summary>

@@ -45,8 +45,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>IC卡会员（type_no为空时不限类型）</summary>
         public DataTable GetVipInfoReturnDt(string user, string type_no, string card_id)
         {
-            return Query("SELECT card_id, card_no, card_type, card_status, vip_name, mobile, branch_no, acc_num, residual_amt FROM t_rm_vip_info WHERE card_id = @card AND (@type = '' OR card_type = @type)",
-                P("@card", card_id), P("@type", type_no ?? ""));
+            return ShowResidual(Query("SELECT card_id, card_no, card_type, card_status, vip_name, mobile, branch_no, acc_num, residual_amt FROM t_rm_vip_info WHERE card_id = @card AND (@type = '' OR card_type = @type)",
+                P("@card", card_id), P("@type", type_no ?? "")));
         }
 
         /// <summary>IC卡密码校验：通过为空字符串，否则为原因</summary>

@@ -166,8 +166,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public DataTable GetVipCardInfoByOthers(string whereVar, int type)
         {
             string where = type == 1 ? "v.mobile = @v" : type == 2 ? "v.social_id = @v" : "v.vip_name LIKE '%' + @v + '%'";
-            return Query("SELECT " + VipColumns + " FROM t_rm_vip_info v LEFT JOIN t_rm_vip_type t ON t.type_id = v.card_type WHERE " + where + " ORDER BY v.card_id",
-                P("@v", whereVar ?? ""));
+            return ShowResidual(Query("SELECT " + VipColumns + " FROM t_rm_vip_info v LEFT JOIN t_rm_vip_type t ON t.type_id = v.card_type WHERE " + where + " ORDER BY v.card_id",
+                P("@v", whereVar ?? "")));
         }
 
         /// <summary>修改会员卡密码：原密码须相符</summary>
@@ -332,13 +332,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             decimal.TryParse(sendAmt, out giftAmt);
             InTransaction((conn, trans) =>
             {
-                int rows = Exec(conn, trans, "UPDATE t_rm_vip_info SET residual_amt = CAST(CAST(ISNULL(residual_amt, '0') AS decimal(18, 2)) + @amt AS varchar(100)), " +
-                    "acc_num = ISNULL(acc_num, 0) + @acc WHERE card_id = @card AND card_no = @no",
-                    P("@amt", addAmt), P("@acc", addAcc), P("@card", cardId), P("@no", cardNo));
-                if (rows == 0) return;
-                Exec(conn, trans, "INSERT INTO t_rm_vip_savelist (card_id, flow_no, oper_type, com_flag, ope_date, oper_des, sav_amt, branch_no, oper_id, sale_id) " +
-                    "VALUES (@card, @sheet, 'I', '1', GETDATE(), @des, @amt, @branch, @cashier, @sale)",
-                    P("@card", cardId), P("@sheet", sheetNo), P("@des", "班次" + shiftNumber + " " + (checkdata ?? "")), P("@amt", addAmt), P("@branch", storeNo), P("@cashier", cashierNO), P("@sale", saleId ?? ""));
+                if (ChangeBalance(conn, trans, cardId, cardNo, addAmt, sheetNo, "I", "班次" + shiftNumber + " " + (checkdata ?? ""), storeNo, cashierNO, saleId) < 0) return;
+                Exec(conn, trans, "UPDATE t_rm_vip_info SET acc_num = ISNULL(acc_num, 0) + @acc WHERE card_id = @card", P("@acc", addAcc), P("@card", cardId));
                 Exec(conn, trans, "INSERT INTO t_rm_payflow (flow_no, card_id, sell_way, sale_amount, pay_amount, oper_date, branch_no, pay_way, oper_id, sale_man, memo) " +
                     "VALUES (@sheet, @card, 'C', @add, @pay, GETDATE(), @branch, @way, @cashier, @sale, @memo)",
                     P("@sheet", sheetNo), P("@card", cardId), P("@add", addAmt), P("@pay", payAmt), P("@branch", storeNo), P("@way", payType ?? ""), P("@cashier", cashierNO),

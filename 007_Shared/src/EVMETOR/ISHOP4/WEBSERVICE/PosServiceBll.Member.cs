@@ -350,10 +350,10 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             InTransaction((conn, trans) =>
             {
                 object bal = Scalar(conn, trans, "SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card AND card_no = @no", P("@card", cardId), P("@no", cardNo));
-                if (bal == null || Dec(bal) < payAmt) return;
+                if (bal == null || Residual(bal) < payAmt) return;
                 Exec(conn, trans, "UPDATE t_rm_vip_info SET use_num = ISNULL(use_num, 0) + @num WHERE card_id = @card", P("@num", payNum), P("@card", cardId));
                 ChangeBalance(conn, trans, cardId, cardNo, -payAmt, flowNo, "P", "储值卡支付", branchNo, "", "");
-                remain = Dec(bal) - payAmt;
+                remain = Residual(bal) - payAmt;
             });
             return remain;
         }
@@ -362,7 +362,7 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         public bool CheckVipPayStatus(string branchNo, string flowNo, string cardId, string cardNo, decimal accNum, decimal remainAcc)
         {
             decimal booked = -Dec(Scalar("SELECT ISNULL(SUM(sav_amt), 0) FROM t_rm_vip_savelist WHERE card_id = @card AND flow_no = @flow", P("@card", cardId), P("@flow", flowNo)));
-            decimal balance = Dec(Scalar("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card AND card_no = @no", P("@card", cardId), P("@no", cardNo)));
+            decimal balance = Residual(Scalar("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card AND card_no = @no", P("@card", cardId), P("@no", cardNo)));
             return booked == accNum && balance == remainAcc;
         }
 

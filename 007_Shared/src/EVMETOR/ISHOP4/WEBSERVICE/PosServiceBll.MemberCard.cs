@@ -60,13 +60,13 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>按卡号或卡面号的会员列表</summary>
         public DataTable GetVipListByCardNo(string cardNo)
         {
-            return Query("SELECT " + VipColumns + " FROM t_rm_vip_info v LEFT JOIN t_rm_vip_type t ON t.type_id = v.card_type WHERE v.card_id = @card OR v.card_no = @card", P("@card", cardNo));
+            return ShowResidual(Query("SELECT " + VipColumns + " FROM t_rm_vip_info v LEFT JOIN t_rm_vip_type t ON t.type_id = v.card_type WHERE v.card_id = @card OR v.card_no = @card", P("@card", cardNo)));
         }
 
         /// <summary>按卡号、卡面号、电话或手机号的会员列表；isSav时只取可储值的会员类型</summary>
         public DataTable GetVipListByOther(string strInput, bool isSav)
         {
-            DataTable dt = FindByOther(VipColumns + ", t.saving_flag", strInput);
+            DataTable dt = ShowResidual(FindByOther(VipColumns + ", t.saving_flag", strInput));
             if (isSav)
             {
                 foreach (DataRow r in dt.Select("ISNULL(saving_flag, '0') <> '1'")) dt.Rows.Remove(r);
@@ -159,9 +159,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// </summary>
         public bool UpdateVipInfo(string cardId, string cardNo, string cardType, decimal remainAcc, decimal decNum, string branchNo, string operId, string memo, string flowNo)
         {
-            DataTable old = Query("SELECT " + Balance + " AS balance, ISNULL(acc_num, 0) AS acc_num FROM t_rm_vip_info WHERE card_id = @card", P("@card", cardId));
+            DataTable old = Query("SELECT residual_amt, ISNULL(acc_num, 0) AS acc_num FROM t_rm_vip_info WHERE card_id = @card", P("@card", cardId));
             if (old.Rows.Count == 0) return false;
-            decimal balanceChange = remainAcc - Dec(old.Rows[0]["balance"]);
+            decimal balanceChange = remainAcc - Residual(old.Rows[0]["residual_amt"]);
             decimal accChange = decNum - Dec(old.Rows[0]["acc_num"]);
             InTransaction((conn, trans) =>
             {

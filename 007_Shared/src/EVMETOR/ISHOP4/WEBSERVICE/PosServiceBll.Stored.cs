@@ -13,13 +13,26 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     /// </summary>
     public partial class PosServiceBll
     {
-        /// <summary>储值余额（residual_amt以文本存放）</summary>
-        private const string Balance = "CAST(ISNULL(residual_amt, '0') AS decimal(18, 2))";
+        /// <summary>储值余额：residual_amt存放加密的金额（见AmtDeEncrypt），空值为0</summary>
+        private static decimal Residual(object cipher)
+        {
+            return AmtDeEncrypt.Decrypt(Str(cipher));
+        }
+
+        /// <summary>查询结果中的储值余额列（加密）换成金额</summary>
+        private static DataTable ShowResidual(DataTable dt, string column = "residual_amt")
+        {
+            foreach (DataRow row in dt.Rows)
+            {
+                row[column] = Residual(row[column]).ToString("0.00");
+            }
+            return dt;
+        }
 
         /// <summary>会员卡储值余额（按卡号或卡面号），卡不存在时为0</summary>
         public decimal GetResidualAmtByVip(string cardid)
         {
-            return Dec(Scalar("SELECT " + Balance + " FROM t_rm_vip_info WHERE card_id = @card OR card_no = @card", P("@card", cardid)));
+            return Residual(Scalar("SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card OR card_no = @card", P("@card", cardid)));
         }
 
         /// <summary>
@@ -28,14 +41,15 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         private static decimal ChangeBalance(SqlConnection conn, SqlTransaction trans, string cardId, string cardNo, decimal amt, string flowNo, string operType,
             string des, string branchNo, string operId, string saleId)
         {
-            int rows = Exec(conn, trans, "UPDATE t_rm_vip_info SET residual_amt = CAST(" + Balance + " + @amt AS varchar(100)) " +
-                "WHERE card_id = @card AND (@no = '' OR card_no = @no) AND " + Balance + " + @amt >= 0",
-                P("@amt", amt), P("@card", cardId), P("@no", cardNo ?? ""));
-            if (rows == 0) return -1m;
+            object cipher = Scalar(conn, trans, "SELECT residual_amt FROM t_rm_vip_info WHERE card_id = @card AND (@no = '' OR card_no = @no)",
+                P("@card", cardId), P("@no", cardNo ?? ""));
+            decimal remain = Residual(cipher) + amt;
+            if (cipher == null || remain < 0) return -1m;
+            Exec(conn, trans, "UPDATE t_rm_vip_info SET residual_amt = @res WHERE card_id = @card", P("@res", AmtDeEncrypt.Encrypt(remain)), P("@card", cardId));
             Exec(conn, trans, "INSERT INTO t_rm_vip_savelist (card_id, flow_no, oper_type, com_flag, ope_date, oper_des, sav_amt, branch_no, oper_id, sale_id) " +
                 "VALUES (@card, @flow, @type, '1', GETDATE(), @des, @amt, @branch, @oper, @sale)",
                 P("@card", cardId), P("@flow", flowNo ?? ""), P("@type", operType), P("@des", des), P("@amt", amt), P("@branch", branchNo ?? ""), P("@oper", operId ?? ""), P("@sale", saleId ?? ""));
-            return Dec(Scalar(conn, trans, "SELECT " + Balance + " FROM t_rm_vip_info WHERE card_id = @card", P("@card", cardId)));
+            return remain;
         }
 
         /// <summary>储值卡密码是否相符</summary>
@@ -200,8 +214,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>小额清零：卡上余额为decOldAmt时改为decRemainAmt，记储值流水</summary>
         public bool CardSmallAmtByRMB(string branchNo, string cashierNo, string cardNo, decimal decOldAmt, decimal decRemainAmt, string memo)
         {
-            string cardId = Str(Scalar("SELECT card_id FROM t_rm_vip_info WHERE (card_id = @card OR card_no = @card) AND " + Balance + " = @old", P("@card", cardNo), P("@old", decOldAmt)));
-            if (cardId.Length == 0) return false;
+            DataTable card = Query("SELECT card_id, residual_amt FROM t_rm_vip_info WHERE card_id = @card OR card_no = @card", P("@card", cardNo));
+            if (card.Rows.Count == 0 || Residual(card.Rows[0]["residual_amt"]) != decOldAmt) return false;
+            string cardId = Str(card.Rows[0]["card_id"]);
             decimal remain = -1m;
             InTransaction((conn, trans) => { remain = ChangeBalance(conn, trans, cardId, "", decRemainAmt - decOldAmt, "", "S", "小额清零 " + (memo ?? ""), branchNo, cashierNo, ""); });
             return remain >= 0;

@@ -29,10 +29,11 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         private static DataTable QueryVipCards(string match, bool isManageByArea, bool onlyNormal, string vipAccDctType, string branchNo, params SqlParameter[] ps)
         {
             var all = new List<SqlParameter>(ps) { P("@branch", branchNo ?? string.Empty), P("@area", isManageByArea ? 1 : 0), P("@normal", onlyNormal ? 1 : 0) };
-            return Query("SELECT v.card_id, v.card_no, v.card_type, v.card_status, v.branch_no, v.vip_name, v.mobile, v.birthday, v.vip_start_date, v.vip_end_date, " +
+            DataTable dt = Query("SELECT v.card_id, v.card_no, v.card_type, v.card_status, v.branch_no, v.vip_name, v.mobile, v.birthday, v.vip_start_date, v.vip_end_date, " +
                 AccColumn(vipAccDctType) + " AS acc_value FROM t_rm_vip_info v WHERE (" + match + ") AND (@normal = 0 OR v.card_status = '0') " +
                 "AND (@area = 0 OR v.branch_no IN (SELECT b.branch_no FROM t_bd_branch_info b WHERE b.area_no = (SELECT area_no FROM t_bd_branch_info WHERE branch_no = @branch))) " +
                 "ORDER BY v.card_id", all.ToArray());
+            return vipAccDctType == "1" ? ShowResidual(dt, "acc_value") : dt;
         }
 
         /// <summary>

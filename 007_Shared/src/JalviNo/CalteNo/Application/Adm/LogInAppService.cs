@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using EVMETOR.ISHOP4.DAL;
 using JalviNo.CalteNo.Common;
 
@@ -44,12 +45,18 @@ namespace JalviNo.CalteNo.Application.Adm
         /// </summary>
         public void ValueCardAutoRebate(string operId, string branchNo)
         {
-            DBHelper.ExecuteNonQuery("UPDATE t_rm_vip_info SET residual_amt = ISNULL(residual_amt, 0) + ISNULL((SELECT SUM(s.sav_amt) FROM t_rm_vip_savelist s " +
-                "WHERE s.card_id = t_rm_vip_info.card_id AND s.branch_no = @branch AND s.oper_type = 'R' AND s.com_flag = '0' AND s.ope_date <= GETDATE()), 0) " +
-                "WHERE card_id IN (SELECT card_id FROM t_rm_vip_savelist WHERE branch_no = @branch AND oper_type = 'R' AND com_flag = '0' AND ope_date <= GETDATE())",
-                DBHelper.Param("@branch", branchNo));
-            DBHelper.ExecuteNonQuery("UPDATE t_rm_vip_savelist SET com_flag = '1', oper_id = @oper WHERE branch_no = @branch AND oper_type = 'R' AND com_flag = '0' AND ope_date <= GETDATE()",
-                DBHelper.Param("@oper", operId), DBHelper.Param("@branch", branchNo));
+            DateTime now = DateTime.Now;
+            DataTable due = DBHelper.GetData("SELECT v.card_id, v.residual_amt, SUM(s.sav_amt) AS sav_amt FROM t_rm_vip_info v JOIN t_rm_vip_savelist s ON s.card_id = v.card_id " +
+                "WHERE s.branch_no = @branch AND s.oper_type = 'R' AND s.com_flag = '0' AND s.ope_date <= @now GROUP BY v.card_id, v.residual_amt",
+                DBHelper.Param("@branch", branchNo), DBHelper.Param("@now", now));
+            foreach (DataRow row in due.Rows)
+            {
+                DBHelper.ExecuteNonQuery("UPDATE t_rm_vip_info SET residual_amt = @res WHERE card_id = @card",
+                    DBHelper.Param("@res", AmtDeEncrypt.Encrypt(AmtDeEncrypt.Decrypt(SIConverter.TryStr(row["residual_amt"])) + SIConverter.TryDec(row["sav_amt"]))),
+                    DBHelper.Param("@card", row["card_id"]));
+            }
+            DBHelper.ExecuteNonQuery("UPDATE t_rm_vip_savelist SET com_flag = '1', oper_id = @oper WHERE branch_no = @branch AND oper_type = 'R' AND com_flag = '0' AND ope_date <= @now",
+                DBHelper.Param("@oper", operId), DBHelper.Param("@branch", branchNo), DBHelper.Param("@now", now));
         }
     }
 }
