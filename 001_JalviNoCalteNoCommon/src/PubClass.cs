@@ -207,8 +207,9 @@ namespace JalviNo.CalteNo.Common
 
         private static DES CreateDes(string key)
         {
-            // 密钥须为8个字节，否则由DES抛出异常
-            byte[] keyBytes = Encoding.UTF8.GetBytes(key ?? string.Empty);
+            // DES的密钥为8个字节：取key文本的前8个字节
+            byte[] keyBytes = new byte[8];
+            Array.Copy(Encoding.UTF8.GetBytes(key ?? string.Empty), keyBytes, 8);
             var des = DES.Create();
             des.Key = keyBytes;
             des.IV = keyBytes;

@@ -114,6 +114,29 @@ namespace JalviNo.Tests.PosMember
         }
 
         [Fact]
+        public void AnEncryptedTopUpRequestTopsTheCardUp()
+        {
+            string request = new JObject { ["storeNo"] = Branch, ["cashierNO"] = "1001", ["shiftNumber"] = "1", ["sheetNo"] = "M10S010", ["cardId"] = Card,
+                ["cardNo"] = "M10N001", ["addAmt"] = 25m, ["payAmt"] = 25m, ["payType"] = "RMB" }.ToString();
+
+            Assert.True(new PosService().SavCardAddAmtSPay2(JalviNo.CalteNo.Common.PubClass.DESEncrypt(request, "YOUR_DES_SECRET_KEY"), ""));
+            Assert.Equal(75m, Balance());
+        }
+
+        [Fact]
+        public void AnEncryptedNewMemberIsCreatedOnceAndAGarbledOneRefused()
+        {
+            string member = JalviNo.CalteNo.Common.PubClass.DESEncrypt(new JObject { ["card_id"] = "M10C009", ["card_no"] = "M10N009", ["card_type"] = "M10T",
+                ["branch_no"] = Branch, ["vip_name"] = "会员丙" }.ToString(), "YOUR_DES_KEY");
+            var service = new PosService();
+
+            Assert.Equal(0, service.SendVipInfo(member));
+            Assert.Equal(1, service.SendVipInfo(member));
+            Assert.Equal(4, service.SendVipInfo("M10" + member));
+            Assert.Equal("会员丙", Query("SELECT vip_name FROM t_rm_vip_info WHERE card_id = 'M10C009'").Rows[0][0]);
+        }
+
+        [Fact]
         public void ATopUpOfAWrongCardNumberChangesNothing()
         {
             Assert.False(new PosService().SavCardAddAmtByRMB1(Branch, "1001", "1", "M10S002", Card, "M10WRONG", 100m, 0m, "50", 100m, "RMB", "", "0", "0", ""));
