@@ -8,6 +8,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <button type="button" id="btnInsert" runat="server" onserverclick="btnInsert_Click">btnInsert</button>
         <button type="button" id="btnModify" runat="server" onserverclick="btnModify_Click">btnModify</button>

@@ -9,8 +9,8 @@ using Xunit;
 namespace JalviNo.Tests.Site
 {
     /// <summary>
-    /// Each joined settings page's markup names its class and holds every control its code uses, under the same id
-    /// (what the host's parser needs to build the page).
+    /// Each joined settings page's markup names its class and holds every control its code uses, under the same id,
+    /// and a ScriptManager for its UpdatePanels (what the host's parser needs to build the page).
     /// </summary>
     [Collection("Site")]
     public class SettingsMarkupTests
@@ -61,6 +61,12 @@ namespace JalviNo.Tests.Site
                 .Where(f => typeof(Control).IsAssignableFrom(f.FieldType)).Select(f => f.Name).ToList();
             Assert.NotEmpty(controls);
             Assert.Empty(controls.Except(ids));
+            // An UpdatePanel needs a ScriptManager in the page's form, or in its master's.
+            Match master = Regex.Match(markup, @"MasterPageFile=""(~/)?([^""]+)""");
+            string host = !master.Success ? markup : File.ReadAllText(Path.Combine(master.Groups[1].Success ? SiteHarness.SiteRoot
+                : Path.GetDirectoryName(Path.Combine(SiteHarness.SiteRoot, aspx)), master.Groups[2].Value));
+            Assert.True(markup.IndexOf("<asp:UpdatePanel", StringComparison.OrdinalIgnoreCase) < 0
+                || Regex.IsMatch(host, @"<form\b.*<asp:ScriptManager\b.*</form>", RegexOptions.Singleline | RegexOptions.IgnoreCase), aspx + ": UpdatePanel without a ScriptManager");
         }
     }
 }
