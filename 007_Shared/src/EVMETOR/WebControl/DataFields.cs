@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Web.UI;
 using System.Web.UI.WebControls;
 using JalviNo.CalteNo.PublicComponent;
 
@@ -234,6 +235,36 @@ namespace EVMETOR.WebControl
         {
             return GlobalFormat == GlobalFormatType.None ? base.FormatDataTextValue(dataTextValue)
                 : GlobalFormatter.Format(dataTextValue, GlobalFormat, GlobalFormatString);
+        }
+
+        /// <summary>
+        /// 数据行的链接按本行自己的数据取文字和地址（HyperLinkField留着首次绑定那张表的列，表格再绑定另一张表时取不到值）
+        /// </summary>
+        public override void InitializeCell(DataControlFieldCell cell, DataControlCellType cellType, DataControlRowState rowState, int rowIndex)
+        {
+            if (cellType != DataControlCellType.DataCell)
+            {
+                base.InitializeCell(cell, cellType, rowState, rowIndex);
+                return;
+            }
+            var link = new HyperLink { Target = Target, Text = Text, NavigateUrl = NavigateUrl };
+            link.ControlStyle.CopyFrom(ControlStyle);
+            cell.Controls.Add(link);
+            if ((rowState & DataControlRowState.Insert) == 0)
+            {
+                cell.DataBinding += (sender, e) =>
+                {
+                    object item = DataBinder.GetDataItem(cell.BindingContainer);
+                    if (DataTextField.Length > 0)
+                    {
+                        link.Text = FormatDataTextValue(DataBinder.GetPropertyValue(item, DataTextField));
+                    }
+                    if (DataNavigateUrlFields.Length > 0)
+                    {
+                        link.NavigateUrl = FormatDataNavigateUrlValue(Array.ConvertAll(DataNavigateUrlFields, f => DataBinder.GetPropertyValue(item, f)));
+                    }
+                };
+            }
         }
     }
 

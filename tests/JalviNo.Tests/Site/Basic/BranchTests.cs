@@ -65,6 +65,23 @@ namespace JalviNo.Tests.Site.Basic
         }
 
         [Fact]
+        public void TheBranchWarehousePageListsTheWarehousesOfTheBranchPickedInItsTree()
+        {
+            Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name, branch_header) VALUES ('B18A', N'B18门店', '0000'), ('B18A01', N'B18仓一', 'B18A'), ('B18A02', N'B18仓二', 'B18A')");
+            var page = Open<ProCode_Bas_BranchWarehouse>("BranchWarehouse.aspx", p =>
+            {
+                var g = C<EVMETOR.WebControl.GridViewEx>(p, "gvItemFabric");
+                g.Columns.Add(new EVMETOR.WebControl.HyperLinkFieldEx { DataTextField = "branch_no" });
+                g.Columns.Add(new EVMETOR.WebControl.BoundFieldEx { DataField = "branch_name" });
+                g.RowDataBound += (s, e) => SiteHarness.Call(p, "gvItemFabric_RowDataBound", s, e);
+                C<TreeView>(p, "TVItemType").SelectedNodeChanged += (s, e) => SiteHarness.Call(p, "TVItemType_SelectedNodeChanged", s, e);
+            });
+            C<TreeView>(page, "TVItemType").FindNode("/B18A").Selected = true;
+            Assert.Equal(new[] { "B18A|B18门店", "B18A01|B18仓一", "B18A02|B18仓二" }, C<EVMETOR.WebControl.GridViewEx>(page, "gvItemFabric").Rows.Cast<GridViewRow>()
+                .Select(r => ((HyperLink)r.Cells[0].Controls[0]).Text + "|" + r.Cells[1].Text));
+        }
+
+        [Fact]
         public void AGZCustomerIsShownWithItsBranchAndSaved()
         {
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('B18A', N'B18门店')");
