@@ -97,6 +97,18 @@ namespace JalviNo.Tests.Site.Vip
         }
 
         [Fact]
+        public void TheStockSaleExportWithoutThePurchasePriceRightKeepsItsRowsWithoutThePrice()
+        {
+            var book = Export<ProCode_Stm_RptBranchStockSaleQuery>("ProCode_Stm_RptBranchStockSaleQuery.aspx", p =>
+            {
+                C<TextBox>(p, "txtItemNo").Text = "V21I1";
+                JalviNo.CalteNo.PublicComponent.BasePage.GVar.PriceRight = "011111";
+            });
+            Assert.Equal(new[] { "机构编码", "机构名称", "货号", "自编码", "品名", "零售价", "库存数量", "销售数量" }, Row(book, 0));
+            Assert.Equal(new[] { "V21B", "V21门店", "V21I1", "", "V21商品", "5.5000", "1,234", "12" }, Row(book, 1));
+        }
+
+        [Fact]
         public void AStockQueryWithoutItemClassOrBrandIsRefused()
         {
             SiteHarness.Request("ProCode_Stm_RptBranchStockQuery.aspx");

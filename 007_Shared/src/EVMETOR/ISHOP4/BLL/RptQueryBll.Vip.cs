@@ -23,7 +23,7 @@ namespace EVMETOR.ISHOP4.BLL
         }
 
         /// <summary>
-        /// 门店库存分布（含销售）：库存加上start_time至end_time的销售数量（退货减）
+        /// 门店库存分布（含销售）：库存加上start_time至end_time的销售数量（退货减）；进价列名为含税进价
         /// </summary>
         public DataTable GetBranchStockSale(Dictionary<string, string> dic)
         {
@@ -40,7 +40,7 @@ namespace EVMETOR.ISHOP4.BLL
                 sale += " AND f.oper_date < @end_time";
                 ps.Add(DBHelper.Param("@end_time", System.DateTime.Parse(dic["end_time"]).AddDays(1)));
             }
-            return DBHelper.GetData("SELECT " + BranchStockColumns + ", (" + sale + ") AS 销售数量" + StockFromWhere(dic, ps) + " ORDER BY s.branch_no, i.item_no", ps.ToArray());
+            return DBHelper.GetData("SELECT " + BranchStockColumns.Replace(" AS 进价,", " AS 含税进价,") + ", (" + sale + ") AS 销售数量" + StockFromWhere(dic, ps) + " ORDER BY s.branch_no, i.item_no", ps.ToArray());
         }
 
         private static string StockFromWhere(Dictionary<string, string> dic, List<SqlParameter> ps)
