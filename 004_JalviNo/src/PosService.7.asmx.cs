@@ -402,6 +402,8 @@ public partial class PosService : System.Web.Services.WebService
             Stream stream = rsp.GetResponseStream();
             StreamReader sr = new StreamReader(stream, Encoding.UTF8);
             string readLine = sr.ReadToEnd();
+            sr.Close();
+            rsp.Close();
             ReturnMsg msg = JsonConvert.DeserializeObject<ReturnMsg>(readLine);
             if (msg !=null)
             {
@@ -475,6 +477,8 @@ public partial class PosService : System.Web.Services.WebService
             Stream stream = rsp.GetResponseStream();
             StreamReader sr = new StreamReader(stream, Encoding.UTF8);
             string readLine = sr.ReadToEnd();
+            sr.Close();
+            rsp.Close();
             msg = JsonConvert.DeserializeObject<RetReturnMsg>(readLine);
             if (msg !=null)
             {

@@ -349,6 +349,8 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             Stream stream = response.GetResponseStream();
             StreamReader sr = new StreamReader(stream, Encoding.UTF8);
             string strContent = sr.ReadToEnd();
+            sr.Close();
+            response.Close();
             ReturnMsg retMsg = JsonConvert.DeserializeObject<ReturnMsg>(strContent);
             if (retMsg != null)
             {
@@ -407,6 +409,8 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             Stream stream = response.GetResponseStream();
             StreamReader sr = new StreamReader(stream, Encoding.UTF8);
             string strContent = sr.ReadToEnd();
+            sr.Close();
+            response.Close();
             retxxMsg = JsonConvert.DeserializeObject<RetReturnMsg>(strContent);
             if (retxxMsg != null)
             {

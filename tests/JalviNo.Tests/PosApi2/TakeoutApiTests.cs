@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Text;
 using JalviNo.eShop.PosModel;
@@ -7,32 +8,30 @@ using Xunit;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.11 through api/POS: a takeout order's state asked of the platform at the address in settings.
+    /// POSController.11 through api/POS: a takeout order's state set and asked of the platform at the address in settings.
     /// </summary>
     [Collection("Site")]
     public class TakeoutApiTests
     {
         [Fact]
-        public void AnOrderStateQueryGoesToTheTakeoutPlatform()
+        public void OrderStatePostsInARowAllGoToTheTakeoutPlatform()
         {
             SiteHarness.NoRequest();
-            ResponseDto<QueryOrderStateResultDto> r = PosApi.PosApi.Post<ResponseDto<QueryOrderStateResultDto>>(
-                "QueryOrderState?funcName=queryOrder&online_billno=Q15ON1&businessType=ELM&reason=&offline_branchNo=Q15B&Status=1&refundStatus=0&isDemo=false");
-
-            // The platform answered "sucess": no error code, and the state the till passed stands (the answer has no Result).
-            Assert.True(string.IsNullOrEmpty(r.ErrorCode), r.ErrorCode);
-            Assert.Equal("1", r.Result.Status);
-            // A connection group of its own: the query leaves its response to the platform open, as the code does.
-            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8093/");
-            request.ConnectionGroupName = "Q15";
-            string sent;
-            using (var response = request.GetResponse())
-            using (var reader = new System.IO.StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            string bill = "Q28" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // Three of each, in turn: a host gets two connections, so a post that kept its response open would stop the third.
+            for (int i = 1; i <= 3; i++)
             {
-                sent = reader.ReadToEnd();
+                ResponseDto u = PosApi.PosApi.Post<ResponseDto>("UpdateOrderState?funcName=ConfirmOrder&online_billno=" + bill + "&businessType=ELM&reason=&offline_branchNo=Q15B&isDemo=false");
+                Assert.True(u.success, u.message);
+                ResponseDto<QueryOrderStateResultDto> r = PosApi.PosApi.Post<ResponseDto<QueryOrderStateResultDto>>(
+                    "QueryOrderState?funcName=queryOrder&online_billno=" + bill + "&businessType=ELM&reason=&offline_branchNo=Q15B&Status=1&refundStatus=0&isDemo=false");
+
+                // The platform answered "sucess": no error code, and the state the till passed stands (the answer has no Result).
+                Assert.True(string.IsNullOrEmpty(r.ErrorCode), r.ErrorCode);
+                Assert.Equal("1", r.Result.Status);
             }
-            Assert.Contains("\"OnlineBillNo\": \"Q15ON1\"", sent);
-            Assert.Contains("\"businessType\": \"ELM\"", sent);
+            string sent = new WebClient { Encoding = Encoding.UTF8 }.DownloadString("http://127.0.0.1:8093/");
+            Assert.Equal(6, sent.Split(new[] { "\"OnlineBillNo\": \"" + bill + "\"" }, StringSplitOptions.None).Length - 1);
         }
     }
 }
