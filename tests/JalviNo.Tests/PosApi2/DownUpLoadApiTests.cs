@@ -83,7 +83,7 @@ namespace JalviNo.Tests.PosApi2
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// UpLoadController through api/UpLoad: a till's sale flow with its payment.
+    /// UpLoadController through api/UpLoad: a till's sale flow with its payment and its optional tables.
     /// </summary>
     [Collection("Site")]
     public class UpLoadApiTests : IDisposable
@@ -104,7 +104,7 @@ namespace JalviNo.Tests.PosApi2
 
         private static void Cleanup()
         {
-            foreach (string table in new[] { "t_rm_saleflow", "t_rm_payflow" })
+            foreach (string table in new[] { "t_rm_saleflow", "t_rm_payflow", "t_rm_lottery_flow", "t_rm_lottery_loss" })
             {
                 Exec("DELETE FROM " + table + " WHERE branch_no = @b", P("@b", Branch));
             }
@@ -130,17 +130,22 @@ namespace JalviNo.Tests.PosApi2
         }
 
         [Fact]
-        public void ASaleFlowPostedWithItsPaymentLandsInTheSaleTables()
+        public void ASaleFlowPostedWithItsPaymentAndLotteryLossLandsInTheirTables()
         {
             var ds = new DataSet();
             string[] sale = { "flow_id", "branch_no", "pos_id", "flow_no", "item_no", "sale_qnty", "sale_money", "sell_way" };
             ds.Tables.Add(Table("SaleFlow", sale, new object[] { 1, Branch, "Q1501", "Q15F1", "Q15I1", 2, 10, "A" }, new object[] { 2, Branch, "Q1501", "Q15F1", "Q15I2", 1, 3, "A" }));
             ds.Tables.Add(Table("PayFlow", new[] { "branch_no", "flow_no", "pay_way", "sale_amount", "sell_way" }, new object[] { Branch, "Q15F1", "RMB", 13, "A" }));
+            ds.Tables.Add(Table("LotteryLoss", new[] { "branch_no", "flow_no", "lottery_no", "prize_amt" }, new object[] { Branch, "Q15F1", "Q28L1", 5 }));
+            // A member-account table has no table of its own here: it is written nowhere.
+            ds.Tables.Add(Table("VipAcc", new[] { "branch_no", "flow_no" }, new object[] { Branch, "Q15F1" }));
 
             Assert.True(JsonConvert.DeserializeObject<bool>(PosApi.PosApi.PostTo("UpLoad", "UploadSaleData", ds)));
 
             Assert.Equal(2, Count("t_rm_saleflow"));
             Assert.Equal(1, Count("t_rm_payflow"));
+            Assert.Equal(1, Count("t_rm_lottery_loss"));
+            Assert.Equal(0, Count("t_rm_lottery_flow"));
         }
     }
 }

@@ -123,8 +123,15 @@ namespace EVMETOR.ISHOP4.BLL
             return table.Rows.Cast<DataRow>().Where(r => flows.Contains(Text(r, "branch_no") + "|" + Text(r, "flow_no")));
         }
 
+        /// <summary>上传销售数据的可选表：表名→写入的表</summary>
+        private static readonly Dictionary<string, string> OptionalTables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "Lottery", "t_rm_lottery_flow" }, { "LotteryLoss", "t_rm_lottery_loss" }, { "NoAcc", "t_rm_noacc_flow" }
+        };
+
         /// <summary>
-        /// 上传销售数据：销售流水、付款流水，及彩票中奖、中奖未兑奖、在线支付记录；已上传过的流水跳过
+        /// 上传销售数据：销售流水、付款流水，及可选表按表名写入彩票中奖(Lottery)、中奖未兑奖(LotteryLoss)、在线支付记录(NoAcc)，
+        /// 其它表名不写；已上传过的流水跳过
         /// </summary>
         public bool UploadSaleData(DataTable saleFlow, DataTable payFlow, DataTable lottery, DataTable lotteryLoss, DataTable noAcc)
         {
@@ -136,17 +143,13 @@ namespace EVMETOR.ISHOP4.BLL
                 {
                     InsertRows(conn, trans, "t_rm_payflow", "com_no", payFlow, OfFlows(payFlow, flows));
                 }
-                if (lottery != null)
+                foreach (DataTable optional in new[] { lottery, lotteryLoss, noAcc })
                 {
-                    InsertRows(conn, trans, "t_rm_lottery_flow", "flow_id", lottery, OfFlows(lottery, flows));
-                }
-                if (lotteryLoss != null)
-                {
-                    InsertRows(conn, trans, "t_rm_lottery_loss", "flow_id", lotteryLoss, OfFlows(lotteryLoss, flows));
-                }
-                if (noAcc != null)
-                {
-                    InsertRows(conn, trans, "t_rm_noacc_flow", "flow_id", noAcc, OfFlows(noAcc, flows));
+                    string table;
+                    if (optional != null && OptionalTables.TryGetValue(optional.TableName, out table))
+                    {
+                        InsertRows(conn, trans, table, "flow_id", optional, OfFlows(optional, flows));
+                    }
                 }
                 return true;
             });
