@@ -5,6 +5,9 @@
 -- Login branch scope and supplier visibility read by the report engine.
 ALTER TABLE t_bd_branch_info ADD trade_type varchar(10) NULL, branch_header varchar(20) NULL, area_no varchar(20) NULL, is_sup_visible char(1) NULL
 GO
+-- The head office (trade_type 0), branch of the seeded operator 1001, with the columns the login reads.
+INSERT INTO t_bd_branch_info (branch_no, branch_name, isviponly, trade_type) VALUES ('0000', N'总部', '0', '0')
+GO
 ALTER TABLE t_rm_saleman ADD sale_name nvarchar(50) NULL
 GO
 CREATE TABLE t_bd_item_cls (

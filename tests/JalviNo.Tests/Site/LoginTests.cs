@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.Web.UI.WebControls;
+using JalviNo.CalteNo.PublicComponent;
 using JalviNo.CalteNo.Web;
 using Xunit;
 using static JalviNo.Tests.Db;
@@ -57,6 +59,17 @@ namespace JalviNo.Tests.Site
             Assert.Contains("许可服务", message);
             // The refused login leaves no operator logged in.
             Assert.Null(JalviNo.CalteNo.PublicComponent.GlobalContext.Gvar.Value);
+        }
+
+        [Fact]
+        public void TheSeededOperatorLogsInAtTheHeadOffice()
+        {
+            DataRow oper = Query("SELECT * FROM t_sys_operator WHERE oper_id = '1001'").Rows[0];
+
+            var gvar = (GVar)SiteHarness.Call(SiteHarness.NewPage<AdminLogin>(), "NewGVar", oper);
+
+            Assert.Equal("0000", gvar.LoginBranchNo);
+            Assert.Equal("0", gvar.TradeType);
         }
     }
 }
