@@ -218,3 +218,6 @@ CREATE TABLE t_im_flow (
     oper_date datetime NULL
 )
 GO
+-- The old ledger that the old-ledger reports (SQS) query: setting old_account_conn, here this install's own database.
+INSERT INTO t_sys_system (sys_var_id, sys_var_name, sys_var_value) VALUES ('old_account_conn', N'旧账薄连接', 'Data Source=127.0.0.1,1433;Initial Catalog=' + DB_NAME() + ';User ID=sa;Password=sa;')
+GO

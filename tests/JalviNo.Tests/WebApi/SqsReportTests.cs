@@ -1,5 +1,4 @@
 using System.Linq;
-using EVMETOR.ISHOP4.DAL;
 using JalviNo.CalteNo.WebApi.SQS;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -8,7 +7,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.WebApi
 {
     /// <summary>
-    /// 旧账薄报表：旧账薄配置指向本库；门店 W911 的销售、付款、库存流水。
+    /// 旧账薄报表：旧账薄配置（db/ 的种子）指向本库；门店 W911 的销售、付款、库存流水。
     /// </summary>
     [Collection("Site")]
     public class SqsReportTests
@@ -37,15 +36,6 @@ namespace JalviNo.Tests.WebApi
                    INSERT INTO t_im_flow (branch_no, item_no, sheet_no, trans_no, db_no, qnty, amount, oper_date) VALUES ('W911', 'W91', 'W9F3', 'RA', '+', 1, 2, '2025-06-03 10:00')");
         }
 
-        private static void Configure(bool on)
-        {
-            Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'old_account_conn'");
-            if (on)
-            {
-                Exec("INSERT INTO t_sys_system (sys_var_id, sys_var_name, sys_var_value) VALUES ('old_account_conn', N'旧账薄连接', @v)", P("@v", DBHelper.ConnectionString));
-            }
-        }
-
         private static JObject Args(string grid, string extra = "")
         {
             return JObject.Parse("{rows:10, page:1, gridFlag:'" + grid + "', start_date:'2025-06-01', end_date:'2025-06-30'" + extra + "}");
@@ -55,19 +45,25 @@ namespace JalviNo.Tests.WebApi
         public void WithoutTheOldLedgerSetUpQueriesAndPickersAskForIt()
         {
             ApiLogin.As("W9op1", "W911", "3");
-            Configure(false);
-
-            var query = new RptItemSaleQueryController().Query(Args("q1"));
-            Assert.False(query.success);
-            Assert.Equal(NotConfigured, query.message);
-            Assert.Equal(NotConfigured, new RptPayFlowQueryController().QueryBranches(new JObject()).message);
+            object seeded = Query("SELECT sys_var_value FROM t_sys_system WHERE sys_var_id = 'old_account_conn'").Rows[0][0];
+            Exec("UPDATE t_sys_system SET sys_var_value = '' WHERE sys_var_id = 'old_account_conn'");
+            try
+            {
+                var query = new RptItemSaleQueryController().Query(Args("q1"));
+                Assert.False(query.success);
+                Assert.Equal(NotConfigured, query.message);
+                Assert.Equal(NotConfigured, new RptPayFlowQueryController().QueryBranches(new JObject()).message);
+            }
+            finally
+            {
+                Exec("UPDATE t_sys_system SET sys_var_value = @v WHERE sys_var_id = 'old_account_conn'", P("@v", seeded));
+            }
         }
 
         [Fact]
         public void ItemSaleSumsTheOldLedgerPerItemAndItsPickersResolveCodes()
         {
             ApiLogin.As("W9op2", "W911", "3");
-            Configure(true);
             var controller = new RptItemSaleQueryController();
 
             var result = controller.Query(Args("q2", ", item_clsno:'W9A'"));
@@ -86,7 +82,6 @@ namespace JalviNo.Tests.WebApi
         public void PayFlowAndVipSaleReadTheOldLedgersPaymentsAndMembers()
         {
             ApiLogin.As("W9op3", "W911", "3");
-            Configure(true);
 
             var pay = new RptPayFlowQueryController().Query(Args("q3", ", pay_way:'W9R'"));
             Assert.Equal(new[] { "旧现金:9", "旧现金:-3" }, pay.rows.Select(r => r.pay_name + ":" + r.pay_amount.ToString("0")).ToArray());
@@ -102,7 +97,6 @@ namespace JalviNo.Tests.WebApi
         public void StockFlowAndDaySumFollowTheMovements()
         {
             ApiLogin.As("W9op4", "W911", "3");
-            Configure(true);
 
             var flow = new RptImflowQueryController().Query(Args("q5", ", item_no:'W91'"));
             Assert.Equal(new[] { "PI:10:0", "SA:0:3", "RA:1:0" }, flow.rows.Select(r => r.trans_no + ":" + r.in_qnty.ToString("0") + ":" + r.out_qnty.ToString("0")).ToArray());
