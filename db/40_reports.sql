@@ -5,6 +5,9 @@
 -- Login branch scope and supplier visibility read by the report engine.
 ALTER TABLE t_bd_branch_info ADD trade_type varchar(10) NULL, branch_header varchar(20) NULL, area_no varchar(20) NULL, is_sup_visible char(1) NULL
 GO
+-- The head office (trade_type 0), branch of the seeded operator 1001, with the columns the login reads.
+INSERT INTO t_bd_branch_info (branch_no, branch_name, isviponly, trade_type) VALUES ('0000', N'总部', '0', '0')
+GO
 ALTER TABLE t_rm_saleman ADD sale_name nvarchar(50) NULL
 GO
 CREATE TABLE t_bd_item_cls (
@@ -214,4 +217,7 @@ CREATE TABLE t_im_flow (
     amount decimal(18, 4) NULL,
     oper_date datetime NULL
 )
+GO
+-- The old ledger that the old-ledger reports (SQS) query: setting old_account_conn, here this install's own database.
+INSERT INTO t_sys_system (sys_var_id, sys_var_name, sys_var_value) VALUES ('old_account_conn', N'旧账薄连接', 'Data Source=127.0.0.1,1433;Initial Catalog=' + DB_NAME() + ';User ID=sa;Password=sa;')
 GO
