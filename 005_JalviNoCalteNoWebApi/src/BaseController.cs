@@ -90,7 +90,7 @@ namespace JalviNo.CalteNo.WebApi
         }
 
         /// <summary>
-        /// 提交的JSON转成查询参数（值为文字；数组、对象保留为JToken）
+        /// 提交的JSON转成查询参数（值为文字；数组、对象保留为JToken）；空文字不放入，由调用者补它的默认值
         /// </summary>
         protected Dictionary<string, object> CreateQueryParamDic(JObject data)
         {
@@ -108,7 +108,11 @@ namespace JalviNo.CalteNo.WebApi
                 }
                 else if (value is JValue)
                 {
-                    dic[property.Name] = value.ToObject<string>();
+                    string text = value.ToObject<string>();
+                    if (text != string.Empty)
+                    {
+                        dic[property.Name] = text;
+                    }
                 }
                 else
                 {

@@ -43,11 +43,12 @@ namespace JalviNo.Tests.Site.Phone
                    DELETE FROM t_bd_branch_info WHERE branch_no = 'P22B'");
         }
 
-        /// <summary>The answers of the page's calls, by action, with the page's own fields and the test's values where the user types them.</summary>
-        private static Dictionary<string, JObject> Open(Type page)
+        /// <summary>The answers of the page's calls, by action, with the page's own fields and the test's values where the user types them
+        /// (none in the boxes named as left empty).</summary>
+        private static Dictionary<string, JObject> Open(Type page, params string[] leftEmpty)
         {
             var answers = new Dictionary<string, JObject>();
-            foreach (var call in PhoneMarkup.Calls(File.ReadAllText(PhoneMarkup.FileOf(page)), name => Fields.TryGetValue(name, out string v) ? v : ""))
+            foreach (var call in PhoneMarkup.Calls(File.ReadAllText(PhoneMarkup.FileOf(page)), name => !leftEmpty.Contains(name) && Fields.TryGetValue(name, out string v) ? v : ""))
             {
                 if (call.Item2["gridFlag"] != null)
                 {
@@ -80,6 +81,14 @@ namespace JalviNo.Tests.Site.Phone
             Assert.Contains("P22S", po["Common/MQuerySupplies"]["data"].Select(s => (string)s["id"]));
             Assert.Equal(new[] { "P22I1" }, po["Common/MQueryItems"]["data"].Select(i => (string)i["item_no"]).ToArray());
             JToken info = po["Common/MQueryItemSaleInfo"]["data"].Single();
+            Assert.Equal(new[] { 1m, 15m, 7m }, new[] { (decimal)info["sale_qty"], (decimal)info["sale_amt"], (decimal)info["stock_qty"] });
+        }
+
+        [Fact]
+        public void ItemPageWithItsBranchBoxEmptyShowsTheLoginBranchsFigures()
+        {
+            JToken info = Open(typeof(RptItemQuery), "branch_no")["Common/MQueryItemSaleInfo"]["data"].Single();
+            Assert.Equal("P22B", (string)info["branch_no"]);
             Assert.Equal(new[] { 1m, 15m, 7m }, new[] { (decimal)info["sale_qty"], (decimal)info["sale_amt"], (decimal)info["stock_qty"] });
         }
     }

@@ -35,7 +35,8 @@ namespace JalviNo.Tests.Site.Phone
             return m.Success ? m.Groups[2].Value + m.Groups[3].Value : null;
         }
 
-        /// <summary>Each call of the page: the action and the body of the named fields (their value, else the sample given), as m.js builds it.</summary>
+        /// <summary>Each call of the page: the action and the body of the named fields (their value, else the sample given; an empty one
+        /// only from a text box), as m.js builds it.</summary>
         public static List<Tuple<string, JObject>> Calls(string markup, Func<string, string> sample)
         {
             var calls = new List<Tuple<string, JObject>>();
@@ -49,7 +50,8 @@ namespace JalviNo.Tests.Site.Phone
                 {
                     string name = Attr(field.Value, "name");
                     string value = Attr(field.Value, "value") ?? sample(name);
-                    if (!string.IsNullOrEmpty(value))
+                    bool text = field.Groups[1].Value == "input" && (Attr(field.Value, "type") ?? "text") == "text";
+                    if (!string.IsNullOrEmpty(value) || text)
                     {
                         body[name] = value;
                     }

@@ -7,10 +7,10 @@ var M = {
         var o = {}, els = box.querySelectorAll('[name]');
         var today = new Date().toISOString().substring(0, 10);
         for (var i = 0; i < els.length; i++) {
-            // 日期、月份空着时为今天、本月
+            // 日期、月份空着时为今天、本月；文字框空着时送空字符串，其他空字段不送
             if (els[i].value === '' && els[i].type === 'date') { els[i].value = today; }
             if (els[i].value === '' && els[i].type === 'month') { els[i].value = today.substring(0, 7); }
-            if (els[i].value !== '') { o[els[i].name] = els[i].value; }
+            if (els[i].value !== '' || els[i].type === 'text') { o[els[i].name] = els[i].value; }
         }
         if (box.hasAttribute('data-report')) {
             // 报表查询：分页与合计快照的表格标识
