@@ -14,7 +14,7 @@ namespace JalviNo.Tests.Site.Phone
     /// <summary>
     /// Every PhoneWeb2 master and page has its markup beside its code-behind: the markup names its class, a page sits
     /// in a master whose class declares each placeholder it fills, a master holds each control its class declares;
-    /// and every Web API action that a page's script calls is answered through the site's routes.
+    /// and every Web API action that a page's script calls is answered through the site's routes and reads each name the page sends it.
     /// </summary>
     [Collection("Site")]
     public class PhoneMarkupTests
@@ -67,6 +67,7 @@ namespace JalviNo.Tests.Site.Phone
                 {
                     // ApiRoutes.Send fails on anything but a JSON answer of the action (a wrong controller or action is a 404)
                     Assert.NotNull(ApiRoutes.Post(call.Item1, call.Item2.ToString()));
+                    Assert.Empty(call.Item2.Properties().Select(p => p.Name).Except(PhoneMarkup.NamesReadBy(call.Item1)).Select(name => type.Name + " sends " + call.Item1 + " " + name));
                     calls++;
                 }
             }

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="body" runat="server">
 <h3>传秤商品</h3>
 <div id="q" data-api="Common/MQueryItems">
-    <input type="hidden" name="rows" value="100" /><input type="hidden" name="page" value="1" /><label>查找 <input name="query" /></label><input type="hidden" name="transNo" value="Scale" /><input type="hidden" name="topNum" value="100" />
+    <label>查找 <input name="searchVal" /></label><input type="hidden" name="transNo" value="Scale" /><input type="hidden" name="topNum" value="100" />
     <button type="button" onclick="M.run('q')">查询</button>
 </div>
 <table id="q_sum"></table>

@@ -3,7 +3,6 @@
 <h3>批发订单</h3>
 <div id="s" data-api="Common/MQueryItems">
     <label>分店 <select name="branchNo" data-api="Common/MQueryBranchesForSheet" data-body='{"tradeType":"","filterTradeType":""}'></select></label>
-    <label>客户 <select name="custNo" data-api="Common/MQueryBalanceCustomers"><option value=""></option></select></label>
     <input type="hidden" name="transNo" value="SO" /><input type="hidden" name="topNum" value="20" />
     <label>商品 <input name="searchVal" /></label>
     <button type="button" onclick="M.find('s', 'i')">查找商品</button>
