@@ -49,9 +49,9 @@ namespace JalviNo.Tests.Site.Phone
                 var filled = Regex.Matches(markup, @"<asp:Content\b[^>]*>").Cast<Match>().Select(m => PhoneMarkup.Attr(m.Value, "ContentPlaceHolderID")).ToList();
                 Assert.NotEmpty(filled);
                 Assert.Empty(filled.Except(Declared(master, typeof(ContentPlaceHolder))));
-                // a page runs its call through m.js, a menu page links to the pages of its menu
+                // a page runs its calls through m.js (a sheet query page has none: no endpoint lists sheets), a menu page links to the pages of its menu
                 var links = Regex.Matches(markup, @"<a href=""([^""]+)""").Cast<Match>().Select(m => Path.Combine(Path.GetDirectoryName(file), m.Groups[1].Value)).ToList();
-                Assert.True(markup.Contains("<script>M.") || links.Count > 0, type.Name);
+                Assert.True(markup.Contains("data-api=") == markup.Contains("M."), type.Name);
                 Assert.All(links, link => Assert.True(File.Exists(link), link));
             }
         }
