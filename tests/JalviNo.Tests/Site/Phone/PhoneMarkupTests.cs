@@ -14,7 +14,7 @@ namespace JalviNo.Tests.Site.Phone
     /// <summary>
     /// Every PhoneWeb2 master and page has its markup beside its code-behind: the markup names its class, a page sits
     /// in a master whose class declares each placeholder it fills, a master holds each control its class declares;
-    /// and every Web API action that a page's script calls is answered through the site's routes.
+    /// and every Web API action that a page's script calls is answered through the site's routes and reads each name the page sends it.
     /// </summary>
     [Collection("Site")]
     public class PhoneMarkupTests
@@ -49,9 +49,9 @@ namespace JalviNo.Tests.Site.Phone
                 var filled = Regex.Matches(markup, @"<asp:Content\b[^>]*>").Cast<Match>().Select(m => PhoneMarkup.Attr(m.Value, "ContentPlaceHolderID")).ToList();
                 Assert.NotEmpty(filled);
                 Assert.Empty(filled.Except(Declared(master, typeof(ContentPlaceHolder))));
-                // a page runs its call through m.js, a menu page links to the pages of its menu
+                // a page runs its calls through m.js (a sheet query page has none: no endpoint lists sheets), a menu page links to the pages of its menu
                 var links = Regex.Matches(markup, @"<a href=""([^""]+)""").Cast<Match>().Select(m => Path.Combine(Path.GetDirectoryName(file), m.Groups[1].Value)).ToList();
-                Assert.True(markup.Contains("<script>M.") || links.Count > 0, type.Name);
+                Assert.True(markup.Contains("data-api=") == markup.Contains("M."), type.Name);
                 Assert.All(links, link => Assert.True(File.Exists(link), link));
             }
         }
@@ -67,6 +67,7 @@ namespace JalviNo.Tests.Site.Phone
                 {
                     // ApiRoutes.Send fails on anything but a JSON answer of the action (a wrong controller or action is a 404)
                     Assert.NotNull(ApiRoutes.Post(call.Item1, call.Item2.ToString()));
+                    Assert.Empty(call.Item2.Properties().Select(p => p.Name).Except(PhoneMarkup.NamesReadBy(call.Item1)).Select(name => type.Name + " sends " + call.Item1 + " " + name));
                     calls++;
                 }
             }
