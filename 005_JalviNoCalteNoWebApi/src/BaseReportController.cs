@@ -255,7 +255,7 @@ namespace JalviNo.CalteNo.WebApi
         /// 根据条件查询分店（弹出框）
         /// </summary>
         [HttpPost]
-        public GridResponseDTO<BranchDTO> QueryBranches([FromBody] JObject data)
+        public virtual GridResponseDTO<BranchDTO> QueryBranches([FromBody] JObject data)
         {
             var result = new GridResponseDTO<BranchDTO>();
             try
@@ -282,7 +282,7 @@ namespace JalviNo.CalteNo.WebApi
         /// 根据编码查询分店
         /// </summary>
         [HttpPost]
-        public QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody] JObject data)
+        public virtual QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody] JObject data)
         {
             var result = new QueryOneResponseDTO<BranchDTO>();
             try
@@ -326,7 +326,7 @@ namespace JalviNo.CalteNo.WebApi
         /// 查询人员（query：编号或名称包含）
         /// </summary>
         [HttpPost]
-        public GridResponseDTO<OperDTO> QueryOpers([FromBody] JObject data)
+        public virtual GridResponseDTO<OperDTO> QueryOpers([FromBody] JObject data)
         {
             var result = new GridResponseDTO<OperDTO>();
             try
@@ -354,7 +354,7 @@ namespace JalviNo.CalteNo.WebApi
         /// 查询类别
         /// </summary>
         [HttpPost]
-        public GridResponseDTO<ItemClassDTO> QueryClsno([FromBody] JObject data)
+        public virtual GridResponseDTO<ItemClassDTO> QueryClsno([FromBody] JObject data)
         {
             var result = new GridResponseDTO<ItemClassDTO>();
             try
@@ -381,7 +381,7 @@ namespace JalviNo.CalteNo.WebApi
         /// 查询品牌
         /// </summary>
         [HttpPost]
-        public GridResponseDTO<ItemBrandDTO> QueryBrand([FromBody] JObject data)
+        public virtual GridResponseDTO<ItemBrandDTO> QueryBrand([FromBody] JObject data)
         {
             var result = new GridResponseDTO<ItemBrandDTO>();
             try

@@ -100,7 +100,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         }
 
         [HttpPost]
-        public GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
+        public override GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
         {
             GridResponseDTO<BranchDTO> response = new GridResponseDTO<BranchDTO>();
             try
@@ -134,7 +134,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         }
 
         [HttpPost]
-        public QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
+        public override QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
         {
             QueryOneResponseDTO<BranchDTO> response = new QueryOneResponseDTO<BranchDTO>();
             try

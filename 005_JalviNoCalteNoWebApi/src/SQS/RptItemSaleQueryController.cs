@@ -127,7 +127,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new GridResponseDTO<BranchDTO> QueryBranches([System.Web.Http.FromBody] JObject data)
+        public override GridResponseDTO<BranchDTO> QueryBranches([System.Web.Http.FromBody] JObject data)
         {
             // Branch lookup for the filter popup. Only data is required. The filter keys are
             // handed to the service through CreateDic.
@@ -190,7 +190,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new QueryOneResponseDTO<BranchDTO> QueryBranchById([System.Web.Http.FromBody] JObject data)
+        public override QueryOneResponseDTO<BranchDTO> QueryBranchById([System.Web.Http.FromBody] JObject data)
         {
 
             // Resolves one branch code. data.id must be present and not blank after trimming.
@@ -326,7 +326,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new GridResponseDTO<OperDTO> QueryOpers([System.Web.Http.FromBody] JObject data)
+        public override GridResponseDTO<OperDTO> QueryOpers([System.Web.Http.FromBody] JObject data)
         {
             // rows and page must be present, but the operator list is returned whole. total is its
             // length and is left unset when the list is empty.
@@ -501,7 +501,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new GridResponseDTO<ItemClassDTO> QueryClsno([System.Web.Http.FromBody] JObject data)
+        public override GridResponseDTO<ItemClassDTO> QueryClsno([System.Web.Http.FromBody] JObject data)
         {
             // Category list for the filter popup. rows and page must be present, but the service
             // gets only the CreateDic conditions and the whole list is returned.
@@ -629,7 +629,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new GridResponseDTO<ItemBrandDTO> QueryBrand([System.Web.Http.FromBody] JObject data)
+        public override GridResponseDTO<ItemBrandDTO> QueryBrand([System.Web.Http.FromBody] JObject data)
         {
             // Brand list for the filter popup. rows and page must be present, but the whole
             // filtered list is returned and total is its length.

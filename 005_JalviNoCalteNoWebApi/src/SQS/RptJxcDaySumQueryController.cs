@@ -125,7 +125,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new GridResponseDTO<BranchDTO> QueryBranches([System.Web.Http.FromBody] JObject data)
+        public override GridResponseDTO<BranchDTO> QueryBranches([System.Web.Http.FromBody] JObject data)
         {
             // Branch popup lookup. Only data is required, and the unpaged list is returned with
             // total equal to its length.
@@ -176,7 +176,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [System.Web.Http.HttpPost]
-        public new QueryOneResponseDTO<BranchDTO> QueryBranchById([System.Web.Http.FromBody] JObject data)
+        public override QueryOneResponseDTO<BranchDTO> QueryBranchById([System.Web.Http.FromBody] JObject data)
         {
 
             // Resolves one branch code. One match fills data, several leave data null with the

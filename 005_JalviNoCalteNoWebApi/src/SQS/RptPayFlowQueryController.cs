@@ -151,7 +151,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [HttpPost]
-        public GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
+        public override GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
         {
             var result = new GridResponseDTO<BranchDTO>();
 
@@ -205,7 +205,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [HttpPost]
-        public QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
+        public override QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
         {
             var result = new QueryOneResponseDTO<BranchDTO>();
 
@@ -346,7 +346,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [HttpPost]
-        public GridResponseDTO<OperDTO> QueryOpers([FromBody]JObject data)
+        public override GridResponseDTO<OperDTO> QueryOpers([FromBody]JObject data)
         {
             var result = new GridResponseDTO<OperDTO>();
 

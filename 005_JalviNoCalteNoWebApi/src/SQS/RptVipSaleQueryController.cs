@@ -138,7 +138,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [HttpPost]
-        public GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
+        public override GridResponseDTO<BranchDTO> QueryBranches([FromBody]JObject data)
         {
             var result = new GridResponseDTO<BranchDTO>();
 
@@ -189,7 +189,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
         /// <param name="data"></param>
         /// <returns></returns>
         [HttpPost]
-        public QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
+        public override QueryOneResponseDTO<BranchDTO> QueryBranchById([FromBody]JObject data)
         {
             var result = new QueryOneResponseDTO<BranchDTO>();
 

@@ -79,6 +79,18 @@ namespace JalviNo.Tests.WebApi
         }
 
         [Fact]
+        public void EachOldLedgerBranchPickerAnswersThroughTheRoutes()
+        {
+            ApiLogin.As("W9op5", "W911", "3");
+            foreach (string report in new[] { "RptItemSaleQuery", "RptPayFlowQuery", "RptVipSaleQuery", "RptImflowQuery", "RptJxcDaySumQuery" })
+            {
+                JObject answer = ApiRoutes.Post(report + "/QueryBranches", "{query:'W911'}");
+                Assert.True((bool)answer["success"], report + ": " + answer["message"]);
+                Assert.Equal("旧店", (string)answer["rows"].Single()["name"]);
+            }
+        }
+
+        [Fact]
         public void PayFlowAndVipSaleReadTheOldLedgersPaymentsAndMembers()
         {
             ApiLogin.As("W9op3", "W911", "3");
