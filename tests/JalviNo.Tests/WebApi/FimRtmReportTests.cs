@@ -18,9 +18,12 @@ namespace JalviNo.Tests.WebApi
         static FimRtmReportTests()
         {
             Exec(@"DELETE FROM t_pm_supcust_account WHERE branch_no LIKE 'W81%'; DELETE FROM t_bd_branch_info WHERE branch_no LIKE 'W81%';
-                   DELETE FROM t_bd_supcust_info WHERE supcust_no = 'W8S'; DELETE FROM t_rm_payflow WHERE branch_no LIKE 'W81%'");
+                   DELETE FROM t_bd_supcust_info WHERE supcust_no = 'W8S'; DELETE FROM t_rm_payflow WHERE branch_no LIKE 'W81%';
+                   DELETE FROM t_pm_sheet_detail WHERE sheet_no IN (SELECT sheet_no FROM t_pm_sheet_master WHERE branch_no = 'W813'); DELETE FROM t_pm_sheet_master WHERE branch_no = 'W813';
+                   DELETE FROM t_im_branch_stock WHERE branch_no = 'W813'; DELETE FROM t_im_flow WHERE branch_no = 'W813'");
             Exec(@"INSERT INTO t_bd_branch_info (branch_no, branch_name, trade_type, is_sup_visible) VALUES ('W811', N'南店', '3', '0');
                    INSERT INTO t_bd_branch_info (branch_no, branch_name, trade_type, is_sup_visible) VALUES ('W812', N'北店', '3', '1');
+                   INSERT INTO t_bd_branch_info (branch_no, branch_name, trade_type, is_sup_visible) VALUES ('W813', N'西店', '3', '1');
                    INSERT INTO t_bd_supcust_info (supcust_no, sup_name) VALUES ('W8S', N'乙供应商')");
             const string acc = "INSERT INTO t_pm_supcust_account (branch_no, supcust_no, sheet_no, trans_type, sheet_amt, oper_date, pay_date) VALUES (@b, 'W8S', @s, @t, @a, @d, @p)";
             foreach (var r in new[]
@@ -62,6 +65,24 @@ namespace JalviNo.Tests.WebApi
             var visible = new RptSupplierFundsQueryHistoricalAccountController().Query(Args("f1")).rows.Single();
             Assert.Equal("乙供应商", visible.sup_name);
             Assert.Equal(10m, visible.end_amt);
+        }
+
+        [Fact]
+        public void APurchaseApprovedAtTheTillShowsInTheHistoricalAccount()
+        {
+            var details = new System.Data.DataTable("details");
+            details.Columns.Add("item_no");
+            details.Columns.Add("real_qnty", typeof(decimal));
+            details.Columns.Add("item_price", typeof(decimal));
+            details.Rows.Add("W8I", 5m, 10m);
+            var service = new PosService();
+            string sheetNo = null;
+            Assert.True(service.SavePiSheet("1001", "W813", "W8S", "A", "W813", "", "", System.DateTime.Today, details, ref sheetNo), sheetNo);
+            Assert.True(service.ApprovePiSheet(sheetNo, "1001", "W813", "", out string message), message);
+
+            ApiLogin.As("W8op5", "W813", "3");
+            var row = new RptSupplierFundsQueryHistoricalAccountController().Query(JObject.Parse("{rows:10, page:1, gridFlag:'f5'}")).rows.Single();
+            Assert.Equal(new[] { 50m, 50m }, new[] { row.jh_amt, row.end_amt });
         }
 
         [Fact]

@@ -613,14 +613,14 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             return true;
         }
 
-        /// <summary>审核采购收货单：收货门店加库存、记库存流水与供应商往来账</summary>
+        /// <summary>审核采购收货单：收货门店加库存、记库存流水与供应商往来账（进货 JH）</summary>
         public bool ApprovePiSheet(string sheetNo, string operId, string branchNo, string memo, out string message)
         {
             bool ok = ApproveStockSheet("t_pm_sheet_master", "t_pm_sheet_detail", "real_qnty", "PI", sheetNo, operId, branchNo, memo, out message);
             if (ok)
             {
                 Exec("INSERT INTO t_pm_supcust_account (branch_no, supcust_no, sheet_no, trans_type, sheet_amt, oper_date, pay_date) " +
-                    "SELECT branch_no, supcust_no, sheet_no, trans_no, sheet_amt, GETDATE(), pay_date FROM t_pm_sheet_master WHERE sheet_no = @sheet", P("@sheet", sheetNo));
+                    "SELECT branch_no, supcust_no, sheet_no, 'JH', sheet_amt, GETDATE(), pay_date FROM t_pm_sheet_master WHERE sheet_no = @sheet", P("@sheet", sheetNo));
             }
             return ok;
         }
