@@ -62,6 +62,18 @@ namespace JalviNo.Tests.Domain
         }
 
         [Fact]
+        public void PointsGivenToAMemberAddedAtTheTillAreItsRemainingPoints()
+        {
+            string member = JalviNo.CalteNo.Common.PubClass.DESEncrypt(new Newtonsoft.Json.Linq.JObject { ["card_id"] = "VS-TILL", ["card_no"] = "VS-TILL",
+                ["card_type"] = "VS1", ["branch_no"] = "VS01", ["vip_name"] = "新会员" }.ToString(), "YOUR_DES_KEY");
+            Assert.Equal(0, new PosService().SendVipInfo(member));
+
+            var command = new VipSendAccCommand { CardId = "VS-TILL", BranchNo = "VS01", SendAcc = 8, OperId = "1001", FlowNo = "F003", SendTime = DateTime.Now };
+            Assert.True(new VipService().SendVipAcc(command).Success);
+            Assert.Equal(8m, Convert.ToDecimal(Query("SELECT remain_acc FROM t_rm_vip_acclist WHERE card_id = 'VS-TILL'").Rows[0][0]));
+        }
+
+        [Fact]
         public void SendVipAccRefusesZeroPointsAndCardTypesWithoutPoints()
         {
             var service = new VipService();

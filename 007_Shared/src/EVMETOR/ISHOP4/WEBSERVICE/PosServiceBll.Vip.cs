@@ -290,8 +290,8 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
         /// <summary>POS新增会员，返回影响行数</summary>
         public int SendVipInfo(t_rm_vip_info mod)
         {
-            return Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, vip_name, mobile, social_id, birthday, father_card, oper_id, oper_date, vip_start_date, vip_end_date, acc_num, residual_amt) " +
-                "VALUES (@card, @no, @type, '0', @branch, @name, @mobile, @social, @birthday, @father, @oper, GETDATE(), @start, @end, 0, @res)",
+            return Exec("INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, vip_name, mobile, social_id, birthday, father_card, oper_id, oper_date, vip_start_date, vip_end_date, acc_num, dec_num, residual_amt) " +
+                "VALUES (@card, @no, @type, '0', @branch, @name, @mobile, @social, @birthday, @father, @oper, GETDATE(), @start, @end, 0, 0, @res)",
                 P("@card", mod.card_id), P("@no", mod.card_no), P("@type", mod.card_type), P("@branch", mod.branch_no), P("@name", mod.vip_name),
                 P("@mobile", mod.mobile), P("@social", mod.social_id), P("@birthday", mod.birthday), P("@father", mod.father_card), P("@oper", mod.oper_id),
                 P("@start", mod.vip_start_date), P("@end", mod.vip_end_date), P("@res", AmtDeEncrypt.Encrypt(0)));
