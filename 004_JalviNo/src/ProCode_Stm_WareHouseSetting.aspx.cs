@@ -157,6 +157,7 @@ public partial class ProCode_Stm_WareHouseSetting : BasePage
             {
                 rdoStoreN.Checked = true; rdoStoreY.Checked = false;
                 rdoTips1.Enabled = false; rdoTips2.Enabled = false;
+                rdoTips1.Checked = true; rdoTips2.Checked = false;
                 cbxTips.Enabled = false; cbxTips.Checked = false;
             }
 

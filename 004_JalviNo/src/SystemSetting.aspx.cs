@@ -309,7 +309,11 @@ public partial class ProCode_Adm_SystemSetting : BasePage
             txtPrivateKey.Text = PubClass.GetSystemValue("alipay_key", "");
             txtPublicKey.Text = PubClass.GetSystemValue("alipay_public_key", "");
 
+            txtWGZH.Text = PubClass.GetSystemValue("wzf_appid", "");
+            txtWSHH.Text = PubClass.GetSystemValue("wzf_mch_id", "");
             txtWZSHH.Text = PubClass.GetSystemValue("wzf_sub_mch_id", "");
+            txtWAPI.Text = PubClass.GetSystemValue("wzf_paternerkey", "");
+            txtWAddr.Text = PubClass.GetSystemValue("wzf_wxpay_serverip", "");
             
             txtDay.Text = PubClass.GetSystemValue("MonthSettle_Day", "31").Trim();
             if (txtDay.Text == "")

@@ -619,6 +619,20 @@ public class ProCode_Wsm_WholesaleSetting : BasePage
             //记录日志
             PubClass.GetOperLog(module, tableChinese, operType, operCont, reference, "后台数据库日志");
 
+            if (this.rdoNum1N.Checked)
+            {
+                PubClass.SetSystemValue("sh_sellprc_with_amt", "0");
+            }
+            else if (this.rdoNum1Y.Checked)
+            {
+                PubClass.SetSystemValue("sh_sellprc_with_amt", "1");
+            }
+
+            tableChinese = "销售价格按保留金额：" + (rdoNum1Y.Checked ? "启用" : "不启用");
+            operCont = rdoNum1Y.Checked ? "启用" : "不启用";
+            //记录日志
+            PubClass.GetOperLog(module, tableChinese, operType, operCont, reference, "后台数据库日志");
+
             if (this.rdozidongSupN.Checked)
             {
                 PubClass.SetSystemValue(SystemKeyConstants.pay_atonce, "0");

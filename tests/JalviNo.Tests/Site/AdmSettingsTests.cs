@@ -267,6 +267,23 @@ namespace JalviNo.Tests.Site
         }
 
         [Fact]
+        public void SystemShowsTheSavedWeChatPayBoxesAgainAndASecondSaveKeepsThem()
+        {
+            string[] boxes = { "txtWGZH", "txtWSHH", "txtWAPI", "txtWAddr" };
+            var page = OpenSystemSetting();
+            foreach (string box in boxes)
+            {
+                C<TextBox>(page, box).Text = box + "9";
+            }
+            Click(page);
+
+            page = OpenSystemSetting();
+            Assert.Equal(boxes.Select(b => b + "9"), boxes.Select(b => C<TextBox>(page, b).Text));
+            Click(page);
+            Assert.Equal(boxes.Select(b => b + "9"), new[] { "wzf_appid", "wzf_mch_id", "wzf_paternerkey", "wzf_wxpay_serverip" }.Select(Sys));
+        }
+
+        [Fact]
         public void SeamlessQueryTestsTheDatabaseStoresItsLoginEncryptedAndShowsItAgain()
         {
             var page = Open<JalviNo.CalteNo.Web.ProCode.Adm.SeamlessQuerySet>("SeamlessQuerySet.aspx");

@@ -111,6 +111,21 @@ namespace JalviNo.Tests.Site
         }
 
         [Fact]
+        public void WholesaleSavesSalePriceByKeptAmountAsYesAndShowsItAgain()
+        {
+            SetSys("sh_sellprc_with_amt", "0");
+            var page = Open<ProCode_Wsm_WholesaleSetting>("WholesaleSetting.aspx", p => Items(p, "ddlPris", "0", "1"));
+            C<RadioButton>(page, "rdoNum1Y").Checked = true;
+            C<RadioButton>(page, "rdoNum1N").Checked = false;
+            Click(page);
+
+            Assert.Equal("1", Sys("sh_sellprc_with_amt"));
+            Assert.Contains("批发设置|销售价格按保留金额：启用|启用", Log());
+            page = Open<ProCode_Wsm_WholesaleSetting>("WholesaleSetting.aspx", p => Items(p, "ddlPris", "0", "1"));
+            Assert.True(C<RadioButton>(page, "rdoNum1Y").Checked);
+        }
+
+        [Fact]
         public void WareHouseSavesTheLowStockTipWithItsHeadquartersOptionAndShowsItAgain()
         {
             var page = Open<ProCode_Stm_WareHouseSetting>("ProCode_Stm_WareHouseSetting.aspx");
@@ -132,6 +147,17 @@ namespace JalviNo.Tests.Site
             Assert.True(C<CheckBox>(page, "cbxTips").Checked);
             Assert.True(C<CheckBox>(page, "cbxTips").Enabled);
             Assert.True(C<RadioButton>(page, "rdoStockQueryY").Checked);
+        }
+
+        [Fact]
+        public void WareHouseStoresTheLowStockTipTurnedOnFromOff()
+        {
+            SetSys("prompt_zero", "0");
+            var page = Open<ProCode_Stm_WareHouseSetting>("ProCode_Stm_WareHouseSetting.aspx");
+            C<RadioButton>(page, "rdoStoreN").Checked = false;
+            C<RadioButton>(page, "rdoStoreY").Checked = true;
+            Click(page);
+            Assert.Equal("1", Sys("prompt_zero"));
         }
 
         [Fact]
