@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:CheckBox ID="cbxDOOnly" runat="server" />
                 <asp:CheckBox ID="chkFastInMD" runat="server" />

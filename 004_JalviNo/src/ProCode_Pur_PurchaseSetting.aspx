@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:RadioButton ID="rdoSupNoY" runat="server" GroupName="SupNo" Text="是" AutoPostBack="true" OnCheckedChanged="rdoSupNoY_CheckedChanged" />
                 <asp:RadioButton ID="rdoSupNoN" runat="server" GroupName="SupNo" Text="否" AutoPostBack="true" OnCheckedChanged="rdoSupNoN_CheckedChanged" />

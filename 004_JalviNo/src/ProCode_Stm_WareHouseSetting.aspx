@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:RadioButton ID="rdoPDorZCbyHeadY" runat="server" GroupName="PDorZCbyHead" Text="是" />
                 <asp:RadioButton ID="rdoPDorZCbyHeadN" runat="server" GroupName="PDorZCbyHead" Text="否" />

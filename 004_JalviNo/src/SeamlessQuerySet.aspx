@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:DropDownList ID="ddlDisMode" runat="server" />
                 <asp:TextBox ID="txtIPAdress" runat="server" />

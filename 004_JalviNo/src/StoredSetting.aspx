@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:RadioButton ID="rdoJCAllowAllY" runat="server" GroupName="JCAllowAll" Text="是" />
                 <asp:RadioButton ID="rdoJCAllowAllN" runat="server" GroupName="JCAllowAll" Text="否" />

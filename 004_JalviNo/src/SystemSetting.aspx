@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:RadioButton ID="rdoEvmetorOnlineY" runat="server" GroupName="EvmetorOnline" Text="是" />
                 <asp:RadioButton ID="rdoEvmetorOnlineN" runat="server" GroupName="EvmetorOnline" Text="否" />

@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divQuery">
                 <asp:TextBox ID="txtAppID" runat="server" />
                 <asp:TextBox ID="txtAppSecert" runat="server" />

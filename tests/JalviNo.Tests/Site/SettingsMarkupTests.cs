@@ -10,11 +10,13 @@ namespace JalviNo.Tests.Site
 {
     /// <summary>
     /// Each joined settings page's markup names its class and holds every control its code uses, under the same id,
-    /// and a ScriptManager for its UpdatePanels (what the host's parser needs to build the page).
+    /// and a ScriptManager for its UpdatePanels (what the host's parser needs to build the page) and for its code's ScriptManager.Register* calls.
     /// </summary>
     [Collection("Site")]
     public class SettingsMarkupTests
     {
+        private static readonly string[] Code = Directory.GetFiles(SiteHarness.SiteRoot, "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText).ToArray();
+
         [Theory]
         [InlineData("ProCode_Adm_AppearanceSetting.aspx", typeof(ProCode_Adm_AppearanceSetting))]
         [InlineData("PrintSetting.aspx", typeof(ProCode_Adm_PrintSetting))]
@@ -65,8 +67,11 @@ namespace JalviNo.Tests.Site
             Match master = Regex.Match(markup, @"MasterPageFile=""(~/)?([^""]+)""");
             string host = !master.Success ? markup : File.ReadAllText(Path.Combine(master.Groups[1].Success ? SiteHarness.SiteRoot
                 : Path.GetDirectoryName(Path.Combine(SiteHarness.SiteRoot, aspx)), master.Groups[2].Value));
-            Assert.True(markup.IndexOf("<asp:UpdatePanel", StringComparison.OrdinalIgnoreCase) < 0
-                || Regex.IsMatch(host, @"<form\b.*<asp:ScriptManager\b.*</form>", RegexOptions.Singleline | RegexOptions.IgnoreCase), aspx + ": UpdatePanel without a ScriptManager");
+            bool managed = Regex.IsMatch(host, @"<form\b.*<asp:ScriptManager\b.*</form>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            Assert.True(markup.IndexOf("<asp:UpdatePanel", StringComparison.OrdinalIgnoreCase) < 0 || managed, aspx + ": UpdatePanel without a ScriptManager");
+            // So does a page whose code registers its scripts through ScriptManager.Register*: without one they are not registered.
+            Assert.True(managed || !Code.Any(c => Regex.IsMatch(c, @"\bclass\s+" + page.Name + @"\b") && Regex.IsMatch(c, @"\bScriptManager\.Register")),
+                aspx + ": ScriptManager.Register* without a ScriptManager");
         }
     }
 }
