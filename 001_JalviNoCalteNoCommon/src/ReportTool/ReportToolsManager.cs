@@ -61,14 +61,14 @@ namespace JalviNo.CalteNo.Common.ReportTool
         #region "ReportToolsInitial"
 
         /// <summary>
-        /// The configured values start empty, so the defaults are always written back through
-        /// SetSysFun and then used. A value that does not parse becomes 0 after TryParse.
+        /// The configured values are read through GetSysFun; empty ones are initialised with the
+        /// defaults through SetSysFun. A value that does not parse becomes 0 after TryParse.
         /// </summary>
         public void InitTimeOutParameters(Func<string, string, bool, string> GetSysFun, Func<string, string, bool, bool> SetSysFun, out int jsQueryInterval)
         {
-            string report = "";
-            string freqt = "";
-            string jsQ = "";
+            string report = GetSysFun("ReportAsyncExportTimeout", "", true);
+            string freqt = GetSysFun("ReportAsyncRequstInterval", "", true);
+            string jsQ = GetSysFun(JsQueryTimeOutCookieName, "", true);
 
             if (string.IsNullOrEmpty(report))
             {//初始化
@@ -241,6 +241,10 @@ namespace JalviNo.CalteNo.Common.ReportTool
                 return false;
             }
             var userDic = userReportTaskDic[userID];
+            if (!userDic.ContainsKey(moduleName))
+            {
+                return false;
+            }
             var exportInfo = userDic[moduleName];
             // A newer request for the same module changes the stored FileName. An older file name
             // then stops being valid.
@@ -583,6 +587,7 @@ namespace JalviNo.CalteNo.Common.ReportTool
                     configInfo.Status = 0;
                     // Saving runs in the background. The request returns before the file exists,
                     // and the browser learns of completion through the cookie poll.
+                    file.Close();
                     Task.Run(() => { SaveToExcel(workBook, path); });
 
                 }
@@ -694,12 +699,12 @@ namespace JalviNo.CalteNo.Common.ReportTool
 
             // The template copy made earlier is deleted before writing. OpenWrite does not
             // truncate, so a shorter workbook would otherwise leave old bytes at the end.
-            if (System.IO.File.Exists(path))
-            {
-                System.IO.File.Delete(path);
-            }
             try
             {
+                if (System.IO.File.Exists(path))
+                {
+                    System.IO.File.Delete(path);
+                }
                 using (System.IO.FileStream fs = System.IO.File.OpenWrite(path))
                 {
                     workBook.Write(fs); //写入文件  
@@ -742,9 +747,9 @@ namespace JalviNo.CalteNo.Common.ReportTool
                                 newCookieList.Add(x);
                             }
                         });
-                newCookieList.Add(fileName);
             }
-            // An absent cookie leaves the list empty, so this writes an empty cookie.
+            newCookieList.Add(fileName);
+            // An absent cookie leaves the list holding only the new file name.
             var cookieValue = string.Join(",", newCookieList);
             HttpCookie httpCookie = new HttpCookie(cookieName, HttpUtility.UrlEncode(cookieValue));
             HttpContext.Current.Response.Cookies.Add(httpCookie);
@@ -1094,7 +1099,7 @@ namespace JalviNo.CalteNo.Common.ReportTool
             // First pass fills the total row from the column sums. The expressions below read that
             // row, and the second pass writes their results into it.
             calculateFunc();
-            if (IsSumUseExpression(sumUpDic))
+            if (sumUpDic != null && IsSumUseExpression(sumUpDic))
             {
                 foreach (var kv in sumUpDic)
                 {
