@@ -21,10 +21,9 @@ namespace JalviNo.CalteNo.Domain.Vip.Implement
 			// If the master fails, nothing else runs.
 			if (!ValidateMaster(master, ref  err)) return false;
 
-			// On new saves the base result is ignored and true is returned anyway; update and
-			// approve return the base result.
-			base.ValidateBeforeNewSave(master, details, ref  err, focus);
-			return true;
+			// On new saves the base result is returned, as it is on update and
+			// approve.
+			return base.ValidateBeforeNewSave(master, details, ref  err, focus);
 		}
 
 		public override bool ValidateBeforeUpdateSave(t_vip_gt_plan_master master, IList<t_vip_gt_plan_detail> details, IList<t_vip_gt_plan_detail> addedDetails, IList<t_vip_gt_plan_detail> updatedDetails, IList<t_vip_gt_plan_detail> deletedDetails, ref string err, FocusHelper focus)
