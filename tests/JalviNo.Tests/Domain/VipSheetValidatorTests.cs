@@ -101,13 +101,15 @@ namespace JalviNo.Tests.Domain
         }
 
         [Fact]
-        public void VisitRecordChecksTheSalespersonButNewSaveIgnoresTheBase()
+        public void VisitRecordChecksTheSalespersonAndNewSaveNeedsDetails()
         {
             var validator = new ComRegValidator();
             string err = null;
             Assert.False(validator.ValidateBeforeNewSave(new t_vip_ta_flow_master { sale_id = "VV-S9" }, null, ref err, null));
             Assert.Equal("营业员[VV-S9]不存在!" + System.Environment.NewLine, err);
-            Assert.True(validator.ValidateBeforeNewSave(new t_vip_ta_flow_master { sale_id = "VV-S1" }, null, ref err, null));
+            Assert.False(validator.ValidateBeforeNewSave(new t_vip_ta_flow_master { sale_id = "VV-S1" }, null, ref err, null));
+            Assert.Equal("单据明细不能为空！", err);
+            Assert.True(validator.ValidateBeforeNewSave(new t_vip_ta_flow_master { sale_id = "VV-S1" }, new List<t_vip_ta_flow_detail> { new t_vip_ta_flow_detail() }, ref err, null));
             Assert.False(validator.ValidateBeforeApprove(new t_vip_ta_flow_master { sale_id = "VV-S1" }, null, ref err, null));
         }
     }

@@ -22,10 +22,9 @@ namespace JalviNo.CalteNo.Domain.Vip.Implement
 		{
 			if (!ValidateMaster(master, ref  err)) return false;
 
-			// The base result is ignored here, so once the master is valid a new save always
+			// Once the master is valid, the base result decides whether a new save
 			// returns true.
-			base.ValidateBeforeNewSave(master, details, ref  err, focus);
-			return true;
+			return base.ValidateBeforeNewSave(master, details, ref  err, focus);
 		}
 
 		public override bool ValidateBeforeUpdateSave(t_vip_ta_flow_master master, IList<t_vip_ta_flow_detail> details, IList<t_vip_ta_flow_detail> addedDetails, IList<t_vip_ta_flow_detail> updatedDetails, IList<t_vip_ta_flow_detail> deletedDetails, ref string err, FocusHelper focus)
