@@ -142,7 +142,7 @@ acc_num+@send_acc-dec_num,'积分奖励','2',@oper_id, @oper_date,@memo,@flow_no
 from t_rm_vip_info 
 where card_id = @card_id
 ");
-                sql.AppendLine(" update t_rm_vip_info set vip_date =GETDATE() where card_id = @card_id ");
+                sql.AppendLine(" update t_rm_vip_info set acc_num = ISNULL(acc_num,0) + @send_acc, vip_date =GETDATE() where card_id = @card_id ");
 
                 pList.Add(new SqlParameter("@branch_no", t.BranchNo));
                 pList.Add(new SqlParameter("@send_acc", Math.Round(t.SendAcc, 2)));
