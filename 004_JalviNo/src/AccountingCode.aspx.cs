@@ -24,7 +24,11 @@ public partial class ProCode_Bas_AccountingCode : BasePage
     private BDPaymentInfoBll _bib = new BDPaymentInfoBll();
     private SYSColumnsBll _objColumnBll = new SYSColumnsBll();
     private CommReport objprint = new CommReport();
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     protected void Page_Load(object sender, EventArgs e)
     {
         if (!IsPostBack)
@@ -721,7 +725,7 @@ public partial class ProCode_Bas_AccountingCode : BasePage
         PrintObj = objprint.dtdata.ToJson();
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print()</script>", false);
     }
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
