@@ -26,7 +26,11 @@ public partial class ProCode_Pur_Supplier : BasePage
     BDSupcustClsBll _objSupClsBll = new BDSupcustClsBll();
     SYSColumnsBll _objColumnBll = new SYSColumnsBll();
     CommReport objprint = new CommReport();
-    private static String strQurey = String.Empty;
+    private String strQurey
+    {
+        get { return (ViewState["strQurey"] as String) ?? String.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
     protected void Page_Load(object sender, EventArgs e)
     {
         if (txtItemNo.Text == "关键字可输入编码、名称、助记码进行查询")
@@ -477,6 +481,7 @@ public partial class ProCode_Pur_Supplier : BasePage
                 BoundFieldEx boundfield = col as BoundFieldEx;
                 if (boundfield != null
                     && boundfield.GlobalFormat != GlobalFormatType.None
+                    && targetDt.Columns.Contains(boundfield.HeaderText)
                     && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
                 {
                     r[boundfield.HeaderText] = formatter(row[boundfield.HeaderText].ToString(), boundfield.GlobalFormat, boundfield.GlobalFormatString);
@@ -558,8 +563,12 @@ public partial class ProCode_Pur_Supplier : BasePage
         }
         return returnStr;
     }
-    private static object PrintObj;
-    [System.Web.Services.WebMethod]
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
