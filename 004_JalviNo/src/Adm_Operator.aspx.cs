@@ -22,7 +22,11 @@ public partial class ProCode_Adm_Operator : BasePage
     /// <summary>
     /// 查询
     /// </summary>
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
 
     private SYSRoleBll _objRole = new SYSRoleBll();
     private BDBranchAreaBll _objBraAreaBll = new BDBranchAreaBll();
@@ -371,9 +375,13 @@ public partial class ProCode_Adm_Operator : BasePage
         PrintObj = pintQryData.dtdata.ToJson();
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print();</script>", false);
     }
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
@@ -602,7 +610,7 @@ public partial class ProCode_Adm_Operator : BasePage
 
     protected void select_OnClick(object sender, EventArgs e)
     {
-        OpenCopyDialog("1");
+        OpenCopyDialog(this.hidCopyType.Text.Trim());
     }
 
     /// <summary>
