@@ -93,7 +93,7 @@ public partial class ProCode_Bas_BasItemImput : BasePage
         {
             // For joint-operation or rate-consignment suppliers, a zero rate only raises a
             // warning. The save goes on.
-            if (Convert.ToDecimal(txtCombRate.Text.Trim()) == 0)
+            if (SIString.TryDec(txtCombRate.Text.Trim(), 0) == 0)
             {
                 ScriptManager.RegisterClientScriptBlock(this, GetType(), "popscript1", "<script>alert('联营或扣率代销的商品,扣率等于0');</script>", false);
             }
@@ -316,7 +316,7 @@ public partial class ProCode_Bas_BasItemImput : BasePage
                 return;
             }
         }
-        else if (PubClass.GetSystemValue("bi_code_repeatabili") != "1" && !(PubClass.GetSystemValue("bi_sub_have_set") != "1" && txtSubNo.Text.Trim() == "0"))
+        else if (PubClass.GetSystemValue("bi_code_repeatabili") != "1" && !(PubClass.GetSystemValue("bi_sub_have_set") == "1" && txtSubNo.Text.Trim() == "0"))
         {
             bool isExist = false;
             if (hidItem.Value.Trim() == "")
@@ -1171,103 +1171,103 @@ public partial class ProCode_Bas_BasItemImput : BasePage
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将进价从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["price"]), modelPrice.price)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["sale_price"]).Equals(modelPrice.sale_price))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将零售价从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["sale_price"]), modelPrice.sale_price)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price"]).Equals(modelPrice.base_price))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price"]), modelPrice.base_price)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["scheme_price"]).Equals(modelPrice.scheme_price))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将配送价从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["scheme_price"]), modelPrice.scheme_price)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["vip_price"]).Equals(modelPrice.vip_price))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将会员价从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["vip_price"]), modelPrice.vip_price)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["vip_price2"]).Equals(modelPrice.vip_price2))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将会员价2从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["vip_price2"]), modelPrice.vip_price2)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["vip_price3"]).Equals(modelPrice.vip_price3))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将会员价3从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["vip_price3"]), modelPrice.vip_price3)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["vip_price4"]).Equals(modelPrice.vip_price4))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将会员价4从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["vip_price4"]), modelPrice.vip_price4)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["vip_price5"]).Equals(modelPrice.vip_price5))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将会员价5从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["vip_price5"]), modelPrice.vip_price5)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price1"]).Equals(modelPrice.base_price1))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价1从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price1"]), modelPrice.base_price1)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price2"]).Equals(modelPrice.base_price2))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价2从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price2"]), modelPrice.base_price2)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price3"]).Equals(modelPrice.base_price3))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价3从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price3"]), modelPrice.base_price3)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price4"]).Equals(modelPrice.base_price4))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价4从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price4"]), modelPrice.base_price4)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price5"]).Equals(modelPrice.base_price5))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价5从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price5"]), modelPrice.base_price5)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price6"]).Equals(modelPrice.base_price6))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价6从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price6"]), modelPrice.base_price6)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price7"]).Equals(modelPrice.base_price7))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价7从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price7"]), modelPrice.base_price7)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                     if (!SIString.TryDec(dtBeModify.Rows[0]["base_price8"]).Equals(modelPrice.base_price8))
                     {
                         PubClass.GetOperLog("商品价格修改"
                             , string.Format("将批发价8从 {0} 调整为 {1} ", SIString.TryStr(dtBeModify.Rows[0]["base_price8"]), modelPrice.base_price8)
-                            , "U", modelPrice.price.ToString(), "t_bd_item_info", "后台数据库日志");
+                            , "U", modelPrice.item_no, "t_bd_item_info", "后台数据库日志");
                     }
                 }
                 #endregion end
