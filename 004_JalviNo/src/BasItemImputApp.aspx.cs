@@ -18,8 +18,12 @@ using JalviNo.CalteNo.Domain;
 
 public partial class ProCode_Bas_BasItemImputApp : BasePage
 {
-    private static string strTitle;
-    public static string Refreshid = "noRefreshid";
+    private string strTitle
+    {
+        get { return ViewState["strTitle"] as string; }
+        set { ViewState["strTitle"] = value; }
+    }
+    public string Refreshid = "noRefreshid";
 
     public bool isOpenAutoProcess;
     public bool new_item_app;
@@ -95,8 +99,6 @@ public partial class ProCode_Bas_BasItemImputApp : BasePage
 
             RegisterJs("TabShowDiv('divBlock1','btn1ItemInfo');", this.Page);
 
-            // Refreshid is static and shared across requests, so one user's query value becomes
-            // the default for later page loads.
             hidRefreshid.Value = Refreshid;
             if (Request.QueryString["Refreshid"] != null)
             {
@@ -1473,10 +1475,9 @@ public partial class ProCode_Bas_BasItemImputApp : BasePage
                 break;
             case "租赁":
                 model.item_sup_flag = "D"; break;
-            // Rate consignment is stored as "B", the same code as plain consignment. It is told
-            // apart only by its rate.
+            // Rate consignment is stored as "F", which setOrderMessage reads back.
             case "扣率代销":
-                model.item_sup_flag = "B";
+                model.item_sup_flag = "F";
                 break;
             default:
                 model.item_sup_flag = "A";
@@ -1839,9 +1840,8 @@ public partial class ProCode_Bas_BasItemImputApp : BasePage
 
         if (txtSupFlag.Text.Trim() == "联营" | txtSupFlag.Text.Trim() == "扣率代销")
         {
-            // Convert.ToDecimal throws on text that is not numeric. That happens outside the try
-            // block, so it is not caught here.
-            if (Convert.ToDecimal(txtCombRate.Text.Trim()) == 0)
+            // Text that is not numeric is read as 0 by TryDec.
+            if (SIString.TryDec(txtCombRate.Text.Trim()) == 0)
             {
                 ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "popscript1", "<script>alert('联营或扣率代销的商品,扣率等于0');</script>", false);
             }
@@ -2057,9 +2057,9 @@ public partial class ProCode_Bas_BasItemImputApp : BasePage
         {
             if (PubClass.GetSystemValue("bi_code_repeatabili") != "1")
             {
-                // With bi_sub_have_set off, a subno of "0" skips the duplicate check, because "0"
+                // With bi_sub_have_set on, a subno of "0" skips the duplicate check, because "0"
                 // is the placeholder value.
-                if (!(PubClass.GetSystemValue("bi_sub_have_set") != "1" && txtSubNo.Text.Trim() == "0"))
+                if (!(PubClass.GetSystemValue("bi_sub_have_set") == "1" && txtSubNo.Text.Trim() == "0"))
                 {
                     bool flag = false;
                     if (hidItem.Value.Trim() == "")
