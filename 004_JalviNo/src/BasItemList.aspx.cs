@@ -43,7 +43,11 @@ public class ProCode_Bas_BasItemList : BasePage
 
     private CommReport objprint = new CommReport();
 
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
 
     private static int index = 0;
 
@@ -203,7 +207,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         string strJs = "var iWidth=680;var iHeight=500;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW",
-            "<script> " + strJs + "window.showModalDialog('BasClothesImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString()
+            "<script> " + strJs + "window.showModalDialog('BasClothesImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString())
             + "&item_no=" + "&typeid=" + this.ddlTreeSelect.SelectedValue + "&typeno=" + typeno + "&typename='+escape('" + typename
             + "')+'&type=1&Refreshid=" + this.btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
@@ -283,7 +287,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         string strJs = "var iWidth=700;var iHeight=530;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW",
-            "<script> " + strJs + " window.showModalDialog('BasItemImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString()
+            "<script> " + strJs + " window.showModalDialog('BasItemImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString())
             + "&item_no=" + lb.Text.Trim() + "&type=3&Refreshid=" + btnRefresh.ClientID + "&gvCount=" + this.gvOrderList.RowCount + "&filter='+Math.random(), "
             + " window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=修改商品; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
@@ -296,7 +300,7 @@ public class ProCode_Bas_BasItemList : BasePage
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
             string strJs = @"var iWidth=700;var iHeight=530;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;
-                        window.showModalDialog('BasItemImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString() + "&item_no=" + (e.Row.DataItem as DataRowView)["item_no"].ToString().Trim()
+                        window.showModalDialog('BasItemImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString()) + "&item_no=" + (e.Row.DataItem as DataRowView)["item_no"].ToString().Trim()
                 + "&type=3&Refreshid=" + this.btnRefresh.ClientID + "&gvCount=" + this.gvOrderList.RowCount + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=商品编辑; center=yes; scroll=no; resizable=no; status=no');";
 
             int iCol = this.gvOrderList.GetColIndex("item_no");
@@ -336,7 +340,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         string strJs = "var iWidth=700;var iHeight=530;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW",
-            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString()
+            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString())
             + "&item_no=" + hidItemN0.Text.Trim() + "&type=3&Refreshid=" + this.btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=商品编辑; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
@@ -358,9 +362,9 @@ public class ProCode_Bas_BasItemList : BasePage
                 return;
             }
 
-            if (SelectRowIndex.Length == 1)
+            if (itemnoArr.Length == 1)
             {
-                int iRow = SIString.TryInt(SelectRowIndex[0]);
+                int iRow = SIString.TryInt(itemnoArr[0]);
                 int iCol = this.gvOrderList.GetColIndex("item_no");
                 itemno = ((this.gvOrderList.Rows[iRow].Cells[iCol].Controls[0]) as HyperLink).Text.Trim();
             }
@@ -410,7 +414,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         string strJs = "var iWidth=680;var iHeight=530;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW",
-            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString()
+            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString())
             + "&item_no=" + "&typeid=" + this.ddlTreeSelect.SelectedValue + "&typeno=" + typeno + "&typename='+escape('" + typename
             + "')+'&type=1&Refreshid=" + this.btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=新增商品; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
@@ -447,7 +451,7 @@ public class ProCode_Bas_BasItemList : BasePage
 
         string strJs = "var iWidth=680;var iHeight=530;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW",
-            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + this.Request.QueryString["menuId"].ToString()
+            "<script> " + strJs + "window.showModalDialog('BasItemImput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(this.Request.QueryString["menuId"].ToString())
             + "&item_no=" + this.hidItemN0.Text.Trim() + "&type=2&Refreshid=" + this.btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=新增商品; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
@@ -511,7 +515,7 @@ public class ProCode_Bas_BasItemList : BasePage
         ColumnsSetting.CheckSettings(menuId, tableId, operId, this.gvOrderList);
         
 
-        string strJs = "../../CommonPage/FiltrateWhere.aspx?t=" + System.DateTime.Now.Ticks.ToString() + "&frm_id=" + menuId + "&table_id=" + tableId + "&oper_id=" + operId;
+        string strJs = "../../CommonPage/FiltrateWhere.aspx?t=" + System.DateTime.Now.Ticks.ToString() + "&frm_id=" + HttpUtility.JavaScriptStringEncode(menuId) + "&table_id=" + tableId + "&oper_id=" + operId;
 
         System.Web.UI.ScriptManager.RegisterStartupScript(this.btnFilter,
             this.GetType(), "SHOW", "<script>var iWidth=550;var iHeight=429;var iTop = (window.screen.availHeight-30-iHeight)/2;" +
@@ -901,7 +905,7 @@ public class ProCode_Bas_BasItemList : BasePage
             {   
                 // 格式化必先于导出前，故不需要在格式化后重建列名
                 BoundFieldEx item = col as BoundFieldEx;
-                if (item != null && PriceGrant(col) && item.GlobalFormat != GlobalFormatType.None
+                if (item != null && targetDt.Columns.Contains(item.HeaderText) && PriceGrant(col) && item.GlobalFormat != GlobalFormatType.None
                     && !string.IsNullOrEmpty(dr[col.HeaderText].ToString()))
                 {
                     ndr[item.HeaderText] = formatter(dr[item.HeaderText].ToString(),
@@ -910,7 +914,7 @@ public class ProCode_Bas_BasItemList : BasePage
                 else
                 {
                     var item2 = col as HyperLinkFieldEx;
-                    if (item2 != null && PriceGrant(col) && item2.GlobalFormat != GlobalFormatType.None
+                    if (item2 != null && targetDt.Columns.Contains(item2.HeaderText) && PriceGrant(col) && item2.GlobalFormat != GlobalFormatType.None
                         && !string.IsNullOrEmpty(dr[col.HeaderText].ToString()))
                     {
                         ndr[item2.HeaderText] = formatter(dr[item2.HeaderText].ToString(),
@@ -919,7 +923,7 @@ public class ProCode_Bas_BasItemList : BasePage
                     else
                     {
                         var item3 = col as TemplateFieldEx;
-                        if (item3 != null && PriceGrant(col) && item3.GlobalFormat != GlobalFormatType.None
+                        if (item3 != null && targetDt.Columns.Contains(item3.HeaderText) && PriceGrant(col) && item3.GlobalFormat != GlobalFormatType.None
                         && !string.IsNullOrEmpty(dr[col.HeaderText].ToString()))
                         {
                             ndr[item3.HeaderText] = formatter(dr[item3.HeaderText].ToString(),
