@@ -57,9 +57,17 @@ public partial class ProCode_Bas_BasItemListApp : BasePage
     public bool auto_join;
     public bool auto_selft;
     PCBranchPriceBll _PCBranchPriceBll = new PCBranchPriceBll();
-    private static string strQurey = string.Empty;
-    private static int index = 0;
-    private static object PrintObj;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
+    private int index = 0;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     #endregion
     #region page load 方法
     protected void Page_Load(object sender, EventArgs e)
@@ -756,7 +764,7 @@ public partial class ProCode_Bas_BasItemListApp : BasePage
 
 
     }
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
