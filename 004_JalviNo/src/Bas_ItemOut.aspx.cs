@@ -55,7 +55,11 @@ public partial class ProCode_Bas_ItemOut : BasePage
         StopBuy = 2,
     }
 
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     protected void Page_Load(object sender, EventArgs e)
     {
         if (txtItemNo.Text == "关键字可输入货号、品名、自编码、助记码进行查询")
@@ -302,7 +306,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
             foreach (DataControlField col in formatCols)
             {
                 BoundFieldEx bf = col as BoundFieldEx;
-                if (bf != null && PriceGrant(col) && bf.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
+                if (bf != null && PriceGrant(col) && bf.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(col.HeaderText) && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
                 {
                     newRow[bf.HeaderText] = formatter(row[bf.HeaderText].ToString(),
                         bf.GlobalFormat, bf.GlobalFormatString);
@@ -310,7 +314,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
                 else
                 {
                     HyperLinkFieldEx hf = col as HyperLinkFieldEx;
-                    if (hf != null && PriceGrant(col) && hf.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
+                    if (hf != null && PriceGrant(col) && hf.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(col.HeaderText) && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
                     {
                         newRow[hf.HeaderText] = formatter(row[hf.HeaderText].ToString(),
                            hf.GlobalFormat, hf.GlobalFormatString);
@@ -318,7 +322,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
                     else
                     {
                         TemplateFieldEx tf = col as TemplateFieldEx;
-                        if (tf != null && PriceGrant(col) && tf.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
+                        if (tf != null && PriceGrant(col) && tf.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(col.HeaderText) && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
                         {
                             newRow[tf.HeaderText] = formatter(row[tf.HeaderText].ToString(), tf.GlobalFormat, tf.GlobalFormatString);
                         }
@@ -396,7 +400,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
         PrintObj = QryData.dtdata.ToJson();
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print()</script>", false);
     }
-    [WebMethod]
+    [WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
@@ -455,6 +459,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
         string hideItemText2 = "";
         string hideItemsNozero = "";
         StringBuilder sbSaleTimZero = new StringBuilder();  // 保存状态为单次销售的
+        Dictionary<string, StringBuilder> combineItems = new Dictionary<string, StringBuilder>();
         string branchStr = string.Empty;
         string itemStr = string.Empty;
 
@@ -501,7 +506,11 @@ public partial class ProCode_Bas_ItemOut : BasePage
                                 {
                                     // 如果是第二和第三种绑定，线上线下都不能绑定
                                     case "4":
-                                        sbSaleTimZero.Append(itemStr + ",");
+                                        if (string.IsNullOrEmpty(itembll.itemCombExists(itemStr)))
+                                        {
+                                            sbSaleTimZero.Append(itemStr + ",");
+                                            AddCombineItem(combineItems, branchStr, itemStr);
+                                        }
                                         break;
                                 }
 
@@ -538,7 +547,10 @@ public partial class ProCode_Bas_ItemOut : BasePage
             // 商品淘汰更改绑定状态
             if (sbSaleTimZero.Length > 0)
             {
-                _sio.UpdateCombineItemSaleFlag(branchStr, sbSaleTimZero.ToString().TrimEnd(','), "2", "0");
+                foreach (KeyValuePair<string, StringBuilder> kv in combineItems)
+                {
+                    _sio.UpdateCombineItemSaleFlag(kv.Key, kv.Value.ToString().TrimEnd(','), "2", "0");
+                }
             }
 
             if (hideItemText2.Length > 1)
@@ -606,6 +618,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
         string[] chkList = hidChk.Split(new char[] { ',' });
         string hideItemText = "";
         StringBuilder sbSaleTimZero = new StringBuilder();
+        Dictionary<string, StringBuilder> combineItems = new Dictionary<string, StringBuilder>();
         string branch_no = string.Empty;
         BDItemInfoBll itemBll = new BDItemInfoBll();
         for (int i = 0; i < chkList.Length; i++)
@@ -634,6 +647,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
                         // 如果是第二和第三种绑定，线上线下都不能绑定
                         case "4":
                             sbSaleTimZero.Append(item + ",");
+                            AddCombineItem(combineItems, branch_no, item);
                             break;
                     }
 
@@ -653,7 +667,10 @@ public partial class ProCode_Bas_ItemOut : BasePage
             // 成分商品停售
             if (sbSaleTimZero.Length > 0)
             {
-                _sio.UpdateCombineItemSaleFlag(branch_no, sbSaleTimZero.ToString().TrimEnd(','), "1", "0");
+                foreach (KeyValuePair<string, StringBuilder> kv in combineItems)
+                {
+                    _sio.UpdateCombineItemSaleFlag(kv.Key, kv.Value.ToString().TrimEnd(','), "1", "0");
+                }
             }
 
             SaveLog(ModuleType.StopSale, hideItemText);
@@ -689,6 +706,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
         string[] chkList = hidChk.Split(new char[] { ',' });
         string hideItemText = "";
         StringBuilder sbSaleTimZero = new StringBuilder();
+        Dictionary<string, StringBuilder> combineItems = new Dictionary<string, StringBuilder>();
         BDItemInfoBll itemBll = new BDItemInfoBll();
         for (int i = 0; i < chkList.Length; i++)
         {
@@ -716,6 +734,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
                         // 如果是第二和第三种绑定，线上线下都不能绑定
                         case "4":
                             sbSaleTimZero.Append(item + ",");
+                            AddCombineItem(combineItems, branchNo, item);
                             break;
                     }
 
@@ -733,7 +752,10 @@ public partial class ProCode_Bas_ItemOut : BasePage
         { // 成分商品停购
             if (sbSaleTimZero.Length > 0)
             {
-                _sio.UpdateCombineItemSaleFlag(branchNo, sbSaleTimZero.ToString().TrimEnd(','), "3", "0");
+                foreach (KeyValuePair<string, StringBuilder> kv in combineItems)
+                {
+                    _sio.UpdateCombineItemSaleFlag(kv.Key, kv.Value.ToString().TrimEnd(','), "3", "0");
+                }
             }
             SaveLog(ModuleType.StopBuy, hideItemText);
             Alert("商品停购成功！", this.Page);
@@ -883,7 +905,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
             subNode.Text = "[" + dr["item_brand"].ToString().Trim() + "]" + dr["item_brandname"].ToString().Trim();
             subNode.Value = dr["item_brand"].ToString().Trim();
             subNode.Expanded = false;
-            TreeBindChildsDataByClass(subNode);
+            TreeBindChildsDataByBrand(subNode);
             tn.ChildNodes.Add(subNode);
         }
     }
@@ -1009,6 +1031,15 @@ public partial class ProCode_Bas_ItemOut : BasePage
         return value == null ? value : value.Replace("'", "''");
     }
 
+    private static void AddCombineItem(Dictionary<string, StringBuilder> map, string branch, string item)
+    {
+        if (!map.ContainsKey(branch))
+        {
+            map[branch] = new StringBuilder();
+        }
+        map[branch].Append(item + ",");
+    }
+
     /// <summary>
     /// 数据源Function
     /// </summary>
@@ -1065,8 +1096,6 @@ public partial class ProCode_Bas_ItemOut : BasePage
                 seasonIndex = keyText;
             }
         }
-
-        string condition_opt = "";
 
         string timeStr = string.Empty;
         string purchaseNum = string.Empty;
@@ -1231,7 +1260,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
             }
             else
             {
-                _sio.GetAll(pageModel, itemnoQuery, supnoIndex, brandIndex, itemnoIndex, yearIndex, seasonIndex, condition_opt, StockNotNil, search_cond.ToString());
+                _sio.GetAll(pageModel, itemnoQuery, supnoIndex, brandIndex, itemnoIndex, yearIndex, seasonIndex, branchnoQuery, StockNotNil, search_cond.ToString());
             }
         }
 
@@ -1408,7 +1437,11 @@ public partial class ProCode_Bas_ItemOut : BasePage
     }
 
     private static string strQurey = string.Empty;
-    static public string branchList = "";
+    private string branchList
+    {
+        get { return (ViewState["branchList"] as string) ?? string.Empty; }
+        set { ViewState["branchList"] = value; }
+    }
 
     private void UploadAndImportFileNew(string fileName, string strUploadType)
     {
@@ -1440,7 +1473,7 @@ public partial class ProCode_Bas_ItemOut : BasePage
             branchList = "'" + EscapeSql(branchList) + "'";
         }
         branchList.TrimEnd(',');
-        ProCode_Bas_ItemOut.branchList = branchList;
+        this.branchList = branchList;
 
         try
         {
