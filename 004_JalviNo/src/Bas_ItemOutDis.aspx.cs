@@ -404,23 +404,22 @@ public partial class ProCode_Bas_ItemOutDis : BasePage
             {
                 boundE = formatCol as BoundFieldEx;
                 // sourceRow is indexed by HeaderText. A BoundFieldEx whose column was removed as
-                // hidden or ungranted fails that check through PriceGrant, or else throws if it is
-                // still visible but absent.
-                if (boundE != null && PriceGrant(formatCol) && boundE.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
+                // hidden or ungranted, or is otherwise absent, is skipped by the column check.
+                if (boundE != null && PriceGrant(formatCol) && boundE.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(formatCol.HeaderText) && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
                 {
                     newRow[boundE.HeaderText] = formatter(sourceRow[boundE.HeaderText].ToString(), boundE.GlobalFormat, boundE.GlobalFormatString);
                 }
                 else
                 {
                     hyperE = formatCol as HyperLinkFieldEx;
-                    if (hyperE != null && PriceGrant(formatCol) && hyperE.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
+                    if (hyperE != null && PriceGrant(formatCol) && hyperE.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(formatCol.HeaderText) && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
                     {
                         newRow[hyperE.HeaderText] = formatter(sourceRow[hyperE.HeaderText].ToString(), hyperE.GlobalFormat, hyperE.GlobalFormatString);
                     }
                     else
                     {
                         templateE = formatCol as TemplateFieldEx;
-                        if (templateE != null && PriceGrant(formatCol) && templateE.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
+                        if (templateE != null && PriceGrant(formatCol) && templateE.GlobalFormat != GlobalFormatType.None && targetDt.Columns.Contains(formatCol.HeaderText) && !string.IsNullOrEmpty(sourceRow[formatCol.HeaderText].ToString()))
                         {
                             newRow[templateE.HeaderText] = formatter(sourceRow[templateE.HeaderText].ToString(), templateE.GlobalFormat, templateE.GlobalFormatString);
                         }
@@ -658,6 +657,11 @@ public partial class ProCode_Bas_ItemOutDis : BasePage
                         noOut += lstImportItemNos[i] + "/";
                     }
                 }
+                if (noOut.Length == 0)
+                {
+                    Alert("您没有选择任何需要废弃的商品！", this.Page);
+                    return;
+                }
             }
             else
             {
@@ -690,6 +694,11 @@ public partial class ProCode_Bas_ItemOutDis : BasePage
                         }
                         no = this.gvOrderList.Rows[_tmpRow].Cells[_tmpCol].Text.Trim();
                         noOut += no + "/";
+                    }
+                    if (noOut.Length == 0)
+                    {
+                        Alert("您没有选择任何需要废弃的商品！", this.Page);
+                        return;
                     }
                 }
             }
@@ -1180,6 +1189,11 @@ public partial class ProCode_Bas_ItemOutDis : BasePage
                         if (i >= index * allowCount) break;
                         noIn += lstImportItemNos[i] + "/";
                     }
+                }
+                if (noIn.Length == 0)
+                {
+                    Alert("您没有选择任何需要恢复的商品！", this.Page);
+                    return;
                 }
             }
             else if (this.gvOrderList.HeaderRow.Cells.Count > 0 && this.gvOrderList.HeaderRow.Cells[colNum].Controls.Count > 0 && (this.gvOrderList.HeaderRow.Cells[colNum].Controls[0] is CheckBox) && (this.gvOrderList.HeaderRow.Cells[colNum].Controls[0] as CheckBox).Checked)
