@@ -460,7 +460,10 @@ public partial class ProCode_Bas_BasicCode : BasePage
                 return;
             }
         }
-        DataTable dtTmp = GridViewToDataTable(gvItemFabric, true) as DataTable;
+        PagingBase pagingModel = new PagingBase();
+        pagingModel.GeAllData = true;
+        DataTable dtTmp = GridViewToDataTable(gvItemFabric, GetAllCode(pagingModel).ResultDt, true) as DataTable;
+        SetData();
         Export(dtTmp, TVItemType.SelectedNode.Text);
     }
 
