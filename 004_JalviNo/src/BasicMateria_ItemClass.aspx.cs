@@ -31,7 +31,11 @@ using System.Web.Services;
 public partial class ProCode_BasicMateria_ItemClass : BasePage
 {
     IOperGrantService _operGrant = new OperGrantService();
-    private static Object PrintObj;
+    private static Object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
    
     BDItemClsBll _objItemCls = new BDItemClsBll();
     SYSColumnsBll _objColumnBll = new SYSColumnsBll();  //列设置
@@ -272,9 +276,9 @@ public partial class ProCode_BasicMateria_ItemClass : BasePage
                 Alert("删除不支持批量操作！", this.Page);
                 return;
             }
-            if (tempStr.Length == 1)
+            if (strAry.Length == 1)
             {
-                int row_index = SIString.TryInt(tempStr[0]);
+                int row_index = SIString.TryInt(strAry[0]);
                 int col_index = gvItemCls.GetColIndex("item_clsno");
                 strItemCls = ((System.Web.UI.WebControls.HyperLink)gvItemCls.Rows[row_index].Cells[col_index].Controls[0]).Text.Trim();
             }
@@ -1169,7 +1173,7 @@ public partial class ProCode_BasicMateria_ItemClass : BasePage
     }
     #endregion
 
-    [WebMethod]
+    [WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
