@@ -400,6 +400,10 @@ public partial class ProCode_Adm_BranchPaySetting : BasePage
             txtPrivateKey.Text = GetBranchPaySystemValue("alipay_key");
             txtPublicKey.Text = GetBranchPaySystemValue("alipay_public_key");
             //微信支付
+            txtWGZH.Text = GetBranchPaySystemValue("wzf_appid");
+            txtWSHH.Text = GetBranchPaySystemValue("wzf_mch_id");
+            txtWAPI.Text = GetBranchPaySystemValue("wzf_paternerkey");
+            txtWAddr.Text = GetBranchPaySystemValue("wzf_wxpay_serverip");
             txtWZSHH.Text = GetBranchPaySystemValue("wzf_sub_mch_id");
             txtFaceAppId.Text = GetBranchPaySystemValue("wzf_sub_appid");
             //翼支付
