@@ -26,7 +26,11 @@ public partial class ProCode_Bas_BranchWarehouse : BasePage
     /// </summary>
     private BDBranchAreaBll _bab = new BDBranchAreaBll();
     private BDBranchInfoBll _bif = new BDBranchInfoBll();
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return System.Web.HttpContext.Current.Session["PrintObj"]; }
+        set { System.Web.HttpContext.Current.Session["PrintObj"] = value; }
+    }
 
     PCBranchPriceBll _pcb = new PCBranchPriceBll();
     private CommReport objprint = new CommReport();
@@ -393,9 +397,9 @@ public partial class ProCode_Bas_BranchWarehouse : BasePage
                 Alert("删除不支持批量操作！", Page);
                 return;
             }
-            if (str.Length == 1)  //单选
+            if (strs.Length == 1)  //单选
             {
-                int i = SIString.TryInt(str[0]);
+                int i = SIString.TryInt(strs[0]);
                 int colIndex = gvItemFabric.GetColIndex("branch_no");
                 deleteBranchNo = (gvItemFabric.Rows[i].Cells[colIndex].Controls[0] as HyperLink).Text.Trim();
             }
@@ -760,7 +764,7 @@ public partial class ProCode_Bas_BranchWarehouse : BasePage
     /// 调用打印
     /// </summary>
     /// <returns></returns>
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
