@@ -378,9 +378,9 @@ public partial class ProCode_DCM_DeliverySetting : BasePage
             //调拨时只显示当前区域门店
             string onlyAreaBranch = PubClass.GetSystemValue("only_show_areabranch", "0");
             // The stored value is five "0"/"1" fields joined by '/', as built in Save: on/off
-            // flag, then the DY, DO, AP and Except options. A value starting "0/0/0/0" means off
-            // with the first three options off; a missing or blank key also counts as off.
-            if (onlyAreaBranch.StartsWith("0/0/0/0") || string.IsNullOrWhiteSpace(onlyAreaBranch))
+            // flag, then the DY, DO, AP and Except options. A value whose flag field is "0" means
+            // off; a missing or blank key also counts as off.
+            if (string.IsNullOrWhiteSpace(onlyAreaBranch) || onlyAreaBranch.Split('/')[0].Trim().Equals("0"))
             {
                 trDeliveryOnlyAreaBranchMore.Disabled = true;
                 trDeliveryOnlyAreaBranchExcept.Disabled = true;
