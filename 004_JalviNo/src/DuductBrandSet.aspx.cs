@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using EVMETOR.Common;
@@ -109,7 +110,16 @@ public partial class ProCode_Rtm_DuductBrandSet : BasePage
     {
         this.gvVipInfoList.DataTableBing();
     }
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
+
+    private static string EncodeParam(string value)
+    {
+        return HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(value)).Replace("%", "\\u0025");
+    }
     private static int index = 0;
     #region 页面事件
 
@@ -216,7 +226,7 @@ public partial class ProCode_Rtm_DuductBrandSet : BasePage
             brname = this.TVVipType.SelectedNode.Text.Trim();
         }
         string data = string.Format("&card_id={0}&branch_no={1}&branch_name={2}",
-        "", brid, brname);
+        "", EncodeParam(brid), EncodeParam(brname));
         string sParam;
         sParam = string.Format(Url, this.MenuID, Convert.ToInt16(SheetState.Add), data, this.gvVipInfoList.RowCount);
         string iParam = string.Format(UrlParam, "新增");
@@ -307,7 +317,7 @@ public partial class ProCode_Rtm_DuductBrandSet : BasePage
                 //品牌名称
                 int bName = this.gvVipInfoList.GetColIndex("item_brandname");
                 string brandName = (e.Row.Cells[bName].Text).Trim();
-                string data = string.Format("&branch_no={0}&branch_name={1}&item_brand={2}&item_brandname={3}", branchNo, branchName, brandNo, brandName);
+                string data = string.Format("&branch_no={0}&branch_name={1}&item_brand={2}&item_brandname={3}", EncodeParam(branchNo), EncodeParam(HttpUtility.HtmlDecode(branchName)), EncodeParam(brandNo), EncodeParam(HttpUtility.HtmlDecode(brandName)));
                 string sParam1 = string.Format(Url, this.MenuID, Convert.ToInt16(SheetState.Modify), data, this.gvVipInfoList.RowCount);
                 string iParam = string.Format(UrlParam, "修改");
                 string script1 = PageSize + string.Format("window.showModalDialog({0}, window, {1});", sParam1, iParam);
@@ -318,7 +328,7 @@ public partial class ProCode_Rtm_DuductBrandSet : BasePage
                 ((HyperLink)(e.Row.Cells[iIndex].Controls[0])).Attributes.Add("onmouseout", "this.style.color='black';");
 
 
-                data = string.Format("&branch_no={0}&branch_name={1}&item_brand={2}&item_brandname={3}", branchNo, branchName, brandNo, brandName);
+                data = string.Format("&branch_no={0}&branch_name={1}&item_brand={2}&item_brandname={3}", EncodeParam(branchNo), EncodeParam(HttpUtility.HtmlDecode(branchName)), EncodeParam(brandNo), EncodeParam(HttpUtility.HtmlDecode(brandName)));
                 sParam1 = string.Format(Url, this.MenuID, Convert.ToInt16(SheetState.Modify), data, this.gvVipInfoList.RowCount);
                 iParam = string.Format(UrlParam, "修改");
                 script1 = PageSize + string.Format("window.showModalDialog({0}, window, {1});", sParam1, iParam);
