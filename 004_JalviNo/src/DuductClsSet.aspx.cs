@@ -16,7 +16,16 @@ public partial class ProCode_Rtm_DuductClsSet : BasePage
 {
     BDBranchInfoBll _objBranchBll = new BDBranchInfoBll();
     RMDuductClsBll _objDuductItemBll = new RMDuductClsBll();
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
+
+    private static string EncodeParam(string value)
+    {
+        return HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(value)).Replace("%", "\\u0025");
+    }
     private static int index = 0;
 
     #region Atrribute
@@ -242,7 +251,7 @@ public partial class ProCode_Rtm_DuductClsSet : BasePage
             branchName = TVVipType.SelectedNode.Text.Trim();
         }
 
-        string strQryData = string.Format("&card_id={0}&branch_no={1}&branch_name={2}", "", branchNO, branchName);
+        string strQryData = string.Format("&card_id={0}&branch_no={1}&branch_name={2}", "", EncodeParam(branchNO), EncodeParam(branchName));
         string strUrl = string.Format(Url, MenuID, Convert.ToInt16(SheetState.Insert), strQryData, gvVipInfoList.RowCount);
         string strParam = string.Format(UrlParam, "新增");
         string size = PageSize;
@@ -342,17 +351,21 @@ public partial class ProCode_Rtm_DuductClsSet : BasePage
             if (colIndexBno >= 0)
             {
                 int colIndexCls = gvVipInfoList.GetColIndex("item_clsno");
+                if (colIndexCls < 0)
+                {
+                    return;
+                }
                 string branchNo = ((HyperLink)e.Row.Cells[colIndexBno].Controls[0]).Text.Trim();   //机构编码  
 
                 int colIndexBnoName = gvVipInfoList.GetColIndex("branch_name");
-                string branchName = e.Row.Cells[colIndexBnoName].Text.Trim();   //机构名称   
+                string branchName = colIndexBnoName >= 0 ? e.Row.Cells[colIndexBnoName].Text.Trim() : "";   //机构名称   
 
                 string itemCls =((HyperLink)e.Row.Cells[colIndexCls].Controls[0]).Text.Trim();    //门类编码
                 int colIndexClsName = gvVipInfoList.GetColIndex("item_clsname");
-                string itemClsName = e.Row.Cells[colIndexClsName].Text.Trim(); 
+                string itemClsName = colIndexClsName >= 0 ? e.Row.Cells[colIndexClsName].Text.Trim() : ""; 
                 
 
-                string strQryData = string.Format("&branch_no={0}&branch_name={1}&item_clsno={2}&item_clsname={3}", branchNo,branchName,itemCls,itemClsName);
+                string strQryData = string.Format("&branch_no={0}&branch_name={1}&item_clsno={2}&item_clsname={3}", EncodeParam(branchNo), EncodeParam(HttpUtility.HtmlDecode(branchName)), EncodeParam(itemCls), EncodeParam(HttpUtility.HtmlDecode(itemClsName)));
                 string strUrl = string.Format(Url, MenuID, Convert.ToInt16(SheetState.Modify), strQryData, gvVipInfoList.RowCount);
                 string strParam = string.Format(UrlParam, "修改");
                 string size = PageSize;
@@ -362,7 +375,7 @@ public partial class ProCode_Rtm_DuductClsSet : BasePage
                 ((HyperLink)e.Row.Cells[colIndexBno].Controls[0]).Attributes.Add("onmouseover", "this.style.color='red';");
                 ((HyperLink)e.Row.Cells[colIndexBno].Controls[0]).Attributes.Add("onmouseout", "this.style.color='black';");
 
-                strQryData = string.Format("&branch_no={0}&branch_name={1}&item_clsno={2}&item_clsname={3}", branchNo, branchName, itemCls, itemClsName);
+                strQryData = string.Format("&branch_no={0}&branch_name={1}&item_clsno={2}&item_clsname={3}", EncodeParam(branchNo), EncodeParam(HttpUtility.HtmlDecode(branchName)), EncodeParam(itemCls), EncodeParam(HttpUtility.HtmlDecode(itemClsName)));
                 strUrl = string.Format(Url, MenuID, Convert.ToInt16(SheetState.Modify), strQryData, gvVipInfoList.RowCount);
                 strParam = string.Format(UrlParam, "修改");
                 size = PageSize;
