@@ -1144,8 +1144,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
             {
                 string zipFileNameMD5Value = "";
                 string MD5Value = "";
-                string filePath = Server.MapPath("~/DoubleScreenFiles/" + fileName);
-                if (!File.Exists(filePath))
+                string baseFold = Path.GetFullPath(Server.MapPath("~/DoubleScreenFiles")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                string filePath = Path.GetFullPath(Server.MapPath("~/DoubleScreenFiles/" + fileName));
+                if (!filePath.StartsWith(baseFold, StringComparison.OrdinalIgnoreCase) || !File.Exists(filePath))
                 {
                     zipFileNameMD5Value = "";
                 }
