@@ -979,7 +979,7 @@ public partial class ProCode_Adm_FileOptimization : BasePage
                         // as "0".
                         if ((dr["sale_way"] ?? "").ToString().Trim() == "F") //销售类型
                         {
-                            if (Convert.ToDecimal((dr["discount"] ?? "0").ToString().Trim()) > Convert.ToDecimal(1) || Convert.ToDecimal((dr["discount"] ?? "0").ToString().Trim()) < Convert.ToDecimal(0))
+                            if (SIString.TryDec(dr["discount"], 0) > Convert.ToDecimal(1) || SIString.TryDec(dr["discount"], 0) < Convert.ToDecimal(0))
                             {
                                 DataRow dr22 = dt.NewRow();
                                 dr22[0] = dr["supcust_no"].ToString();
@@ -1158,7 +1158,7 @@ public partial class ProCode_Adm_FileOptimization : BasePage
                         }
                         if ((dr["sale_way"] ?? "").ToString().Trim() == "F") //销售类型
                         {
-                            if (Convert.ToDecimal((dr["discount"] ?? "0").ToString().Trim()) > Convert.ToDecimal(1) || Convert.ToDecimal((dr["discount"] ?? "0").ToString().Trim()) < Convert.ToDecimal(0))
+                            if (SIString.TryDec(dr["discount"], 0) > Convert.ToDecimal(1) || SIString.TryDec(dr["discount"], 0) < Convert.ToDecimal(0))
                             {
                                 DataRow dr22 = dt.NewRow();
                                 dr22[0] = dr["supcust_no"].ToString();
