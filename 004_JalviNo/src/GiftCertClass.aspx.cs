@@ -546,6 +546,7 @@ public class ProCode_Prc_GiftCertClass : BasePage
 
             foreach (DataControlField field in formatCols)
             {
+                if (!targetDt.Columns.Contains(field.HeaderText)) continue;
                 BoundFieldEx tCol = field as BoundFieldEx;
                 if (tCol != null && tCol.GlobalFormat != GlobalFormatType.DataTextFormat && !string.IsNullOrEmpty(row[field.HeaderText].ToString()))
                 {
