@@ -352,7 +352,7 @@ public partial class ProCode_Bas_ItemPrintSettings : BasePage
         cellChild.Attributes.Add("align", "center");
 
         Literal lit = new Literal();
-        lit.Text = value;
+        lit.Text = HttpUtility.HtmlEncode(value);
         cellChild.Controls.Add(lit);
         return cellChild;
     }
