@@ -25,10 +25,14 @@ public partial class ProCode_Bas_ItemTaxNo : BasePage
     CommReport objprint = new CommReport();
     string importCardId = "";
     /// <summary>
-    /// Static, so the query mode and counter are shared by every request and every user of the
-    /// application, not held per page instance.
+    /// The query mode is held per page in view state across postbacks; the counter is static and
+    /// shared by every request.
     /// </summary>
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
     private static int index = 0;
 
     protected void Page_Load(object sender, EventArgs e)
