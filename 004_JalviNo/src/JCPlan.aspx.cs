@@ -23,7 +23,11 @@ using EVMETOR.WebControl;
 public partial class ProCode_Vip_JCPlan : BasePage
 {
     BDBranchInfoBll _bif = new BDBranchInfoBll();
-    static String strQurey = string.Empty;
+    private String strQurey
+    {
+        get { return (ViewState["strQurey"] as String) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
     BDBaseCodeBll _baseCodeBll = new BDBaseCodeBll();
     RmVipStoredInfoBll _storedInfoBll = new RmVipStoredInfoBll();
     RmVipStoredBll _sBll = new RmVipStoredBll();
@@ -166,7 +170,7 @@ public partial class ProCode_Vip_JCPlan : BasePage
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
             String sJs = @"var iWidth=600;var iHeight=670;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;
-                        window.showModalDialog('JCPlanDetail.aspx?menuId=" + Request.QueryString["menuId"].ToString() + "&server_no=" + (e.Row.DataItem as DataRowView)["server_no"].ToString().Trim() + "&branch_no=" + (e.Row.DataItem as DataRowView)["branch_no"].ToString().Trim() + "&Refreshid=" + btnRefresh.ClientID + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=修改方案; center=yes; scroll=no; resizable=no; status=no');";
+                        window.showModalDialog('JCPlanDetail.aspx?menuId=" + Uri.EscapeDataString(HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString())) + "&server_no=" + (e.Row.DataItem as DataRowView)["server_no"].ToString().Trim() + "&branch_no=" + (e.Row.DataItem as DataRowView)["branch_no"].ToString().Trim() + "&Refreshid=" + btnRefresh.ClientID + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=修改方案; center=yes; scroll=no; resizable=no; status=no');";
             int index = gvItemFabric.GetColIndex("server_no");
             if (index >= 0)
             {
@@ -268,7 +272,7 @@ public partial class ProCode_Vip_JCPlan : BasePage
         string strScript = @"var iWidth=600;var iHeight=670;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         ScriptManager.RegisterStartupScript(Page, GetType(), "SHOW", "<script> " + strScript +
                                                                      " window.showModalDialog('JCPlanDetail.aspx?menuId=" +
-                                                                     Request.QueryString["menuId"].ToString() + "&server_id=" + TVItemType.SelectedValue + "&Refreshid=" + btnRefresh.ClientID + "&value=" + TVItemType.SelectedNode.Text + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=方案新增; center=yes; scroll=no; resizable=no; status=no');</script>", false);
+                                                                     HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()) + "&server_id=" + HttpUtility.JavaScriptStringEncode(TVItemType.SelectedValue) + "&Refreshid=" + btnRefresh.ClientID + "&value=" + HttpUtility.JavaScriptStringEncode(TVItemType.SelectedNode.Text) + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=方案新增; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
     protected void btnModify_Click(object sender, EventArgs e)
@@ -282,8 +286,8 @@ public partial class ProCode_Vip_JCPlan : BasePage
         string strScript = @"var iWidth=600;var iHeight=670;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
         ScriptManager.RegisterStartupScript(Page, GetType(), "SHOW", "<script> " + strScript +
                                                                      "window.showModalDialog('JCPlanDetail.aspx?menuId=" +
-                                                                     Request.QueryString["menuId"].ToString() + "&branch_no=" + branchNo + "&server_no=" +
-                                                                     strKey.Trim() + "&Refreshid=" + btnRefresh.ClientID + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=修改方案; center=yes; scroll=no; resizable=no; status=no');</script>", false);
+                                                                     HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()) + "&branch_no=" + HttpUtility.JavaScriptStringEncode(branchNo) + "&server_no=" +
+                                                                     HttpUtility.JavaScriptStringEncode(strKey.Trim()) + "&Refreshid=" + btnRefresh.ClientID + "&ComPage=1&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=修改方案; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
     protected void btnRefresh_Click(object sender, EventArgs e)
     {
