@@ -22,7 +22,11 @@ public partial class ProCode_Vip_JCType : BasePage
     private SYSColumnsBll _objColumnBll = new SYSColumnsBll();
     private RmVipStoredBll _sBll = new RmVipStoredBll();
 
-    static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -384,7 +388,7 @@ public partial class ProCode_Vip_JCType : BasePage
         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print()</script>", false);
     }
 
-    [WebMethod]
+    [WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
