@@ -34,6 +34,11 @@ using System.Web.Services;
 public partial class PosService : System.Web.Services.WebService
 {
     /// <summary>
+    /// POS升级：升级配置文件、增量升级文件的锁
+    /// </summary>
+    private static readonly object _lockConfigFile = new object();
+
+    /// <summary>
     /// pos自动升级获取升级列表
     /// </summary>
     /// <param name="dotnetFrameworkVersion"></param>
@@ -46,7 +51,7 @@ public partial class PosService : System.Web.Services.WebService
     {
         return ExecuteMethod(bll =>
         {
-            if (!string.IsNullOrEmpty(dotnetFrameworkVersion) && dotnetFrameworkVersion.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+            if (!string.IsNullOrEmpty(dotnetFrameworkVersion) && (dotnetFrameworkVersion.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || dotnetFrameworkVersion.Contains("..")))
             {
                 throw new ArgumentException("dotnetFrameworkVersion参数无效!", "dotnetFrameworkVersion");
             }
@@ -103,40 +108,43 @@ public partial class PosService : System.Web.Services.WebService
                 };
 
                 var bIsProduce = true;
-                if (System.IO.File.Exists(incrementalUpdateJsonPath))
+                lock (_lockConfigFile)
                 {
-                    incrementalUpdateJson = this.ReadJsonFile(incrementalUpdateJsonPath);
-                    if (differFiles.Count == incrementalUpdateJson.FileLists.Count)
+                    if (System.IO.File.Exists(incrementalUpdateJsonPath))
                     {
-                        var bResult = true;
-                        ////文件相同，升级配置文件相同
-                        foreach (var diffFile in differFiles)
+                        incrementalUpdateJson = this.ReadJsonFile(incrementalUpdateJsonPath);
+                        if (differFiles.Count == incrementalUpdateJson.FileLists.Count)
                         {
-                            if (!incrementalUpdateJson.FileLists.Exists(z => z.Equals(diffFile)))
-                                bResult = false;
+                            var bResult = true;
+                            ////文件相同，升级配置文件相同
+                            foreach (var diffFile in differFiles)
+                            {
+                                if (!incrementalUpdateJson.FileLists.Exists(z => z.Equals(diffFile)))
+                                    bResult = false;
 
+                            }
+
+                            bIsProduce = (!bResult);
+                        }
+                    }
+
+
+                    if (bIsProduce || isforcedUpgrade)
+                    {
+                        string EmptyPath = string.Empty;
+                        //合并个文件到一个压缩文件中
+                        var ZipFilePath = Path.Combine(tempDir, ZipFileName);
+                        if (!ZipClass.ZipFiles(differFiles.Select(f => f.ServerName).ToList<string>(), ZipFilePath, EmptyPath))
+                        {
+                            throw new Exception("创建压缩文件失败!");
                         }
 
-                        bIsProduce = (!bResult);
+                        ////更新增量升级配置文件
+                        incrementalUpdateJson.FileLists = new List<UpdateFile>();
+                        incrementalUpdateJson.FileLists.AddRange(differFiles);
+                        WriteJsonFile(incrementalUpdateJsonPath, incrementalUpdateJson);
+
                     }
-                }
-
-
-                if (bIsProduce || isforcedUpgrade)
-                {
-                    string EmptyPath = string.Empty;
-                    //合并个文件到一个压缩文件中
-                    var ZipFilePath = Path.Combine(tempDir, ZipFileName);
-                    if (!ZipClass.ZipFiles(differFiles.Select(f => f.ServerName).ToList<string>(), ZipFilePath, EmptyPath))
-                    {
-                        throw new Exception("创建压缩文件失败!");
-                    }
-
-                    ////更新增量升级配置文件
-                    incrementalUpdateJson.FileLists = new List<UpdateFile>();
-                    incrementalUpdateJson.FileLists.AddRange(differFiles);
-                    WriteJsonFile(incrementalUpdateJsonPath, incrementalUpdateJson);
-
                 }
 
             }
@@ -158,23 +166,26 @@ public partial class PosService : System.Web.Services.WebService
     {
         AutoUpdate serverconfig = new AutoUpdate { Version = serverVersion };
 
-        if (System.IO.File.Exists(fullPath))
+        lock (_lockConfigFile)
         {
-            serverconfig = this.ReadJsonFile(fullPath);
-
-            if (serverVersion > serverconfig.Version||isforcedUpgrade)
+            if (System.IO.File.Exists(fullPath))
             {
-                serverconfig.Version = serverVersion;
+                serverconfig = this.ReadJsonFile(fullPath);
 
+                if (serverVersion > serverconfig.Version||isforcedUpgrade)
+                {
+                    serverconfig.Version = serverVersion;
+
+                    serverconfig.FileLists = this.GenerateUpdateFiles(posUpdateDirectory);
+                    this.WriteJsonFile(fullPath, serverconfig);
+                }
+
+            }
+            else
+            {
                 serverconfig.FileLists = this.GenerateUpdateFiles(posUpdateDirectory);
                 this.WriteJsonFile(fullPath, serverconfig);
             }
-
-        }
-        else
-        {
-            serverconfig.FileLists = this.GenerateUpdateFiles(posUpdateDirectory);
-            this.WriteJsonFile(fullPath, serverconfig);
         }
 
         return serverconfig;
@@ -286,7 +297,7 @@ public partial class PosService : System.Web.Services.WebService
             List<UpdateFile> lstCurFile = GetExistFile(pos_id, currentVersion.ToString());
 
             ////产生压缩文件
-            string ZipFileName = $"{serverVersion}PosTempUpdate{strZipFileName}.zip";
+            string ZipFileName = $"{serverVersion}PosTempUpdate{strZipFileName}_{Guid.NewGuid():N}.zip";
             var ZipFilePath = Path.Combine(tempDir, ZipFileName);
             var newFiles = new List<UpdateFile>();
             foreach (var serverFile in serverFiles)
