@@ -259,8 +259,9 @@ public partial class PosService : System.Web.Services.WebService
             {
                 // 审核单据
                 ps.AppTendSheet(mod.sheet_no, mod.oper_id);
+                return mod.sheet_no;
             }
-            return mod.sheet_no;
+            return string.Empty;
         }
         catch (Exception ex)
         {
