@@ -3,6 +3,7 @@ using EVMETOR.Common;
 using EVMETOR.ISHOP4.WEBSERVICE;
 using JalviNo.CalteNo.Common;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -428,10 +429,10 @@ public partial class PosService : System.Web.Services.WebService
             return false;
         }
 
+        DataTable oldKeys = null;
         try
         {
-            posservice.DelFuncKeys(branchNo);
-
+            List<t_rm_function> funcKeys = new List<t_rm_function>();
             t_rm_function funcKey;
             foreach (DataRow row in dt.Rows)
             {
@@ -448,14 +449,51 @@ public partial class PosService : System.Web.Services.WebService
                 funcKey.is_show = SIString.TryStr(row["is_show"]);
 
 
-                posservice.IntoFuncKeys(funcKey);
+                funcKeys.Add(funcKey);
+            }
+
+            oldKeys = posservice.GetFuncKeys(branchNo);
+            posservice.DelFuncKeys(branchNo);
+            foreach (t_rm_function key in funcKeys)
+            {
+                posservice.IntoFuncKeys(key);
             }
             return true;
         }
         catch (Exception ex)
         {
             SaveErrorLog(ex.Message);
+            if (oldKeys != null)
+            {
+                RestoreFuncKeys(posservice, oldKeys, branchNo);
+            }
             return false;
+        }
+    }
+
+    private void RestoreFuncKeys(PosServiceBll posservice, DataTable oldKeys, string branchNo)
+    {
+        try
+        {
+            posservice.DelFuncKeys(branchNo);
+            foreach (DataRow row in oldKeys.Rows)
+            {
+                t_rm_function funcKey = new t_rm_function();
+                funcKey.func_id = SIString.TryStr(row["func_id"]);
+                funcKey.func_name = SIString.TryStr(row["func_name"]);
+                funcKey.func_udname = SIString.TryStr(row["func_udname"]);
+                funcKey.pos_key = SIString.TryStr(row["pos_key"]);
+                funcKey.flag = SIString.TryStr(row["flag"]);
+                funcKey.type = SIString.TryStr(row["type"]);
+                funcKey.memo = SIString.TryStr(row["memo"]);
+                funcKey.branch_no = branchNo;
+                funcKey.is_show = SIString.TryStr(row["is_show"]);
+                posservice.IntoFuncKeys(funcKey);
+            }
+        }
+        catch (Exception ex)
+        {
+            SaveErrorLog(ex.Message);
         }
     }
 
@@ -528,10 +566,10 @@ public partial class PosService : System.Web.Services.WebService
             return false;
         }
 
+        DataTable oldKeys = null;
         try
         {
-            posservice.DelFuncKeys();
-
+            List<t_rm_function> funcKeys = new List<t_rm_function>();
             t_rm_function funcKey;
             foreach (DataRow row in dt.Rows)
             {
@@ -546,13 +584,24 @@ public partial class PosService : System.Web.Services.WebService
                 funcKey.memo = SIString.TryStr(row["memo"]);
                 funcKey.is_show = SIString.TryStr(row["is_show"]);
 
-                posservice.InFuncKeys(funcKey);
+                funcKeys.Add(funcKey);
+            }
+
+            oldKeys = posservice.GetFuncKeys();
+            posservice.DelFuncKeys();
+            foreach (t_rm_function key in funcKeys)
+            {
+                posservice.InFuncKeys(key);
             }
             return true;
         }
         catch (Exception ex)
         {
             SaveErrorLog(ex.Message);
+            if (oldKeys != null)
+            {
+                RestoreFuncKeys(posservice, oldKeys, string.Empty);
+            }
             return false;
         }
     }
@@ -587,10 +636,10 @@ public partial class PosService : System.Web.Services.WebService
             return false;
         }
 
+        DataTable oldKeys = null;
         try
         {
-            posservice.DelPluKey(branchNo);
-
+            List<t_sys_plukey> pluKeys = new List<t_sys_plukey>();
             t_sys_plukey pluKey;
             foreach (DataRow row in dt.Rows)
             {
@@ -601,13 +650,24 @@ public partial class PosService : System.Web.Services.WebService
                 pluKey.plu_key = SIString.TryStr(row["plu_key"]);
                 pluKey.memo = SIString.TryStr(row["memo"]);
                 pluKey.branch_no = branchNo;
-                posservice.IntoPluKey(pluKey);
+                pluKeys.Add(pluKey);
+            }
+
+            oldKeys = posservice.GetPluKey(branchNo);
+            posservice.DelPluKey(branchNo);
+            foreach (t_sys_plukey key in pluKeys)
+            {
+                posservice.IntoPluKey(key);
             }
             return true;
         }
         catch (Exception ex)
         {
             SaveErrorLog(ex.Message);
+            if (oldKeys != null)
+            {
+                RestorePluKeys(posservice, oldKeys, branchNo);
+            }
             return false;
         }
     }
@@ -622,10 +682,10 @@ public partial class PosService : System.Web.Services.WebService
             return false;
         }
 
+        DataTable oldKeys = null;
         try
         {
-            posservice.DelPluKey();
-
+            List<t_sys_plukey> pluKeys = new List<t_sys_plukey>();
             t_sys_plukey pluKey;
             foreach (DataRow row in dt.Rows)
             {
@@ -635,14 +695,47 @@ public partial class PosService : System.Web.Services.WebService
                 pluKey.item_name = SIString.TryStr(row["item_name"]);
                 pluKey.plu_key = SIString.TryStr(row["plu_key"]);
                 pluKey.memo = SIString.TryStr(row["memo"]);
-                posservice.InPluKey(pluKey);
+                pluKeys.Add(pluKey);
+            }
+
+            oldKeys = posservice.GetPluKey();
+            posservice.DelPluKey();
+            foreach (t_sys_plukey key in pluKeys)
+            {
+                posservice.InPluKey(key);
             }
             return true;
         }
         catch (Exception ex)
         {
             SaveErrorLog(ex.Message);
+            if (oldKeys != null)
+            {
+                RestorePluKeys(posservice, oldKeys, string.Empty);
+            }
             return false;
+        }
+    }
+
+    private void RestorePluKeys(PosServiceBll posservice, DataTable oldKeys, string branchNo)
+    {
+        try
+        {
+            posservice.DelPluKey(branchNo);
+            foreach (DataRow row in oldKeys.Rows)
+            {
+                t_sys_plukey pluKey = new t_sys_plukey();
+                pluKey.item_no = SIString.TryStr(row["item_no"]);
+                pluKey.item_name = SIString.TryStr(row["item_name"]);
+                pluKey.plu_key = SIString.TryStr(row["plu_key"]);
+                pluKey.memo = SIString.TryStr(row["memo"]);
+                pluKey.branch_no = branchNo;
+                posservice.IntoPluKey(pluKey);
+            }
+        }
+        catch (Exception ex)
+        {
+            SaveErrorLog(ex.Message);
         }
     }
 
