@@ -146,16 +146,21 @@ public class ProCode_Adm_AutoPosSetting : BasePage
     }
 
     /// <summary>
-    /// Writes the three sisspay_* keys only. The receipt text keys and the text boxes are left
-    /// unchanged.
+    /// Writes the receipt text keys back to their defaults and reloads the text boxes.
     /// </summary>
     public void SetDefault()
     {
         try
         {
-            PubClass.SetSystemValue("sisspay_shopno", "");
-            PubClass.SetSystemValue("sisspay_sisspayapi", "pay-gateway.example");
-            PubClass.SetSystemValue("sisspay_shopname", "");
+            PubClass.SetSystemValue("autopos_prn_title", Constants.ProductSubFullName);
+            PubClass.SetSystemValue("autopos_prn_title1", "");
+            PubClass.SetSystemValue("autopos_prn_footer", "谢谢惠顾！");
+            PubClass.SetSystemValue("autopos_prn_footer2", "欢迎下次光临！");
+            PubClass.SetSystemValue("autopos_prn_footer3", "");
+            PubClass.SetSystemValue("autopos_prn_footer4", "");
+            PubClass.SetSystemValue("autopos_prn_footer5", "");
+            PubClass.SetSystemValue("autopos_prn_footer6", "");
+            Show();
             BasePage.Alert("还原默认成功！", this.Page);
         }
         catch (Exception er)
