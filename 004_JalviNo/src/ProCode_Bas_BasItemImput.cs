@@ -13,11 +13,11 @@ using JalviNo.CalteNo.Domain;
 
 public partial class ProCode_Bas_BasItemImput : BasePage
 {
-    /// <summary>
-    /// Static fields such as this one are shared across all sessions and are not kept per page
-    /// instance.
-    /// </summary>
-    private static string strTitle;
+    private string strTitle
+    {
+        get { return (ViewState["strTitle"] as string) ?? string.Empty; }
+        set { ViewState["strTitle"] = value; }
+    }
     public bool _blWareHouse;
     private static string strSupTag;
     public bool isOpenAutoProcess;
@@ -326,9 +326,9 @@ public partial class ProCode_Bas_BasItemImput : BasePage
 
             RegisterJs("TabShowDiv('divBlock1','btn1ItemInfo');", this.Page);
             // Refreshid is static, so its value is shared by every user and request in the
-            // application; the hidden field first gets whatever the last request stored, and a
-            // query-string value then overwrites it for everyone.
-            hidRefreshid.Value = Refreshid;
+            // application; the hidden field therefore takes only this request's query-string
+            // value and stays empty when there is none.
+            hidRefreshid.Value = string.Empty;
             if (Request.QueryString["Refreshid"] != null)
             {
                 Refreshid = Request.QueryString["Refreshid"].ToString();
