@@ -15,7 +15,11 @@ using Microsoft.Reporting.WebForms;
 
 public partial class ProCode_Bas_ItemElementSet : BasePage
 {
-    private static object PrintObj;//打印
+    private static object PrintObj//打印
+    {
+        get { return System.Web.HttpContext.Current.Session["PrintObj"]; }
+        set { System.Web.HttpContext.Current.Session["PrintObj"] = value; }
+    }
     BDBranchInfoBll _bif = new BDBranchInfoBll();
     BDItemElementBll _objItemElementBll = new BDItemElementBll();
     SYSColumnsBll _objColumnBll = new SYSColumnsBll();
@@ -47,8 +51,16 @@ public partial class ProCode_Bas_ItemElementSet : BasePage
     protected GridViewEx gvStandard;
     protected Button btnSelectRow;
     protected System.Web.UI.WebControls.HiddenField HSelectID;
-    private static string BranchNo = "";
-    private static string itemNo = "";
+    private string BranchNo
+    {
+        get { return (ViewState["BranchNo"] as string) ?? string.Empty; }
+        set { ViewState["BranchNo"] = value; }
+    }
+    private string itemNo
+    {
+        get { return (ViewState["itemNo"] as string) ?? string.Empty; }
+        set { ViewState["itemNo"] = value; }
+    }
     /// <summary>
     /// 数量格式化
     /// </summary>
@@ -277,7 +289,7 @@ public partial class ProCode_Bas_ItemElementSet : BasePage
             txtBranchNo.Focus();
             return;
         }
-        if (TVItemType.SelectedNode.Value == "")
+        if (TVItemType.SelectedNode == null || TVItemType.SelectedNode.Value == "")
         {
             Alert("请选择机构", Page);
             return;
@@ -540,7 +552,7 @@ public partial class ProCode_Bas_ItemElementSet : BasePage
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print()</script>", false);
     }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return ProCode_Bas_ItemElementSet.PrintObj;
