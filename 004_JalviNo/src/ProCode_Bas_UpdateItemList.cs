@@ -56,7 +56,11 @@ public class ProCode_Bas_UpdateItemList : BasePage
     private CommReport objprint = new CommReport();
     private string importCardId = "";
 
-    private static string strQurey = string.Empty;
+    private string strQurey
+    {
+        get { return (ViewState["strQurey"] as string) ?? string.Empty; }
+        set { ViewState["strQurey"] = value; }
+    }
     private static int index = 0;
 
     public ProCode_Bas_UpdateItemList()
@@ -252,7 +256,7 @@ public class ProCode_Bas_UpdateItemList : BasePage
         // The report data is handed to ReportShow.aspx through the session under this key. The
         // popup reads it from there.
         Session["pintQryData"] = report;
-        ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>var win=window.open('../../RdlcDoc/ReportShow.aspx?ReportName=" + reportName + "&menuId=" + menuId + "','newwindow','top=0,left=0,menubar=no, scrollbars=no,location=no,resizable=yes');var h = screen.availHeight;var w = screen.availWidth;win.resizeTo(w,h);window.opener=null;window.open('','_self');  </script>", false);
+        ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>var win=window.open('../../RdlcDoc/ReportShow.aspx?ReportName=" + reportName + "&menuId=" + System.Web.HttpUtility.JavaScriptStringEncode(menuId) + "','newwindow','top=0,left=0,menubar=no, scrollbars=no,location=no,resizable=yes');var h = screen.availHeight;var w = screen.availWidth;win.resizeTo(w,h);window.opener=null;window.open('','_self');  </script>", false);
     }
 
     private void BindTree(string ddlValue)
