@@ -1921,7 +1921,7 @@ public partial class ProCode_Bas_VipInfoInput : BasePage
                     try
                     {
                         var cc = new ChineseCalendar(dt.Year, dt.Month, dt.Day, false);
-                        if (cc.Date.Day == 31)
+                        if (cc.Date.Day > 31)
                         {
                             b = false;
                         }
@@ -2028,7 +2028,7 @@ public partial class ProCode_Bas_VipInfoInput : BasePage
             {
                 t_rm_vip_info vipHealthModel = this.ControlToHealthInfoModel();
 
-                result = _objvhInfoBll.Insert(vipHealthModel);
+                _objvhInfoBll.Insert(vipHealthModel);
             }
 
             #region 孕婴特性新增
