@@ -24,8 +24,8 @@ using Microsoft.Reporting.WebForms;
 /// </summary>
 public class ProCode_Pur_SupcustArea : BasePage
 {
-    static string strType = string.Empty;
-    static string supcust_cls = string.Empty;
+    string strType = string.Empty;
+    string supcust_cls = string.Empty;
     BDSupcustClsBll _objSupcustCls = new BDSupcustClsBll();
     CommReport objprint = new CommReport();
 
@@ -263,7 +263,11 @@ public class ProCode_Pur_SupcustArea : BasePage
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print(\"" + rp2.Values[0] + "\")</script>", false);
     }
 
-    private static object PrintObj = null;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
 
     protected void btnExport_Click(object sender, EventArgs e)
     {
@@ -418,11 +422,17 @@ public class ProCode_Pur_SupcustArea : BasePage
             //以下是进行格式化处理的关键代码之一
             //首先复制源行的数据，防止有的数据不在格式化的范围内
             datarow.ItemArray = oldrow.ItemArray;
-            // Column 0 gets a running number 1, 2, 3 and so on. This assumes the first column is
-            // the row-number column.
-            datarow[0] = idy++;
+            // The row-number column, when present, gets a running number 1, 2, 3 and so on.
+            if (newdt.Columns.Contains("行号"))
+            {
+                datarow["行号"] = idy++;
+            }
             foreach (DataControlField dcf in formatCols)
             {
+                if (!targetDt.Columns.Contains(dcf.HeaderText))
+                {
+                    continue;
+                }
                 if (dcf is BoundFieldEx)
                 {
                     BoundFieldEx dbfex = (BoundFieldEx)dcf;
@@ -503,7 +513,7 @@ public class ProCode_Pur_SupcustArea : BasePage
     #endregion
 
 
-    [WebMethod]
+    [WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
