@@ -144,18 +144,23 @@ public partial class ProCode_Rtm_FuncKeySetting : BasePage
     }
     #endregion
 
+    private static string JsArg(object value)
+    {
+        return HttpUtility.JavaScriptStringEncode(value.ToString()).Replace("%", "%25");
+    }
+
     #region 设置超级链接
     protected void gvItemFabric_RowDataBound(object sender, System.Web.UI.WebControls.GridViewRowEventArgs e)
     {
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
             string branchNo = (e.Row.DataItem as DataRowView)["func_id"].ToString();
-            string strScript = "  document.getElementById('" + this.hidClsNo.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["func_id"].ToString() + "';";
-            strScript += " document.getElementById('" + this.txtFunId.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["func_id"].ToString() + "'; ";
-            strScript += " document.getElementById('" + this.txtFunName.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["func_name"].ToString() + "'; ";
-            strScript += " document.getElementById('" + this.txtFunUName.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["func_udname"].ToString() + "'; ";
-            strScript += " document.getElementById('" + this.hidPayType.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["func_udname"].ToString() + "'; ";
-            strScript += " document.getElementById('" + this.txtPosKey.ClientID + "').value='" + (e.Row.DataItem as DataRowView)["pos_key"].ToString() + "'; ";
+            string strScript = "  document.getElementById('" + this.hidClsNo.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["func_id"]) + "';";
+            strScript += " document.getElementById('" + this.txtFunId.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["func_id"]) + "'; ";
+            strScript += " document.getElementById('" + this.txtFunName.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["func_name"]) + "'; ";
+            strScript += " document.getElementById('" + this.txtFunUName.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["func_udname"]) + "'; ";
+            strScript += " document.getElementById('" + this.hidPayType.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["func_udname"]) + "'; ";
+            strScript += " document.getElementById('" + this.txtPosKey.ClientID + "').value='" + JsArg((e.Row.DataItem as DataRowView)["pos_key"]) + "'; ";
             /*点击行触发修改按钮click事件*/
             strScript += " document.all." + btnModify.ClientID + ".click();";
             int funcIdCell = gvItemFabric.GetColIndex("func_id");
