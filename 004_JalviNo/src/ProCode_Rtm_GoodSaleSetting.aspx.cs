@@ -173,6 +173,7 @@ public partial class ProCode_Rtm_GoodSaleSetting : BasePage
                     if (!_SMBll.GetItemDataGrantBranch(strItems, GVar.ItemClsDataGrant, GVar.ItemBrandDataGrant, GVar.DataGrantType, GVar.LoginBranchNo, "GD"))
                     {
                        msg.AppendLine(_SMBll.AlterMessage);
+                       continue;
                     }
                     dr["item_no"] = strItems;
                     dr["item_name"] = drItem["item_name"].ToString();
