@@ -129,7 +129,7 @@ public partial class ProCode_Wsm_Customer : BasePage
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
             string strTemp = @"var iWidth=720;var iHeight=540;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;
-                       window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + Request.QueryString["menuId"].ToString() + "&item_no=" + ((System.Data.DataRowView)(e.Row.DataItem))["supcust_no"].ToString().Trim() + "&supFlag=C&type=3&Refreshid=" + btnRefresh.ClientID + "&gvCount=" + gvOrderList.RowCount + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px;title=" + this.Title + " - 编辑; center=yes; scroll=no; resizable=no; status=no');";
+                       window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()).Replace("%", "\\u0025") + "&item_no=" + ((System.Data.DataRowView)(e.Row.DataItem))["supcust_no"].ToString().Trim() + "&supFlag=C&type=3&Refreshid=" + btnRefresh.ClientID + "&gvCount=" + gvOrderList.RowCount + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px;title=" + this.Title + " - 编辑; center=yes; scroll=no; resizable=no; status=no');";
 
             int colIndex;
             colIndex = gvOrderList.GetColIndex("supcust_no");
@@ -211,21 +211,21 @@ public partial class ProCode_Wsm_Customer : BasePage
             strRegionNa = TVItemType.SelectedNode.Text.Substring(TVItemType.SelectedNode.Text.IndexOf("]") + 1).Trim();
         }
         string strScript = "var iWidth=720;var iHeight=540;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
-        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + Request.QueryString["menuId"].ToString() + "&item_no=&regionNo=" + strRegionNo + "&regionName=" + strRegionNa + "&supFlag=C&type=1&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=" + this.Title + " - 新增;center=yes; scroll=no; resizable=no; status=no');</script>", false);
+        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()) + "&item_no=&regionNo=" + strRegionNo + "&regionName=" + strRegionNa + "&supFlag=C&type=1&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=" + this.Title + " - 新增;center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
     protected void btnCopy_Click(object sender, EventArgs e)
     {
         string strScript = "var iWidth=720;var iHeight=540;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
 
-        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + Request.QueryString["menuId"].ToString() + "&item_no=" + this.hidItemN0.Text.Trim() + "&supFlag=C&type=2&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px;title=" + this.Title + " - 复制; center=yes; scroll=no; resizable=no; status=no');</script>", false);
+        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()) + "&item_no=" + HttpUtility.JavaScriptStringEncode(this.hidItemN0.Text.Trim()) + "&supFlag=C&type=2&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px;title=" + this.Title + " - 复制; center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
     protected void btnModify_Click(object sender, EventArgs e)
     {
         string strScript = "var iWidth=720;var iHeight=540;var iTop = (window.screen.availHeight-30-iHeight)/2;var iLeft = (window.screen.availWidth-10-iWidth)/2;";
 
-        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + Request.QueryString["menuId"].ToString() + "&item_no=" + this.hidItemN0.Text.Trim() + "&supFlag=C&type=3&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=" + this.Title + " - 编辑;center=yes; scroll=no; resizable=no; status=no');</script>", false);
+        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "SHOW", "<script> " + strScript + "window.showModalDialog('" + Settings.Path + "/ProCode/Pur/SupplierInput.aspx?menuId=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["menuId"].ToString()) + "&item_no=" + HttpUtility.JavaScriptStringEncode(this.hidItemN0.Text.Trim()) + "&supFlag=C&type=3&Refreshid=" + btnRefresh.ClientID + "&filter='+Math.random(), window, 'dialogHeight='+iHeight+'px; dialogWidth='+iWidth+'px; title=" + this.Title + " - 编辑;center=yes; scroll=no; resizable=no; status=no');</script>", false);
     }
 
     protected void btnDelete_Click(object sender, EventArgs e)
@@ -405,9 +405,13 @@ public partial class ProCode_Wsm_Customer : BasePage
         {
             DataRow newrow = targetNewDt.NewRow();
             newrow.ItemArray = row.ItemArray;
-            newrow[0] = i++;
+            if (targetNewDt.Columns.Contains("行号"))
+            {
+                newrow["行号"] = i++;
+            }
             foreach (DataControlField col in formatCols)
             {
+                if (!targetDt.Columns.Contains(col.HeaderText)) continue;
                 BoundFieldEx c = col as BoundFieldEx;
                 if (c != null && c.GlobalFormat != GlobalFormatType.None && !string.IsNullOrEmpty(row[col.HeaderText].ToString()))
                 {
