@@ -33,7 +33,7 @@ public class RightModule : IHttpModule
     private void newPage_PreLoad(object sender, EventArgs e)
     {
         Page page = sender as Page;
-        string path = page.Page.Request.Path;
+        string path = page.Page.Request.FilePath;
         //一卡通
         if (path.ToLower().IndexOf("phoneweb2") >= 0)
         {
@@ -200,7 +200,7 @@ public class RightModule : IHttpModule
             {
                 if (menuId != "9999")
                 {
-                    if ("C201/C102/C105/6505/6508/6802".Contains(menuId))
+                    if ("C201/C102/C105/6505/6508/6802".Split('/').Contains(menuId))
                     {
                         return;
                     }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Web;
+using System.Web.Hosting;
 using JalviNo.CalteNo.PublicComponent;
 using Xunit;
 
@@ -16,6 +18,8 @@ namespace JalviNo.Tests.Site
         private static BasePage PreLoad(string pageName)
         {
             SiteHarness.Request(pageName);
+            // RightModule reads Request.FilePath, which Mono takes from the host's worker request ("/" without one).
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(pageName, "", new StringWriter()));
             var page = SiteHarness.Attach(new BasePage());
             SiteHarness.Call(new RightModule(), "newPage_PreLoad", page, EventArgs.Empty);
             return page;
