@@ -128,6 +128,6 @@ public partial class ProCode_Vip_RptVipInfoQuery : BasePage, ICommPrint
 
         (printModel as CommReport).dtdata = pagingModel.ResultDt;
         (printModel as CommReport).rptParam[1].Values[0] = "会员查询";
-        (printModel as CommReport).OtherShowInfo = "日期:" + conditions["beginDate"] + " 至 " + conditions["endDate"];
+        (printModel as CommReport).OtherShowInfo = "日期:" + (conditions.ContainsKey("beginDate") ? conditions["beginDate"] : "") + " 至 " + (conditions.ContainsKey("endDate") ? conditions["endDate"] : "");
     }
 }
