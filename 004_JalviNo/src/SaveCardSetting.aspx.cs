@@ -287,7 +287,7 @@ public partial class ProCode_Vip_SaveCardSetting : BasePage
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterStartupScript(Page, GetType(), "SHOW16", "<script>alert('保存失败!\n" + ex.Message + "');</script>", false);
+            ScriptManager.RegisterStartupScript(Page, GetType(), "SHOW16", "<script>alert('保存失败!\\n" + ex.Message.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "").Replace("\n", "\\n") + "');</script>", false);
         }
     }
     private void setAttribute(System.Web.UI.WebControls.RadioButton control, string value, string key = "data-id")
