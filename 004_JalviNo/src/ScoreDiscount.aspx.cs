@@ -256,15 +256,19 @@ public partial class ProCode_Vip_ScoreDiscount : BasePage
     /// 获取打印数据
     /// </summary>
     /// <returns></returns>
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
     }
     /// <summary>
-    /// Holds the JSON of the most recent print, returned by the GetPrintObj page method.
+    /// Holds the JSON of the user's most recent print in the session, returned by the GetPrintObj page method.
     /// </summary>
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     /// <summary>
     /// 打印
     /// </summary>
@@ -302,8 +306,8 @@ public partial class ProCode_Vip_ScoreDiscount : BasePage
         commRpt.listDf = this.gvScoreDiscount.Columns;
         commRpt.rptParam = param;
         commRpt.dtdata = this._rmVipDiscBll.SelectAll(page).ResultDt;
-        // The report data goes both into the session for the report viewer and into a static field
-        // read by GetPrintObj; the static field is shared by every user of the application.
+        // The report data goes into the session for the report viewer, and its JSON into the
+        // session for GetPrintObj, so each user reads only their own print.
         Session["pintQryData"] = commRpt;
         PrintObj = commRpt.dtdata.ToJson();
         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "onrptprint", "<script>Print()</script>", false);
