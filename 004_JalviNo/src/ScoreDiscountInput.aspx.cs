@@ -199,13 +199,26 @@ public partial class ProCode_Vip_ScoreDiscountInput : BasePage
             this.txtAccDisc.Focus();
             return;
         }
+        decimal accNumValue;
+        if (!decimal.TryParse(this.txtAccNum.Text.Trim(), out accNumValue))
+        {
+            Alert("积分格式不正确！", this.Page);
+            this.txtAccNum.Focus();
+            return;
+        }
+        decimal accDiscValue;
+        if (!decimal.TryParse(this.txtAccDisc.Text.Trim(), out accDiscValue))
+        {
+            Alert("折扣格式不正确！", this.Page);
+            this.txtAccDisc.Focus();
+            return;
+        }
         t_rm_vip_discount  model = new t_rm_vip_discount();
         model.vip_type = this.ddlVipType.SelectedValue;
-        model.acc_num = Convert.ToDecimal(this.txtAccNum.Text.Trim());
+        model.acc_num = accNumValue;
         model.memo = this.txtMemo.Text;
-        // Entered percentage becomes a fraction, for example 85 is stored as 0.85. Non-numeric
-        // input throws here, outside the try, so no alert is shown.
-        model.acc_disc = Convert.ToDecimal(this.txtAccDisc.Text.Trim())/100;
+        // Entered percentage becomes a fraction, for example 85 is stored as 0.85.
+        model.acc_disc = accDiscValue/100;
 
         try
         {
