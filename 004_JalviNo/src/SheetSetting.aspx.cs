@@ -159,8 +159,8 @@ public partial class ProCode_Adm_SheetSetting : BasePage
     }
 
     /// <summary>
-    /// Fills the controls from stored system values. For sheet_auto_save only "0" changes the
-    /// radios; any other value leaves them as the markup set them.
+    /// Fills the controls from stored system values. For sheet_auto_save "0" selects 'no'; any
+    /// other value selects 'yes'.
     /// </summary>
     public void Show()
     {
@@ -170,6 +170,11 @@ public partial class ProCode_Adm_SheetSetting : BasePage
             {
                 rdoSheetAutoSaveY.Checked = false;
                 rdoSheetAutoSaveN.Checked = true;
+            }
+            else
+            {
+                rdoSheetAutoSaveY.Checked = true;
+                rdoSheetAutoSaveN.Checked = false;
             }
 
             if (PubClass.GetSystemValue("Prompt_approve").Equals("0"))
