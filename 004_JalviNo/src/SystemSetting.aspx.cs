@@ -400,7 +400,7 @@ public partial class ProCode_Adm_SystemSetting : BasePage
     private void ShowFormat()
     {
         //日期格式
-        string[] dateTypes = { "yyyy-MM-dd", "yyyy-MM-dd HH:mm" };
+        string[] dateTypes = { "yyyy/MM/dd", "yyyy-MM-dd", "yyyy-MM-dd HH:mm" };
         DateTime now = DateTime.Now;
         foreach (string t in dateTypes)
         {
@@ -686,8 +686,8 @@ public partial class ProCode_Adm_SystemSetting : BasePage
             string widthitemNo = string.Empty;
             if (cbxShowItemNo.Checked)
             {
-                // An empty width is stored as "1", which Show reads back as the built-in width.
-                widthitemNo = string.IsNullOrEmpty(txtWidthItemNo.Text.Trim()) ? "1" : txtWidthItemNo.Text.Trim();
+                // An empty or non-numeric width is stored as "1", which Show reads back as the built-in width.
+                widthitemNo = EVMETOR.Common.SIString.TryInt(txtWidthItemNo.Text.Trim(), -1) < 0 ? "1" : txtWidthItemNo.Text.Trim();
             }
             else
             {
@@ -699,7 +699,7 @@ public partial class ProCode_Adm_SystemSetting : BasePage
             string widthitemSUbNo = string.Empty;
             if (cbxShowItemSubNo.Checked)
             {
-                widthitemSUbNo = string.IsNullOrEmpty(txtWidthItemSubNo.Text.Trim()) ? "1" : txtWidthItemSubNo.Text.Trim();
+                widthitemSUbNo = EVMETOR.Common.SIString.TryInt(txtWidthItemSubNo.Text.Trim(), -1) < 0 ? "1" : txtWidthItemSubNo.Text.Trim();
             }
             else
             {
@@ -710,7 +710,7 @@ public partial class ProCode_Adm_SystemSetting : BasePage
             string widthitemName = string.Empty;
             if (cbxShowItemName.Checked)
             {
-                widthitemName = string.IsNullOrEmpty(txtWidthItemName.Text.Trim()) ? "1" : txtWidthItemName.Text.Trim();
+                widthitemName = EVMETOR.Common.SIString.TryInt(txtWidthItemName.Text.Trim(), -1) < 0 ? "1" : txtWidthItemName.Text.Trim();
             }
             else
             {
@@ -721,7 +721,7 @@ public partial class ProCode_Adm_SystemSetting : BasePage
             string widthitemSize = string.Empty;
             if (cbxShowItemSize.Checked)
             {
-                widthitemSize = string.IsNullOrEmpty(txtWidthItemSize.Text.Trim()) ? "1" : txtWidthItemSize.Text.Trim();
+                widthitemSize = EVMETOR.Common.SIString.TryInt(txtWidthItemSize.Text.Trim(), -1) < 0 ? "1" : txtWidthItemSize.Text.Trim();
             }
             else
             {
