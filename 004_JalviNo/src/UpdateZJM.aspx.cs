@@ -159,10 +159,10 @@ public partial class ProCode_Bas_UpdateZJM : BasePage
         if (In(50622, 50905, i)) return 'P';
         if (In(50906, 51386, i)) return 'Q';
         if (In(51387, 51445, i)) return 'R';
-        if (In(51446, 52208, i)) return 'S';
+        if (In(51446, 52217, i)) return 'S';
         if (In(52218, 52697, i)) return 'T';
         if (In(52698, 52979, i)) return 'W';
-        if (In(52980, 53640, i)) return 'X';
+        if (In(52980, 53688, i)) return 'X';
         if (In(53689, 54480, i)) return 'Y';
         if (In(54481, 55289, i)) return 'Z';
         return '\0';
