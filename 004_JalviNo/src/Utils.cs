@@ -50,14 +50,18 @@ public class Utils {
     /// <returns></returns>
     public static byte[] Decompress(byte[] data) {
         using (MemoryStream inputStream = new MemoryStream()) {
-            long l = System.BitConverter.ToInt64(data, 0);
             inputStream.Write(data, 0, data.Length);
-            byte[] goodiz = new Byte[l];
             inputStream.Position = 0;
-            using (GZipStream gZipStream = new GZipStream(inputStream, CompressionMode.Decompress)) 
-                gZipStream.Read(goodiz, 0, goodiz.Length);
+            using (MemoryStream outputStream = new MemoryStream()) {
+                using (GZipStream gZipStream = new GZipStream(inputStream, CompressionMode.Decompress)) {
+                    byte[] buffer = new Byte[4096];
+                    int read;
+                    while ((read = gZipStream.Read(buffer, 0, buffer.Length)) > 0)
+                        outputStream.Write(buffer, 0, read);
+                }
 
-            return goodiz;
+                return outputStream.ToArray();
+            }
         }
     }
 
@@ -82,8 +86,8 @@ public class Utils {
         string strTemp = " ";
         string strResult = string.Empty;
         int index = sInput.IndexOf("&#"); // 过滤掉&#60;&#62;
-        if (index >= 0) {
-            int endIndex = sInput.IndexOf(";", index);
+        int endIndex = index >= 0 ? sInput.IndexOf(";", index) : -1;
+        if (endIndex >= 0) {
             strResult = sInput.Substring(index, endIndex - index + 1).ToString().Trim();
             strTemp = sInput.Replace(strResult, " ").ToString().Trim();
             return Escape(strTemp);
