@@ -49,7 +49,7 @@ public class ProCode_Vip_VipAcc2SavAmtRules : BasePage
     {
         DataTable dt = _objVipSaveSetBll.GetAcctoAmtList();
 
-        if (dt == null || dt.Rows.Count < 1)
+        if (dt != null && dt.Rows.Count < 1)
         {
             dt.Rows.Add(dt.NewRow());
         }
