@@ -66,7 +66,11 @@ public class ProCode_Vip_VipAccClear : BasePage
         DateTime endDate = System.DateTime.Now.AddYears(2);
         if (vip_end_date.Text != "")
         {
-            DateTime.TryParse(vip_end_date.Text, out endDate);
+            DateTime parsedDate;
+            if (DateTime.TryParse(vip_end_date.Text, out parsedDate))
+            {
+                endDate = parsedDate;
+            }
         }
 
         // 如果为空or文本包含【ALL】, 表示全部会员等级
