@@ -28,7 +28,11 @@ using JalviNo.CalteNo.Infrastructure;
 using JalviNo.eShop.PosModel;
 public partial class ProCode_Vip_VipGoods : BasePage
 {
-    private static Object PrintObj;
+    private static Object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     RMVipGoodBll _rmVipGoodBll = new RMVipGoodBll();
     BDItemInfoBll _bdItemInfoBll = new BDItemInfoBll();
     BDBranchInfoBll _dbBranchInfoBll = new BDBranchInfoBll();
@@ -254,7 +258,7 @@ public partial class ProCode_Vip_VipGoods : BasePage
         ScriptManager.RegisterStartupScript(this.Page, Page.GetType(), "onrptprint", "<script>Print()</script>", false);
     }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
