@@ -223,6 +223,13 @@ public partial class ProCode_Vip_VipGoodsInput : BasePage
             ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
             return;
         }
+        DateTime bDate, eDate;
+        if (!DateTime.TryParse(txtDate.Text.Trim(), out bDate) || !DateTime.TryParse(txtDate.Text2.Trim(), out eDate))
+        {
+            Alert("请输入正确的有效日期！", this.Page);
+            ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
+            return;
+        }
         if (Convert.ToDateTime(txtDate.Text.Trim()) > Convert.ToDateTime(txtDate.Text2.Trim()))
         {
             Alert("结束日期不能小于开始日期！", this.Page);
@@ -236,6 +243,13 @@ public partial class ProCode_Vip_VipGoodsInput : BasePage
             return;
         }
 
+        decimal accValue;
+        if (!decimal.TryParse(txtAcc.Text, out accValue))
+        {
+            Alert("请输入积分值！", this.Page);
+            ScriptManager.RegisterStartupScript(this.Page, GetType(), "SHOW", "<script>clsChange();</script>", false);
+            return;
+        }
         //设置只允许0积分兑换控制
         if (CommonBLL.GetSystemValue("jf_change_zero", "0") == "0" && Convert.ToDecimal(txtAcc.Text) == 0)
         {
