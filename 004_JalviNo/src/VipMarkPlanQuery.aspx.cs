@@ -23,7 +23,11 @@ using JalviNo.eShop.FrameWorkLib.Log4Net;
 /// </summary>
 public partial class ProCode_Vip_VipMarkPlanQuery : BasePage
 {
-    private static object PrintObj;
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
 
     private RmVipMkPlanBll _planMasterBll = new RmVipMkPlanBll();
 
@@ -66,7 +70,7 @@ public partial class ProCode_Vip_VipMarkPlanQuery : BasePage
 
 
         string sheetNo = SIString.TryStr(Request.QueryString["sheetNo"], "");
-        if (!string.IsNullOrEmpty(sheetNo))
+        if (!IsPostBack && !string.IsNullOrEmpty(sheetNo))
         {
             this.txtSheetNo.Text = sheetNo;
             this.rblApproveFlag.SelectedValue = "";
@@ -502,7 +506,7 @@ public partial class ProCode_Vip_VipMarkPlanQuery : BasePage
     /// 获取打印数据
     /// </summary>
     /// <returns></returns>
-    [WebMethod]
+    [WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
