@@ -2244,7 +2244,10 @@ public partial class ProCode_Vip_VipSetting : BasePage
         bool isChecked = rdoPlusAutoUpgrade_Y.Checked;
         rdoPlusAutoDowngrade_Y.Enabled = rdoPlusAutoDowngrade_N.Enabled = isChecked;
         if (!isChecked)
+        {
             rdoPlusAutoDowngrade_N.Checked = true;
+            rdoPlusAutoDowngrade_Y.Checked = false;
+        }
     }
     #endregion
 }
