@@ -576,6 +576,7 @@ namespace JalviNo.CalteNo.WebApi.Common
                 {
                     response.rows.AddRange(items);
                 }
+                response.total = totalCount;
                 return response;
             }
             catch (Exception ex)
