@@ -207,6 +207,7 @@ namespace JalviNo.CalteNo.WebApi.Common
                 {
                     rdto.rows.AddRange(list);
                 }
+                rdto.total = total;
                 return rdto;
             }
             catch (Exception ex)
