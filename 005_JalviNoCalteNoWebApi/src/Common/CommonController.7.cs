@@ -127,7 +127,7 @@ namespace JalviNo.CalteNo.WebApi.Common
                 }
                 HttpPostedFile file = files[0];
                 var Extensional = Path.GetExtension(file.FileName).Replace(".", "").ToLower();//实际文件扩展名
-                if (string.IsNullOrWhiteSpace(Path.GetExtension(file.FileName)) || extension.ToLower().IndexOf(Extensional) < 0)
+                if (string.IsNullOrWhiteSpace(Path.GetExtension(file.FileName)) || extension.ToLower().IndexOf(Extensional) < 0 || IsServerScriptFile(file.FileName))
                 {
                     gd<int, string> failtype = new gd<int, string>(22, "文件格式不合法");
                     JsonContect.Add("result", JObject.FromObject(failtype));
@@ -159,7 +159,7 @@ namespace JalviNo.CalteNo.WebApi.Common
 
         /// <summary>
         /// 图片附件上传(通用)
-        //  只实现单个文件上传/不作文件类型验证
+        //  只实现单个文件上传/不作文件类型验证（服务器端脚本除外）
         /// </summary>
         /// <returns></returns>
         public JObject UpLoadFileMobbile2()
@@ -176,6 +176,12 @@ namespace JalviNo.CalteNo.WebApi.Common
                     return JsonContect;
                 }
                 HttpPostedFile file = files[0];
+                if (IsServerScriptFile(file.FileName))
+                {
+                    gd<int, string> failtype = new gd<int, string>(22, "文件格式不合法");
+                    JsonContect.Add("result", JObject.FromObject(failtype));
+                    return JsonContect;
+                }
                 if (!Directory.Exists(HttpContext.Current.Server.MapPath(RelativePath)))
                 {
                     Directory.CreateDirectory(HttpContext.Current.Server.MapPath(RelativePath)); //如果不存在当前路径则创建新的文件夹
@@ -194,6 +200,24 @@ namespace JalviNo.CalteNo.WebApi.Common
         }
 
         #endregion
+
+        /// <summary>
+        /// 服务器端可执行的脚本文件扩展名
+        /// </summary>
+        private static readonly HashSet<string> ServerScriptExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "asp", "aspx", "ashx", "asmx", "asa", "asax", "ascx", "axd", "cdx", "cer", "cshtml", "vbhtml",
+            "config", "svc", "rem", "soap", "shtml", "shtm", "stm", "idc", "htr", "php", "jsp"
+        };
+
+        /// <summary>
+        /// 判断文件是否为服务器端脚本
+        /// </summary>
+        private static bool IsServerScriptFile(string fileName)
+        {
+            string name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
+            return ServerScriptExtensions.Contains(Path.GetExtension(name).TrimStart('.'));
+        }
 
         #region  手机店员查询图片
 
