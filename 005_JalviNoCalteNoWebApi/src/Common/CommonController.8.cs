@@ -141,6 +141,8 @@ namespace JalviNo.CalteNo.WebApi.Common
                 var menuid = data["menuid"].ToObject<string>();
 
                 var data1 = ComAS.GetSystemSheetRole(this.CurrentOperId,menuid);
+                if (data1 == null)
+                    data1 = new UserRolesDTO();
 
                 var dataise = new Domain.DCM.Implement.DISetting();
 
