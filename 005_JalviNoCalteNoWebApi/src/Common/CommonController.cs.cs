@@ -347,13 +347,15 @@ namespace JalviNo.CalteNo.WebApi.Common
                 page = loadAll ? (int?)null : page;
                 int total = 0;
                 List<ItemClassDTO> _cls = ComAS.QueryVipLabelCls(query, CurrentOperId, page, rows, out total);
-                // Whenever rows come back, total is reset to the returned count even in paged
-                // mode, so the service's overall total is lost. With 57 matches and rows=20 the
-                // grid would see total 20.
+                // In load-all mode total is reset to the returned count. In paged mode the
+                // service's overall total is kept, so 57 matches with rows=20 gives total 57.
                 if (_cls != null && _cls.Count > 0)
                 {
                     result.rows.AddRange(_cls);
-                    total = _cls.Count();
+                    if (loadAll)
+                    {
+                        total = _cls.Count();
+                    }
                 }
                 result.total = total;
                 return result;
