@@ -745,7 +745,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                 mess = "领用券不存在或已过期。";
                 return null;
             }
-            if (!string.IsNullOrEmpty(gift.card_id.Trim()) && gift.card_id.Trim() != card_id.Trim())
+            if (!string.IsNullOrEmpty(gift.card_id.Trim()) && gift.card_id.Trim() != (card_id ?? string.Empty).Trim())
             {
                 mess = "领用券只允许指定会员使用，请确认！";
                 return null;
