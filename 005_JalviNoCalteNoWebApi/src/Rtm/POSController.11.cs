@@ -435,6 +435,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             resDto.Result.refundStatus = refundStatus;
             resDto.message = err;
             resDto.ErrorCode = errcode;
+            resDto.success = retDo;
             return resDto;
         }
 
