@@ -98,7 +98,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         SavPayCardResult Cardrow = new SavPayCardResult();
                         SavPayCardParam Cardparam = new SavPayCardParam();
                         Cardparam.card_id = temp.card_id;
-                        r.success = WaitQueueSavPayFactory.GetSavPayCard(Cardparam, ref Cardrow, ref Resultmessage);
+                        WaitQueueSavPayFactory.GetSavPayCard(Cardparam, ref Cardrow, ref Resultmessage);
                         Cardrow.flow_no = temp.flow_no;
                         Cardrow.pay_num = temp.pay_num == null ? 0 : temp.pay_num.Value;
                         r.message = Resultmessage;
@@ -108,8 +108,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                 catch (Exception ce)
                 {
                     Logger.Error("SavPaySubmit GetSavPayCard", ce);
-                    r.success = false;
-                    r.message = ce.Message;
+                    r.CardReault = null;
                 }
 
 
