@@ -268,6 +268,10 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             try
             {
                 int.TryParse(GetPosVersionByFramework(fileName, !string.IsNullOrEmpty(dotnetFrameworkVersion)), out var serverVersion);
+                if (!string.IsNullOrEmpty(dotnetFrameworkVersion) && (dotnetFrameworkVersion.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || dotnetFrameworkVersion.Contains("..")))
+                {
+                    throw new ArgumentException("框架版本参数无效!");
+                }
                 var serverPosDirectory = MapPath($"~/POS/Temp{dotnetFrameworkVersion}");
                 var posUpdateDirectory = MapPath($"~/POS/POSUpdate{dotnetFrameworkVersion}");
                 if (!Directory.Exists(serverPosDirectory))
@@ -306,34 +310,37 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         Version = serverVersion
                     };
                     var isNewDiffPackage = true;
-                    if (File.Exists(serverDiffConfigPath))
+                    lock (_lockConfigFile)
                     {
-                        serverDiffInfo = ReadJsonFile(serverDiffConfigPath);
-                        if (fileNames.Count == serverDiffInfo.FileLists.Count)
+                        if (File.Exists(serverDiffConfigPath))
                         {
-                            var allExist = true;
-                            foreach (var diffFile in fileNames)
+                            serverDiffInfo = ReadJsonFile(serverDiffConfigPath);
+                            if (fileNames.Count == serverDiffInfo.FileLists.Count)
                             {
-                                if (!serverDiffInfo.FileLists.Exists(z => z.Equals(diffFile)))
+                                var allExist = true;
+                                foreach (var diffFile in fileNames)
                                 {
-                                    allExist = false;
+                                    if (!serverDiffInfo.FileLists.Exists(z => z.Equals(diffFile)))
+                                    {
+                                        allExist = false;
+                                    }
                                 }
+                                isNewDiffPackage = !allExist;
                             }
-                            isNewDiffPackage = !allExist;
-                        }
 
-                    }
-                    if (isNewDiffPackage|| isforcedUpgrade)
-                    {
-                        string password = string.Empty;
-                        string filenames = Path.Combine(serverPosDirectory, serverFileName);
-                        if (!ZipClass.ZipFiles(fileNames.Select(f => f.ServerName).ToList(), filenames, password))
-                        {
-                            throw new Exception("创建压缩文件失败!");
                         }
-                        serverDiffInfo.FileLists = new List<UpdateFile>();
-                        serverDiffInfo.FileLists.AddRange(fileNames);
-                        WriteJsonFile(serverDiffConfigPath, serverDiffInfo);
+                        if (isNewDiffPackage|| isforcedUpgrade)
+                        {
+                            string password = string.Empty;
+                            string filenames = Path.Combine(serverPosDirectory, serverFileName);
+                            if (!ZipClass.ZipFiles(fileNames.Select(f => f.ServerName).ToList(), filenames, password))
+                            {
+                                throw new Exception("创建压缩文件失败!");
+                            }
+                            serverDiffInfo.FileLists = new List<UpdateFile>();
+                            serverDiffInfo.FileLists.AddRange(fileNames);
+                            WriteJsonFile(serverDiffConfigPath, serverDiffInfo);
+                        }
                     }
                 }
                 result = $"Temp{dotnetFrameworkVersion}/{serverFileName}";
@@ -475,9 +482,9 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         nonExistfiles.Add(serverFile);
                     }
                 }
-                if (nonExistfiles.Count > 0)
+                lock (_lockFileList)
                 {
-                    lock (_lockFileList)
+                    if (nonExistfiles.Count > 0)
                     {
                         string password = string.Empty;
                         if (!ZipClass.ZipFiles(nonExistfiles.Select(f => f.ServerName).ToList(), fileFullName, password))
@@ -488,15 +495,12 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         files = nonExistfiles;
                         InsertTempFile(pos_id, nonExistfiles);
                     }
-                }
-                lock (_lockFileList)
-                {
                     if (File.Exists(fileFullName))
                     {
                         json = File.ReadAllBytes(fileFullName);
                     }
+                    File.Delete(fileFullName);
                 }
-                File.Delete(fileFullName);
                 fileJson = Convert.ToBase64String(json);
                 response.message = fileJson;
                 response.Result = files;
