@@ -483,7 +483,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             {
                 bll.AppTendSheet(in_fill_master.sheet_no, in_fill_master.oper_id);
             }
-            return in_fill_master.sheet_no;
+            return result ? in_fill_master.sheet_no : string.Empty;
         }
 
         /// <summary>
