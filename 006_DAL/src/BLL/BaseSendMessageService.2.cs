@@ -314,6 +314,8 @@ namespace BLL
                             {
                                 //更新会员退货签收状态
                                 bllDataOfSqlServer.Eshop5UpdateStatus10(objdtExistpo.Rows[i]["card_id"].ToString(), objdtExistpo.Rows[i]["flow_no"].ToString(), Model.GlobalVar.SendType == "2" ? true : false);
+                                //更新发送表状态
+                                bllDataOfSqlServer.Updatemess_t_vip_message(objdtExistpo.Rows[i]["msflowid"].ToString(), tempSendContent, "2", "", "");
                                 //更新发送表时间
                                 bllDataOfSqlServer.Putmess_t_sys_breakpoint("t_rm_payflow", saveFlowID, "发送【会员退货】短信给运营商", "0");
                             }
