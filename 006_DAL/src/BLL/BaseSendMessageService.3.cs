@@ -226,9 +226,8 @@ namespace BLL
                             // In consume-only mode ("1"), a row that Isxiaofczandflow_no reports
                             // false for, with a non-negative score, is marked handled without any
                             // SMS: the flow number is updated, the breakpoint is written and the
-                            // message row is stored with status "2" and a fixed note. The return
-                            // then ends the whole method, so no later rows in this table are
-                            // processed in this pass.
+                            // message row is stored with status "2" and a fixed note. The loop
+                            // then moves on to the next row.
                             if (isxiaofei == "1" && bllDataOfSqlServer.Isxiaofczandflow_no(flow_no, score) == false && score >= 0)
                             {
                                 // The last argument is true only for SendType "2", which tells
@@ -236,7 +235,7 @@ namespace BLL
                                 bllDataOfSqlServer.Eshop5UpdateSaveFlow_no(cardId, flow_no, GlobalVar.SendType == "2");
                                 bllDataOfSqlServer.Putmess_t_sys_breakpoint("t_rm_vip_savelist", flow_id, "储值卡付款自动发送", "1");
                                 bllDataOfSqlServer.Updatemess_t_vip_message(messflow_id, "开只发送消费短信，本条不发送", "2", "", "");
-                                return;
+                                continue;
                             }
                             if (string.IsNullOrEmpty(sendMeassedd))
                             {
