@@ -79,7 +79,9 @@ namespace BLL
         /// <param name="p"></param>
         public BaseSendMessageService(Model.ProductDataInfo p)
         {
-            this.AppCode = this.AppCode;
+            this.AppCode = p.AppCode;
+            bllDataOfSqlServer = new DataOfSqlServer();
+            sendMessage = new SendMessage();
 
             //赋值其它参数的值
             this.ServerName = p.ExampleName;
@@ -705,10 +707,9 @@ namespace BLL
                         DateTime sDate = Convert.ToDateTime(dr["oper_date"]);
 
                         string saleBrandCode = dr["branch_no"].ToString();
-                        // Only the first four characters of branch_no are kept. A non-empty code
-                        // shorter than four characters throws outside the per-row try and ends the
-                        // run.
-                        if (!string.IsNullOrEmpty(saleBrandCode))
+                        // Only the first four characters of branch_no are kept. A code of four
+                        // characters or fewer is kept as it is.
+                        if (!string.IsNullOrEmpty(saleBrandCode) && saleBrandCode.Length > 4)
                             saleBrandCode = saleBrandCode.Substring(0, 4);
 
                         // The true argument matches the true passed when recording the grant, so
