@@ -180,6 +180,7 @@ namespace DAL
             if (index >= 0 && index < objParms.Count)
             {
                 System.Text.StringBuilder a=new StringBuilder();
+                if (objParms[index].Parm == null) return "";
                 for (int i = 0; i < objParms[index].Parm.Length; i++)
                 {
                     if (a.Length > 0)
