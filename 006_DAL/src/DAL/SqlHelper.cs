@@ -70,7 +70,7 @@ namespace DAL
             // repeats that setting.
             SqlCommand command = BuildQueryCommand(connection, storedProcName, parameters);
             command.CommandType = CommandType.StoredProcedure;
-            returnReader = command.ExecuteReader();
+            returnReader = command.ExecuteReader(CommandBehavior.CloseConnection);
             return returnReader;
         }
         /// <summary>
@@ -427,7 +427,7 @@ namespace DAL
                 }
                 catch (System.Data.SqlClient.SqlException e)
                 {
-                    if (command != null)
+                    if (command != null && command.Transaction != null)
                         command.Transaction.Rollback();
                     throw e;
                 }
@@ -551,7 +551,7 @@ namespace DAL
             // Matching is by substring and ignores case, so any text containing "or", a colon, a
             // single quote or a double quote is rejected. For example, "order" or "10:30" returns
             // false.
-            string sqlstr = @"select|insert|delete from|count\( |drop table|update|truncate|asc\( |mid\(|char\(|xp_cmdshell|exec master|net localgroup administrators|:|net user|""|or|'";
+            string sqlstr = @"select|insert|deletefrom|count\( |droptable|update|truncate|asc\( |mid\(|char\(|xp_cmdshell|execmaster|netlocalgroupadministrators|:|netuser|""|or|'";
             //sql 正则表达式
             if (Regex.IsMatch(str, sqlstr, RegexOptions.IgnoreCase))
             {
