@@ -66,7 +66,7 @@ CREATE TABLE t_sys_operator_log (
 GO
 INSERT INTO t_sys_operator (oper_id, oper_name, oper_pw, branch_no, oper_status, price_right) VALUES ('1001', N'系统管理员', '1001', '0000', '1', '1111')
 GO
--- Settings pages (issue 5): the back office's online connections that OperatorStop lists and ends (one row a logged-in
+-- Settings pages: the back office's online connections that OperatorStop lists and ends (one row a logged-in
 -- session: its GUID, branch, operator, computer/IP and login time).
 CREATE TABLE t_sys_connection (
     guid varchar(50) NOT NULL PRIMARY KEY,

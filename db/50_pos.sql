@@ -1,4 +1,4 @@
--- Tables of the POS services (004 PosService.asmx, issue 7): tills and their MAC binding, till settings, function and
+-- Tables of the POS services (004 PosService.asmx): tills and their MAC binding, till settings, function and
 -- PLU keys, cashiers' day-end records, and the columns of shared tables that the POS business layer uses.
 
 -- Tills: registration in a branch, bound MAC, host, and the till's running flow number.

@@ -1,4 +1,4 @@
--- Issue 11: count cards (JiCi) and packages, technicians and appointments, e-invoices,
+-- Count cards (JiCi) and packages, technicians and appointments, e-invoices,
 -- online prizes and lottery, online points mall, special stored value, stock-sheet check details.
 -- Items of a count-card sheet and of a count-card plan.
 CREATE TABLE t_rm_vip_stored_item (

@@ -1,4 +1,4 @@
--- POS downloads and uploads (DownloadService, UploadService; issue 13).
+-- POS downloads and uploads (DownloadService, UploadService).
 -- modify_date is the time stamp (TS) of incremental downloads: a till downloads the rows changed after its last TS.
 
 -- Items: barcodes, combined items and their components, code matching, kitchen printing per branch.

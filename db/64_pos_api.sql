@@ -1,4 +1,4 @@
--- Tables of the Web API for tills (005 POSController, issue 14).
+-- Tables of the Web API for tills (005 POSController).
 
 -- A branch's own function keys of the till (UploadDiyKeys/GetDiyKeys).
 CREATE TABLE t_rm_function_diy (

@@ -1,4 +1,4 @@
--- Basic data, operator and site pages (issue 18).
+-- Basic data, operator and site pages.
 -- Code dictionary: the categories (type_no, shown in BasicCode's tree) and their codes.
 CREATE TABLE t_bd_base_code_type (
     type_no varchar(10) NOT NULL PRIMARY KEY,

@@ -1,4 +1,4 @@
--- Tables of the item pages (issue 19).
+-- Tables of the item pages.
 
 -- Extra barcodes of an item (one item, several barcodes).
 -- t_bd_item_barcode: created in db/63_pos_download.sql

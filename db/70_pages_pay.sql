@@ -1,4 +1,4 @@
--- POS keys and best-sellers, payment settings and commission pages (issue 20).
+-- POS keys and best-sellers, payment settings and commission pages.
 -- Best-selling items shown on the tills, in sort_no order.
 CREATE TABLE t_rm_goodsale_item (
     item_no varchar(30) NOT NULL,

@@ -1,4 +1,4 @@
--- Issue 21: the member, stored-value, points, count-card, gift-certificate and stock-query pages of the back office.
+-- The member, stored-value, points, count-card, gift-certificate and stock-query pages of the back office.
 -- Gifts to a member by level: give_type 1 points on a new member; give_flag 1 given, give_val how much.
 CREATE TABLE t_rm_vip_give_set (
     vip_type varchar(20) NOT NULL,

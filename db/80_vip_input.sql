@@ -1,4 +1,4 @@
--- The member record card (ProCode_Bas_VipInfoInput, issue 21).
+-- The member record card (ProCode_Bas_VipInfoInput).
 -- Member tags and the tags given to a member.
 CREATE TABLE t_rm_vip_tag (
     tag_id varchar(20) NOT NULL PRIMARY KEY,

@@ -1,4 +1,4 @@
--- Issue 21 (VipGoods, VipBatchScoreEncourage, VipMarkPlanQuery, RptVipInfoQuery).
+-- Member goods, batch points, marketing plans and the member report (VipGoods, VipBatchScoreEncourage, VipMarkPlanQuery, RptVipInfoQuery).
 -- Member gifts: an item (vg_type 0) or a gift certificate (vg_type 1) given for vg_vip_num points and vg_vip_cash,
 -- vg_num of them, by branch (ALL for every branch); branch_flag is the branch that set it.
 CREATE TABLE t_rm_vip_good (

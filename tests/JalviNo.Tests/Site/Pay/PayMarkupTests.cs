@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JalviNo.Tests.Site.Pay
 {
-    /// <summary>Each page of issue 20 has markup that names its class, holds its code's controls and wires only its handlers.</summary>
+    /// <summary>Each POS key, payment and commission page has markup that names its class, holds its code's controls and wires only its handlers.</summary>
     public class PayMarkupTests : SettingsPage
     {
         [Theory]
