@@ -62,6 +62,18 @@ namespace JalviNo.Tests.Domain
         }
 
         [Fact]
+        public void SentPointsAreAddedToTheMembersPointsAsTheRowRecords()
+        {
+            Exec(@"INSERT INTO t_rm_vip_info (card_id, card_no, card_type, card_status, branch_no, acc_num, dec_num, vip_start_date, vip_end_date)
+                   VALUES ('VS-ADD', 'VS-ADD', 'VS1', '0', 'VS01', 300, 50, '2020-01-01', '2099-12-31')");
+            var command = new VipSendAccCommand { CardId = "VS-ADD", BranchNo = "VS01", SendAcc = 20, OperId = "1001", FlowNo = "F004", SendTime = DateTime.Now };
+            Assert.True(new VipService().SendVipAcc(command).Success);
+
+            Assert.Equal(270m, Convert.ToDecimal(Query("SELECT remain_acc FROM t_rm_vip_acclist WHERE card_id = 'VS-ADD'").Rows[0][0]));
+            Assert.Equal(270m, Convert.ToDecimal(new VipService().GetSingleVipCard("VS-ADD", false, 1, "0", "0000", "0", false).Rows[0]["now_acc_num"]));
+        }
+
+        [Fact]
         public void PointsGivenToAMemberAddedAtTheTillAreItsRemainingPoints()
         {
             string member = JalviNo.CalteNo.Common.PubClass.DESEncrypt(new Newtonsoft.Json.Linq.JObject { ["card_id"] = "VS-TILL", ["card_no"] = "VS-TILL",
