@@ -15,7 +15,11 @@ public partial class ProCode_Bas_ItemBrand : BasePage
     private EVMETOR.ISHOP4.BLL.BDBaseCodeBll _bcb = new EVMETOR.ISHOP4.BLL.BDBaseCodeBll();
     private EVMETOR.ISHOP4.BLL.BDItemBrandBll _brd = new EVMETOR.ISHOP4.BLL.BDItemBrandBll();
     private EVMETOR.ISHOP4.BLL.BDItemBrandBll _bdb = new EVMETOR.ISHOP4.BLL.BDItemBrandBll();
-    private static object PrintObj;   
+    private static object PrintObj
+    {
+        get { return HttpContext.Current.Session["PrintObj"]; }
+        set { HttpContext.Current.Session["PrintObj"] = value; }
+    }
     private CommReport objprint = new CommReport();
     private EVMETOR.ISHOP4.BLL.SYSColumnsBll _objColumnBll =
             new EVMETOR.ISHOP4.BLL.SYSColumnsBll();
@@ -760,6 +764,7 @@ public partial class ProCode_Bas_ItemBrand : BasePage
                     EVMETOR.WebControl.BoundFieldEx boundfield = field as EVMETOR.WebControl.BoundFieldEx;
                     if (boundfield != null
                         && boundfield.GlobalFormat != GlobalFormatType.None
+                        && targetDt.Columns.Contains(field.HeaderText)
                         && !string.IsNullOrEmpty(row[field.HeaderText].ToString())
                         )
                     {
@@ -771,6 +776,7 @@ public partial class ProCode_Bas_ItemBrand : BasePage
                     EVMETOR.WebControl.HyperLinkFieldEx hyperlinkfield = field as EVMETOR.WebControl.HyperLinkFieldEx;
                     if (hyperlinkfield != null
                         && hyperlinkfield.GlobalFormat != GlobalFormatType.None
+                        && targetDt.Columns.Contains(field.HeaderText)
                         && !string.IsNullOrEmpty(row[field.HeaderText].ToString())
                         )
                     {
@@ -782,6 +788,7 @@ public partial class ProCode_Bas_ItemBrand : BasePage
                     EVMETOR.WebControl.TemplateFieldEx TemplateField = field as EVMETOR.WebControl.TemplateFieldEx;
                     if (TemplateField != null
                         && TemplateField.GlobalFormat != GlobalFormatType.None
+                         && targetDt.Columns.Contains(field.HeaderText)
                          && !string.IsNullOrEmpty(row[field.HeaderText].ToString())
                         )
                     {
@@ -836,7 +843,7 @@ public partial class ProCode_Bas_ItemBrand : BasePage
     }
     #endregion
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static object GetPrintObj()
     {
         return PrintObj;
