@@ -72,5 +72,32 @@ namespace JalviNo.Tests.Site.Item
             Assert.Equal("I19D1", Items("t_bd_item_info_dis"));
             Assert.Equal("I19废弃一", Query("SELECT item_name FROM t_bd_item_info WHERE item_no = 'I19D1'").Rows[0][0]);
         }
+
+        /// <summary>The page as an import that found no item numbers in its sheet leaves it.</summary>
+        private static void ImportedNothing(ProCode_Bas_ItemOutDis page)
+        {
+            var state = (System.Web.UI.StateBag)typeof(System.Web.UI.Control).GetProperty("ViewState",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+            state["isImport"] = true;
+            state["importCardId"] = new System.Collections.Generic.List<string>();
+        }
+
+        [Fact]
+        public void AnImportThatYieldedNoItemNumbersDiscardsAndRecoversNothing()
+        {
+            var page = Listed("1", string.Empty);
+            ImportedNothing(page);
+            Click(page, "btnOut_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "没有选择任何需要废弃的商品"));
+            Assert.Equal("I19D1,I19D2", Items("t_bd_item_info"));
+
+            Exec("INSERT INTO t_bd_item_info_dis (item_no, item_name, item_clsno) SELECT item_no, item_name, item_clsno FROM t_bd_item_info WHERE item_no LIKE 'I19D%'");
+            Exec("DELETE FROM t_bd_item_info WHERE item_no LIKE 'I19D%'");
+            page = Listed("0", string.Empty);
+            ImportedNothing(page);
+            Click(page, "btnRecover_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "没有选择任何需要恢复的商品"));
+            Assert.Equal(string.Empty, Items("t_bd_item_info"));
+        }
     }
 }

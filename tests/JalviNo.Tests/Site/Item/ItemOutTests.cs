@@ -30,17 +30,18 @@ namespace JalviNo.Tests.Site.Item
         private static void CleanUp()
         {
             Exec("DELETE FROM t_im_branch_stock WHERE branch_no = 'I19B'");
-            Exec("DELETE FROM t_pc_branch_price WHERE branch_no = 'I19B'");
+            Exec("DELETE FROM t_pc_branch_price WHERE branch_no IN ('I19B', 'I19E')");
+            Exec("DELETE FROM t_bd_item_combsplit WHERE comb_item_no LIKE 'I19%'");
             Exec("DELETE FROM t_bd_item_info WHERE item_no LIKE 'I19%'");
         }
 
-        private static string Flag(string itemNo)
+        private static string Flag(string itemNo, string branchNo = "I19B")
         {
-            return Query("SELECT sale_flag FROM t_pc_branch_price WHERE branch_no = 'I19B' AND item_no = @i", P("@i", itemNo)).Rows[0][0].ToString().Trim();
+            return Query("SELECT sale_flag FROM t_pc_branch_price WHERE branch_no = @b AND item_no = @i", P("@b", branchNo), P("@i", itemNo)).Rows[0][0].ToString().Trim();
         }
 
-        /// <summary>The list as the page binds it (branch I19B, keyword I19O), the selected rows in hidChkRow.</summary>
-        private static ProCode_Bas_ItemOut Listed(string checkedRows)
+        /// <summary>The list as the page binds it (branches I19B unless given, keyword I19O), the selected rows in hidChkRow.</summary>
+        private static ProCode_Bas_ItemOut Listed(string checkedRows, string branches = "I19B")
         {
             SiteHarness.Request("Bas_ItemOut.aspx", "menuId=I19");
             SiteHarness.LogIn(OperId);
@@ -53,7 +54,7 @@ namespace JalviNo.Tests.Site.Item
             Items(page, "rdoItemState", "0", "1");
             C<RadioButtonList>(page, "rdoItemState").SelectedValue = "0";
             C<TextBox>(page, "txtItemNo").Text = "I19O";
-            C<TextBox>(page, "txtBranchList").Text = "I19B";
+            C<TextBox>(page, "txtBranchList").Text = branches;
             grid.DataTableBing();
             C<TextBox>(page, "hidChkRow").Text = checkedRows;
             return page;
@@ -74,6 +75,22 @@ namespace JalviNo.Tests.Site.Item
             Click(page, "btnOut_Click");
             Assert.True(SiteHarness.ScriptContains(page, "库存量不为0"));
             Assert.Equal("0", Flag("I19O1"));
+        }
+
+        [Fact]
+        public void PhasingOutABundleInTwoBranchesPhasesOutItsPartInEachOfThem()
+        {
+            Exec("INSERT INTO t_bd_item_info (item_no, item_name, combine_sta) VALUES ('I19OK', N'I19组合', '4'), ('I19OP', N'I19成分', '0')");
+            Exec("INSERT INTO t_bd_item_combsplit (comb_item_no, item_no, item_qty) VALUES ('I19OK', 'I19OP', 1)");
+            Exec("INSERT INTO t_pc_branch_price (branch_no, item_no, sale_flag) VALUES ('I19B', 'I19OK', '0'), ('I19E', 'I19OK', '0'), ('I19B', 'I19OP', '0'), ('I19E', 'I19OP', '0')");
+            var page = Listed(string.Empty, "I19B|I19E");
+            var rows = C<GridViewEx>(page, "gvOrderList").DtSource.Rows.Cast<DataRow>().ToList();
+            C<TextBox>(page, "hidChkRow").Text = string.Concat(rows.Where(r => r["item_no"].ToString().Trim() == "I19OK").Select(r => "," + rows.IndexOf(r)));
+            Click(page, "btnOut_Click");
+            Assert.True(SiteHarness.ScriptContains(page, "商品淘汰成功"));
+            Assert.Equal("2", Flag("I19OK", "I19E"));
+            Assert.Equal("2", Flag("I19OP", "I19B"));
+            Assert.Equal("2", Flag("I19OP", "I19E"));
         }
     }
 }
