@@ -1,5 +1,6 @@
 using System.Web.UI.WebControls;
 using Xunit;
+using static JalviNo.Tests.Db;
 
 namespace JalviNo.Tests.Site
 {
@@ -204,6 +205,17 @@ namespace JalviNo.Tests.Site
             Assert.True(C<CheckBox>(page, "cbxDO").Checked && C<CheckBox>(page, "cbxExcept").Checked);
             Assert.False(C<CheckBox>(page, "cbxDY").Checked);
             Assert.Equal("7", C<TextBox>(page, "txtDYSheetDate").Text);
+        }
+
+        [Fact]
+        public void DeliveryShowsAMissingAreaBranchSettingAsOffAndSavesItOff()
+        {
+            Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'only_show_areabranch'");
+            var page = Open<ProCode_DCM_DeliverySetting>("DeliverySetting.aspx");
+            Assert.True(C<RadioButton>(page, "rdoDeliveryOnlyAreaBranchN").Checked);
+            Assert.False(C<RadioButton>(page, "rdoDeliveryOnlyAreaBranchY").Checked);
+            Click(page);
+            Assert.StartsWith("0/", Sys("only_show_areabranch"));
         }
 
         [Fact]

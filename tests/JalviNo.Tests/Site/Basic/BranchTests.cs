@@ -82,6 +82,32 @@ namespace JalviNo.Tests.Site.Basic
         }
 
         [Fact]
+        public void TheWarehouseTickedInTheTwelfthRowIsDeletedAndNotTheOneClickedBefore()
+        {
+            Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name, branch_header) VALUES ('B18A', N'B18门店', '0000')");
+            for (int i = 1; i <= 12; i++)
+            {
+                Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name, branch_header) VALUES (@no, N'B18仓', 'B18A')", P("@no", "B18A" + i.ToString("00")));
+            }
+            var page = Open<ProCode_Bas_BranchWarehouse>("BranchWarehouse.aspx", p =>
+            {
+                var g = C<EVMETOR.WebControl.GridViewEx>(p, "gvItemFabric");
+                g.PageSize = 20;
+                g.Columns.Add(new EVMETOR.WebControl.HyperLinkFieldEx { DataTextField = "branch_no" });
+                C<TreeView>(p, "TVItemType").SelectedNodeChanged += (s, e) => SiteHarness.Call(p, "TVItemType_SelectedNodeChanged", s, e);
+            });
+            C<TreeView>(page, "TVItemType").FindNode("/B18A").Selected = true;
+            Assert.Equal("B18A11", ((HyperLink)C<EVMETOR.WebControl.GridViewEx>(page, "gvItemFabric").Rows[11].Cells[0].Controls[0]).Text);
+
+            C<TextBox>(page, "hidClsNo").Text = "B18A01";
+            C<TextBox>(page, "hidChkRow").Text = ",11";
+            SiteHarness.Call(page, "btnDelete_Click", page, EventArgs.Empty);
+            Assert.True(SiteHarness.ScriptContains(page, "删除成功"));
+            Assert.Empty(Query("SELECT * FROM t_bd_branch_info WHERE branch_no = 'B18A11'").Rows.Cast<DataRow>());
+            Assert.Single(Query("SELECT * FROM t_bd_branch_info WHERE branch_no = 'B18A01'").Rows.Cast<DataRow>());
+        }
+
+        [Fact]
         public void AGZCustomerIsShownWithItsBranchAndSaved()
         {
             Exec("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('B18A', N'B18门店')");

@@ -100,6 +100,27 @@ namespace JalviNo.Tests.Site.Pay
         }
 
         [Fact]
+        public void BranchWeChatPayBoxesAreShownAgainAndASecondSaveKeepsThem()
+        {
+            string[] boxes = { "txtWGZH", "txtWSHH", "txtWAPI", "txtWAddr" };
+            var page = Open<ProCode_Adm_BranchPaySetting>("BranchPaySetting.aspx", p => Items(p, "ddlDisMode", "1", "2", "3"));
+            C<Controls_UCBranchNo>(page, "txtBranchNo").objNo.Text = "K20A";
+            foreach (string box in boxes)
+            {
+                C<TextBox>(page, box).Text = "K20" + box;
+            }
+            Click(page);
+
+            var again = Open<ProCode_Adm_BranchPaySetting>("BranchPaySetting.aspx", p => Items(p, "ddlDisMode", "1", "2", "3"));
+            C<Controls_UCBranchNo>(again, "txtBranchNo").objNo.Text = "K20A";
+            Click(again, "btnQuery_Click");
+            Assert.Equal(boxes.Select(b => "K20" + b), boxes.Select(b => C<TextBox>(again, b).Text));
+            Click(again);
+            Assert.Equal(boxes.Select(b => "K20" + b), new[] { "wzf_appid", "wzf_mch_id", "wzf_paternerkey", "wzf_wxpay_serverip" }
+                .Select(id => Query("SELECT sys_var_value FROM t_wx_alipay_set WHERE branch_no = 'K20A' AND sys_var_id = @id", P("@id", id)).Rows[0][0].ToString()));
+        }
+
+        [Fact]
         public void OtherPaymentSettingsAreSavedAndShownAgain()
         {
             var page = Open<ProCode_Adm_OtherPaySetting>("OtherPaySetting.aspx");
