@@ -97,6 +97,19 @@ namespace JalviNo.Tests.Site
         }
 
         [Fact]
+        public void AutoPosDefaultRestoresTheReceiptLinesAndLeavesThePaymentShop()
+        {
+            SetSys("autopos_prn_footer", "再见");
+            SetSys("sisspay_shopno", "T5SHOP");
+            var page = Open<ProCode_Adm_AutoPosSetting>("ProCode_Adm_AutoPosSetting.aspx");
+            Click(page, "btnDefault_Click");
+
+            Assert.Equal("谢谢惠顾！", Sys("autopos_prn_footer"));
+            Assert.Equal("谢谢惠顾！", C<TextBox>(page, "txtpos_prn_footer").Text);
+            Assert.Equal("T5SHOP", Sys("sisspay_shopno"));
+        }
+
+        [Fact]
         public void SheetSavesSwitchesAndScaleFormatAndShowsThemAgain()
         {
             var page = Open<ProCode_Adm_SheetSetting>("SheetSetting.aspx");

@@ -60,5 +60,46 @@ namespace JalviNo.Tests.Site.Basic
             Assert.True(SiteHarness.ScriptContains(page, "不能删除"));
             Assert.Equal(1, Query("SELECT * FROM t_bd_supcust_info WHERE supcust_no = 'B18S1'").Rows.Count);
         }
+
+        /// <summary>The request as the host gives it, its worker mapping the site's folders (the export writes into ExportFiles).</summary>
+        private class SiteWorkerRequest : System.Web.Hosting.SimpleWorkerRequest
+        {
+            public SiteWorkerRequest() : base("ProCode_Pur_SupcustArea.aspx", "menuId=T5&Type=S", new System.IO.StringWriter())
+            {
+            }
+
+            public override string MapPath(string path) => System.IO.Path.Combine(SiteHarness.SiteRoot, path.TrimStart('~', '/'));
+        }
+
+        [Fact]
+        public void TheAreaExportKeepsEachAreasCode()
+        {
+            Exec("INSERT INTO t_bd_supcust_cls (supcust_clsno, supcust_flag, supcust_clsname, supcust_cls_parent) VALUES ('B18X', 'S', N'B18导出', '')");
+            var area = Open<ProCode_Pur_SupcustArea>("ProCode_Pur_SupcustArea.aspx", p =>
+            {
+                var grid = C<EVMETOR.WebControl.GridViewEx>(p, "gvItemCls");
+                grid.Columns.Add(new EVMETOR.WebControl.HyperLinkFieldEx { DataTextField = "supcust_clsno", HeaderText = "区域编码" });
+                grid.Columns.Add(new EVMETOR.WebControl.BoundFieldEx { DataField = "supcust_clsname", HeaderText = "区域名称" });
+            }, "menuId=T5&Type=S");
+            string dir = System.IO.Path.Combine(SiteHarness.SiteRoot, "ExportFiles");
+            var before = System.IO.Directory.GetFiles(dir, "*.xls");
+            System.Web.HttpContext.Current = new System.Web.HttpContext(new SiteWorkerRequest());
+            Click(area, "btnExport_Click");
+            string file = System.IO.Directory.GetFiles(dir, "*.xls").Except(before).Single();
+            try
+            {
+                using (var stream = System.IO.File.OpenRead(file))
+                {
+                    var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0);
+                    Assert.Equal("区域编码", sheet.GetRow(0).GetCell(0).StringCellValue);
+                    Assert.Equal("B18X", Enumerable.Range(1, sheet.LastRowNum).Select(i => sheet.GetRow(i))
+                        .Single(r => r.GetCell(1).StringCellValue == "B18导出").GetCell(0).StringCellValue);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }

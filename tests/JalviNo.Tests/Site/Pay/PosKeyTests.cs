@@ -66,5 +66,20 @@ namespace JalviNo.Tests.Site.Pay
                 .Select(r => r["rownumber"] + "|" + r["item_no"] + "|" + r["item_name"]));
             Assert.True(C<RadioButton>(again, "rdoGoodSaleSetY").Checked);
         }
+
+        [Fact]
+        public void ABestSellerOutsideTheOperatorsItemRightsIsNotAdded()
+        {
+            Exec("INSERT INTO t_bd_item_info (item_no, item_name, item_clsno) VALUES ('K20I1', N'K20商品一', 'K20A'), ('K20I2', N'K20商品二', 'K20B')");
+            var page = Open<ProCode_Rtm_GoodSaleSetting>("ProCode_Rtm_GoodSaleSetting.aspx");
+            JalviNo.CalteNo.PublicComponent.BasePage.GVar.DataGrantType = "1";
+            JalviNo.CalteNo.PublicComponent.BasePage.GVar.ItemClsDataGrant = "K20A";
+            C<System.Web.UI.WebControls.HiddenField>(page, "HSelectItems").Value = "K20I1,K20I2";
+            Click(page, "btnItemSelect_Click");
+
+            Assert.True(SiteHarness.ScriptContains(page, "商品[K20I2]不在您的数据权限内"));
+            Assert.Equal(new[] { "K20I1" }, C<GridViewEx>(page, "gvBF").DtSource.Rows.Cast<DataRow>()
+                .Select(r => r["item_no"].ToString()).Where(n => n != "").ToArray());
+        }
     }
 }
