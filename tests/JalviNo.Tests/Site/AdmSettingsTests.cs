@@ -136,6 +136,17 @@ namespace JalviNo.Tests.Site
         }
 
         [Fact]
+        public void SheetDefaultsSwitchAutoSaveBackToYes()
+        {
+            SetSys("sheet_auto_save", "0");
+            var page = Open<ProCode_Adm_SheetSetting>("SheetSetting.aspx");
+            Click(page, "btnDefault_Click");
+            Assert.True(C<RadioButton>(page, "rdoSheetAutoSaveY").Checked);
+            Click(page);
+            Assert.Equal("1", Sys("sheet_auto_save"));
+        }
+
+        [Fact]
         public void SheetRefusesAScaleFlagNotTwoLongAndAWeightLengthOutOfRange()
         {
             SetSys("pos_plu_freshno", "22");
@@ -294,6 +305,22 @@ namespace JalviNo.Tests.Site
             Assert.Equal(boxes.Select(b => b + "9"), boxes.Select(b => C<TextBox>(page, b).Text));
             Click(page);
             Assert.Equal(boxes.Select(b => b + "9"), new[] { "wzf_appid", "wzf_mch_id", "wzf_paternerkey", "wzf_wxpay_serverip" }.Select(Sys));
+        }
+
+        [Fact]
+        public void SystemWithoutADateMaskShowsTheLaterSettingsAndAWidthThatIsNoNumberIsStoredAsTheBuiltInOne()
+        {
+            Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'DateMask'");
+            SetSys("RateMask", "#,###,###,##0.000");
+            var page = OpenSystemSetting();
+            Assert.Equal("yyyy/MM/dd", C<DropDownList>(page, "ddlDateFormt").SelectedValue);
+            Assert.Equal("#,###,###,##0.000", C<DropDownList>(page, "ddlRateFormt").SelectedValue);
+
+            C<CheckBox>(page, "cbxShowItemNo").Checked = true;
+            C<TextBox>(page, "txtWidthItemNo").Text = "wide";
+            Click(page);
+            Assert.Equal("1", Sys("itemselect_itemNo"));
+            Assert.Equal("110", C<TextBox>(OpenSystemSetting(), "txtWidthItemNo").Text);
         }
 
         [Fact]

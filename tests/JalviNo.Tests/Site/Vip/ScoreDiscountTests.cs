@@ -56,6 +56,19 @@ namespace JalviNo.Tests.Site.Vip
         }
 
         [Fact]
+        public void PointsThatAreNoNumberAreRefusedWithAnAlert()
+        {
+            Exec("INSERT INTO t_rm_vip_type (type_id, type_name) VALUES ('V21D', N'V21折扣')");
+            var page = Open<ProCode_Vip_ScoreDiscountInput>("ScoreDiscountInput.aspx", null, "menuId=T5&type=1");
+            C<DropDownList>(page, "ddlVipType").SelectedValue = "V21D";
+            C<TextBox>(page, "txtAccNum").Text = "abc";
+            C<TextBox>(page, "txtAccDisc").Text = "85";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "积分格式不正确"));
+            Assert.Empty(Query("SELECT vip_type FROM t_rm_vip_discount WHERE vip_type = 'V21D'").Rows);
+        }
+
+        [Fact]
         public void TiersAreListedOpenedOnlyUnderADiscountLevelAndDeleted()
         {
             Exec("INSERT INTO t_rm_vip_type (type_id, type_name, sale_way) VALUES ('V38D', N'V38折扣', '1'), ('V38P', N'V38会员价', '0')");

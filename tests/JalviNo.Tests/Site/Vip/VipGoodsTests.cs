@@ -93,6 +93,10 @@ namespace JalviNo.Tests.Site.Vip
             Click(page);
             Assert.True(SiteHarness.ScriptContains(page, "没有设置允许0积分兑换礼品"));
 
+            page = NewGift("V39G1", "");
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "请输入积分值"));
+
             page = NewGift("", "100");
             C<RadioButton>(page, "rdoItem").Checked = false;
             C<RadioButton>(page, "rdoCert").Checked = true;

@@ -123,6 +123,17 @@ namespace JalviNo.Tests.Site.Vip
         }
 
         [Fact]
+        public void TurningAutoUpgradeOffSavesDowngradeOffToo()
+        {
+            SetSys("plus_auto_vip_type", "1/1");
+            var page = OpenSetting();
+            Check(page, "rdoPlusAutoUpgrade_Y", "rdoPlusAutoUpgrade_N", false);
+            Click(page, "rdoPlusAutoUpgrade_Y_CheckedChanged");
+            Click(page);
+            Assert.Equal("0/0", Sys("plus_auto_vip_type"));
+        }
+
+        [Fact]
         public void DefaultsAreRestored()
         {
             SetSys("pos_vipno_visible", "1");
