@@ -298,6 +298,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<bool> UploadPosFuncKeys(string branchNo)
         {
             ResponseDto<bool> result = new ResponseDto<bool>();
+            DataTable oldKeys = null;
             try
             {
                 result.success = true;
@@ -308,7 +309,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     result.message = "传入的DataTable为空";
                     return result;
                 }
-                bll.DelFuncKeys(branchNo);
+                List<t_rm_function> keys = new List<t_rm_function>();
                 t_rm_function sx;
                 foreach (DataRow var in dt.Rows)
                 {
@@ -321,12 +322,19 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     sx.type = SIString.TryStr(var["type"]);
                     sx.memo = SIString.TryStr(var["memo"]);
                     sx.branch_no = branchNo;
-                    bll.IntoFuncKeys(sx);
+                    keys.Add(sx);
                 }
+                oldKeys = bll.GetFuncKeys(branchNo);
+                bll.DelFuncKeys(branchNo);
+                keys.ForEach(bll.IntoFuncKeys);
             }
             catch (Exception tempException)
             {
                 Logger.Error(tempException);
+                if (oldKeys != null)
+                {
+                    RestoreFuncKeys(oldKeys, branchNo);
+                }
                 result.success = false;
                 result.message = tempException.ToString();
             }
@@ -411,6 +419,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<bool> UploadPosFuncKey()
         {
             ResponseDto<bool> result = new ResponseDto<bool>();
+            DataTable oldKeys = null;
             try
             {
                 result.success = true;
@@ -421,7 +430,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     result.message = "传入的DataTable为空";
                     return result;
                 }
-                bll.DelFuncKeys();
+                List<t_rm_function> keys = new List<t_rm_function>();
                 t_rm_function s;
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -435,12 +444,19 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         type = SIString.TryStr(dr["type"]),
                         memo = SIString.TryStr(dr["memo"])
                     };
-                    bll.InFuncKeys(s);
+                    keys.Add(s);
                 }
+                oldKeys = bll.GetFuncKeys();
+                bll.DelFuncKeys();
+                keys.ForEach(bll.InFuncKeys);
             }
             catch (Exception tempException)
             {
                 Logger.Error(tempException);
+                if (oldKeys != null)
+                {
+                    RestoreFuncKeys(oldKeys, string.Empty);
+                }
                 result.success = false;
                 result.message = tempException.ToString();
             }
@@ -469,6 +485,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<bool> UploadPosPluKeys(string branchNo)
         {
             ResponseDto<bool> result = new ResponseDto<bool>();
+            DataTable oldKeys = null;
             try
             {
                 result.success = true;
@@ -479,7 +496,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     result.message = "传入的DataTable为空";
                     return result;
                 }
-                bll.DelPluKey(branchNo);
+                List<t_sys_plukey> keys = new List<t_sys_plukey>();
                 t_sys_plukey sx;
                 foreach (DataRow var in dt.Rows)
                 {
@@ -489,12 +506,19 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     sx.plu_key = SIString.TryStr(var["plu_key"]);
                     sx.memo = SIString.TryStr(var["memo"]);
                     sx.branch_no = branchNo;
-                    bll.IntoPluKey(sx);
+                    keys.Add(sx);
                 }
+                oldKeys = bll.GetPluKey(branchNo);
+                bll.DelPluKey(branchNo);
+                keys.ForEach(bll.IntoPluKey);
             }
             catch (Exception tempException)
             {
                 Logger.Error(tempException);
+                if (oldKeys != null)
+                {
+                    RestorePluKeys(oldKeys, branchNo);
+                }
                 result.success = false;
                 result.message = tempException.ToString();
             }
@@ -505,6 +529,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<bool> UploadDiyKeys(string branchNo)
         {
             ResponseDto<bool> result = new ResponseDto<bool>();
+            DataTable oldKeys = null;
             try
             {
                 result.success = true;
@@ -515,7 +540,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     result.message = "传入的DataTable为空";
                     return result;
                 }
-                bll.DelDiyKey(branchNo);
+                List<t_rm_function_diy> keys = new List<t_rm_function_diy>();
                 t_rm_function_diy sx;
                 foreach (DataRow var in dt.Rows)
                 {
@@ -528,12 +553,19 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     sx.memo = SIString.TryStr(var["memo"]);
                     sx.type = SIString.TryStr(var["type"]);
                     sx.branch_no = branchNo;
-                    bll.IntoDiyKey(sx);
+                    keys.Add(sx);
                 }
+                oldKeys = bll.GetDiyKey(branchNo);
+                bll.DelDiyKey(branchNo);
+                keys.ForEach(k => bll.IntoDiyKey(k));
             }
             catch (Exception tempException)
             {
                 Logger.Error(tempException);
+                if (oldKeys != null)
+                {
+                    RestoreDiyKeys(oldKeys, branchNo);
+                }
                 result.success = false;
                 result.message = tempException.ToString();
             }
@@ -544,6 +576,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
         public ResponseDto<bool> UploadPosPluKey()
         {
             ResponseDto<bool> result = new ResponseDto<bool>();
+            DataTable oldKeys = null;
             try
             {
                 result.success = true;
@@ -554,7 +587,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                     result.message = "传入的DataTable为空";
                     return result;
                 }
-                bll.DelPluKey();
+                List<t_sys_plukey> keys = new List<t_sys_plukey>();
                 t_sys_plukey sx;
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -565,16 +598,99 @@ namespace JalviNo.CalteNo.WebApi.Rtm
                         plu_key = SIString.TryStr(dr["plu_key"]),
                         memo = SIString.TryStr(dr["memo"])
                     };
-                    bll.InPluKey(sx);
+                    keys.Add(sx);
+                }
+                oldKeys = bll.GetPluKey();
+                bll.DelPluKey();
+                keys.ForEach(bll.InPluKey);
+            }
+            catch (Exception tempException)
+            {
+                Logger.Error(tempException);
+                if (oldKeys != null)
+                {
+                    RestorePluKeys(oldKeys, string.Empty);
+                }
+                result.success = false;
+                result.message = tempException.ToString();
+            }
+            return result;
+        }
+
+        private void RestoreFuncKeys(DataTable oldKeys, string branchNo)
+        {
+            try
+            {
+                bll.DelFuncKeys(branchNo);
+                foreach (DataRow row in oldKeys.Rows)
+                {
+                    bll.IntoFuncKeys(new t_rm_function
+                    {
+                        func_id = SIString.TryStr(row["func_id"]),
+                        func_name = SIString.TryStr(row["func_name"]),
+                        func_udname = SIString.TryStr(row["func_udname"]),
+                        pos_key = SIString.TryStr(row["pos_key"]),
+                        flag = SIString.TryStr(row["flag"]),
+                        type = SIString.TryStr(row["type"]),
+                        memo = SIString.TryStr(row["memo"]),
+                        is_show = SIString.TryStr(row["is_show"]),
+                        branch_no = branchNo
+                    });
                 }
             }
             catch (Exception tempException)
             {
                 Logger.Error(tempException);
-                result.success = false;
-                result.message = tempException.ToString();
             }
-            return result;
+        }
+
+        private void RestorePluKeys(DataTable oldKeys, string branchNo)
+        {
+            try
+            {
+                bll.DelPluKey(branchNo);
+                foreach (DataRow row in oldKeys.Rows)
+                {
+                    bll.IntoPluKey(new t_sys_plukey
+                    {
+                        item_no = SIString.TryStr(row["item_no"]),
+                        item_name = SIString.TryStr(row["item_name"]),
+                        plu_key = SIString.TryStr(row["plu_key"]),
+                        memo = SIString.TryStr(row["memo"]),
+                        branch_no = branchNo
+                    });
+                }
+            }
+            catch (Exception tempException)
+            {
+                Logger.Error(tempException);
+            }
+        }
+
+        private void RestoreDiyKeys(DataTable oldKeys, string branchNo)
+        {
+            try
+            {
+                bll.DelDiyKey(branchNo);
+                foreach (DataRow row in oldKeys.Rows)
+                {
+                    bll.IntoDiyKey(new t_rm_function_diy
+                    {
+                        flow_id = SIString.TryStr(row["flow_id"]),
+                        func_id = SIString.TryStr(row["func_id"]),
+                        func_name = SIString.TryStr(row["func_name"]),
+                        pos_key = SIString.TryStr(row["pos_key"]),
+                        flag = SIString.TryStr(row["flag"]),
+                        memo = SIString.TryStr(row["memo"]),
+                        type = SIString.TryStr(row["type"]),
+                        branch_no = branchNo
+                    });
+                }
+            }
+            catch (Exception tempException)
+            {
+                Logger.Error(tempException);
+            }
         }
         [HttpPost]
         [Common.Filters.Pos.Trace(TraceLevel = TraceLevel.Sys)]
