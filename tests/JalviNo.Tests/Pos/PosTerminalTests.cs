@@ -139,6 +139,26 @@ namespace JalviNo.Tests.Pos
         }
 
         [Fact]
+        public void AFunctionKeyUploadThatFailsKeepsTheBranchsKeys()
+        {
+            var service = new PosService();
+            var funcs = new DataTable();
+            foreach (string c in new[] { "func_id", "func_name", "func_udname", "pos_key", "flag", "type", "memo", "is_show" }) funcs.Columns.Add(c);
+            funcs.Rows.Add("F01", "现金", "现金", "F1", "1", "0", "", "1");
+            Assert.True(service.UploadPosFuncKeys(funcs, Branch));
+
+            // A second key whose name is longer than the column stops the upload after the first key.
+            funcs.Rows.Add("F02", "会员", new string('会', 60), "F2", "1", "0", "", "1");
+            Assert.False(service.UploadPosFuncKeys(funcs, Branch));
+            // A table without is_show stops it before any key is written.
+            funcs.Columns.Remove("is_show");
+            Assert.False(service.UploadPosFuncKeys(funcs, Branch));
+
+            DataTable kept = service.GetPosFuncKeys(Branch);
+            Assert.Equal(new[] { "F01" }, kept.Rows.Cast<DataRow>().Select(r => r["func_id"].ToString().Trim()).ToArray());
+        }
+
+        [Fact]
         public void AFlowNumberThatGrowsAndTheServerTime()
         {
             var service = new PosService();

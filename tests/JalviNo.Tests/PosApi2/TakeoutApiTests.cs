@@ -26,7 +26,8 @@ namespace JalviNo.Tests.PosApi2
                 ResponseDto<QueryOrderStateResultDto> r = PosApi.PosApi.Post<ResponseDto<QueryOrderStateResultDto>>(
                     "QueryOrderState?funcName=queryOrder&online_billno=" + bill + "&businessType=ELM&reason=&offline_branchNo=Q15B&Status=1&refundStatus=0&isDemo=false");
 
-                // The platform answered "sucess": no error code, and the state the till passed stands (the answer has no Result).
+                // The platform answered "sucess": a success with no error code, and the state the till passed stands (the answer has no Result).
+                Assert.True(r.success, r.message);
                 Assert.True(string.IsNullOrEmpty(r.ErrorCode), r.ErrorCode);
                 Assert.Equal("1", r.Result.Status);
             }
