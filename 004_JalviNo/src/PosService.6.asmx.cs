@@ -591,7 +591,7 @@ public partial class PosService : System.Web.Services.WebService
                 Msg = "领用券不存在或已过期。";
                 return null;
             }
-            if (!string.IsNullOrEmpty(rm.card_id.Trim()) && rm.card_id.Trim() != card_id.Trim())
+            if (!string.IsNullOrEmpty(rm.card_id.Trim()) && rm.card_id.Trim() != (card_id ?? string.Empty).Trim())
             {
                 Msg = "领用券只允许指定会员使用，请确认！";
                 return null; 
