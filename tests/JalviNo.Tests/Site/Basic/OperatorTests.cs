@@ -55,6 +55,22 @@ namespace JalviNo.Tests.Site.Basic
         }
 
         [Fact]
+        public void ASearchInTheColumnCopyDialogStillCopiesColumnsNotRights()
+        {
+            Exec("INSERT INTO t_sys_operator (oper_id, oper_name, branch_no, oper_status) VALUES ('B18O1', N'B18甲', '0000', '1'), ('B18O2', N'B18乙', '0000', '1')");
+            Exec("INSERT INTO t_sys_oper_grant (oper_id, menu_id, grant0, grant1) VALUES ('B18O1', 'B18M1', '1', '1'), ('B18O2', 'B18M9', '1', '1')");
+
+            var page = Open<ProCode_Adm_Operator>("Adm_Operator.aspx", p => Items(p, "ddlTreeSelect", "0", "1", "2"));
+            C<TextBox>(page, "hidOperatorID").Text = "B18O1";
+            SiteHarness.Call(page, "btnColomnSetCopy_Click", page, EventArgs.Empty);
+            SiteHarness.Call(page, "select_OnClick", page, EventArgs.Empty);
+            C<TextBox>(page, "hidCheckedOper").Text = "B18O2";
+            SiteHarness.Call(page, "btnCopySave_Click", page, EventArgs.Empty);
+            Assert.True(SiteHarness.ScriptContains(page, "复制列设置成功"));
+            Assert.Equal(new[] { "B18M9" }, Query("SELECT menu_id FROM t_sys_oper_grant WHERE oper_id = 'B18O2'").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
+        [Fact]
         public void TheOperatorLogIsQueriedByOperatorModuleAndDay()
         {
             Exec("INSERT INTO t_sys_operator_log (oper_date, oper_id, branch_no, trans_no, description) VALUES " +

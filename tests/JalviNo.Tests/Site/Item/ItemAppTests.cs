@@ -106,6 +106,19 @@ namespace JalviNo.Tests.Site.Item
         }
 
         [Fact]
+        public void ARateConsignmentApplicationWithABlankRateIsSavedAndOpensAsRateConsignment()
+        {
+            var page = Fill("I34K1", "I34柿");
+            C<TextBox>(page, "txtSupFlag").Text = "扣率代销";
+            C<TextBox>(page, "txtCombRate").Text = "";
+            Click(page);
+            Assert.Equal("F", Query("SELECT item_sup_flag FROM t_bd_appitem_info WHERE item_no = 'I34K1'").Rows[0][0].ToString().Trim());
+
+            page = Open("type=3&item_no=I34K1");
+            Assert.Equal("扣率代销", C<TextBox>(page, "txtSupFlag").Text);
+        }
+
+        [Fact]
         public void AnApplicationIsOpenedWithItsNamesAndEdited()
         {
             Applied("I34E1", "I34梨", "0");

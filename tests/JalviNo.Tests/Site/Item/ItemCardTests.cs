@@ -69,6 +69,16 @@ namespace JalviNo.Tests.Site.Item
         }
 
         [Fact]
+        public void AJointOperationItemWithABlankRateIsSavedWithAWarning()
+        {
+            var page = Fill("I19D1", "I19桔");
+            C<TextBox>(page, "txtSupFlag").Text = "联营";
+            C<TextBox>(page, "txtCombRate").Text = "";
+            Click(page);
+            Assert.Equal(1, Query("SELECT * FROM t_bd_item_info WHERE item_no = 'I19D1'").Rows.Count);
+        }
+
+        [Fact]
         public void AnItemNumberUsedAsAnExtraBarcodeIsRefused()
         {
             Exec("INSERT INTO t_bd_item_barcode (item_barcode, item_no) VALUES ('I19B1', 'I19X')");
