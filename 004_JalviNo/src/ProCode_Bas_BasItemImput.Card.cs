@@ -44,8 +44,10 @@ public partial class ProCode_Bas_BasItemImput
         switch (txtSupFlag.Text.Trim())
         {
             case "代销":
-            case "扣率代销":
                 model.item_sup_flag = "B";
+                break;
+            case "扣率代销":
+                model.item_sup_flag = "F";
                 break;
             case "联营":
                 model.item_sup_flag = "C";
