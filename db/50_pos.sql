@@ -239,7 +239,7 @@ ALTER TABLE t_im_branch_stock ADD sale_price decimal(18, 4) NULL
 GO
 ALTER TABLE t_sys_operator ADD wx_openid varchar(64) NULL
 GO
--- PosService.2: files already sent to a till by the incremental upgrade.
+-- PosService.Upgrade: files already sent to a till by the incremental upgrade.
 CREATE TABLE t_sys_temp_file (
     file_name nvarchar(200) NULL,
     file_length int NULL,
@@ -270,7 +270,7 @@ CREATE TABLE t_rm_vip_goods_flow (
     oper_date datetime NULL
 )
 GO
--- PosService.7: members' gift certificates, birthday discounts, new-customer plans.
+-- PosService.TakeoutOrders: members' gift certificates, birthday discounts, new-customer plans.
 CREATE TABLE t_rm_gift_cert (
     cert_no varchar(30) NOT NULL PRIMARY KEY,
     card_id varchar(30) NULL,
@@ -485,7 +485,7 @@ ALTER TABLE t_pm_sheet_detail ADD sub_amt decimal(18, 2) NULL
 GO
 ALTER TABLE t_rm_payflow ADD pay_no varchar(64) NULL
 GO
--- PosService.5: sheet numbers by type, branch and day.
+-- PosService.OnlineOrders: sheet numbers by type, branch and day.
 CREATE TABLE t_sys_sheet_no (
     trans_no varchar(10) NOT NULL,
     branch_no varchar(20) NOT NULL,

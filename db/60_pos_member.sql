@@ -1,4 +1,4 @@
--- PosService member pieces (PosService_MemberCard, PosService.3, PosService.2.cs): recharge rules, default
+-- PosService member pieces (PosService_MemberCard, PosService.Recharge, PosService.SaleReturns.cs): recharge rules, default
 -- card setup, SMS verification codes, recharge debts, member health data and class discounts, gift goods sent,
 -- bank coupons, deposit pick-ups, customer orders, serial numbers, limited promotions.
 -- Recharge rules: a recharge of at least save_amt gets send_amt, send_acc points, send_cnt counts, coupons or a coupon bag.

@@ -1,4 +1,4 @@
--- PosService.6 and PosServiceSync: coupons and their numbering, barcode batch stock, bundled items,
+-- PosService.Coupons and PosServiceSync: coupons and their numbering, barcode batch stock, bundled items,
 -- shopping-card (GZ) flows and customers, members' gift goods and cumulative full-gift sheets.
 -- Coupon types: gen_type 0 no number, 1 random, 3 sequence (prefix_type 1: branch number as prefix), 4 branch + random.
 CREATE TABLE t_rm_cert_info (

@@ -1,4 +1,4 @@
--- POS Web API, POSController.13: count-card rooms and their bookings, pay-reward plans
+-- POS Web API, POSController.Appointments: count-card rooms and their bookings, pay-reward plans
 -- Rooms of a branch: room_status 0 free, 1 in use (by card_id from dt_bdate to dt_edate)
 CREATE TABLE t_rm_jici_room (
     branch_no varchar(20) NOT NULL,

@@ -1,4 +1,4 @@
-// PosService.5.asmx.cs writes MyTrace.TraceLevel.X for the trace categories of JalviNo.CalteNo.Common.TraceLevel.
+// PosService.OnlineOrders.asmx.cs writes MyTrace.TraceLevel.X for the trace categories of JalviNo.CalteNo.Common.TraceLevel.
 global using MyTrace = JalviNo.CalteNo.Common;
 
 // Namespaces that the POS service pieces import and that hold nothing they use yet. An empty namespace is not

@@ -6,7 +6,7 @@ global using TraceLevel = JalviNo.CalteNo.Common.TraceLevel;
 global using Filters = JalviNo.CalteNo.WebApi.Common.Filters;
 // POSController.cs writes CommonBLL.Begin/Log without importing EVMETOR.ISHOP4.BLL.
 global using CommonBLL = EVMETOR.ISHOP4.BLL.CommonBLL;
-// POSController.2.cs writes DBHelper without importing EVMETOR.ISHOP4.DAL.
+// POSController.Upgrade.cs writes DBHelper without importing EVMETOR.ISHOP4.DAL.
 global using DBHelper = EVMETOR.ISHOP4.DAL.DBHelper;
 // The POS pieces import both EVMETOR.ISHOP4.MODEL and EVMETOR.ISHOP4.WEBSERVICE; their member is the POS one.
 global using t_rm_vip_info = EVMETOR.ISHOP4.WEBSERVICE.t_rm_vip_info;

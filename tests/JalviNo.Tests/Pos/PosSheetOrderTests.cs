@@ -9,7 +9,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.Pos
 {
     /// <summary>
-    /// The jobs of PosService pieces 2, 5 and 7 that the till calls: login of a registered till, cashier password,
+    /// The jobs of PosService pieces Upgrade, OnlineOrders and TakeoutOrders that the till calls: login of a registered till, cashier password,
     /// settings, sheet and order flow numbers, and their error paths.
     /// </summary>
     [Collection("Site")]

@@ -11,7 +11,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi
 {
     /// <summary>
-    /// POSController.7.cs through api/POS: count-card packages and their detail, a count-card sheet opened with its items,
+    /// POSController.CountCards.cs through api/POS: count-card packages and their detail, a count-card sheet opened with its items,
     /// approved and transferred to another member's card.
     /// </summary>
     [Collection("Site")]

@@ -14,7 +14,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi
 {
     /// <summary>
-    /// POSController.3, .4 and .5 through api/POS: a member found by card and by query, a stored-value top-up posted in the
+    /// POSController.Recharge, .MemberCard and .VipInfo through api/POS: a member found by card and by query, a stored-value top-up posted in the
     /// binary format, the branch stock of an item and of a bundle.
     /// </summary>
     [Collection("Site")]

@@ -10,7 +10,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi
 {
     /// <summary>
-    /// POSController.6.cs through api/POS: the SMS verification code sent, read and checked once; mother-and-baby data;
+    /// POSController.SaleReturns.cs through api/POS: the SMS verification code sent, read and checked once; mother-and-baby data;
     /// a member's salesman and the member card read for a deposit.
     /// </summary>
     [Collection("Site")]

@@ -12,7 +12,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi
 {
     /// <summary>
-    /// POSController.2.cs through api/POS: a till's MAC binding, and the incremental upgrade files under ~/POS/TempPos
+    /// POSController.Upgrade.cs through api/POS: a till's MAC binding, and the incremental upgrade files under ~/POS/TempPos
     /// that a till fetches once per version.
     /// </summary>
     [Collection("Site")]

@@ -11,7 +11,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.12 and .8 through api/POS: a certificate-bag sale's pay records, a count-card consumption returned.
+    /// POSController.StoreSheets and .CountCardUse through api/POS: a certificate-bag sale's pay records, a count-card consumption returned.
     /// </summary>
     [Collection("Site")]
     public class CertbagJiCiApiTests : IDisposable

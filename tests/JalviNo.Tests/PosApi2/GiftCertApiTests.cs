@@ -11,7 +11,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.10 through api/POS: gift certificates a till gives out, kept once and listed for the member.
+    /// POSController.Coupons through api/POS: gift certificates a till gives out, kept once and listed for the member.
     /// </summary>
     [Collection("Site")]
     public class GiftCertApiTests : IDisposable

@@ -19,7 +19,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.9 through api/POS: credit (GZ) customers, flows, their payment and notices; gift goods handed out
+    /// POSController.OnlineOrders through api/POS: credit (GZ) customers, flows, their payment and notices; gift goods handed out
     /// with a sale; card change; online and gift orders with the scan-and-go refund; the change checks.
     /// </summary>
     [Collection("Site")]

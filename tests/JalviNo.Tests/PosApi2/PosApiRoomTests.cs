@@ -15,7 +15,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.13 through api/POS: rooms booked, checked in, delayed and out; pay-reward plans and a sale's payments
+    /// POSController.Appointments through api/POS: rooms booked, checked in, delayed and out; pay-reward plans and a sale's payments
     /// for a return; the owner's-app QR code; appointments, prizes and item names posted as a till posts them.
     /// </summary>
     [Collection("Site")]

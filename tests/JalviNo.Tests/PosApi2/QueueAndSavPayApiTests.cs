@@ -11,7 +11,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.14 through api/POS: queue calling, and the queued stored-value payment with its check.
+    /// POSController.QueueCalling through api/POS: queue calling, and the queued stored-value payment with its check.
     /// </summary>
     [Collection("Site")]
     public class QueueAndSavPayApiTests : IDisposable

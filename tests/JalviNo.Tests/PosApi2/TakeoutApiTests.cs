@@ -8,7 +8,7 @@ using Xunit;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.11 through api/POS: a takeout order's state set and asked of the platform at the address in settings.
+    /// POSController.TakeoutOrders through api/POS: a takeout order's state set and asked of the platform at the address in settings.
     /// </summary>
     [Collection("Site")]
     public class TakeoutApiTests

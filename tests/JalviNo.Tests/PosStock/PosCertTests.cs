@@ -7,7 +7,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosStock
 {
     /// <summary>
-    /// The coupon jobs of PosService.6: numbering the coupons a till issues, saving and using them, and the checks
+    /// The coupon jobs of PosService.Coupons: numbering the coupons a till issues, saving and using them, and the checks
     /// before a member's coupon is taken (owner, branch, daily limit).
     /// </summary>
     [Collection("Site")]

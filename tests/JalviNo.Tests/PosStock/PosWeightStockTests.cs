@@ -9,7 +9,7 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosStock
 {
     /// <summary>
-    /// The weighing till's jobs of PosService.6: points exchange that moves stock, stock and barcode-batch reads,
+    /// The weighing till's jobs of PosService.Coupons: points exchange that moves stock, stock and barcode-batch reads,
     /// weighed-goods barcodes, and bundles.
     /// </summary>
     [Collection("Site")]

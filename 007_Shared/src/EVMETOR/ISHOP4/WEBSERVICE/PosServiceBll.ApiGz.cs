@@ -8,7 +8,7 @@ using JalviNo.CalteNo.Common;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// Web API（POSController.9）才用的：挂账（GZ）客户新建、会员挂账信息、挂账短信通知，赠品按列表领取与小票是否领过赠品
+    /// Web API（POSController.OnlineOrders）才用的：挂账（GZ）客户新建、会员挂账信息、挂账短信通知，赠品按列表领取与小票是否领过赠品
     /// </summary>
     public partial class PosServiceBll
     {

@@ -8,7 +8,7 @@ using JalviNo.CalteNo.Application.Core;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// Web API（POSController.6）才用到的会员、寄存、小票与套卡转让业务
+    /// Web API（POSController.SaleReturns）才用到的会员、寄存、小票与套卡转让业务
     /// </summary>
     public partial class PosServiceBll
     {

@@ -6,7 +6,7 @@ using EVMETOR.ISHOP4.BLL;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// POSController.13：计次房间（t_rm_jici_room，room_status 0空闲 1使用中）与房间预订（t_rm_jici_room_reserve，status 0预订 1已入住 2已取消），
+    /// POSController.Appointments：计次房间（t_rm_jici_room，room_status 0空闲 1使用中）与房间预订（t_rm_jici_room_reserve，status 0预订 1已入住 2已取消），
     /// 支付有礼方案（t_rm_pay_reward），退货原小票的付款
     /// </summary>
     public partial class PosServiceBll

@@ -7,7 +7,7 @@ using JalviNo.CalteNo.Common;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// POS（PosService.2）：POS登录、门店与收银员、库存查询、会员卡资料、积分与寄存商品、会员卡充值
+    /// POS（PosService.Upgrade）：POS登录、门店与收银员、库存查询、会员卡资料、积分与寄存商品、会员卡充值
     /// </summary>
     public partial class PosServiceBll
     {

@@ -8,7 +8,7 @@ using JalviNo.CalteNo.Common;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// POS（PosService.7）：称重与寄存、改价、会员生日与新客计划、微信在线订单、外卖、送货单、券包、配送与采购单据、拼多多订单、盘点单
+    /// POS（PosService.TakeoutOrders）：称重与寄存、改价、会员生日与新客计划、微信在线订单、外卖、送货单、券包、配送与采购单据、拼多多订单、盘点单
     /// </summary>
     public partial class PosServiceBll
     {

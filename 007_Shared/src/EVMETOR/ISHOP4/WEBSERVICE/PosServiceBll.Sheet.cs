@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// POS（PosService.5）：要货单（DY）与调拨单（AP）、会员寄存单（CF）、畅销商品、资料变动检查、
+    /// POS（PosService.OnlineOrders）：要货单（DY）与调拨单（AP）、会员寄存单（CF）、畅销商品、资料变动检查、
     /// 微信订单（W单）、扫码购订单（S单）、礼品订单
     /// </summary>
     public partial class PosServiceBll

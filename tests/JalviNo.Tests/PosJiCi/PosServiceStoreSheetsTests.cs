@@ -12,15 +12,15 @@ using static JalviNo.Tests.Db;
 namespace JalviNo.Tests.PosJiCi
 {
     /// <summary>
-    /// The other jobs of the PosService.8 piece as a till calls them: technician appointments, e-invoice records,
+    /// The other jobs of the PosService.StoreSheets piece as a till calls them: technician appointments, e-invoice records,
     /// coupon bags (gift cards), online prizes, stock sheets and card status, with their error paths.
     /// </summary>
     [Collection("Site")]
-    public class PosServiceEightTests : IDisposable
+    public class PosServiceStoreSheetsTests : IDisposable
     {
         private const string Branch = "J11B";
 
-        public PosServiceEightTests()
+        public PosServiceStoreSheetsTests()
         {
             SiteHarness.NoRequest();
             Cleanup();

@@ -18,9 +18,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     }
 
     /// <summary>
-    /// POSController.12调用PosServiceBll、PosTaxTicketBll的写法（out参数）
+    /// POSController.StoreSheets调用PosServiceBll、PosTaxTicketBll的写法（out参数）
     /// </summary>
-    public static class PosServiceBllApi12Extensions
+    public static class PosServiceBllSheetOutExtensions
     {
         /// <summary>新增会员疗程（同PosServiceBll.InCertbagFlow）</summary>
         public static bool InCertbagFlow(this PosServiceBll bll, string card_id, string flow_no, string oper_id, string sale_man, string branch_no, decimal amt, string pay_way, string pay_card, string memo,
@@ -142,9 +142,9 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     }
 
     /// <summary>
-    /// POSController.8调用次卡消费的写法（out参数）
+    /// POSController.CountCardUse调用次卡消费的写法（out参数）
     /// </summary>
-    public static class PosServiceBllApi8Extensions
+    public static class PosServiceBllJiCiOutExtensions
     {
         /// <summary>计次卡消费（同PosServiceBll.JiCiConsume）</summary>
         public static bool JiCiConsume(this PosServiceBll bll, t_rm_vip_stored_saleflow sflow, string stockNo, t_rm_vip_stored stored, out string msg)

@@ -2,10 +2,10 @@
 global using FileOper = JalviNo.CalteNo.Common.FileOper;
 // ToolsController writes t_bd_item_info without importing EVMETOR.ISHOP4.MODEL.
 global using t_bd_item_info = EVMETOR.ISHOP4.MODEL.t_bd_item_info;
-// POSController.14 writes SearchModel (the appointment query of DRController) importing only JalviNo.CalteNo.WebApi.DR.
+// POSController.QueueCalling writes SearchModel (the appointment query of DRController) importing only JalviNo.CalteNo.WebApi.DR.
 global using SearchModel = JalviNo.CalteNo.WebApi.DR.Models.SearchModel;
 
-// Namespaces that the POS controller pieces .8-.15, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
+// Namespaces that the POS controller pieces from CountCardUse to SavPayLogin, Tools, DownLoad and UpLoad import and that hold no type of their own yet.
 // (a parent namespace is declared by its child).
 namespace EVMETOR.ISHOP4.BLL.Model { }
 namespace EVMETOR.ISHOP4.MODEL.Common { }
@@ -64,5 +64,5 @@ namespace JalviNo.CalteNo.Application.Dtos.PosService { }
 namespace JalviNo.CalteNo.Application.Pos.ExceptionTrack { }
 namespace JalviNo.CalteNo.WebApi.Controllers.PosController { }
 namespace WxPayAPI { }
-// zlib.net (not served on NuGet): DownLoad, .14 and .15 import it without using any of its types.
+// zlib.net (not served on NuGet): DownLoad, QueueCalling and SavPayLogin import it without using any of its types.
 namespace zlib.net { }

@@ -6,7 +6,7 @@ using JalviNo.CalteNo.Application.Core;
 namespace EVMETOR.ISHOP4.WEBSERVICE
 {
     /// <summary>
-    /// Web API（POSController.14）才用到的POS业务：预约数、储值与Plus流水、IC/M1卡、礼包方案
+    /// Web API（POSController.QueueCalling）才用到的POS业务：预约数、储值与Plus流水、IC/M1卡、礼包方案
     /// </summary>
     public partial class PosServiceBll
     {
