@@ -55,10 +55,10 @@ namespace JalviNo.CalteNo.WebApi.SQS
                 string sortField = data["sort"] != null ? data["sort"].ToObject<string>() : null;
                 string sortOrder = data["order"] != null ? data["order"].ToObject<string>() : null;
 
-                bool isDesc = true;
+                bool isAsc = true;
                 if (!string.IsNullOrEmpty(sortField) && sortOrder == "desc")
                 {
-                    isDesc = false;
+                    isAsc = false;
                 }
 
                 ReportSumDTO<RptImflowQueryDTO> reportSum = GetReportSum(data);
@@ -75,7 +75,7 @@ namespace JalviNo.CalteNo.WebApi.SQS
                 int minRowNo = (pageNo - 1) * pageSize + 1;
                 int maxRowNo = minRowNo + pageSize - 1;
 
-                var list = rptQsv.Query(minRowNo, maxRowNo, sortField, isDesc, p, CurrentOperId, CurrentBranchNo, CurrentBranchTradeType,IsAreaLogin,CurrentAreaNo, reportTime);
+                var list = rptQsv.Query(minRowNo, maxRowNo, sortField, isAsc, p, CurrentOperId, CurrentBranchNo, CurrentBranchTradeType,IsAreaLogin,CurrentAreaNo, reportTime);
                 if (list != null)
                 {
                     response.rows = list;
