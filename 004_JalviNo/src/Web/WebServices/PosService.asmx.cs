@@ -60,7 +60,6 @@ using JalviNo.CalteNo.Common.WeixinJson;
 
 
 
-// The stray namespace wrapper Web.WebServices is removed, so this piece joins the one PosService class.
     /// <summary>
     ///     Summary description for PosService
     /// </summary>
