@@ -677,7 +677,7 @@ namespace BLL
         /// <param name="saveEndSendTiem"></param>
         /// <param name="userEnd"></param>
         /// <param name="isStart"></param>
-        public void VipNewHairpinSendMessage(int isOpenFlag, string sendContent, DateTime saveStartSendTiem, DateTime saveEndSendTiem,
+        public void VipNewCardSendMessage(int isOpenFlag, string sendContent, DateTime saveStartSendTiem, DateTime saveEndSendTiem,
                                             string userEnd, ref bool isStart)
         {
             const bool isSendWXmessage = true;//是否使用微信公众号群发送消息

@@ -84,7 +84,7 @@ namespace BLL
         /// <summary>
         /// 会员新发卡
         /// </summary>
-        void VipNewHairpinSendMessage(int isOpenFlag, string sendContent, DateTime saveStartSendTiem, DateTime saveEndSendTiem,
+        void VipNewCardSendMessage(int isOpenFlag, string sendContent, DateTime saveStartSendTiem, DateTime saveEndSendTiem,
                                       string userEnd, ref bool isStart);
     }
 }

@@ -215,7 +215,7 @@ namespace WxMessageSend
             Report(svc, p, "计次充值", isStart);
 
             isStart = false;
-            service.VipNewHairpinSendMessage(s.GetFlag("mess_newcard_flag"), s.GetText("mess_newcard_text", ""),
+            service.VipNewCardSendMessage(s.GetFlag("mess_newcard_flag"), s.GetText("mess_newcard_text", ""),
                 start, end, _userEnd, ref isStart);
             Report(svc, p, "会员新发卡", isStart);
         }

@@ -141,11 +141,11 @@ namespace JalviNo.Tests.Sender
 
             for (int run = 0; run < 2; run++)
             {
-                service.VipNewHairpinSendMessage(1, "欢迎#vip_name，卡号#card_no", WindowStart, DateTime.Now, "", ref error);
+                service.VipNewCardSendMessage(1, "欢迎#vip_name，卡号#card_no", WindowStart, DateTime.Now, "", ref error);
             }
             UseSendType("1", false);
             Pending("C", "SNC3");
-            service.VipNewHairpinSendMessage(1, "欢迎#vip_name，卡号#card_no", WindowStart, DateTime.Now, "", ref error);
+            service.VipNewCardSendMessage(1, "欢迎#vip_name，卡号#card_no", WindowStart, DateTime.Now, "", ref error);
 
             Assert.False(error);
             Assert.Equal(new[] { "欢迎新卡，卡号SNC1" }, Sms(fresh));
