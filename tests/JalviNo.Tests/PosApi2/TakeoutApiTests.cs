@@ -8,7 +8,7 @@ using Xunit;
 namespace JalviNo.Tests.PosApi2
 {
     /// <summary>
-    /// POSController.11 through api/POS: a takeout order's state set and asked of the platform at the address in settings.
+    /// POSController.TakeoutOrders through api/POS: a takeout order's state set and asked of the platform at the address in settings.
     /// </summary>
     [Collection("Site")]
     public class TakeoutApiTests
@@ -26,7 +26,8 @@ namespace JalviNo.Tests.PosApi2
                 ResponseDto<QueryOrderStateResultDto> r = PosApi.PosApi.Post<ResponseDto<QueryOrderStateResultDto>>(
                     "QueryOrderState?funcName=queryOrder&online_billno=" + bill + "&businessType=ELM&reason=&offline_branchNo=Q15B&Status=1&refundStatus=0&isDemo=false");
 
-                // The platform answered "sucess": no error code, and the state the till passed stands (the answer has no Result).
+                // The platform answered "sucess": a success with no error code, and the state the till passed stands (the answer has no Result).
+                Assert.True(r.success, r.message);
                 Assert.True(string.IsNullOrEmpty(r.ErrorCode), r.ErrorCode);
                 Assert.Equal("1", r.Result.Status);
             }

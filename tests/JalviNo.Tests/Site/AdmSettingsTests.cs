@@ -97,6 +97,19 @@ namespace JalviNo.Tests.Site
         }
 
         [Fact]
+        public void AutoPosDefaultRestoresTheReceiptLinesAndLeavesThePaymentShop()
+        {
+            SetSys("autopos_prn_footer", "再见");
+            SetSys("sisspay_shopno", "T5SHOP");
+            var page = Open<ProCode_Adm_AutoPosSetting>("ProCode_Adm_AutoPosSetting.aspx");
+            Click(page, "btnDefault_Click");
+
+            Assert.Equal("谢谢惠顾！", Sys("autopos_prn_footer"));
+            Assert.Equal("谢谢惠顾！", C<TextBox>(page, "txtpos_prn_footer").Text);
+            Assert.Equal("T5SHOP", Sys("sisspay_shopno"));
+        }
+
+        [Fact]
         public void SheetSavesSwitchesAndScaleFormatAndShowsThemAgain()
         {
             var page = Open<ProCode_Adm_SheetSetting>("SheetSetting.aspx");
@@ -120,6 +133,17 @@ namespace JalviNo.Tests.Site
             Assert.Equal("28", C<TextBox>(page, "txtFreshNo").Text);
             Assert.True(C<RadioButton>(page, "rdoCodeFmtY").Checked);
             Assert.Equal("6", C<TextBox>(page, "txtWgtLen").Text);
+        }
+
+        [Fact]
+        public void SheetDefaultsSwitchAutoSaveBackToYes()
+        {
+            SetSys("sheet_auto_save", "0");
+            var page = Open<ProCode_Adm_SheetSetting>("SheetSetting.aspx");
+            Click(page, "btnDefault_Click");
+            Assert.True(C<RadioButton>(page, "rdoSheetAutoSaveY").Checked);
+            Click(page);
+            Assert.Equal("1", Sys("sheet_auto_save"));
         }
 
         [Fact]
@@ -281,6 +305,22 @@ namespace JalviNo.Tests.Site
             Assert.Equal(boxes.Select(b => b + "9"), boxes.Select(b => C<TextBox>(page, b).Text));
             Click(page);
             Assert.Equal(boxes.Select(b => b + "9"), new[] { "wzf_appid", "wzf_mch_id", "wzf_paternerkey", "wzf_wxpay_serverip" }.Select(Sys));
+        }
+
+        [Fact]
+        public void SystemWithoutADateMaskShowsTheLaterSettingsAndAWidthThatIsNoNumberIsStoredAsTheBuiltInOne()
+        {
+            Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'DateMask'");
+            SetSys("RateMask", "#,###,###,##0.000");
+            var page = OpenSystemSetting();
+            Assert.Equal("yyyy/MM/dd", C<DropDownList>(page, "ddlDateFormt").SelectedValue);
+            Assert.Equal("#,###,###,##0.000", C<DropDownList>(page, "ddlRateFormt").SelectedValue);
+
+            C<CheckBox>(page, "cbxShowItemNo").Checked = true;
+            C<TextBox>(page, "txtWidthItemNo").Text = "wide";
+            Click(page);
+            Assert.Equal("1", Sys("itemselect_itemNo"));
+            Assert.Equal("110", C<TextBox>(OpenSystemSetting(), "txtWidthItemNo").Text);
         }
 
         [Fact]
