@@ -758,7 +758,7 @@ public partial class PosService : System.Web.Services.WebService
         Dictionary<string, string> dict = new Dictionary<string, string>();
         try
         {
-            card_id = JsonConvert.DeserializeObject<string>(PubClass.DESDecrypt(card_id, "YOUR_DES_KEY"));
+            card_id = JsonConvert.DeserializeObject<string>(PubClass.DESDecrypt(card_id, System.Configuration.ConfigurationManager.AppSettings["PosDesKey"]));
 
             if (dtMainItems != null && dtMainItems.Rows.Count > 0)
             {

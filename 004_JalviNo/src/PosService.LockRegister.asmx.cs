@@ -884,7 +884,7 @@ public partial class PosService : System.Web.Services.WebService
     { 
         try
         {
-            t_rm_vip_info mod = JsonConvert.DeserializeObject<t_rm_vip_info>(PubClass.DESDecrypt(strMod, "YOUR_DES_KEY"));
+            t_rm_vip_info mod = JsonConvert.DeserializeObject<t_rm_vip_info>(PubClass.DESDecrypt(strMod, System.Configuration.ConfigurationManager.AppSettings["PosDesKey"]));
             PosServiceBll bll = new PosServiceBll();
             if (bll.CheckVipCardId(mod.card_id))
             {
@@ -928,7 +928,7 @@ public partial class PosService : System.Web.Services.WebService
     {
         try
         {
-            t_rm_vip_info mod = JsonConvert.DeserializeObject<t_rm_vip_info>(PubClass.DESDecrypt(strMod, "YOUR_DES_KEY"));
+            t_rm_vip_info mod = JsonConvert.DeserializeObject<t_rm_vip_info>(PubClass.DESDecrypt(strMod, System.Configuration.ConfigurationManager.AppSettings["PosDesKey"]));
             
             PosServiceBll bll = new PosServiceBll();
 

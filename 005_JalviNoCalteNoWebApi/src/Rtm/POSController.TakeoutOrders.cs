@@ -39,7 +39,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             Dictionary<string, string> dic = new Dictionary<string, string>();
             try
             {
-                card_id = JsonConvert.DeserializeObject<string>(PubClass.DESDecrypt(card_id, "YOUR_DES_KEY"));
+                card_id = JsonConvert.DeserializeObject<string>(PubClass.DESDecrypt(card_id, ConfigurationManager.AppSettings["PosDesKey"]));
                 if (infor != null && infor.Rows.Count > 0)
                 {
                     foreach (DataRow dr in infor.Rows)
