@@ -787,10 +787,10 @@ namespace JalviNo.CalteNo.Common.ReportTool
             finishList.ForEach(x =>
             {
                 ExportResultInfo configInfo = Instance.GetConfigInfo(x);
-                // A file is reported only when it is still the registered file and is Finished.
-                // Older or replaced names in the cookie are ignored.
+                // A file is reported only when it is the current operator's, still the registered
+                // file and Finished. Older or replaced names in the cookie, and other users', are ignored.
                 if (configInfo != null && configInfo.Status == (int)ExportTaskState.Finish
-                    && configInfo.FileName.Equals(x))
+                    && configInfo.FileName.Equals(x) && GetUserIDFromFileOrPath(x) == PublicComponent.GlobalContext.Gvar.OperId)
                 {
                     // The result starts with a comma, for example ",a.xlsx,b.xlsx". An empty
                     // string means nothing is ready.

@@ -122,11 +122,14 @@ namespace JalviNo.Tests.Common
         {
             string path = Export("PayReport_20261213_u3.xls");
             string fileName = Path.GetFileName(path);
-            var cookie = new HttpCookie("ToDoExport", HttpUtility.UrlEncode(fileName));
+            string othersFile = Path.GetFileName(Export("PayReport_20261213_u4.xls"));
+            var cookie = new HttpCookie("ToDoExport", HttpUtility.UrlEncode(othersFile + "," + fileName));
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
             HttpContext.Current.Request.Cookies.Add(cookie);
+            JalviNo.Tests.Site.SiteHarness.LogIn("u3");
 
             Assert.Equal("," + fileName, Manager.AutoCheckExportFinish());
+            Assert.Equal((int)ExportTaskState.Finish, Manager.GetConfigInfo(othersFile).Status);
             Assert.Equal("", Manager.AutoCheckExportFinish());
 
             string err = null;
