@@ -982,10 +982,10 @@ public partial class ProCode_Bas_VipInfoInput : BasePage
                 oper_date.Text = PubClass.FormatDate(model.oper_date);
             }
 
-            pass.Attributes.Add("value", model.pass);
-            pass2.Attributes.Add("value", model.pass);
-            pass.Text = model.pass;
-            pass2.Text = model.pass;
+            pass.Attributes.Add("value", string.Empty);
+            pass2.Attributes.Add("value", string.Empty);
+            pass.Text = string.Empty;
+            pass2.Text = string.Empty;
             father_card.Text = model.father_card;
 
             //营业员

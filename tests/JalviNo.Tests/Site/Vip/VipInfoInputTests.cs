@@ -108,6 +108,7 @@ namespace JalviNo.Tests.Site.Vip
             C<DropDownList>(page, "ddlIsBirth").SelectedValue = "1";
             C<TextBox>(page, "txtBabyWeight").Text = "3.5";
             Click(page, "btnSaveBaby_Click");
+            C<TextBox>(page, "pass").Text = C<TextBox>(page, "pass2").Text = "3737";
             Click(page);
 
             DataRow vip = Query("SELECT card_no, card_type, vip_name, mobile, branch_no, oper_id, use_num FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0];
@@ -126,12 +127,13 @@ namespace JalviNo.Tests.Site.Vip
             Assert.Equal("V37G1,V37G2,", C<TextBox>(page, "hidInitCheckLabels").Text);
             Assert.Equal("5", C<TextBox>(page, "txtDishnAge").Text);
             Assert.Equal("V37宝宝", C<TextBox>(page, "txtBabyName").Text);
+            Assert.Equal("", C<TextBox>(page, "pass").Text + C<TextBox>(page, "pass").Attributes["value"]);
             C<TextBox>(page, "vip_name").Text = "V37改名";
             C<TextBox>(page, "hidCheckLabels").Text = "V37G2,";
             C<TextBox>(page, "txtDishnAge").Text = "6";
             C<Controls_UCBaseCode>(page, "AreaId").objNo.Text = "";
             Click(page);
-            Assert.Equal("V37改名", Query("SELECT vip_name FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0][0]);
+            Assert.Equal("V37改名|3737", string.Join("|", Query("SELECT vip_name, pass FROM t_rm_vip_info WHERE card_id = 'V37A'").Rows[0].ItemArray));
             Assert.Equal("V37G2", string.Join(",", Query("SELECT tag_id FROM t_rm_vip_tag_detail WHERE card_id = 'V37A'").Rows.Cast<DataRow>().Select(r => r[0])));
             Assert.Equal("6", Query("SELECT dishn_age FROM t_rm_vip_health_info WHERE card_id = 'V37A'").Rows[0][0]);
             Assert.Equal(1, Query("SELECT baby_name FROM t_rm_vip_info_spec_mombaby WHERE card_id = 'V37A'").Rows.Count);
