@@ -101,9 +101,9 @@ public partial class ProCode_Rtm_DuductClsInput : BasePage
     /// <param name="e"></param>
     protected void btnSave_Click(object sender, EventArgs e)
     {
-        t_bd_duduct_cls_set model = ControlToModel();
         try
         {
+            t_bd_duduct_cls_set model = ControlToModel();
             EVMETOR.ISHOP4.BLL.BDItemClsBll itmClsBll = new EVMETOR.ISHOP4.BLL.BDItemClsBll();
             EVMETOR.ISHOP4.BLL.BDBranchInfoBll bdBranchBll = new EVMETOR.ISHOP4.BLL.BDBranchInfoBll();
             if (string.IsNullOrEmpty(model.branch_no))

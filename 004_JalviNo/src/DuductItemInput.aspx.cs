@@ -119,10 +119,10 @@ public partial class ProCode_Rtm_DuductItemInput : BasePage
     /// <param name="e"></param>
     protected void btnSave_Click(object sender, EventArgs e)
     {
-        t_bd_deduct_item_set model = ControlToModel();
 
         try
         {
+            t_bd_deduct_item_set model = ControlToModel();
             #region 数据合法性验证
             BDItemInfoBll itemBll = new BDItemInfoBll();
             BDBranchInfoBll branchBll = new BDBranchInfoBll();

@@ -50,6 +50,9 @@ namespace JalviNo.Tests.Site.Pay
         public void AClassCommissionIsSetListedForItsBranchAndCopiedToAnother()
         {
             var input = Open<ProCode_Rtm_DuductClsInput>("DuductClsInput.aspx", null, "menuId=T5&type=1&branch_no=K20A&branch_name=K20甲店&item_clsno=K2001&item_clsname=K20饮料");
+            C<TextBox>(input, "txtDiscount").Text = "";
+            Click(input);
+            Assert.True(SiteHarness.ScriptContains(input, "保存失败"));
             C<TextBox>(input, "txtDiscount").Text = "0.05";
             C<TextBox>(input, "txtMomo").Text = "K20备注";
             Click(input);
@@ -93,6 +96,9 @@ namespace JalviNo.Tests.Site.Pay
             var input = Open<ProCode_Rtm_DuductItemInput>("DuductItemInput.aspx", null, query);
             C<RadioButton>(input, "rdoDpfmTypeB").Checked = false;
             C<RadioButton>(input, "rdoDpfmTypeJ").Checked = true;
+            C<TextBox>(input, "txtDiscount").Text = "五十";
+            Click(input);
+            Assert.True(SiteHarness.ScriptContains(input, "保存失败"));
             C<TextBox>(input, "txtDiscount").Text = "50";
             Click(input);
             Assert.True(SiteHarness.ScriptContains(input, "商品提成金额大于机构的零售价"));
