@@ -80,7 +80,15 @@ namespace DAL
 
         public bool SubmitChanges(string ServerName, string DataBase, string DbLogin, string DbPassword)
         {
-            return SubmitChanges(0);
+            if (objParms == null || objParms.Count == 0) return false;
+            try
+            {
+                return SqlHelper.ExecuteSqlTranReturn(objParms, ServerName, DataBase, DbLogin, DbPassword) >= 0;
+            }
+            catch
+            {
+                return false;
+            }
         }
         public bool SubmitChanges(int type)
         {
