@@ -447,16 +447,16 @@ namespace BLL
                     {
                         //1/9.5以后1天发一次
                         string[] temp = vipbirthday_save.Split('/');
-                        // The hour is read from a second DateTime.Now call, not from
-                        // saveCurrentTime. Near midnight the two can fall on different days.
-                        int hours = DateTime.Now.Hour;
+                        // The time of day, in hours, is read from a second DateTime.Now call, not
+                        // from saveCurrentTime. Near midnight the two can fall on different days.
+                        double hours = DateTime.Now.TimeOfDay.TotalHours;
                         if (temp[0].ToString().Equals("1"))
                         {
-                            // The hour part must be an integer string. A value that
-                            // Convert.ToInt32 cannot parse throws, and the outer catch ends the
-                            // run. The part must exist when the flag is "1", otherwise temp[1]
+                            // The hour part is a number of hours, 9.5 for half past nine. A value
+                            // that Convert.ToDouble cannot parse throws, and the outer catch ends
+                            // the run. The part must exist when the flag is "1", otherwise temp[1]
                             // throws.
-                            int saveTime = Convert.ToInt32(temp[1].ToString());
+                            double saveTime = Convert.ToDouble(temp[1].ToString());
                             if (hours < saveTime)
                             {
                                 // return, not continue, ends the whole birthday run for this call.
@@ -648,10 +648,10 @@ namespace BLL
                     {
                         //1/9.5以后1天发一次
                         string[] temp = vipbirthday_save.Split('/');
-                        int hours = DateTime.Now.Hour;
+                        double hours = DateTime.Now.TimeOfDay.TotalHours;
                         if (temp[0].ToString().Equals("1"))
                         {
-                            int saveTime = Convert.ToInt32(temp[1].ToString());
+                            double saveTime = Convert.ToDouble(temp[1].ToString());
                             if (hours < saveTime)
                             {
                                 return;

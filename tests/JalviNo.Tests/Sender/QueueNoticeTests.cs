@@ -11,6 +11,9 @@ namespace JalviNo.Tests.Sender
     /// </summary>
     public class QueueNoticeTests : SenderTest
     {
+        /// <summary>The birthday hour setting "1/h" with h in hours and tenths, half an hour before now.</summary>
+        private static string HalfHourAgo() => "1/" + (DateTime.Now.TimeOfDay.TotalHours - 0.5).ToString("0.0");
+
         [Fact]
         public void LowBalanceGoesOnlyToMembersBelowTheThreshold()
         {
@@ -54,7 +57,7 @@ namespace JalviNo.Tests.Sender
 
             for (int run = 0; run < 2; run++)
             {
-                service.VipBirthdayFrontDaySendMessage(1, 3, "00:00:00", "23:59:59", "0", "#vip_name生日快乐", "", ref error);
+                service.VipBirthdayFrontDaySendMessage(1, 3, "00:00:00", "23:59:59", HalfHourAgo(), "#vip_name生日快乐", "", ref error);
             }
 
             Assert.False(error);
@@ -74,7 +77,7 @@ namespace JalviNo.Tests.Sender
 
             for (int run = 0; run < 2; run++)
             {
-                service.BabyBirthdayFrontDaySendMessage(1, 3, "00:00:00", "23:59:59", "0", "#vip_name：宝宝生日快乐", "", ref error);
+                service.BabyBirthdayFrontDaySendMessage(1, 3, "00:00:00", "23:59:59", HalfHourAgo(), "#vip_name：宝宝生日快乐", "", ref error);
             }
 
             Assert.False(error);
@@ -156,6 +159,35 @@ namespace JalviNo.Tests.Sender
             Assert.Equal("2", handed["send_flag"]);
             Assert.Equal("0", handed["send_flag_wx"]);
             Assert.Equal("欢迎微信，卡号SNC3", handed["mess"]);
+        }
+
+        [Fact]
+        public void StoredPlanExpiryRowsAreTheUnsentOnesOfPlansExpiringWithinTheWarnDays()
+        {
+            Member("SNE1", NewMobile(), "将到期");
+            Member("SNE2", NewMobile(), "远到期");
+            const string stored = "INSERT INTO t_rm_vip_stored (sheet_no, card_id, server_no, valid_date) VALUES (@no, @card, 'SN-S1', @date)";
+            Exec(stored, P("@no", "SNE-S1"), P("@card", "SNE1"), P("@date", DateTime.Today.AddDays(2)));
+            Exec(stored, P("@no", "SNE-S2"), P("@card", "SNE2"), P("@date", DateTime.Today.AddDays(30)));
+            string flowId = Pending("O", "SNE1", "SNE-S1");
+            Pending("O", "SNE2", "SNE-S2");
+
+            var rows = new Sender::DAL.VipStoredDAL().FindStoredExpireByWarnDay(3).Select("VipCardId LIKE 'SNE%'");
+
+            Assert.Equal(new[] { flowId + "|SNE-S1|洗护套餐" }, Array.ConvertAll(rows, r => r["flow_id"] + "|" + r["StoredSheetNo"] + "|" + r["StoredPlanName"]));
+        }
+
+        [Fact]
+        public void ChangesSubmittedForAnotherDatabaseAreMadeThereOnly()
+        {
+            var cs = new System.Data.SqlClient.SqlConnectionStringBuilder(EVMETOR.ISHOP4.DAL.DBHelper.ConnectionString);
+            var changes = new Sender::DAL.ModSqlExecute();
+            changes.Add("INSERT INTO t_bd_branch_info (branch_no, branch_name) VALUES ('SN09', N'九号店')");
+
+            Assert.False(changes.SubmitChanges(cs.DataSource, cs.InitialCatalog + "_absent", cs.UserID, cs.Password));
+            Assert.Equal(0, Query("SELECT branch_no FROM t_bd_branch_info WHERE branch_no = 'SN09'").Rows.Count);
+            Assert.True(changes.SubmitChanges(cs.DataSource, cs.InitialCatalog, cs.UserID, cs.Password));
+            Assert.Equal(1, Query("SELECT branch_no FROM t_bd_branch_info WHERE branch_no = 'SN09'").Rows.Count);
         }
     }
 }
