@@ -26,8 +26,7 @@ public partial class ProCode_Bas_BasItemImput : BasePage
     /// Saves the product form: checks edit rights, codes, names, brand, supplier, category, prices
     /// and stock rules, then updates the existing item (hidItem set) or inserts a new one, writes
     /// change logs, and can push the item to the online shop. Every failed check alerts the user
-    /// and returns before anything is written, except for the checks after ControlToModel that come
-    /// after the write.
+    /// and returns before anything is written.
     /// </summary>
     protected void btnSave_Click(object sender, EventArgs e)
     {
@@ -704,6 +703,31 @@ public partial class ProCode_Bas_BasItemImput : BasePage
             }
             #endregion end
 
+            // Expiry reminders must fall strictly: first > second > third. For example, 30/15/7
+            // passes, while 30/30/7 or 30/15/15 is refused before anything is written.
+            if (model.second_remind > 0 || model.third_remind > 0)
+            {
+                if (model.first_remind < 0)
+                {
+                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
+                    txtFirst_remind.Focus();
+                    return;
+                }
+
+                if (model.second_remind > 0 && model.second_remind >= model.first_remind)
+                {
+                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
+                    txtSecond_remind.Focus();
+                    return;
+                }
+
+                if (model.third_remind >= model.second_remind)
+                {
+                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
+                    txtThird_remind.Focus();
+                    return;
+                }
+            }
             //修改记录
             if (hidItem.Value.Trim() != "")
             {
@@ -1358,32 +1382,6 @@ public partial class ProCode_Bas_BasItemImput : BasePage
                     _objBaseCodeBll.GenerateBaseCode("S9", (model).pro_code9);
             }
 
-            // Expiry reminders must fall strictly: first > second > third. For example, 30/15/7
-            // passes, while 30/30/7 or 30/15/15 is refused. These checks run after the record has
-            // been written, so a refusal here does not roll it back.
-            if (model.second_remind > 0 || model.third_remind > 0)
-            {
-                if (model.first_remind < 0)
-                {
-                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
-                    txtFirst_remind.Focus();
-                    return;
-                }
-
-                if (model.second_remind > 0 && model.second_remind >= model.first_remind)
-                {
-                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
-                    txtSecond_remind.Focus();
-                    return;
-                }
-
-                if (model.third_remind >= model.second_remind)
-                {
-                    Alert("请设置正确的日期数，到期预警提醒：一级>二级>三级！", this.Page);
-                    txtThird_remind.Focus();
-                    return;
-                }
-            }
             //终端所有组合绑定商品状态定义与商品状态一致.商品为组合商品勾选了组合自动修改状态
             string Mark_Item_No = txtItemNo.Text.Trim();
             // combine_sta "4" marks the head item bound to a brand combination. A non-normal

@@ -89,6 +89,17 @@ namespace JalviNo.Tests.Site.Item
         }
 
         [Fact]
+        public void ExpiryRemindersThatDoNotFallAreRefusedBeforeTheItemIsSaved()
+        {
+            var page = Fill("I19R1", "I19枣");
+            C<TextBox>(page, "txtFirst_remind").Text = "10";
+            C<TextBox>(page, "txtSecond_remind").Text = "20";
+            Click(page);
+            Assert.True(SiteHarness.ScriptContains(page, "一级>二级>三级"));
+            Assert.Empty(Query("SELECT * FROM t_bd_item_info WHERE item_no = 'I19R1'").Rows);
+        }
+
+        [Fact]
         public void OnlyALastLevelClassIsTakenWhenTheSettingAsksForIt()
         {
             SetSys("item_cls_end", "1");
