@@ -38,6 +38,8 @@ namespace JalviNo.Tests.Pos
             Exec("DELETE FROM t_sys_operator WHERE oper_id LIKE 'P5%'");
             Exec("DELETE FROM t_pm_sheet_detail WHERE sheet_no LIKE 'DYP5%'");
             Exec("DELETE FROM t_pm_sheet_master WHERE branch_no LIKE 'P5%'");
+            Exec("DELETE FROM t_im_sheet_detail WHERE sheet_no LIKE 'APP5%'");
+            Exec("DELETE FROM t_im_sheet_master WHERE branch_no LIKE 'P5%'");
             Exec("DELETE FROM t_sys_sheet_no WHERE branch_no LIKE 'P5%'");
             Exec("DELETE FROM t_rm_worder_master WHERE branch_no LIKE 'P5%'");
             Exec("DELETE FROM t_sys_system WHERE sys_var_id = 'ishop_version'");
@@ -77,6 +79,8 @@ namespace JalviNo.Tests.Pos
             Assert.Equal("6.1.0", service.GetIshopVersion());
         }
 
+        private static string[] Numbers(DataTable sheets) => Array.ConvertAll(sheets.Select(), r => r["sheet_no"].ToString());
+
         [Fact]
         public void SheetNumbersGrowAndAnApprovedSheetCannotBeDeleted()
         {
@@ -91,6 +95,10 @@ namespace JalviNo.Tests.Pos
             DataTable detail = null;
             Assert.Equal(7m, service.GetDYSheet(first, ref detail).sheet_amt);
             Assert.Single(detail.Rows);
+
+            string transfer = service.AddAPSheet(new t_im_sheet_master { branch_no = Branch, oper_id = "P5O1", detail_list = details });
+            Assert.Equal(new[] { transfer }, Numbers(service.GetSheetList("AP", Branch, "", 0, DateTime.Today, DateTime.Today)));
+            Assert.Equal(new[] { first, second }, Numbers(service.GetSheetList("DY", Branch, "", 0, DateTime.Today, DateTime.Today)));
 
             Assert.Equal(1, service.ApproveSheet("DY", first, "P5O1"));
             Assert.Equal(0, service.DelSheet("DY", first));

@@ -29,6 +29,15 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
                 P("@branch", branchNo), P("@sheet", sheetNo ?? ""), P("@status", status), P("@start", startDate.Date), P("@end", endDate.Date.AddDays(1)));
         }
 
+        /// <summary>门店的调拨单：条件同GetDYSheetList</summary>
+        public DataTable GetAPSheetList(string branchNo, string sheetNo, int status, DateTime startDate, DateTime endDate)
+        {
+            return Query("SELECT sheet_no, trans_no, branch_no, d_branch_no, oper_id, approve_flag, memo, sheet_amt, oper_date FROM t_im_sheet_master " +
+                "WHERE trans_no = 'AP' AND branch_no = @branch AND (@sheet = '' OR sheet_no = @sheet) AND (@status NOT IN (0, 1) OR ISNULL(approve_flag, '0') = CAST(@status AS varchar(1))) " +
+                "AND oper_date >= @start AND oper_date < @end ORDER BY sheet_no",
+                P("@branch", branchNo), P("@sheet", sheetNo ?? ""), P("@status", status), P("@start", startDate.Date), P("@end", endDate.Date.AddDays(1)));
+        }
+
         /// <summary>要货单的单据头，没有时为null</summary>
         public t_pm_sheet_master GetDYSheetMaster(string sheetNo)
         {
