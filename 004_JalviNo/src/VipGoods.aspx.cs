@@ -134,8 +134,8 @@ public partial class ProCode_Vip_VipGoods : BasePage
             if (colIndex >= 0)
             {
                 string itemNo = ((System.Web.UI.WebControls.HyperLink)e.Row.Cells[colIndex].Controls[0]).Text;
-                string ubranch_no = e.Row.Cells[9].Text;
-                string flow_id = e.Row.Cells[13].Text;
+                string ubranch_no = e.Row.Cells[gvItemGift.GetColIndex("branch_no")].Text;
+                string flow_id = e.Row.Cells[gvItemGift.GetColIndex("flow_id")].Text;
                 string urlParam = string.Format("&item_no={0}&branch_no={1}&flow_id={2}", itemNo, ubranch_no, flow_id);
                 string url = string.Format(Url, HttpUtility.JavaScriptStringEncode(MenuID), Convert.ToInt16(SheetState.Update), urlParam);
                 string urlparam = string.Format(UrlParam, "修改");
