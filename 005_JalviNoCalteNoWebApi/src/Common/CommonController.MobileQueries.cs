@@ -252,9 +252,9 @@ namespace JalviNo.CalteNo.WebApi.Common
                 {
                     rows = ComAS.QueryOpers(query, operType, status, null, null, branchNo, this.CurrentBranchTradeType, ref total);
                 }
-                else if (status == null || string.IsNullOrEmpty(status))
+                else
                 {
-                    rows = ComAS.QueryOpers(query, operType, null, null, ref total);
+                    rows = ComAS.QueryOpers(query, operType, status, null, null, out total);
                 }
                 if (rows != null && rows.Count > 0)
                 {

@@ -23,13 +23,15 @@ namespace JalviNo.Tests.WebApi.Common
                    INSERT INTO t_im_check_master (sheet_no, branch_no, approve_flag) VALUES ('C16PD1', 'C16B1', '0');
                    INSERT INTO t_im_check_master (sheet_no, branch_no, approve_flag) VALUES ('C16PD2', 'C16B2', '0');
                    INSERT INTO t_bd_supcust_info (supcust_no, sup_name, supcust_flag, branch_no) VALUES ('C16C1', N'甲店客户', 'C', 'C16B1');
-                   INSERT INTO t_bd_supcust_info (supcust_no, sup_name, supcust_flag, branch_no) VALUES ('C16C3', N'丙店客户', 'C', 'C16B3')");
+                   INSERT INTO t_bd_supcust_info (supcust_no, sup_name, supcust_flag, branch_no) VALUES ('C16C3', N'丙店客户', 'C', 'C16B3');
+                   INSERT INTO t_sys_operator (oper_id, oper_name, branch_no, oper_status) VALUES ('C16O1', N'在用员', 'C16B1', '1'), ('C16O2', N'停用员', 'C16B1', '0')");
         }
 
         public void Dispose()
         {
             Exec(@"DELETE FROM t_bd_branch_info WHERE branch_no LIKE 'C16%'; DELETE FROM t_sys_oper_branch WHERE oper_id = 'C16OP';
-                   DELETE FROM t_im_check_master WHERE sheet_no LIKE 'C16%'; DELETE FROM t_bd_supcust_info WHERE supcust_no LIKE 'C16%'");
+                   DELETE FROM t_im_check_master WHERE sheet_no LIKE 'C16%'; DELETE FROM t_bd_supcust_info WHERE supcust_no LIKE 'C16%';
+                   DELETE FROM t_sys_operator WHERE oper_id LIKE 'C16O_'");
         }
 
         [Fact]
@@ -54,6 +56,18 @@ namespace JalviNo.Tests.WebApi.Common
 
             Assert.Equal(new[] { "C16C1" }, own["rows"].Select(r => (string)r["id"]).ToArray());
             Assert.Empty((JArray)other["rows"]);
+        }
+
+        [Fact]
+        public void TheHeadOfficeFindsStoppedOperatorsTooWhenItAsksForAllOnTheMobile()
+        {
+            ApiLogin.As("C16OP", "0000", "0");
+
+            JObject inUse = ApiRoutes.Post("Common/MobleQueryOpers", "{query:'C16O'}");
+            JObject all = ApiRoutes.Post("Common/MobleQueryOpers", "{query:'C16O', status:'all'}");
+
+            Assert.Equal(new[] { "C16O1" }, inUse["data"].Select(r => (string)r["id"]).ToArray());
+            Assert.Equal(new[] { "C16O1", "C16O2" }, all["data"].Select(r => (string)r["id"]).ToArray());
         }
 
         [Fact]
