@@ -119,7 +119,6 @@ public partial class ProCode_Rtm_DuductItemInput : BasePage
     /// <param name="e"></param>
     protected void btnSave_Click(object sender, EventArgs e)
     {
-
         try
         {
             t_bd_deduct_item_set model = ControlToModel();

@@ -25,7 +25,7 @@ public partial class PosService : System.Web.Services.WebService
         DataTable dt = null;
         try
         {
-            dt = TransNO == "AP" ? ps.GetAPSheetList(BranchNO, SheetNO, Status, StartDate, EndDate) : ps.GetDYSheetList(BranchNO, SheetNO, Status, StartDate, EndDate);
+            dt = ps.GetSheetList(TransNO, BranchNO, SheetNO, Status, StartDate, EndDate);
             
             dt.TableName = "SheetMaster";
             return dt;

@@ -293,7 +293,7 @@ namespace JalviNo.CalteNo.WebApi.Rtm
             DataTable dtSheet = null;
 
             #region 调用底层API数据
-            dtSheet = TransNO == "AP" ? bll.GetAPSheetList(BranchNO, SheetNO, Status, start_Date, end_Date) : bll.GetDYSheetList(BranchNO, SheetNO, Status, start_Date, end_Date);
+            dtSheet = bll.GetSheetList(TransNO, BranchNO, SheetNO, Status, start_Date, end_Date);
             #endregion
             dtSheet.TableName = "SheetMaster";
             return DataTableConvertor.ToBinaryString(dtSheet);

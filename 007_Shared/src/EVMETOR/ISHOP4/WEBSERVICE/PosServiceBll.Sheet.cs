@@ -20,20 +20,13 @@ namespace EVMETOR.ISHOP4.WEBSERVICE
     {
         #region 要货单与调拨单
 
-        /// <summary>门店的要货单：SheetNO不为空时按单号；Status为0未审、1已审，其它不限；按制单日期</summary>
-        public DataTable GetDYSheetList(string branchNo, string sheetNo, int status, DateTime startDate, DateTime endDate)
+        /// <summary>门店的单据：transNo为AP时调拨单，否则要货单（DY）；SheetNO不为空时按单号；Status为0未审、1已审，其它不限；按制单日期</summary>
+        public DataTable GetSheetList(string transNo, string branchNo, string sheetNo, int status, DateTime startDate, DateTime endDate)
         {
-            return Query("SELECT sheet_no, trans_no, branch_no, d_branch_no, oper_id, approve_flag, order_status, memo, sheet_amt, oper_date FROM t_pm_sheet_master " +
-                "WHERE trans_no = 'DY' AND branch_no = @branch AND (@sheet = '' OR sheet_no = @sheet) AND (@status NOT IN (0, 1) OR ISNULL(approve_flag, '0') = CAST(@status AS varchar(1))) " +
-                "AND oper_date >= @start AND oper_date < @end ORDER BY sheet_no",
-                P("@branch", branchNo), P("@sheet", sheetNo ?? ""), P("@status", status), P("@start", startDate.Date), P("@end", endDate.Date.AddDays(1)));
-        }
-
-        /// <summary>门店的调拨单：条件同GetDYSheetList</summary>
-        public DataTable GetAPSheetList(string branchNo, string sheetNo, int status, DateTime startDate, DateTime endDate)
-        {
-            return Query("SELECT sheet_no, trans_no, branch_no, d_branch_no, oper_id, approve_flag, memo, sheet_amt, oper_date FROM t_im_sheet_master " +
-                "WHERE trans_no = 'AP' AND branch_no = @branch AND (@sheet = '' OR sheet_no = @sheet) AND (@status NOT IN (0, 1) OR ISNULL(approve_flag, '0') = CAST(@status AS varchar(1))) " +
+            string select = transNo == "AP"
+                ? "SELECT sheet_no, trans_no, branch_no, d_branch_no, oper_id, approve_flag, memo, sheet_amt, oper_date FROM t_im_sheet_master WHERE trans_no = 'AP' "
+                : "SELECT sheet_no, trans_no, branch_no, d_branch_no, oper_id, approve_flag, order_status, memo, sheet_amt, oper_date FROM t_pm_sheet_master WHERE trans_no = 'DY' ";
+            return Query(select + "AND branch_no = @branch AND (@sheet = '' OR sheet_no = @sheet) AND (@status NOT IN (0, 1) OR ISNULL(approve_flag, '0') = CAST(@status AS varchar(1))) " +
                 "AND oper_date >= @start AND oper_date < @end ORDER BY sheet_no",
                 P("@branch", branchNo), P("@sheet", sheetNo ?? ""), P("@status", status), P("@start", startDate.Date), P("@end", endDate.Date.AddDays(1)));
         }
